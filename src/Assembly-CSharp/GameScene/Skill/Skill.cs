@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace GameScene.Skill
+{
+	public abstract class Skill : GameScene.Object.Grid
+	{
+		protected Skill ()
+		{
+		}
+	}
+}

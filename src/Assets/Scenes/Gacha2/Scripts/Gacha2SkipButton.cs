@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Gacha {
+	public class Gacha2SkipButton : MonoBehaviour {
+
+		public void OnTapSkipButton () {
+			SceneManager.LoadScene ("GachaResult");
+		}
+	}
+}

@@ -1,0 +1,168 @@
+using System.Collections;
+using System.Collections.Generic;
+using GameScene.Manager;
+using SimpleJSON;
+using UnityEngine;
+
+namespace GameScene.Object
+{
+	public class Hattori : MoveGimmick
+	{
+		private bool Hatto;
+		private int randomY;
+		private int randomX;
+		private int NumberOfWeed = 1;
+		private int waitRound;
+		private int IDs;
+		private Vector3 nextPos = new Vector3(0.0f, 0.0f, 0.0f);
+		private SpriteRenderer sp;
+		[SerializeField] private BossJump bossChild;
+		private bool dead;
+
+		public override void Init(Vector3 pos, JSONNode data, bool createdBlast = false)
+		{
+			this.boss = true;
+			this.IsAnimationFinish = false;
+			this.position = pos;
+			this.hp = data["hp"].AsInt;
+			this.IDs = data["id"].AsInt;
+			this.bossChild.SetHp(this.hp);
+			this.spriteRenderer = bossChild.GetComponent<SpriteRenderer>();
+			PieceManager.action.LoadParticle(9);
+			PieceManager.action.LoadParticle(56);
+		}
+		public override void SkillWait(int round)
+		{
+			this.waitRound = round + 1;
+			Debug.Log("スキルWait");
+			this.bossChild.SkillWait();
+		}
+		public override void PowerDamage()
+		{
+			this.Damage();
+		}
+		public override void SkillDamage()
+		{
+			this.Damage();
+		}
+		public override void SkillDamage(int num)
+		{
+			this.hp = (this.hp - num) + 1;
+			this.Damage();
+		}
+		public override void GimmickDamage(GimmickManager.MoveGimmickState statePartner, MoveGimmick gim = null)
+		{
+			this.Damage();
+		}
+
+		public override void Damage(int matchX, int matchY, PieceManager.PieceType type)
+		{
+			this.Damage();
+		}
+
+		public override void BeginOfTurn()
+		{
+			this.Hatto = false;
+			if (this.waitRound == 0)
+				return;
+			this.waitRound--;
+			if (this.waitRound < 0)
+				this.waitRound = 0;
+			if (this.waitRound != 0)
+			{
+				return;
+			}
+			this.DamageIdleReturn();
+		}
+
+		public override void EndOfTurn()
+		{
+			if (this.waitRound > 0)
+				return;
+
+			if (this.Hatto)
+				return;
+			this.Hatto = true;
+			this.StartCoroutine(this.HattoriMove());
+
+		}
+
+		private void Damage()
+		{
+			AudioManager.PlaySoundEffect(AudioManager.GameSe.boss_hit);
+			this.hp--;
+			this.bossChild.Damage(this.hp);
+			Debug.Log("Hattori Hp" + this.hp);
+			if (this.hp <= 0)
+			{
+				if (this.dead)
+					return;
+				this.dead = true;
+				this.bossChild.SetHp(this.hp);
+				this.Delete(this.IDs);
+			}
+			if (this.waitRound > 0)
+				return;
+			this.DamageIdleReturn();
+		}
+
+		private IEnumerator HattoriMove()
+		{
+			this.IsAnimationFinish = true;
+			for (int i = 0; i < 2; i++)
+			{
+				Vector3 nextPos = GimmickManager.getAroundNoGimmickSpaceRandomly(this.position, false);
+				if (nextPos != GimmickManager.nilVector3)
+				{
+					GimmickManager.gimSwapTime = 0.1f;
+					yield return new WaitForSeconds(GimmickManager.gimSwapTime);
+					GimmickManager.SwapGimmickPiece(this, this.position, nextPos, 0.4f, 0f);
+					yield return new WaitForSeconds(0.42f);
+				}
+				else
+				{
+					break;
+				}
+			}
+			StartCoroutine(BossAnimation(0, 1, 0.5f));
+			this.IsAnimationFinish = false;
+		}
+
+		private void RandomWeed(int x)
+		{
+			int times = 0;
+			while (x > 0)
+			{
+				this.randomX = Random.Range(0, Grid.Width);
+				this.randomY = Random.Range(0, 7);
+				if (GimmickManager.isPiece(this.randomX, this.randomY))
+				{
+					GimmickManager.RegenerationGimmick(new Vector2(randomX, randomY), GimmickManager.CreateGimmickType.weed, false);
+					PieceManager.action.InstantiateParticleTest(new Vector2(this.randomX, this.randomY), 9, -5f, null);
+					x--;
+				}
+				times++;
+				if (times > 160)
+					break;
+			}
+		}
+
+		private void DamageIdleReturn()
+		{
+			this.bossChild.Damage(this.hp, false);
+		}
+
+		private IEnumerator BossAnimation(int skill = 0, int num = 0, float wait = 0)
+		{
+			this.IsAnimationFinish2 = true;
+			yield return new WaitForSeconds(wait);
+
+			this.bossChild.ChildTrigger(position, "hattori");
+			yield return new WaitForSeconds(0.9f);
+
+			this.RandomWeed(num);
+			yield return new WaitForSeconds(0.15f);
+			this.IsAnimationFinish2 = false;
+		}
+	}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+namespace GameScene.SizeResolution
+{
+    public abstract class Resolution : MonoBehaviour
+    {
+        protected float BaseWidth = 1280;   //デザインの基準値
+        protected float BaseHeight = 720;
+
+        protected float BaseRaito;          //算出した基準値
+        protected float percentScale;       //作られた比率
+    }
+}

@@ -1,0 +1,10 @@
+namespace GameScene.Skill
+{
+	public class ClearEviUp : LeaderSkill
+	{
+        public override void Action(int num)
+        {
+
+        }
+    }
+}

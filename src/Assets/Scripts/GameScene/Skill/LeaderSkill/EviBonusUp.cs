@@ -1,0 +1,12 @@
+using GameScene.Manager;
+
+namespace GameScene.Skill
+{
+	public class EviBonusUp : LeaderSkill
+	{
+        public override void Action(int num)
+        {
+            GameManager.action.eviRate = 1 + num / 100f;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace GameScene.Skill
+{
+	public class EviPieceUp : LeaderSkill
+	{
+        public override void Action(int num)
+        {
+            
+        }
+    }
+}

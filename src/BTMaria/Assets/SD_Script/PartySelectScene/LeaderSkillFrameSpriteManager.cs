@@ -1,0 +1,22 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace PartySelectScene
+{
+    public class LeaderSkillFrameSpriteManager : MonoBehaviour
+    {
+        public void ToNormalSprite()
+        {
+            transform.FindChild("LeaderSkill").gameObject.SetActive(true);
+        }
+
+        public void ToNoneSprite()
+        {
+            var LeaderSkill = GetComponent<Transform>().FindChild("LeaderSkill");
+            LeaderSkill.transform.FindChild("Name").GetComponent<Text>().text = "リーダースキルなし";
+            LeaderSkill.transform.FindChild("Explanation").gameObject.SetActive(false);
+            LeaderSkill.transform.FindChild("LevelImage").gameObject.SetActive(false);
+            LeaderSkill.transform.FindChild("Image").gameObject.SetActive(false);
+        }
+    }
+}

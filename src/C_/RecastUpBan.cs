@@ -1,0 +1,23 @@
+using System;
+using UnityEngine;
+
+namespace GameScene.Skill
+{
+	public class RecastUpBan : LeaderSkill
+	{
+		public RecastUpBan ()
+		{
+		}
+
+		override public void Action (int num)
+		{
+			Debug.Log ("numは" + num);
+			if (num == 100 || num > UnityEngine.Random.Range (0,100)) {
+				for (int i = 0; i < 4; i++) {
+					if (GameScene.Manager.StageManager.SubSkill [i].isLeader)
+						GameScene.Manager.StageManager.SubSkill [i].restTurn += 50;
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class presentDetailInfo : MonoBehaviour
+{
+    public PresentInfo info;
+}

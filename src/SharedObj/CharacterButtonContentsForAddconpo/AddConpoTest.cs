@@ -1,0 +1,15 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+
+
+public class AddConpoTest : MonoBehaviour {
+
+    [SerializeField]
+    private GameObject obj;
+
+	public void AddButtonObj()
+    {
+        obj.AddComponent<Button>();
+    }
+}
