@@ -43,6 +43,7 @@ public class ParticleDestory : MonoBehaviour {
 
         //                                              ↓子オブジェクトのインデックスを指定
         lifetime = ParticleSystemLength(gameObject.transform.GetChild(0));
+        if (lifetime < 0) enabled = false;
     }
     
     // Update is called once per frame

@@ -24,6 +24,7 @@ namespace multi {
 				Directory.CreateDirectory(Application.persistentDataPath + "/data_cache");
 			}
 			
+			SceneDataManager.Instance.SetAudioMixer();
 			audioSource = GetComponent<AudioSource>();
 			audioSource.loop = false;
 			int num = Random.Range(0, Voice.Length);

@@ -22,7 +22,7 @@ public class AutoLoader : MonoBehaviour
 
   public bool IsInterruptedTitle()
   {
-    return "NovelDataManager.title".Equals(pretitle());
+    return multi.SceneDataManager.Instance.NovelData.TitleName.Equals(pretitle());
   }
   public bool LoadForContinueOnDemand()
   {

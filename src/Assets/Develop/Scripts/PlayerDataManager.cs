@@ -82,7 +82,7 @@ public class PlayerDataManager : ScriptableObject
         CurEventPoint = data["eventPoint"].AsInt;
 
         StageNow    = data["stageNow"].AsInt;
-        CurStar     = data["start"].AsInt;
+        CurStar     = data["star"].AsInt;
 
         BirthDay    = data["birthMonth"] + "月" + data["birthDay"] + "日";
 

@@ -148,6 +148,7 @@ namespace LoadAsset
                 }
 
                 AssetBundle assetBundle = www.assetBundle;
+                dictAssetBundleRefs[keyName] = new AssetBundleRef { assetBundle = assetBundle };
             }
         }
 

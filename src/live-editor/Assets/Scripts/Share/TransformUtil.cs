@@ -24,7 +24,7 @@ public class TransformUtil : MonoBehaviour
 
 	public void ReSize( Transform trans, Vector2 target_size, float duration )
 	{
-		StartCoroutine(Resizing(trans, target_size, duration));
+		StartCoroutine(Resizing(trans, new Vector3(target_size.x, target_size.y, trans.localScale.z), duration));
 	}
 
 	IEnumerator Resizing(Transform trans, Vector3 target_scale, float duration)

@@ -57,6 +57,7 @@ public class ErrorWindow : MonoBehaviour
     public void APIErrorWindowExecute(SceneState _next, string _errorText)
     {
        nextScene = _next;
+       apiText.text = _errorText;
        apiBackButton.Event.AddListener(APIBackButton);
        apiWin.Init();
        gameObject.SetActive(true);
@@ -78,6 +79,7 @@ public class ErrorWindow : MonoBehaviour
     public void NetWorkErroWindowExecute(SceneState _next, string _errorText)
     {
         nextScene = _next;
+        netErrorText.text = _errorText;
         NetBackButton.Event.AddListener(NetRetButton);
         netWin.Init();
         gameObject.SetActive(true);

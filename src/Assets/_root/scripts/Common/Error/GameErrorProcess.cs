@@ -65,6 +65,7 @@ namespace multi
                             if(PurchaseController.purchaseController != null){
                                 PurchaseController.purchaseController.createShortageWindow(3);
                             }
+                            else SceneDataManager.Instance.ErrorWindow.ErrorWindowExecute(getNextScene(now), text);
                             break;
                         case (int)APIErrorCode.引継IDエラー:
                         case (int)APIErrorCode.重複エラー: break;

@@ -1,0 +1,65 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+	/// <summary>Each test starts the game as a fresh install: an empty data folder, the engine reset, the start's Setup.</summary>
+	public abstract class GameTest : IDisposable
+	{
+		/// <summary>A loopback port where nothing listens.</summary>
+		protected const string NoServer = "http://127.0.0.1:9/";
+
+		protected readonly string DataDir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		protected readonly List<string> Log = new List<string>();
+		protected GameServer.Server Server;
+
+		protected GameTest()
+		{
+			Engine.Out = TextWriter.Null;
+			Engine.Logged += Log.Add;
+			Restart(NoServer);
+		}
+
+		/// <summary>A restart of the app: the engine is reset (unsaved PlayerPrefs are lost) and the start runs again.</summary>
+		protected void Restart(string serverUrl = null)
+		{
+			Environment.SetEnvironmentVariable("GAME_SERVER_URL", serverUrl ?? (Server != null ? Server.Url : NoServer));
+			Engine.SetDataFolder(DataDir);
+			Engine.Reset();
+			Boot.GameStart.Setup();
+		}
+
+		/// <summary>Starts the stand-in server in-process and restarts the game against it.</summary>
+		protected void StartServer()
+		{
+			Server = GameServer.Server.Start();
+			Server.Log = null;
+			Restart(Server.Url);
+		}
+
+		protected static T Find<T>(string name) where T : Component
+		{
+			GameObject go = Engine.Find(name);
+			return go == null ? null : go.GetComponent<T>();
+		}
+
+		protected static bool Active(string name)
+		{
+			return Engine.Find(name) != null;
+		}
+
+		public void Dispose()
+		{
+			Engine.Logged -= Log.Add;
+			if (Server != null) Server.Stop();
+			Engine.Reset();
+			try { Directory.Delete(DataDir, true); } catch (IOException) { }
+		}
+	}
+}
