@@ -1,0 +1,232 @@
+// Host API of the stand-in Unity engine (not Unity's): the test or console host drives frames, scenes, prefabs and input through it.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine.StandIn
+{
+	public static class Engine
+	{
+		static readonly Dictionary<string, Object> s_Prefabs = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
+
+		// --- log ---
+		public static TextWriter Out { get { return EngineCore.Out; } set { EngineCore.Out = value ?? TextWriter.Null; } }
+		public static event Action<string> Logged { add { EngineCore.Logged += value; } remove { EngineCore.Logged -= value; } }
+		public static bool QuitRequested { get { return EngineCore.QuitRequested; } }
+
+		// --- scenes ---
+		public static void RegisterScene(string name, Action builder) {
+			EngineCore.s_Builders[name] = builder;
+			if (!EngineCore.s_SceneOrder.Contains(name)) EngineCore.s_SceneOrder.Add(name);
+		}
+		public static void LoadScene(string name) { EngineCore.LoadSceneNow(name, LoadSceneMode.Single); }
+		// When set, the player's `scene NAME` command calls this instead of LoadScene.
+		public static Action<string> SceneCommand;
+
+		// --- prefabs ---
+		// A registered prefab is out of any scene: no lifecycle calls, not found by Find/FindObjectOfType, not destroyed by scene loads or Reset.
+		public static void RegisterPrefab(string path, Object prefab) {
+			GameObject g = prefab as GameObject;
+			if ((object)g == null && prefab is Component) g = ((Component)prefab).gameObject;
+			if ((object)g != null) {
+				GameObject root = g.transform.root.gameObject;
+				if (root.m_Kind != SceneKind.Prefab) { root.m_Kind = SceneKind.Prefab; EngineCore.SyncTree(root); }
+			}
+			s_Prefabs[Normalize(path)] = prefab;
+		}
+		// Builds an out-of-scene GameObject tree named after the path's last segment, runs build on it, fills its unset
+		// serialized fields as a scene builder's are (no lifecycle calls), and registers it under path for Resources.Load.
+		public static GameObject Prefab(string path, Action<GameObject> build) {
+			GameObject root = null;
+			SceneKind old = EngineCore.CreationKind;
+			EngineCore.CreationKind = SceneKind.Prefab;
+			try {
+				EngineCore.RunDeferred(delegate {
+					root = new GameObject(LastSegment(path));
+					if (build != null) build(root);
+				}, true, false);
+			}
+			finally { EngineCore.CreationKind = old; }
+			s_Prefabs[Normalize(path)] = root;
+			return root;
+		}
+		internal static Object FindPrefab(string path) {
+			Object o;
+			return s_Prefabs.TryGetValue(Normalize(path), out o) ? o : null;
+		}
+		static string Normalize(string p) { p = p.Replace('\\', '/').Trim('/'); int dot = p.LastIndexOf('.'); if (dot > p.LastIndexOf('/') && dot > 0) p = p.Substring(0, dot); return p; }
+		internal static string LastSegment(string p) { p = p.Replace('\\', '/').TrimEnd('/'); int i = p.LastIndexOf('/'); return i >= 0 ? p.Substring(i + 1) : p; }
+
+		// --- building ---
+		// Runs builder with Awake deferred, fills unset serialized fields, then Awake/OnEnable in creation order.
+		public static void Build(Action builder) { EngineCore.RunDeferred(builder, true, false); }
+
+		// --- frames ---
+		public static void Frame() { EngineCore.Frame(); }
+		public static void Frames(int n) { for (int i = 0; i < n && !EngineCore.QuitRequested; i++) EngineCore.Frame(); }
+		public static void Wait(float seconds) {
+			double end = EngineCore.GameTime + seconds - 1e-6;
+			int guard = 0;
+			do { EngineCore.Frame(); guard++; } while (EngineCore.GameTime < end && guard < 10000000 && !EngineCore.QuitRequested && EngineCore.TimeScale > 0f);
+			if (EngineCore.TimeScale <= 0f) { double uend = EngineCore.UnscaledTime + seconds - 1e-6; while (EngineCore.UnscaledTime < uend) EngineCore.Frame(); }
+		}
+		public static bool RunUntil(Func<bool> condition, float maxSeconds) {
+			if (condition()) return true;
+			double end = EngineCore.UnscaledTime + maxSeconds;
+			while (EngineCore.UnscaledTime < end - 1e-6) {
+				EngineCore.Frame();
+				if (condition()) return true;
+			}
+			return false;
+		}
+
+		// --- reset and data ---
+		public static void Reset() {
+			EngineCore.Reset();
+			if (ResetHooks != null) ResetHooks();
+			Input.ResetState();
+			PlayerPrefs.Reload();
+		}
+		internal static event Action ResetHooks;
+		public static void SetDataFolder(string path) { Application.SetDataFolder(path); PlayerPrefs.Reload(); }
+
+		// --- input ---
+		public static bool Tap(string nameOrPath) {
+			GameObject target = FindActive(nameOrPath);
+			if ((object)target == null) { EngineCore.Log("[engine] tap: no active object '" + nameOrPath + "'"); return false; }
+			PointerEventData ev = new PointerEventData(EventSystem.current);
+			Vector3 sp = ScreenPositionOf(target);
+			ev.position = sp; ev.pressPosition = sp; ev.button = PointerEventData.InputButton.Left; ev.pointerId = -1;
+			ev.pointerCurrentRaycast = new RaycastResult { gameObject = target };
+			ev.pointerPressRaycast = ev.pointerCurrentRaycast;
+			ev.pointerEnter = target;
+			ExecuteEvents.ExecuteHierarchy(target, ev, ExecuteEvents.pointerEnterHandler);
+			GameObject pressed = ExecuteEvents.ExecuteHierarchy(target, ev, ExecuteEvents.pointerDownHandler);
+			ev.pointerPress = pressed;
+			ev.rawPointerPress = target;
+			ev.eligibleForClick = true;
+			if (IsAlive(target)) ExecuteEvents.ExecuteHierarchy(target, ev, ExecuteEvents.pointerUpHandler);
+			if (IsAlive(target)) ExecuteEvents.ExecuteHierarchy(target, ev, ExecuteEvents.pointerClickHandler);
+			if (IsAlive(target)) ExecuteEvents.ExecuteHierarchy(target, ev, ExecuteEvents.pointerExitHandler);
+			EngineCore.Frame();
+			return true;
+		}
+		static bool IsAlive(GameObject g) { return !g.m_Destroyed && g.activeInHierarchy; }
+		static Vector3 ScreenPositionOf(GameObject g) {
+			Camera cam = Camera.main;
+			Vector3 p = g.transform.position;
+			if ((object)cam != null && !(g.transform is RectTransform && g.GetComponentInParent<Canvas>() != null)) return cam.WorldToScreenPoint(p);
+			return new Vector3(p.x, p.y, 0f);
+		}
+		// The active object by name, by path from a root ("A/B/C"), or by path suffix; prefers one that reacts to a click.
+		public static GameObject FindActive(string nameOrPath) {
+			if (string.IsNullOrEmpty(nameOrPath)) return null;
+			bool rooted = nameOrPath.StartsWith("/");
+			string[] parts = nameOrPath.Trim('/').Split('/');
+			GameObject first = null;
+			foreach (GameObject g in EngineCore.LiveSceneObjectsInOrder()) {
+				if (!g.activeInHierarchy || !EngineCore.PathMatches(g, parts, rooted)) continue;
+				if ((object)first == null) first = g;
+				if (ExecuteEvents.GetEventHandler<IPointerClickHandler>(g) != null) return g;
+			}
+			return first;
+		}
+		public static void Touch(float x, float y) {
+			Input.BeginPress(0, new Vector2(x, y));
+			EngineCore.Frame();
+			Input.EndPress(0, new Vector2(x, y));
+			EngineCore.Frame();
+			Input.ClearEdges();
+		}
+		public static void Drag(float x1, float y1, float x2, float y2) {
+			const int steps = 10;
+			Input.BeginPress(0, new Vector2(x1, y1));
+			EngineCore.Frame();
+			for (int i = 1; i <= steps; i++) {
+				float t = i / (float)steps;
+				Input.MovePress(0, new Vector2(x1 + (x2 - x1) * t, y1 + (y2 - y1) * t));
+				EngineCore.Frame();
+			}
+			Input.EndPress(0, new Vector2(x2, y2));
+			EngineCore.Frame();
+			Input.ClearEdges();
+		}
+		public static void Key(string name) {
+			KeyCode k;
+			if (!Input.TryParseKey(name, out k)) { EngineCore.Log("[engine] key: unknown key '" + name + "'"); return; }
+			Input.PressKey(k);
+			EngineCore.Frame();
+			Input.ReleaseKey(k);
+			EngineCore.Frame();
+			Input.ClearEdges();
+		}
+
+		// --- show ---
+		// The active objects as an indented tree: name, then Text: "...", Image: sprite, Button where present.
+		public static string Show() {
+			StringBuilder sb = new StringBuilder();
+			foreach (GameObject r in EngineCore.s_Roots.ToArray()) {
+				if (r.m_Destroyed || r.m_Kind == SceneKind.Prefab || !r.activeInHierarchy) continue;
+				if ((r.hideFlags & HideFlags.HideInHierarchy) != 0) continue;
+				ShowTree(r.transform, 0, sb, r.m_Kind == SceneKind.DontDestroy);
+			}
+			return sb.ToString();
+		}
+		static void ShowTree(Transform t, int depth, StringBuilder sb, bool ddol) {
+			GameObject g = t.m_GameObject;
+			sb.Append(new string(' ', depth * 2)).Append(g.name);
+			if (ddol && depth == 0) sb.Append("  (DontDestroyOnLoad)");
+			UnityEngine.UI.Text text = g.GetComponent<UnityEngine.UI.Text>();
+			if ((object)text != null && text.enabled) sb.Append("  Text: \"").Append((text.text ?? "").Replace("\n", "\\n")).Append('"');
+			TextMesh tm = g.GetComponent<TextMesh>();
+			if ((object)tm != null) sb.Append("  Text: \"").Append((tm.text ?? "").Replace("\n", "\\n")).Append('"');
+			UnityEngine.UI.Image img = g.GetComponent<UnityEngine.UI.Image>();
+			if ((object)img != null && img.enabled && (object)img.sprite != null) sb.Append("  Image: ").Append(img.sprite.name);
+			SpriteRenderer sr = g.GetComponent<SpriteRenderer>();
+			if ((object)sr != null && sr.enabled && (object)sr.sprite != null) sb.Append("  Sprite: ").Append(sr.sprite.name);
+			UnityEngine.UI.Button b = g.GetComponent<UnityEngine.UI.Button>();
+			if ((object)b != null && b.enabled) sb.Append(b.interactable ? "  Button" : "  Button(disabled)");
+			sb.Append('\n');
+			foreach (Transform c in t.m_Children.ToArray()) if (c.m_GameObject.activeSelf) ShowTree(c, depth + 1, sb, ddol);
+		}
+	}
+
+	public static class Player
+	{
+		const string Usage = "commands: tap NAME|PATH, touch X Y, drag X1 Y1 X2 Y2, key NAME, wait SECONDS, frames N, show, scene NAME, quit";
+		public static void Run(TextReader input, TextWriter output) {
+			string line;
+			while (!Engine.QuitRequested && (line = input.ReadLine()) != null) {
+				string cmd = line.Trim();
+				if (cmd.Length == 0 || cmd.StartsWith("#")) continue;
+				output.WriteLine("> " + cmd);
+				output.Flush();
+				string[] a = cmd.Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+				string rest = cmd.Substring(a[0].Length).Trim();
+				try {
+					switch (a[0].ToLowerInvariant()) {
+						case "quit": return;
+						case "tap": if (rest.Length == 0) goto default; Engine.Tap(rest); break;
+						case "touch": if (a.Length < 3) goto default; Engine.Touch(F(a[1]), F(a[2])); break;
+						case "drag": if (a.Length < 5) goto default; Engine.Drag(F(a[1]), F(a[2]), F(a[3]), F(a[4])); break;
+						case "key": if (rest.Length == 0) goto default; Engine.Key(rest); break;
+						case "wait": if (a.Length < 2) goto default; Engine.Wait(F(a[1])); break;
+						case "frames": if (a.Length < 2) goto default; Engine.Frames(int.Parse(a[1])); break;
+						case "show": output.Write(Engine.Show()); break;
+						case "scene":
+							if (rest.Length == 0) goto default;
+							if (Engine.SceneCommand != null) Engine.SceneCommand(rest); else Engine.LoadScene(rest);
+							break;
+						default: output.WriteLine(Usage); break;
+					}
+				}
+				catch (FormatException) { output.WriteLine(Usage); }
+				output.Flush();
+			}
+		}
+		static float F(string s) { return float.Parse(s, System.Globalization.CultureInfo.InvariantCulture); }
+	}
+}
