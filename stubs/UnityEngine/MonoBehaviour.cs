@@ -71,6 +71,9 @@ namespace UnityEngine
 
 	public class YieldInstruction { }
 
+	// Stand-in helper: a yield instruction the frame loop polls (used by plugin stand-ins such as DOTween's WaitForCompletion).
+	internal abstract class PolledYieldInstruction : YieldInstruction { internal abstract bool IsDone { get; } }
+
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour m_Owner;
@@ -141,5 +144,15 @@ namespace UnityEngine
 	{
 		internal Object m_Asset;
 		public Object asset { get { return m_Asset; } }
+	}
+}
+
+namespace UnityEngine.StandIn
+{
+	// Lets plugin stand-ins hand the frame loop a yield instruction that completes when a condition holds.
+	public static class YieldBridge
+	{
+		sealed class Polled : PolledYieldInstruction { public Func<bool> Cond; internal override bool IsDone { get { return Cond(); } } }
+		public static YieldInstruction Make(Func<bool> done) { Polled p = new Polled(); p.Cond = done; return p; }
 	}
 }

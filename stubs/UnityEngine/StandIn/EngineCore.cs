@@ -369,6 +369,7 @@ namespace UnityEngine.StandIn
 				catch (Exception e) { Debug.LogException(e); return true; }
 			}
 			if (w is AsyncOperation) return ((AsyncOperation)w).isDone;
+			if (w is PolledYieldInstruction) return ((PolledYieldInstruction)w).IsDone;
 			return true;
 		}
 		static void ResumeCoroutines(bool endOfFrame) {
