@@ -87,6 +87,8 @@ namespace UnityEngine.StandIn
 		public static void Reset() {
 			EngineCore.Reset();
 			if (ResetHooks != null) ResetHooks();
+			com.adjust.sdk.Adjust.TrackedEvents.Clear();
+			global::UtageUguiMainGame.QuickLoadCount = 0;
 			Input.ResetState();
 			PlayerPrefs.Reload();
 		}
