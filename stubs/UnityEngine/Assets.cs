@@ -267,3 +267,16 @@ namespace UnityEngine
 		public static T GetBuiltinResource<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 	}
 }
+
+namespace UnityEngine
+{
+	public class AssetBundleManifest : Object
+	{
+		public AssetBundleManifest() { }
+		public string[] GetAllAssetBundles() { return new string[0]; }
+		public string[] GetAllAssetBundlesWithVariant() { return new string[0]; }
+		public Hash128 GetAssetBundleHash(string assetBundleName) { return new Hash128(0, 0, 0, 0); }
+		public string[] GetDirectDependencies(string assetBundleName) { return new string[0]; }
+		public string[] GetAllDependencies(string assetBundleName) { return new string[0]; }
+	}
+}

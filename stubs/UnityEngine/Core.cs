@@ -107,6 +107,8 @@ namespace UnityEngine
 		public static void Quit() { EngineCore.QuitRequested = true; EngineCore.Log("[engine] Application.Quit()"); }
 		public static void Quit(int exitCode) { Quit(); }
 		public static void OpenURL(string url) { EngineCore.Log("[engine] OpenURL " + url); }
+		[Obsolete] public static void CaptureScreenshot(string filename) { EngineCore.Log("[engine] CaptureScreenshot " + filename); }
+		[Obsolete] public static void CaptureScreenshot(string filename, int superSize) { CaptureScreenshot(filename); }
 		[Obsolete] public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
 		[Obsolete] public static void LoadLevel(int index) { SceneManagement.SceneManager.LoadScene(index); }
 		public static event Action<string, string, LogType> logMessageReceived;
@@ -159,6 +161,13 @@ namespace UnityEngine
 		public static bool ClearCache() { return true; }
 		public static bool CleanCache() { return true; }
 		public static bool IsVersionCached(string url, int version) { return false; }
+	}
+
+	public static class ScreenCapture
+	{
+		public static void CaptureScreenshot(string filename) { EngineCore.Log("[engine] CaptureScreenshot " + filename); }
+		public static void CaptureScreenshot(string filename, int superSize) { CaptureScreenshot(filename); }
+		public static Texture2D CaptureScreenshotAsTexture() { return new Texture2D(Screen.width, Screen.height); }
 	}
 
 	public static class Handheld

@@ -417,6 +417,23 @@ namespace UnityEngine
 			m.m03 = pos.x; m.m13 = pos.y; m.m23 = pos.z;
 			return m;
 		}
+		public static Matrix4x4 Ortho(float left, float right, float bottom, float top, float zNear, float zFar) {
+			Matrix4x4 m = identity;
+			m.m00 = 2f / (right - left); m.m11 = 2f / (top - bottom); m.m22 = -2f / (zFar - zNear);
+			m.m03 = -(right + left) / (right - left); m.m13 = -(top + bottom) / (top - bottom); m.m23 = -(zFar + zNear) / (zFar - zNear);
+			return m;
+		}
+		public static Matrix4x4 Scale(Vector3 s) { Matrix4x4 m = identity; m.m00 = s.x; m.m11 = s.y; m.m22 = s.z; return m; }
+		public static Matrix4x4 Translate(Vector3 p) { Matrix4x4 m = identity; m.m03 = p.x; m.m13 = p.y; m.m23 = p.z; return m; }
+		public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b) {
+			Matrix4x4 r = new Matrix4x4();
+			float[] x = a.ToArray(), y = b.ToArray(), z = new float[16];
+			for (int i = 0; i < 4; i++) for (int j = 0; j < 4; j++) { float s = 0; for (int k = 0; k < 4; k++) s += x[i * 4 + k] * y[k * 4 + j]; z[i * 4 + j] = s; }
+			r.m00 = z[0]; r.m01 = z[1]; r.m02 = z[2]; r.m03 = z[3]; r.m10 = z[4]; r.m11 = z[5]; r.m12 = z[6]; r.m13 = z[7];
+			r.m20 = z[8]; r.m21 = z[9]; r.m22 = z[10]; r.m23 = z[11]; r.m30 = z[12]; r.m31 = z[13]; r.m32 = z[14]; r.m33 = z[15];
+			return r;
+		}
+		float[] ToArray() { return new float[] { m00, m01, m02, m03, m10, m11, m12, m13, m20, m21, m22, m23, m30, m31, m32, m33 }; }
 		public Vector3 MultiplyPoint(Vector3 v) { return MultiplyPoint3x4(v); }
 		public Vector3 MultiplyPoint3x4(Vector3 v) { return new Vector3(m00 * v.x + m01 * v.y + m02 * v.z + m03, m10 * v.x + m11 * v.y + m12 * v.z + m13, m20 * v.x + m21 * v.y + m22 * v.z + m23); }
 		public Vector3 MultiplyVector(Vector3 v) { return new Vector3(m00 * v.x + m01 * v.y + m02 * v.z, m10 * v.x + m11 * v.y + m12 * v.z, m20 * v.x + m21 * v.y + m22 * v.z); }
