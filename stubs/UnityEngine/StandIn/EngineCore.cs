@@ -357,6 +357,9 @@ namespace UnityEngine.StandIn
 				return;
 			}
 			co.m_Done = true;
+			// as in Unity, a coroutine waiting on this one resumes right away
+			foreach (Coroutine other in s_Coroutines.ToArray())
+				if (!other.m_Done && (object)other.m_Wait == co && !other.m_Owner.m_Destroyed && other.m_Owner.m_GameObject.activeInHierarchy) Step(other);
 		}
 		static bool Ready(Coroutine co) {
 			object w = co.m_Wait;
