@@ -18,13 +18,16 @@ namespace UnityEngine
 		public static bool isDebugBuild { get { return true; } }
 		public static bool developerConsoleVisible { get; set; }
 		static string S(object m) { return m == null ? "Null" : m.ToString(); }
-		public static void Log(object message) { EngineCore.Log(S(message)); }
+		public static void Log(object message) { EngineCore.Log(S(message)); Application.Raise(S(message), LogType.Log); }
 		public static void Log(object message, Object context) { Log(message); }
-		public static void LogWarning(object message) { EngineCore.Log("[warning] " + S(message)); }
+		public static void LogWarning(object message) { EngineCore.Log("[warning] " + S(message)); Application.Raise(S(message), LogType.Warning); }
 		public static void LogWarning(object message, Object context) { LogWarning(message); }
-		public static void LogError(object message) { EngineCore.Log("[error] " + S(message)); }
+		public static void LogError(object message) { EngineCore.Log("[error] " + S(message)); Application.Raise(S(message), LogType.Error); }
 		public static void LogError(object message, Object context) { LogError(message); }
-		public static void LogException(Exception exception) { EngineCore.Log("[error] " + (exception == null ? "null exception" : exception.ToString())); }
+		public static void LogException(Exception exception) {
+			EngineCore.Log("[error] " + (exception == null ? "null exception" : exception.ToString()));
+			if (exception != null) Application.Raise(exception.GetType().Name + ": " + exception.Message, LogType.Exception, exception.StackTrace ?? "");
+		}
 		public static void LogException(Exception exception, Object context) { LogException(exception); }
 		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
 		public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
@@ -47,7 +50,7 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float time { get { return (float)EngineCore.GameTime; } }
-		public static float timeSinceLevelLoad { get { return (float)EngineCore.GameTime; } }
+		public static float timeSinceLevelLoad { get { return (float)(EngineCore.GameTime - EngineCore.LevelLoadTime); } }
 		public static float deltaTime { get { return EngineCore.DeltaTime; } }
 		public static float smoothDeltaTime { get { return EngineCore.DeltaTime; } }
 		public static float unscaledDeltaTime { get { return EngineCore.UnscaledDeltaTime; } }
@@ -104,15 +107,33 @@ namespace UnityEngine
 		public static ThreadPriority backgroundLoadingPriority { get; set; }
 		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.Japanese;
-		public static void Quit() { EngineCore.QuitRequested = true; EngineCore.Log("[engine] Application.Quit()"); }
+		public static void Quit() {
+			if (EngineCore.QuitRequested) return;
+			EngineCore.QuitRequested = true;
+			EngineCore.Log("[engine] Application.Quit()");
+			foreach (Behaviour b in EngineCore.s_Behaviours.ToArray())
+				if (!b.m_Destroyed && b is MonoBehaviour && b.m_Awoken) EngineCore.CallMessage(b, "OnApplicationQuit");
+		}
 		public static void Quit(int exitCode) { Quit(); }
 		public static void OpenURL(string url) { EngineCore.Log("[engine] OpenURL " + url); }
 		[Obsolete] public static void CaptureScreenshot(string filename) { EngineCore.Log("[engine] CaptureScreenshot " + filename); }
 		[Obsolete] public static void CaptureScreenshot(string filename, int superSize) { CaptureScreenshot(filename); }
 		[Obsolete] public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
 		[Obsolete] public static void LoadLevel(int index) { SceneManagement.SceneManager.LoadScene(index); }
-		public static event Action<string, string, LogType> logMessageReceived;
 		public delegate void LogCallback(string condition, string stackTrace, LogType type);
+		public static event LogCallback logMessageReceived;
+		public static event LogCallback logMessageReceivedThreaded;
+		static bool s_InLogEvent;
+		internal static void Raise(string condition, LogType type, string stack = "") {
+			if (s_InLogEvent) return;
+			s_InLogEvent = true;
+			try {
+				if (logMessageReceived != null) logMessageReceived(condition, stack, type);
+				if (logMessageReceivedThreaded != null) logMessageReceivedThreaded(condition, stack, type);
+			}
+			catch (Exception) { }
+			finally { s_InLogEvent = false; }
+		}
 		[Obsolete] public static void RegisterLogCallback(LogCallback handler) { }
 	}
 

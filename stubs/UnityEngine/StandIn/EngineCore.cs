@@ -32,7 +32,7 @@ namespace UnityEngine.StandIn
 		static int s_SceneHandle = 1;
 
 		// time
-		internal static double GameTime, UnscaledTime, RealTime;
+		internal static double GameTime, UnscaledTime, RealTime, LevelLoadTime;
 		internal static float DeltaTime, UnscaledDeltaTime, TimeScale = 1f;
 		internal static long FrameCount;
 		internal static bool QuitRequested;
@@ -434,6 +434,7 @@ namespace UnityEngine.StandIn
 				Scene old = ActiveScene;
 				if (SceneManager.sceneUnloadedHandler != null) SceneManager.sceneUnloadedHandler(old);
 				ActiveScene = new Scene(name, SceneIndex(name), ++s_SceneHandle);
+				LevelLoadTime = GameTime;
 			}
 			Action builder;
 			if (s_Builders.TryGetValue(name, out builder)) RunDeferred(builder, true, true);
@@ -497,7 +498,7 @@ namespace UnityEngine.StandIn
 			s_Behaviours.RemoveAll(b => b.m_Destroyed);
 			s_Scriptables.Clear();
 			s_PendingScene = null; s_PendingOp = null;
-			GameTime = UnscaledTime = RealTime = 0; DeltaTime = 0; UnscaledDeltaTime = 0; TimeScale = 1f; FrameCount = 0;
+			GameTime = UnscaledTime = RealTime = LevelLoadTime = 0; DeltaTime = 0; UnscaledDeltaTime = 0; TimeScale = 1f; FrameCount = 0;
 			QuitRequested = false;
 			ActiveScene = new Scene("", -1, ++s_SceneHandle);
 			CreationKind = SceneKind.Scene;
