@@ -185,7 +185,7 @@ namespace UnityEngine
 		public void RequestCharactersInTexture(string characters, int size) { }
 		public void RequestCharactersInTexture(string characters, int size, FontStyle style) { }
 		public bool HasCharacter(char c) { return true; }
-		public static event Action<Font> textureRebuilt;
+		public static event Action<Font> textureRebuilt { add { } remove { } }
 	}
 
 	public class Mesh : Object

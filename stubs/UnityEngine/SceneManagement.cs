@@ -39,7 +39,8 @@ namespace UnityEngine.SceneManagement
 		internal static UnityAction<Scene> sceneUnloadedHandler;
 		public static event UnityAction<Scene, LoadSceneMode> sceneLoaded { add { sceneLoadedHandler += value; } remove { sceneLoadedHandler -= value; } }
 		public static event UnityAction<Scene> sceneUnloaded { add { sceneUnloadedHandler += value; } remove { sceneUnloadedHandler -= value; } }
-		public static event UnityAction<Scene, Scene> activeSceneChanged;
+		internal static UnityAction<Scene, Scene> activeSceneChangedHandler;
+		public static event UnityAction<Scene, Scene> activeSceneChanged { add { activeSceneChangedHandler += value; } remove { activeSceneChangedHandler -= value; } }
 		public static int sceneCount { get { return 1; } }
 		public static int sceneCountInBuildSettings { get { return EngineCore.s_SceneOrder.Count; } }
 		public static Scene GetActiveScene() { return EngineCore.ActiveScene; }

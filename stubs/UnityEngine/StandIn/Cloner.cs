@@ -18,7 +18,7 @@ namespace UnityEngine.StandIn
 			r = new List<FieldInfo>();
 			for (Type cur = t; cur != null && cur != typeof(object) && cur != typeof(Object); cur = cur.BaseType) {
 				foreach (FieldInfo f in cur.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-					if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized) continue;
+					if (f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
 					if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) continue;
 					if (!IsSerializableType(f.FieldType)) continue;
 					r.Add(f);

@@ -435,6 +435,7 @@ namespace UnityEngine.StandIn
 				if (SceneManager.sceneUnloadedHandler != null) SceneManager.sceneUnloadedHandler(old);
 				ActiveScene = new Scene(name, SceneIndex(name), ++s_SceneHandle);
 				LevelLoadTime = GameTime;
+				if (SceneManager.activeSceneChangedHandler != null) { try { SceneManager.activeSceneChangedHandler(old, ActiveScene); } catch (Exception e) { Debug.LogException(e); } }
 			}
 			Action builder;
 			if (s_Builders.TryGetValue(name, out builder)) RunDeferred(builder, true, true);
