@@ -214,9 +214,15 @@ namespace UnityEngine
 			string exact = Path.Combine(dir, stem);
 			return File.Exists(exact) ? exact : null;
 		}
+		// Placeholders are kept per (type, path), so loading the same path twice gives the same asset, as in Unity.
+		static readonly Dictionary<string, Object> s_Blanks = new Dictionary<string, Object>();
 		static Object Blank(Type type, string path) {
-			Object o = (Object)Activator.CreateInstance(type, true);
+			string key = type.FullName + "|" + path.Replace('\\', '/').Trim('/');
+			Object o;
+			if (s_Blanks.TryGetValue(key, out o) && !o.m_Destroyed) return o;
+			o = (Object)Activator.CreateInstance(type, true);
 			o.name = Engine.LastSegment(path);
+			s_Blanks[key] = o;
 			return o;
 		}
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
@@ -234,7 +240,15 @@ namespace UnityEngine
 				string f = FindFile(path);
 				if (f != null) return TextAsset.FromBytes(Path.GetFileNameWithoutExtension(f), File.ReadAllBytes(f));
 			}
-			if (t == typeof(Sprite)) { Sprite s = Sprite.Create((Texture2D)Blank(typeof(Texture2D), path), new Rect(0, 0, 2, 2), new Vector2(0.5f, 0.5f)); s.name = Engine.LastSegment(path); return s; }
+			if (t == typeof(Sprite)) {
+				string key = "sprite|" + path.Replace('\\', '/').Trim('/');
+				Object cached;
+				if (s_Blanks.TryGetValue(key, out cached) && !cached.m_Destroyed) return cached;
+				Sprite s = Sprite.Create((Texture2D)Blank(typeof(Texture2D), path), new Rect(0, 0, 2, 2), new Vector2(0.5f, 0.5f));
+				s.name = Engine.LastSegment(path);
+				s_Blanks[key] = s;
+				return s;
+			}
 			if (t == typeof(Texture) || t == typeof(Texture2D)) return Blank(typeof(Texture2D), path);
 			if (t == typeof(AudioClip) || t == typeof(Material) || t == typeof(RuntimeAnimatorController) || t == typeof(Font) || t == typeof(AnimationClip) || t == typeof(Shader) || t == typeof(PhysicsMaterial2D) || t == typeof(Mesh))
 				return Blank(t, path);

@@ -239,8 +239,10 @@ namespace UnityEngine.StandIn
 					Filler.Fill(created, sos);
 				}
 			}
-			finally { s_DeferDepth--; }
-			if (s_DeferDepth == 0) FlushDeferred();
+			finally {
+				s_DeferDepth--;
+				if (s_DeferDepth == 0) FlushDeferred();
+			}
 		}
 		static void FlushDeferred() {
 			while (s_Deferred.Count > 0) {
