@@ -162,7 +162,10 @@ namespace UnityEngine.StandIn
 		internal static void Fill(List<Behaviour> created, List<ScriptableObject> sos) {
 			List<Behaviour> pool = new List<Behaviour>();
 			foreach (Behaviour b in created) if (!b.m_Destroyed) pool.Add(b);
-			foreach (Behaviour b in pool) if (!Serial.IsStub(b.GetType())) FillObject(b, b.m_GameObject, pool, 0);
+			foreach (Behaviour b in pool) {
+				if (!Serial.IsStub(b.GetType())) FillObject(b, b.m_GameObject, pool, 0);
+				else FillStub(b);
+			}
 			foreach (ScriptableObject so in sos) if (!so.m_Destroyed && !Serial.IsStub(so.GetType())) FillObject(so, null, pool, 0);
 		}
 		internal static void FillObject(object holder, GameObject holderGo, List<Behaviour> pool, int depth) {
@@ -184,6 +187,22 @@ namespace UnityEngine.StandIn
 				}
 				catch (Exception e) { Debug.LogWarning("[engine] fill " + holder.GetType().Name + "." + f.Name + ": " + e.Message); }
 			}
+		}
+		// The references a real scene always gives these uGUI components (the editor sets them up when the object is made).
+		static void FillStub(Behaviour b) {
+			UnityEngine.UI.ScrollRect sr = b as UnityEngine.UI.ScrollRect;
+			if ((object)sr != null && (object)sr.content == null) {
+				GameObject vp = new GameObject("Viewport"); vp.m_Transform.SetParent(b.m_GameObject.m_Transform, false);
+				GameObject content = new GameObject("Content"); content.m_Transform.SetParent(vp.m_Transform, false);
+				sr.viewport = vp.m_Transform; sr.content = content.m_Transform;
+			}
+			UnityEngine.UI.InputField inf = b as UnityEngine.UI.InputField;
+			if ((object)inf != null && (object)inf.textComponent == null) {
+				GameObject t = new GameObject("Text"); t.m_Transform.SetParent(b.m_GameObject.m_Transform, false);
+				inf.textComponent = t.AddComponent<UnityEngine.UI.Text>();
+			}
+			UnityEngine.UI.Selectable sel = b as UnityEngine.UI.Selectable;
+			if ((object)sel != null && (object)sel.targetGraphic == null) sel.targetGraphic = b.m_GameObject.GetComponent<UnityEngine.UI.Graphic>();
 		}
 		static Type Concrete(Type t) {
 			if (!t.IsAbstract && !t.IsInterface) return t;
