@@ -8,12 +8,23 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine.StandIn
 {
+	// The host's handle on the stand-in engine.
+	//   Scenes:  RegisterScene(name, builder); LoadScene(name) (immediate); SceneCommand (hook for the player's `scene`).
+	//            SceneManager.LoadScene from game code takes effect at the end of the current frame.
+	//   Prefabs: Prefab(path, build) makes an out-of-scene tree (never awake, never found, never destroyed by scene loads
+	//            or Reset), fills its unset serialized fields, registers it for Resources.Load(path); RegisterPrefab(path, obj).
+	//   Build(builder): Awake/OnEnable deferred while builder runs, then unset serialized fields filled, then woken.
+	//   Frames:  Frame(), Frames(n), Wait(seconds), RunUntil(condition, maxSeconds). One frame = 1/60 s * Time.timeScale.
+	//   Input:   Tap(nameOrPath), Touch(x, y), Drag(x1, y1, x2, y2), Key(name).  Show(): the active tree as text.
+	//   Reset(): destroys scene and DontDestroyOnLoad objects, stops tweens/coroutines/invokes, time to 0, reloads PlayerPrefs.
+	//   Out / Logged: where Debug.Log goes and an event raised per line.  QuitRequested: Application.Quit was called.
 	public static class Engine
 	{
 		static readonly Dictionary<string, Object> s_Prefabs = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
 
 		// --- log ---
-		public static TextWriter Out { get { return EngineCore.Out; } set { EngineCore.Out = value ?? TextWriter.Null; } }
+		// Where Debug.Log lines go (default: the current Console.Out; set null to go back to it).
+		public static TextWriter Out { get { return EngineCore.Out; } set { EngineCore.Out = value; } }
 		public static event Action<string> Logged { add { EngineCore.Logged += value; } remove { EngineCore.Logged -= value; } }
 		public static bool QuitRequested { get { return EngineCore.QuitRequested; } }
 

@@ -102,7 +102,9 @@ namespace UnityEngine.StandIn
 		}
 
 		// ---------- log ----------
-		internal static System.IO.TextWriter Out = Console.Out;
+		static System.IO.TextWriter s_Out;
+		// null means the current Console.Out
+		internal static System.IO.TextWriter Out { get { return s_Out ?? Console.Out; } set { s_Out = value; } }
 		internal static event Action<string> Logged;
 		internal static void Log(string line) {
 			try { Out.WriteLine(line); Out.Flush(); } catch (Exception) { }

@@ -13,7 +13,7 @@ using System.Reflection;
 [assembly: System.Reflection.AssemblyCompanyAttribute("Stubs")]
 [assembly: System.Reflection.AssemblyConfigurationAttribute("Debug")]
 [assembly: System.Reflection.AssemblyFileVersionAttribute("1.0.0.0")]
-[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+adcf1c11f28250bf02aea27f0c31bef649b7b597")]
+[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+716b26fb8116ccc33d570a54947e6424ebd16f46")]
 [assembly: System.Reflection.AssemblyProductAttribute("Stubs")]
 [assembly: System.Reflection.AssemblyTitleAttribute("Stubs")]
 [assembly: System.Reflection.AssemblyVersionAttribute("1.0.0.0")]
