@@ -65,7 +65,7 @@ namespace Game.Tests
 			sdm.SaveData("uid0001", "太郎", "探偵", "たろう");
 			sdm.SaveMapData(4, 2);
 			sdm.TutorialFinish();
-			Assert.Contains(com.adjust.sdk.Adjust.TrackedEvents, e => e.eventToken == "YOUR_ADJUST_EVENT_TOKEN");
+			Assert.Contains(com.adjust.sdk.Adjust.TrackedEvents, e => e.EventToken == "YOUR_ADJUST_EVENT_TOKEN");
 			Restart();
 			PlayerDataManager player = SceneDataManager.Instance.PlayerData;
 			Assert.Equal("did-1", player.Did);

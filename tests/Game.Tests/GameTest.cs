@@ -45,13 +45,13 @@ namespace Game.Tests
 
 		protected static T Find<T>(string name) where T : Component
 		{
-			GameObject go = Engine.Find(name);
+			GameObject go = Engine.FindActive(name);
 			return go == null ? null : go.GetComponent<T>();
 		}
 
 		protected static bool Active(string name)
 		{
-			return Engine.Find(name) != null;
+			return Engine.FindActive(name) != null;
 		}
 
 		public void Dispose()

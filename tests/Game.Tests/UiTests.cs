@@ -153,9 +153,10 @@ namespace Game.Tests
 			novel.No = 3;
 			PlayerPrefs.SetString("preTitleName", "kirishima_2");
 			Assert.False(loader.LoadForContinueOnDemand());
+			Assert.Equal(0, UtageUguiMainGame.QuickLoadCount);
 			PlayerPrefs.SetString("preTitleName", "kirishima_3");
 			Assert.True(loader.LoadForContinueOnDemand());
-			Assert.True(Find<UtageUguiMainGame>("AutoLoader/mUtageMainGame").QuickLoaded);
+			Assert.Equal(1, UtageUguiMainGame.QuickLoadCount);
 		}
 	}
 }
