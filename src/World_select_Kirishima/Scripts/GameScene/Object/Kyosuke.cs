@@ -1,4 +1,5 @@
 using UnityEngine;
+using GameScene.Manager;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
