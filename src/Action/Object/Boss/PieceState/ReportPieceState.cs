@@ -216,19 +216,19 @@ namespace GameScene
 
             }
 
-            private int GetSpritePower(int states = (int)PieceManager.PieceState.arrowHolizontal, int type = 0)
+            private int GetSpritePower(int states = (int)PieceManager.PieceState.arrowHorizontal, int type = 0)
             {
                 int pow = 0;
-                if (states == (int)PieceManager.PieceState.arrowHolizontal || states == (int)PieceManager.PieceState.arrowVertical)
+                if (states == (int)PieceManager.PieceState.arrowHorizontal || states == (int)PieceManager.PieceState.arrowVertical)
                 {
                     pow = 6;
                 }
-                else if (states == (int)PieceManager.PieceState.bishopChange)
+                else if (states == (int)PieceManager.PieceState.bomb)
                 {
                     pow = 12;
                 }
                 pow += type;
-                if (states == (int)PieceManager.PieceState.collectionMatch)
+                if (states == (int)PieceManager.PieceState.rainbow)
                 {
                     pow = 18;
                 }
@@ -249,10 +249,10 @@ namespace GameScene
                 destroy();
             }
 
-            private void ParticleStart(int states = (int)PieceManager.PieceState.arrowHolizontal)
+            private void ParticleStart(int states = (int)PieceManager.PieceState.arrowHorizontal)
             {
                 //-------------------------------横揺れさせるアニメーション
-                if (states == (int)PieceManager.PieceState.arrowHolizontal)
+                if (states == (int)PieceManager.PieceState.arrowHorizontal)
                 {
                     if (left && right)
                     {
@@ -285,7 +285,7 @@ namespace GameScene
                         particleOn = true;
                     }
                 }
-                else if (states == (int)PieceManager.PieceState.bishopChange)
+                else if (states == (int)PieceManager.PieceState.bomb)
                 {
                     particle = bombParticle;
                     particle.Play();
