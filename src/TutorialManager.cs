@@ -45,6 +45,12 @@ public class TutorialManager : MonoBehaviour
 		if (curtain != null) curtain.SetActive(false);
 	}
 
+	/// <summary>マップのチュートリアル。ファイル名のスライドを順に出す</summary>
+	public IEnumerator StartTutorial(List<string> files)
+	{
+		yield return StartCoroutine(StartGimmickTutorial(files));
+	}
+
 	// WWWでの読み込み
 	IEnumerator loadSlide(string filename)
 	{

@@ -660,7 +660,7 @@ public class GameClearProcess : MonoBehaviour {
 		GameObject _dialogMana = Instantiate(GameManager.action.DialogueSet);
 		GameManager.action.PuzzleMask.SetActive(false);
 		_dialogMana.GetComponent<mDialogueManager>().PuzzleMask.AddListener(FadeInPuzzleMask);
-		yield return StartCoroutine(_dialogMana.GetComponent<mDialogueManager>().StartDialogue(StageManager.dialogueFileB, isEndFade:false));
+		yield return StartCoroutine(_dialogMana.GetComponent<mDialogueManager>().StartDialogue(StageManager.dialogueFileB, true));
 	}
 	void FadeInPuzzleMask() {
 		GameManager.action.PuzzleMask.SetActive(true);

@@ -216,7 +216,7 @@ namespace GameScene.Object
 				if(GimmickManager.isPiece(randomX,randomY) == true)
 				{
 					Piece p = PieceManager.PieceMap[randomX * Grid.Width + randomY];
-					if(p.State == PieceManager.PieceState.nor)
+					if(p.State == PieceManager.PieceState.normal)
 					{
 						p.ChangeState(PieceManager.PieceState.sle);
 						//--Effect--

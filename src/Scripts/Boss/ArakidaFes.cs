@@ -307,7 +307,7 @@ namespace GameScene.Object
 
         void Delete()
         {
-            foreach (TargetScore target in GameManager.action.TargetScores)
+            foreach (GameManager.TargetScore target in GameManager.action.TargetScores)
             {
                 if (IDs == target.targetID)
                 {

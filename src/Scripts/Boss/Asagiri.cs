@@ -204,7 +204,7 @@ namespace GameScene.Object
                 Piece target = PieceManager.PieceMap[i];
                 if (target != null)
                 {
-                    if (target.Type == PieceManager.PieceType.RED)
+                    if (target.Type == PieceManager.PieceType.aoyama)
                     {
                         PieceManager.action.InstantiateParticleTest(new Vector2(i / 9, i % 9), 9, -5);
                         target.Destory(false, true);
@@ -213,7 +213,7 @@ namespace GameScene.Object
                 }
 
             }
-            PieceManager.action.DropPiece(delay: 0.42f);
+            PieceManager.action.DropPiece(delayTime: 0.42f);
         }
 
         /// <summary>

@@ -672,7 +672,7 @@ namespace GameScene.Manager{
 				int randomX = UnityEngine.Random.Range (0, Width);
 				Piece Piece = PieceManager.PieceMap[randomX * Width + randomY];
 				if (Piece) {
-					if (Piece.State == PieceManager.PieceState.Normal) { // Normal state
+					if (Piece.State == PieceManager.PieceState.normal) { // Normal state
 						eviCounter++;
 						BufferX [eviCounter] = randomX;
 						BufferY [eviCounter] = randomY;

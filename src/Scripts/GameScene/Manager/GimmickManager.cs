@@ -194,7 +194,7 @@ namespace GameScene.Manager {
             PieceManager.action.DropPiece(0.42f);
         }
         //ミッション用にギミック作成
-        public static void RegenerationGimmick(UnityEngine.Vector2 pos, CreateGimmickType type, bool score = true) {
+        public static void RegenerationGimmick(UnityEngine.Vector2 pos, CreateGimmickType type = CreateGimmickType.cell, bool score = true) {
 
             int X = (int)pos.x;
             int Y = (int)pos.y;
@@ -331,7 +331,7 @@ namespace GameScene.Manager {
 		/// <param name="nextPos">ピースのポジション</param>
 		/// <param name="swapspeed">Swapのスピード</param>
 		/// <param name="z">The height coordinate.</param>
-		public static void SwapGimmickPiece(GameScene.Object.MoveGimmick gim,Vector2 pos, Vector2 nextPos, float swapspeed, float z) {
+		public static void SwapGimmickPiece(GameScene.Object.MoveGimmick gim,Vector2 pos, Vector2 nextPos, float swapspeed = 0.4f, float z = 0f) {
             gimSwapTime = 0.1f;
 			int newX = (int)nextPos.x;
 			int newY = (int)nextPos.y;

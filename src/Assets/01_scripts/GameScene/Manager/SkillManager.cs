@@ -578,7 +578,7 @@ namespace GameScene.Manager
             {
                 x = UnityEngine.Random.Range(0, width);
                 y = UnityEngine.Random.Range(0, height);
-                if (PieceManager.PieceMap[x * width + y] == null || PieceManager.PieceMap[x * width + y].powerType != PieceManager.PowerType.normal)
+                if (PieceManager.PieceMap[x * width + y] == null || PieceManager.PieceMap[x * width + y].powerType != PieceManager.PowerType.none)
                 {
                     continue;
                 }
@@ -605,7 +605,7 @@ namespace GameScene.Manager
             {
                 x = UnityEngine.Random.Range(0, width);
                 y = UnityEngine.Random.Range(0, height);
-                if (PieceManager.PieceMap[x * width + y] == null || PieceManager.PieceMap[x * width + y].powerType != PieceManager.PowerType.normal)
+                if (PieceManager.PieceMap[x * width + y] == null || PieceManager.PieceMap[x * width + y].powerType != PieceManager.PowerType.none)
                 {
                     continue;
                 }
@@ -625,7 +625,7 @@ namespace GameScene.Manager
             {
                 x = UnityEngine.Random.Range(0, width);
                 y = UnityEngine.Random.Range(0, height);
-                if (PieceManager.PieceMap[x * width + y] == null || PieceManager.PieceMap[x * width + y].powerType != PieceManager.PowerType.normal)
+                if (PieceManager.PieceMap[x * width + y] == null || PieceManager.PieceMap[x * width + y].powerType != PieceManager.PowerType.none)
                 {
                     continue;
                 }
@@ -661,7 +661,7 @@ namespace GameScene.Manager
                     {
                         continue;
                     }
-                    if (PieceManager.PieceMap[i * width + j].powerType != PieceManager.PowerType.normal)
+                    if (PieceManager.PieceMap[i * width + j].powerType != PieceManager.PowerType.none)
                     {
                         continue;
                     }
@@ -686,7 +686,7 @@ namespace GameScene.Manager
                     {
                         continue;
                     }
-                    if (PieceManager.PieceMap[line * width + j].powerType != PieceManager.PowerType.normal)
+                    if (PieceManager.PieceMap[line * width + j].powerType != PieceManager.PowerType.none)
                     {
                         continue;
                     }
@@ -1520,7 +1520,7 @@ namespace GameScene.Manager
                     i--;
                     break;
                 }
-                if (pieces[i].powerType != PieceManager.PowerType.normal)
+                if (pieces[i].powerType != PieceManager.PowerType.none)
                 {
                     i--;
                     break;

@@ -1133,7 +1133,7 @@ namespace GameScene.Manager
 				int num2 = i % 9;
 				flag = false;
 				Piece piece = PieceManager.PieceMap[i];
-				if (piece != null && piece.State == PieceManager.PieceState.stop)
+				if (piece != null && piece.State == PieceManager.PieceState.normal)
 				{
 					if (num + 2 < GameScene.Object.Grid.width)
 					{
@@ -1193,7 +1193,7 @@ namespace GameScene.Manager
 				if (flag)
 				{
 					int newPiece = this.GetNewPiece((int)piece.Type);
-					piece.ChangeState(PieceManager.PieceType.aoyama, newPiece, 0);
+					piece.ChangeState(PieceManager.PieceState.normal, newPiece, 0);
 					return true;
 				}
 			}

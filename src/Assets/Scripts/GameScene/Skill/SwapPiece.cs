@@ -9,7 +9,7 @@ namespace GameScene.Skill{
 		public override bool Chosen(int num,int i,int[] chosen){
 			if(GameScene.Manager.PieceManager.PieceMap[num] == null)	{return false;}
 			GameScene.Manager.PieceManager.PieceState state = GameScene.Manager.PieceManager.PieceMap[num].State;
-			if(state == GameScene.Manager.PieceManager.PieceState.green
+			if(state == GameScene.Manager.PieceManager.PieceState.normal
 			   || state == GameScene.Manager.PieceManager.PieceState.arrowHorizontal
 			   || state == GameScene.Manager.PieceManager.PieceState.arrowVertical
 			   || state == GameScene.Manager.PieceManager.PieceState.bomb
@@ -25,7 +25,7 @@ namespace GameScene.Skill{
 			for(int i = 0;i < GameScene.Object.Grid.width * GameScene.Object.Grid.height;i++){
 				if(GameScene.Manager.PieceManager.PieceMap[i] == null)	{continue;}
 				GameScene.Manager.PieceManager.PieceState state = GameScene.Manager.PieceManager.PieceMap[i].State;
-				if(state == GameScene.Manager.PieceManager.PieceState.green
+				if(state == GameScene.Manager.PieceManager.PieceState.normal
 				   || state == GameScene.Manager.PieceManager.PieceState.arrowHorizontal
 				   || state == GameScene.Manager.PieceManager.PieceState.arrowVertical
 				   || state == GameScene.Manager.PieceManager.PieceState.bomb

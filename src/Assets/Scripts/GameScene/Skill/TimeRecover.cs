@@ -7,7 +7,7 @@ namespace GameScene.Skill{
     {
 		public override void Action(int num)
 		{
-			if(StageManager.CurStageType == StageManager.StageType.score || StageManager.CurStageType == StageManager.StageType.evi){
+			if(StageManager.CurStageType == StageManager.StageType.time || StageManager.CurStageType == StageManager.StageType.evi){
 				GameManager.action.MoveCount = num;
 				AudioManager.PlaySoundEffect(AudioManager.GameSe.recovery);
 				PieceManager.action.InstantiateParticleTest(new Vector2(-4.9f, 7.5f), 35, -5f, null);

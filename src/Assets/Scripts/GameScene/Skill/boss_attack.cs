@@ -16,7 +16,7 @@ namespace GameScene.Skill{
 			n = num;
 			for(int i = 0;i < GameScene.Object.Grid.width * GameScene.Object.Grid.height;i++){
 				if(GimmickManager.moveGimmicks[i] == null)	{continue;}
-				if(GimmickManager.moveGimmicks[i].state > GameScene.Object.MoveGimmick.MoveGimmickState.damageEAnimation){
+				if(GimmickManager.moveGimmicks[i].Boss){
 					can[canc] = i;
 					canc++;
 				}

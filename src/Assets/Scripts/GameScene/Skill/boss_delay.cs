@@ -14,7 +14,7 @@ namespace GameScene.Skill{
 			x = 0;
 			for(int i = 0;i < GameScene.Object.Grid.width * GameScene.Object.Grid.height;i++){
 				if(GimmickManager.moveGimmicks[i] == null)	{continue;}
-				if(GimmickManager.moveGimmicks[i].state > GameScene.Object.MoveGimmick.MoveGimmickState.damageEAnimation){
+				if(GimmickManager.moveGimmicks[i].Boss){
 					xs[x] = i;
 					x++;
 				}

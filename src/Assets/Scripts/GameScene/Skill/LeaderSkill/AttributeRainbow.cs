@@ -49,7 +49,7 @@ namespace GameScene.Skill
             int numberoftype = 0;
             for (var i = 0; i < Grid.width * Grid.height; i++)
             {
-                if (PieceMap[i] != null && PieceMap[i].State == PieceState.usual)
+                if (PieceManager.PieceMap[i] != null && PieceManager.PieceMap[i].State == PieceState.normal)
                 {
                     type[numberoftype] = i;
                     numberoftype++;
@@ -63,8 +63,8 @@ namespace GameScene.Skill
 
                     if (num == 100 || num > Random.Range(0, 100))
                     {
-                        PieceMap[type[i]].ChangeState(PieceState.rainbow, PieceType.none, 3);
-                        PieceMap[type[i]].powerType = PowerType.rainbow;
+                        PieceManager.PieceMap[type[i]].ChangeState(PieceState.rainbow, PieceType.none, 3);
+                        PieceManager.PieceMap[type[i]].powerType = PowerType.rainbow;
                     }
                 }
             }
@@ -79,8 +79,8 @@ namespace GameScene.Skill
                 } while (!check(shooted, j, 0));
                 if (num == 100 || num > Random.Range(0, 100))
                 {
-                    PieceMap[type[j]].ChangeState(PieceState.rainbow, PieceType.none, 0);
-                    PieceMap[type[j]].powerType = PowerType.rainbow;
+                    PieceManager.PieceMap[type[j]].ChangeState(PieceState.rainbow, PieceType.none, 0);
+                    PieceManager.PieceMap[type[j]].powerType = PowerType.rainbow;
                     shooted[0] = j;
                 }
             }

@@ -40,7 +40,7 @@ namespace GameScene.Skill
             int numberoftype = 0;
             for (var i = 0; i < Grid.width * Grid.height; i++)
             {
-                if (PieceMap[i] != null && PieceMap[i].State == PieceState.usual)
+                if (PieceMap[i] != null && PieceMap[i].State == PieceState.normal)
                 {
                     type[numberoftype] = i;
                     numberoftype++;

@@ -20,7 +20,7 @@ namespace GameScene.Skill
             }
 
             PieceManager.PieceState state = PieceManager.PieceMap[num].State;
-            return (state == PieceManager.PieceState.greenPiece 
+            return (state == PieceManager.PieceState.normal 
                 || state == PieceManager.PieceState.arrowHorizontal 
                 || state == PieceManager.PieceState.arrowVertical 
                 || state == PieceManager.PieceState.bomb 
@@ -43,7 +43,7 @@ namespace GameScene.Skill
                     }
 
                     PieceManager.PieceState state = PieceManager.PieceMap[w * Grid.height + h].State;
-                    if (state == PieceManager.PieceState.greenPiece 
+                    if (state == PieceManager.PieceState.normal 
                         || state == PieceManager.PieceState.arrowHorizontal 
                         || state == PieceManager.PieceState.arrowVertical 
                         || state == PieceManager.PieceState.bomb 
@@ -150,7 +150,7 @@ namespace GameScene.Skill
 
         private bool checktype(PieceManager.PieceState state)
         {
-            if (state == PieceManager.PieceState.greenPiece 
+            if (state == PieceManager.PieceState.normal 
                 || state == PieceManager.PieceState.arrowHorizontal 
                 || state == PieceManager.PieceState.arrowVertical 
                 || state == PieceManager.PieceState.bomb 

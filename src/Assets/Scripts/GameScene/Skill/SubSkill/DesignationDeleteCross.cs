@@ -20,7 +20,7 @@ namespace GameScene.Skill
             }
               
             PieceManager.PieceState state = PieceManager.PieceMap[num].State;
-            if (state == PieceManager.PieceState.greenPiece 
+            if (state == PieceManager.PieceState.normal 
                 || state == PieceManager.PieceState.arrowHorizontal 
                 || state == PieceManager.PieceState.arrowVertical 
                 || state == PieceManager.PieceState.bomb 
@@ -44,7 +44,7 @@ namespace GameScene.Skill
                 }
 
                 PieceManager.PieceState pieceState = PieceManager.PieceMap[i].State;
-                if (pieceState == PieceManager.PieceState.greenPiece 
+                if (pieceState == PieceManager.PieceState.normal 
                     || pieceState == PieceManager.PieceState.arrowHorizontal 
                     || pieceState == PieceManager.PieceState.arrowVertical 
                     || pieceState == PieceManager.PieceState.bomb 
@@ -155,7 +155,7 @@ namespace GameScene.Skill
         }
         private bool checktype(PieceManager.PieceState state)
         {
-            if (state == PieceManager.PieceState.greenPiece 
+            if (state == PieceManager.PieceState.normal 
                 || state == PieceManager.PieceState.arrowHorizontal 
                 || state == PieceManager.PieceState.arrowVertical 
                 || state == PieceManager.PieceState.bomb 

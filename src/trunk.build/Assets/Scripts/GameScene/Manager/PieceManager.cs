@@ -638,7 +638,7 @@ namespace GameScene.Manager
                 }
                 if (item.State == PieceState.eviPiece)
                 {
-                    item.MatchDamage();
+                    item.MatchDamage((int)item.Position.x, (int)item.Position.y);
                 }
             }
         }
@@ -659,7 +659,7 @@ namespace GameScene.Manager
                 }
                 else if (item.State == PieceState.eviPiece)
                 {
-                    item.MatchDamage();
+                    item.MatchDamage((int)item.Position.x, (int)item.Position.y);
                 }
                 else
                 {
