@@ -139,6 +139,16 @@ namespace UnityEngine
 		public int nameHash { get { return fullPathHash; } }
 		public int tagHash { get { return 0; } }
 	}
+	public struct AnimatorTransitionInfo
+	{
+		public bool IsName(string name) { return false; }
+		public bool IsUserName(string name) { return false; }
+		public float normalizedTime { get { return 0f; } }
+		public int nameHash { get { return 0; } }
+		public int fullPathHash { get { return 0; } }
+		public int userNameHash { get { return 0; } }
+		public bool anyState { get { return false; } }
+	}
 	public struct AnimatorClipInfo { public AnimationClip clip { get; set; } public float weight { get; set; } }
 
 	public class AnimatorControllerParameter
@@ -254,6 +264,7 @@ namespace UnityEngine
 			AnimatorClipInfo c = new AnimatorClipInfo(); c.clip = AnimationClip.From(m_Play.State); c.weight = 1f; return new AnimatorClipInfo[] { c };
 		}
 		public bool IsInTransition(int layerIndex) { return false; }
+		public AnimatorTransitionInfo GetAnimatorTransitionInfo(int layerIndex) { return new AnimatorTransitionInfo(); }
 		public bool HasState(int layerIndex, int stateID) { foreach (AnimStateData s in m_States) if (StringToHash(s.name) == stateID) return true; return false; }
 		public string GetLayerName(int layerIndex) { return "Base Layer"; }
 		public int GetLayerIndex(string layerName) { return 0; }

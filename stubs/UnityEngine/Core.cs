@@ -191,6 +191,19 @@ namespace UnityEngine
 		public static Texture2D CaptureScreenshotAsTexture() { return new Texture2D(Screen.width, Screen.height); }
 	}
 
+	public static class QualitySettings
+	{
+		public static int vSyncCount { get; set; }
+		public static int antiAliasing { get; set; }
+		public static int pixelLightCount { get; set; } = 1;
+		public static int masterTextureLimit { get; set; }
+		public static string[] names { get { return new string[] { "Low", "Medium", "High" }; } }
+		static int s_Level = 2;
+		public static int GetQualityLevel() { return s_Level; }
+		public static void SetQualityLevel(int index) { s_Level = index; }
+		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { s_Level = index; }
+	}
+
 	public static class Handheld
 	{
 		public static void Vibrate() { }
