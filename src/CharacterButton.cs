@@ -49,6 +49,9 @@ namespace SubStorySelectScene
         {
             if (!SceneDataManager.Instance.checkError.APIErrorCheck (data,SceneState.ScenarioSelect,string.Empty,string.Empty))
             {
+                CharacterScrollCtrl.Instance.IsSelectingScenario = false;
+                GetComponent<Button>().onClick.AddListener(OnTap);
+                GetComponent<Button>().interactable = true;
                 return;
             }
          

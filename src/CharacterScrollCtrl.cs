@@ -159,7 +159,7 @@ public class CharacterScrollCtrl : MonoBehaviour
 				{
 					charaList[nextIndex].transform.localPosition = new Vector3(charaList[i].transform.localPosition.x + charaWidth,
                                                                            charaList[nextIndex].transform.localPosition.y,
-                                                                           charaList[nextIndex].transform.position.z);
+                                                                           charaList[nextIndex].transform.localPosition.z);
 				}
 			}
 		}

@@ -54,7 +54,7 @@ namespace SubStorySelectScene {
 
         public override void Close() {
             base.Close();
-            AssetBundleFile.Unload(sysName,false);
+            AssetBundleFile.Unload(sysName + "_profiles",false);
         }
 
 

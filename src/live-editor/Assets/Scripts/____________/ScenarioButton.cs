@@ -57,6 +57,7 @@ namespace SubStorySelectScene {
 
 			StoryWindowCtrl storyWindowCtrl = WindowsManager.Instance.CtrlDic [ 2 ] as StoryWindowCtrl;
 			if (storyWindowCtrl.mAnimator.IsInTransition (0)) { 
+				(WindowsManager.Instance.CtrlDic [ 1 ] as ScenarioWindowCtrl).setInteractive(true);
 				return;
 			}
 

@@ -510,7 +510,7 @@ namespace SubStorySelectScene {
 				scenarioList.Sort ((a, b) => {
 					// どちらかの推薦度が高いならば、推薦度で比較する
 					if (a.Popular.CompareTo (b.Popular) != 0) {
-						return a.Popular - b.Popular;
+						return b.Popular - a.Popular;
 					}
 					// 推薦度が同じならばIdで比較する
 					else {

@@ -17,6 +17,8 @@ namespace SubStorySelectScene {
 			clone.StartFile = origin.StartFile;
 			clone.CostFileName = origin.CostFileName;
 			clone.CostFileNameJpn = origin.CostFileNameJpn;
+			clone.IsActive = origin.IsActive;
+			clone.ShowFlag = origin.ShowFlag;
 		}
 	}
 }
