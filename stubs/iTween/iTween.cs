@@ -7,7 +7,7 @@ using UnityEngine;
 
 public class iTween : MonoBehaviour
 {
-	// iTween.cs of the project had a custom curve added for the character select carousel.
+	// the project's copy of iTween adds a custom ease for the character select carousel.
 	public enum EaseType
 	{
 		easeAtCharacterSelect,
