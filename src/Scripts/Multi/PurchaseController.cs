@@ -193,6 +193,7 @@ public class PurchaseController : MonoBehaviour
         }
 
         Debug.Log("shopのデータ" + data.ToString() + "おわり");
+        PurchaseManager.Jdata = data;
 
         switch (goods)
         {

@@ -120,7 +120,7 @@ public class PurchaseManager : MonoBehaviour
     /// </summary>
     public void CheckItemByAge()
     {
-        monthPayment = Jdata["shop"]["monthPayment"].AsInt;
+        monthPayment = Jdata["monthPayment"].AsInt;
         if (UnderAge_20)//未成年の時
         {
 
@@ -136,7 +136,7 @@ public class PurchaseManager : MonoBehaviour
             //限度額以下の時は表示　足りないものは見えないようにする
             for (int i = 0; i < 7; i++)
             {
-                Debug.Log("Jdata[i][price]=" + Jdata[i]["price"].AsInt);
+                Debug.Log("Jdata[i][price]=" + Jdata["shop"][i]["price"].AsInt);
                 if (Max_monthPayment < monthPayment + item[i].Price)
                 {
                     BlindingItem(i, false);
