@@ -75,7 +75,7 @@ namespace Boot
 			Obj("Natsume", cover).AddComponent<NatsumeLoading>();
 			Obj("Aoyama", cover).AddComponent<AoyamaLoading>();
 
-			Obj("GameAudioManager", null).AddComponent<GameAudioManager>();
+			Obj("GameAudioManager", root).AddComponent<GameAudioManager>();
 
 			NumberImageRender numbers = Obj("NumberImageRender", null).AddComponent<NumberImageRender>();
 			SetField(numbers, "costNumber", Digits("cost"));

@@ -64,7 +64,7 @@ namespace multi
 			loadingCover.DOKill();
 			loadingCover.DOFade(0f, FADE_TIME).OnComplete(() =>
 			{
-				loadingCover.gameObject.SetActive(false);
+				loadingCover.blocksRaycasts = false;
 				Action callback = onLoaded;
 				onLoaded = null;
 				if (callback != null) callback();
@@ -93,7 +93,7 @@ namespace multi
 
 		IEnumerator LoadScene(SceneState next)
 		{
-			loadingCover.gameObject.SetActive(true);
+			loadingCover.blocksRaycasts = true;
 			loadingCover.DOKill();
 			yield return loadingCover.DOFade(1f, FADE_TIME).WaitForCompletion();
 			preScene = CurScene;

@@ -13,12 +13,19 @@ namespace Game.Tests
 	/// <summary>Jobs 8 and 9: downloads into the cache and the bundle registry, the data models.</summary>
 	public class DataTests : GameTest
 	{
+		/// <summary>A first launch (no uid): Splash goes on to DLSplash, whose BundleFileManager starts the downloads.</summary>
+		static BundleFileManager StartFirstLaunch()
+		{
+			Engine.LoadScene("Splash");
+			Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<BundleFileManager>() != null, 10f));
+			return Object.FindObjectOfType<BundleFileManager>();
+		}
+
 		[Fact]
 		public void DLSplashDownloadsTheBundlesIntoTheCacheAndRegistersThem()
 		{
 			StartServer();
-			Engine.LoadScene("DLSplash");
-			BundleFileManager manager = Object.FindObjectOfType<BundleFileManager>();
+			BundleFileManager manager = StartFirstLaunch();
 			Assert.Equal("BundleFileManager(Clone)", manager.name);
 			Assert.True(Engine.RunUntil(() => manager.isFinished, 15f));
 			Assert.Equal(1, manager.coutDownLoadFile);
@@ -35,8 +42,7 @@ namespace Game.Tests
 		{
 			StartServer();
 			SceneDataManager.Instance.GameData.BundleFile[0].filePath = "missing_bundle";
-			Engine.LoadScene("DLSplash");
-			BundleFileManager manager = Object.FindObjectOfType<BundleFileManager>();
+			BundleFileManager manager = StartFirstLaunch();
 			Assert.True(Engine.RunUntil(() => manager.isFinished, 15f));
 			Assert.Equal(0, manager.coutDownLoadFile);
 			Assert.Equal(0, manager.curFileNum);
@@ -59,9 +65,9 @@ namespace Game.Tests
 			Card kirishima = cards.GetCard(101);
 			Assert.Equal("kirishima", kirishima.SystemName);
 			Assert.Equal(new System.DateTime(2026, 1, 2, 3, 4, 5), kirishima.CreatedTime);
-			Assert.Equal("RandomDelete", kirishima.SubSkill.effect);
+			Assert.Equal("RandomDelete", kirishima.SubSkill.Effect);
 			Assert.Null(kirishima.LeaderSkill);
-			Assert.Equal("RecastDown", cards.GetCard(102).LeaderSkill.effect);
+			Assert.Equal("RecastDown", cards.GetCard(102).LeaderSkill.Effect);
 			Assert.Equal(new[] { 101, 102 }, cards.GetCardAll().Select(c => c.Id));
 
 			PartyDataManager party = ScriptableObject.CreateInstance<PartyDataManager>();

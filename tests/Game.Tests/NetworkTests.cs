@@ -97,6 +97,7 @@ namespace Game.Tests
 				Restart("http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/");
 				Post("cureHeartTimeAPI");
 				Assert.True(Engine.RunUntil(() => Active("timeoutWin"), 20f));
+				Engine.Wait(0.5f);
 				Assert.Null(answer);
 				Assert.False(Active("NowLoading"));
 			}

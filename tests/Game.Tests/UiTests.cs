@@ -86,8 +86,9 @@ namespace Game.Tests
 				once = new GameObject("Once");
 				ParticleSystem p = new GameObject("p").AddComponent<ParticleSystem>();
 				p.transform.SetParent(once.transform);
-				p.loop = false;
-				p.duration = 1f;
+				ParticleSystem.MainModule main = p.main;
+				main.loop = false;
+				main.duration = 1f;
 				p.startLifetime = 0.5f;
 				once.AddComponent<ParticleDestory>();
 				loop = new GameObject("Loop");
