@@ -42,9 +42,18 @@ namespace GameServer
 			return player;
 		}
 
+		// The seed file, with every seed/*.json beside it merged in (one file an area, each adding its own top-level keys).
 		public static State Load(string seedPath)
 		{
-			return FromJson(File.ReadAllText(seedPath));
+			JObject root = JObject.Parse(File.ReadAllText(seedPath));
+			string dir = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(seedPath)), "seed");
+			if (Directory.Exists(dir))
+			{
+				string[] files = Directory.GetFiles(dir, "*.json");
+				Array.Sort(files, StringComparer.Ordinal);
+				foreach (string f in files) root.Merge(JObject.Parse(File.ReadAllText(f)));
+			}
+			return FromJson(root.ToString());
 		}
 
 		public static State FromJson(string json)
