@@ -33,14 +33,13 @@ namespace GameScene.Utility
 			return list;
 		}
 
-		/// <summary>まとまるピースの移動。移動中はアニメーションを止める</summary>
+		/// <summary>まとまるピースの移動。再生中のアニメーションを止めてから動かす</summary>
 		public static void MoveTo(GameObject go, Animation anim, Vector2 localPos, float time)
 		{
 			if (anim != null)
 			{
-				anim.enabled = false;
+				anim.Stop();
 			}
-			go.transform.DOKill();
 			Vector3 to = new Vector3(localPos.x, localPos.y, go.transform.localPosition.z);
 			go.transform.DOLocalMove(to, time);
 		}
@@ -53,7 +52,6 @@ namespace GameScene.Utility
 			{
 				gim.ChangeOrderInLayer();
 			}
-			go.transform.DOKill();
 			go.transform.DOLocalMove(localPos, time).SetDelay(delay).OnComplete(() =>
 			{
 				if (gim != null)
