@@ -129,7 +129,7 @@ public class BounsWindow : MonoBehaviour {
 
 		switch (type) {
 		case (int)BounsType.card:
-			path = "cardIcon/";
+			path = "cardIcon/" + id;
 			break;
 		case (int)BounsType.evi:
 			path = "eviIcon";

@@ -1,5 +1,6 @@
 using UnityEngine;
 using torretroLib;
+using multi;
 
 public class HomeOptionReplay : MonoBehaviour
 {
