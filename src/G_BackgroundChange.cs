@@ -14,7 +14,7 @@ public class G_BackgroundChange : MonoBehaviour {
 	{
 		G_BackgroundName = SceneDataManager.Instance.NovelData.G_Background;
 
-		AssetBundleFile.GetSprite ("G_BackgroundName");
+		G_BackgroundImage.sprite = AssetBundleFile.GetSprite (G_BackgroundName);
     }
 	
 	// Update is called once per frame

@@ -196,7 +196,7 @@ public class Purchaser : MonoBehaviour, IStoreListener
 		//3 は確認・完了ウィンドウのクリスタル
 		if (PurchaseController.purchaseController != null)
 		{
-			PurchaseController.purchaseController.createCompleteWindow(price, count, 3);
+			PurchaseController.purchaseController.createCompleteWindow(price, count, PurchaseController.Goods_Crystal_ID);
 		}
 		else
 		{

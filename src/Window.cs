@@ -74,15 +74,15 @@ public abstract class Window : MonoBehaviour
 		}
 		manager.SetItemInfo(data);
 
-		//商品の種類は確認・完了ウィンドウの番号で持つ (1:ハート 2:エビ 3:クリスタル)
-		int goods = 3;
+		//商品の種類は PurchaseController の番号 (shopAPI の goods と同じ) で持つ
+		int goods = PurchaseController.Goods_Crystal_ID;
 		if (self is HeartWindow)
 		{
-			goods = 1;
+			goods = PurchaseController.Goods_Heart_ID;
 		}
 		else if (self is EvidenceWindow)
 		{
-			goods = 2;
+			goods = PurchaseController.Goods_Evi_ID;
 		}
 		for (int i = 0; i < manager.item.Length; i++)
 		{

@@ -189,6 +189,8 @@ public class PurchaseController : MonoBehaviour
         if (!multi.SceneDataManager.Instance.checkError.APIErrorCheck(data, SceneState.None, string.Empty, "shopAPI"))
         {
             lock_click = false;//同時タッチ防止を解除
+            setInteractable(true);
+            curtain.SetActive(false);
             return;
         }
 
@@ -345,7 +347,7 @@ public class PurchaseController : MonoBehaviour
     private GameObject instanceWindow(string windowName)
     {
         //現在のシーンにCloneつきでウィンドウがなかったら
-        if (gameObject.transform.FindChild(windowName + "(Clone)") == null)
+        if (parent.FindChild(windowName + "(Clone)") == null)
         {
             //prefabsからウィンドウのプレハブを引っ張ってきて
             GameObject load = (GameObject)Resources.Load("Prefabs/" + windowName);
@@ -421,7 +423,7 @@ public class PurchaseController : MonoBehaviour
         
         shopId = ele.ID;
 
-        if (ele.Goods != PurchaseController.Goods_Heart_ID)
+        if (ele.Goods != PurchaseController.Goods_Crystal_ID)
         {
             Debug.Log("goods = " + ele.Goods);
             curWindow = PurchaseCheckWindow.GetInstance(instanceWindow("PurchaseCheckWindow"), shopId, ele.Price, ele.Count, ele.Goods);

@@ -67,6 +67,8 @@ public class Heart_time : MonoBehaviour {
 	public void Heart_data(SimpleJSON.JSONNode data)
 	{
 		if (data["status"].AsInt != 0) {
+			api_update = false;
+			next_time = DateTime.Now.AddSeconds(10);	// 失敗したら少し待ってからもう一度聞く
 			return;
 		}
 

@@ -262,7 +262,7 @@ public class PresentWindow : MonoBehaviour {
         form2.AddField("params", JsonMapper.ToJson(tmpobj2));
         yield return StartCoroutine(NetworkManager.Post(presentReceiveAPI, form2 ,"presentGetAPI", 0));
 
-        setNoticeButtonFromAPI(0);
+        yield return StartCoroutine(waitAPIs(0));   // 受け取り後の一覧を取り直す
         isTap = false;
     }
     class sendobj

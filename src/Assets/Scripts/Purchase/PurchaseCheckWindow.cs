@@ -27,7 +27,7 @@ public class PurchaseCheckWindow : Window{
 		checkWindow.decitionButton.onClick.AddListener(delegate{
 			PurchaseController.purchaseController.ItemPurchaseProcess(shopID_to, price_to, count_to, goods_to);
 		});
-		if(goods == 1){
+		if(goods == PurchaseController.Goods_Heart_ID){
 			checkWindow.decitionButton.onClick.AddListener(delegate{
 				Debug.LogWarning("It Must Be Heart: " + goods);
 				HeartWindow.heartWindow.IsFinished();
@@ -41,11 +41,11 @@ public class PurchaseCheckWindow : Window{
 		if(obj == null){
 			checkWindow.window.SetActive (true);
 		}
-		if(goods == 1){
+		if(goods == PurchaseController.Goods_Heart_ID){
 			checkWindow.names = "ハート";
 		}else if(goods == 2){
 			checkWindow.names = "エビ";
-		}else if(goods == 3){
+		}else if(goods == PurchaseController.Goods_Crystal_ID){
 			checkWindow.names = "クリスタル";
 		}
 		checkWindow.text.text = checkWindow.names+"<color=#E8107BFF>"+count.ToString()+"</color>個と\nクリスタル<color=#E8107BFF>"+price.ToString()+"</color>個を交換します\nよろしいですか？";

@@ -18,7 +18,7 @@ public class PurchaseCompleteWindow : Window {
 		compWindow.decitionButton.onClick.AddListener(delegate{
 			compWindow.IsFinished();
 		});
-		if(goods == 3){
+		if(goods == PurchaseController.Goods_Crystal_ID){
 			compWindow.decitionButton.onClick.AddListener(delegate{
 				Debug.LogWarning("It Must Be Crystal: " + goods);
 				CristalWindow.cristalWindow.IsFinished();
@@ -27,22 +27,22 @@ public class PurchaseCompleteWindow : Window {
 		if(obj == null){
 			compWindow.window.SetActive (true);
 		}
-		if(goods == 1){
+		if(goods == PurchaseController.Goods_Heart_ID){
 			compWindow.names = "ハート";
 		}else if(goods == 2){
 			compWindow.names = "エビ";
-		}else if(goods == 3){
+		}else if(goods == PurchaseController.Goods_Crystal_ID){
 			compWindow.names = "クリスタル";
 		}
 		
 		compWindow.text.text = "\n"+compWindow.names+"を<color=#E8107BFF>"+count.ToString()+"</color>個獲得しました！";
-		if(goods == 3){
+		if(goods == PurchaseController.Goods_Crystal_ID){
 			compWindow.text.text = "\nご購入ありがとうございます";
 		}
 
 
 
-		if(goods == 1){
+		if(goods == PurchaseController.Goods_Heart_ID){
 			switch(count){
 			case 10:
 				com.adjust.sdk.AdjustEvent adjustEvent = new com.adjust.sdk.AdjustEvent("ADJUST_EVENT_TOKEN_HEART_10");

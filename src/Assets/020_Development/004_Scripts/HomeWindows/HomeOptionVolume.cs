@@ -162,6 +162,11 @@ public class HomeOptionVolume : MonoBehaviour
 
         // 現在設定されている音声音量にセット
         SingletonMonoBehaviour<SceneDataManager>.Instance.PlayerData.VoiceVolume = Voicetmp;
+
+        // 試聴していた音量を戻す
+        SingletonMonoBehaviour<GameAudioManager>.Instance.SetBGMVol(BGMtmp);
+        SingletonMonoBehaviour<GameAudioManager>.Instance.SetSEVol(SEtmp);
+        SingletonMonoBehaviour<GameAudioManager>.Instance.SetVoiceVol(Voicetmp);
     }
 
 
