@@ -39,7 +39,12 @@ namespace UnityEngine.EventSystems
 		readonly EventSystem m_EventSystem;
 		public BaseEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
 		public BaseInputModule currentInputModule { get { return null; } }
-		public GameObject selectedObject { get; set; }
+		// As Unity's: the event system's current selection (kept here when the event has no event system).
+		GameObject m_SelectedObject;
+		public GameObject selectedObject {
+			get { return m_EventSystem != null ? m_EventSystem.currentSelectedGameObject : m_SelectedObject; }
+			set { if (m_EventSystem != null) m_EventSystem.SetSelectedGameObject(value, this); else m_SelectedObject = value; }
+		}
 	}
 	public class AxisEventData : BaseEventData
 	{

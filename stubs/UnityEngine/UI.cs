@@ -209,7 +209,8 @@ namespace UnityEngine.UI
 			return true;
 		}
 		public virtual void Select() { if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject); }
-		public virtual void OnPointerDown(PointerEventData eventData) { }
+		// As Unity's: a press selects the (interactable) selectable in the current EventSystem.
+		public virtual void OnPointerDown(PointerEventData eventData) { if (IsInteractable() && EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject, eventData); }
 		public virtual void OnPointerUp(PointerEventData eventData) { }
 		public virtual void OnPointerEnter(PointerEventData eventData) { }
 		public virtual void OnPointerExit(PointerEventData eventData) { }
