@@ -1,0 +1,482 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.StandIn;
+using UnityEngine.Purchasing;
+using multi;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>Issue 7: the Home scene's jobs (load and popups, tutorial, navigation, banners, notices, presents, options, shop, heart timer).</summary>
+	public class HomeTests : GameTest
+	{
+		JObject Me { get { return Server.State.Player("uid0001"); } }
+
+		/// <summary>The seed's player opens Home (first visit of the day unless lastLogin says otherwise).</summary>
+		void OpenHome(int isTutorial = 5, Action<JObject> seed = null)
+		{
+			StartServer();
+			if (seed != null) seed(Me);
+			PlayerPrefs.SetString("uid", "uid0001");
+			PlayerPrefs.SetInt("istutorial", isTutorial);
+			PlayerPrefs.Save();
+			Restart();
+			Engine.LoadScene("Home");
+			Assert.True(Engine.RunUntil(() => SceneDataManager.Instance.PlayerData.CurCrystal > 0, 10f));
+			Engine.Wait(1f);
+		}
+
+		/// <summary>Home with the day's popups already seen (no daily bonus: no popup).</summary>
+		void OpenHomeSeen(int isTutorial = 5)
+		{
+			OpenHome(isTutorial, p => p["lastLogin"] = DateTime.Now.ToString("yyyy-MM-dd"));
+		}
+
+		void Tap(string name) { Assert.True(Engine.Tap(name), "no active " + name); }
+
+		string TextOf(string name) { return Find<Text>(name).text; }
+
+		// 1. ホームの読み込みと起動時のポップアップ
+		[Fact]
+		public void HomeLoadGrantsTheDailyBonusAndShowsTheStartupPopupsInOrder()
+		{
+			OpenHome(5, p =>
+			{
+				p["lastLogin"] = DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd");
+				p["chainDays"] = 2;
+			});
+			Assert.Equal(105, SceneDataManager.Instance.PlayerData.CurCrystal);
+			Assert.Equal(6000, SceneDataManager.Instance.PlayerData.CurEvi);
+			Assert.Equal("デイリーボーナス", TextOf("DailyLoginWindow/win/bonusName"));
+			Assert.False(Active("ChainLoginWindow/win"));
+			Tap("DailyCloseButton");
+			Engine.Wait(3f);
+			Assert.Equal("3日連続ログインボーナス", TextOf("ChainLoginWindow/win/bonusName"));
+			Tap("ChainCloseButton");
+			Engine.Wait(3f);
+			Assert.Equal("メンテナンスのお知らせ", TextOf("InfoWindow/win/Content/Element(Clone)/Title"));
+			Assert.False(Active("BirthWindow"));
+			Tap("InfoCloseButton");
+			Engine.Wait(1f);
+			Assert.False(Active("InfoWindow/win"));
+		}
+
+		[Fact]
+		public void TheBirthdayPopupComesOnTheHomeCharactersBirthdayOnceAYear()
+		{
+			OpenHome(5, p => Server.State.Data["characterBirthdays"]["1"] = DateTime.Now.ToString("MM-dd"));
+			Tap("DailyCloseButton");
+			Engine.Wait(3f);
+			Tap("InfoCloseButton");
+			Engine.Wait(3f);
+			Assert.True(Active("BirthWindow/win"));
+			Tap("BirthCloseButton");
+			Engine.Wait(1f);
+			Assert.False(Active("BirthWindow"));
+			Assert.Equal(DateTime.Now.Year, (int)Me["birthBonusYear"]);
+		}
+
+		[Fact]
+		public void ASecondVisitTheSameDayGivesNoBonusAndNoPopup()
+		{
+			OpenHomeSeen();
+			Assert.Equal(100, SceneDataManager.Instance.PlayerData.CurCrystal);
+			Assert.False(Active("DailyLoginWindow"));
+			Assert.False(Active("InfoWindow/win"));
+		}
+
+		// 2. ホームのチュートリアル
+		[Fact]
+		public void TheLastTutorialStepEndsWithTutorialFinish()
+		{
+			OpenHomeSeen(4);
+			Assert.True(Active("OsaraiScroll"));
+			ScrollRect pages = Find<ScrollRect>("OsaraiScrollView");
+			Engine.Wait(1f);
+			Engine.Touch(10, 10);
+			for (int page = 1; page <= 4; page++)
+			{
+				// 一枚ぶん左へスワイプして離すと次のページに吸い付く
+				pages.horizontalNormalizedPosition += 0.15f;
+				Engine.Touch(10, 10);
+				Engine.Wait(1f);
+				Assert.Equal(page * 0.25f, pages.horizontalNormalizedPosition, 3);
+			}
+			Assert.True(Active("TapToNext"));
+			Engine.Touch(10, 10);
+			Engine.Wait(0.5f);
+			Assert.False(Active("OsaraiScroll"));
+			for (int i = 0; i < 3 && !Active("FinishTutorial"); i++) { Engine.Touch(10, 10); Engine.Wait(0.5f); }
+			Assert.True(Active("FinishTutorial"));
+			Engine.Touch(10, 10);
+			Engine.Wait(0.5f);
+			Assert.Equal(5, PlayerPrefs.GetInt("istutorial"));
+			Assert.Equal(5, SceneDataManager.Instance.PlayerData.isTutorial);
+		}
+
+		[Fact]
+		public void TheFirstTutorialStepPointsAtTheMapButtonAfterTheChibisLines()
+		{
+			OpenHomeSeen(0);
+			Engine.Touch(10, 10);
+			Engine.Wait(0.5f);
+			Assert.True(Active("Aoyama/Fukidashi"));
+			for (int i = 0; i < 5 && !Active("Yajirushi0"); i++) { Engine.Touch(10, 10); Engine.Wait(1.5f); }
+			Assert.True(Active("Yajirushi0"));
+			Assert.Equal("TutorialParent", GameObject.Find("MapButton").transform.parent.name);
+		}
+
+		// 3. 画面遷移
+		[Fact]
+		public void TheHomeButtonsGoToTheirScenes()
+		{
+			OpenHomeSeen();
+			Tap("MapButton");
+			Engine.Wait(1f);
+			Assert.Equal(SceneState.Map, SceneLoadManager.Instance.CurScene);
+		}
+
+		[Fact]
+		public void TheStoryButtonAsksForTheDownloadFirstThenGoesToTheScenarioSelect()
+		{
+			OpenHomeSeen();
+			Tap("StoryButton");
+			Engine.Wait(0.5f);
+			Assert.True(Active("StoryDownloadWin/win"));
+			Tap("DownloadOKButton");
+			Engine.Wait(1f);
+			Assert.Equal(SceneState.UtageDialogue, SceneLoadManager.Instance.CurScene);
+
+			OpenHome(5, p =>
+			{
+				p["lastLogin"] = DateTime.Now.ToString("yyyy-MM-dd");
+				PlayerPrefs.SetInt("isutageloadend", 1);
+			});
+			Tap("StoryButton");
+			Engine.Wait(1f);
+			Assert.Equal(SceneState.ScenarioSelect, SceneLoadManager.Instance.CurScene);
+		}
+
+		// 4. イベントバナー
+		[Fact]
+		public void TheBannerTurnsByItselfAndATapGoesWhereItsEventSays()
+		{
+			OpenHomeSeen();
+			Transform pochi = GameObject.Find("Pochi").transform;
+			Assert.Equal("pochi_on", pochi.GetChild(0).GetComponent<Image>().sprite.name);
+			Engine.Wait(32f);
+			Assert.Equal("pochi_on", pochi.GetChild(1).GetComponent<Image>().sprite.name);
+			Tap("EventBanner");
+			Engine.Wait(1f);
+			Assert.True(Active("GachaSelectWindow/win"));
+		}
+
+		[Fact]
+		public void AMapBannerSetsTheEventMapAndGoesToTheMap()
+		{
+			OpenHomeSeen();
+			Assert.Equal(2, SceneDataManager.Instance.StageData.EventMapID);
+			Tap("EventBanner");
+			Engine.Wait(1f);
+			Assert.Equal(2, SceneDataManager.Instance.StageData.MapId);
+			Assert.Equal(SceneState.Map, SceneLoadManager.Instance.CurScene);
+		}
+
+		// 5. お知らせ
+		[Fact]
+		public void TheNoticeListOpensOneNoticesDetail()
+		{
+			OpenHome();
+			Tap("DailyCloseButton");
+			Engine.Wait(3f);
+			Assert.False(Active("Detail"));
+			Tap("InfoWindow/win/Content/Element(Clone)");
+			Engine.Wait(0.5f);
+			Assert.Equal("メンテナンスを行います。", TextOf("Detail"));
+		}
+
+		// 6. プレゼント
+		[Fact]
+		public void PresentsAreReceivedOneOrAllIntoThePlayer()
+		{
+			OpenHomeSeen();
+			Assert.Equal("3", TextOf("PresentNum"));
+			Tap("PresentButton");
+			Engine.Wait(2f);
+			Tap("PresentWindow/win/PresentWin/Content/Element(Clone)/Button");
+			Assert.Equal("運営からのメッセージ", TextOf("DetailTitle"));
+			Tap("DetailReceiveButton");
+			Engine.Wait(1f);
+			Assert.Equal(105, SceneDataManager.Instance.PlayerData.CurCrystal);
+			Assert.Equal("2", TextOf("PresentNum"));
+			Tap("ReceiveAllButton");
+			Engine.Wait(3f);
+			Assert.Equal(115, SceneDataManager.Instance.PlayerData.CurCrystal);
+			Assert.Equal(5500, SceneDataManager.Instance.PlayerData.CurEvi);
+			Assert.False(Active("PresentBadge"));
+			Assert.Empty((JArray)Server.State.Data["presents"]["uid0001"]);
+			// 全部受け取ったあとのメッセージも開ける (一覧を取り直している)
+			Tap("PresentWindow/win/PresentWin/Content/Element(Clone)/Button");
+			Tap("DetailReceiveButton");
+			Engine.Wait(1f);
+			Assert.DoesNotContain(Log, l => l.Contains("ArgumentOutOfRange"));
+		}
+
+		// 7. オプション
+		void OpenOption(string button)
+		{
+			Tap("OptionButton");
+			Engine.Wait(1f);
+			Tap(button);
+			Engine.Wait(1f);
+		}
+
+		[Fact]
+		public void ANewNameIsSentAndSavedAndAnEmptyOneIsRefused()
+		{
+			OpenHomeSeen();
+			OpenOption("OptName");
+			Find<InputField>("NickName").text = "";
+			Tap("NameOK");
+			Assert.True(Active("NameWarning"));
+			Assert.False(Active("PopName"));
+			Find<InputField>("NickName").text = "じろう";
+			Tap("NameOK");
+			Engine.Wait(1f);
+			Assert.True(Active("PopName"));
+			Tap("NameConfirmYes");
+			Engine.Wait(1f);
+			Assert.Equal("じろう", (string)Me["name"]);
+			Assert.Equal("じろう", PlayerPrefs.GetString("nick"));
+		}
+
+		[Fact]
+		public void TheTransferIdIsSetOnceLongEnough()
+		{
+			OpenHomeSeen();
+			OpenOption("OptBackUp");
+			Find<InputField>("IDinput").text = "abc";
+			Find<InputField>("Pswdinput").text = "secret1";
+			Tap("BackUpOK");
+			Assert.True(Active("BackUpWarning"));
+			Assert.Null(Me["transferId"]);
+			Find<InputField>("IDinput").text = "abcdef";
+			Tap("BackUpOK");
+			Engine.Wait(1f);
+			Assert.True(Active("BackUpSuccess"));
+			Assert.Equal("abcdef", (string)Me["transferId"]);
+			Assert.False(Active("OptBackUp"));
+		}
+
+		static float Db(float v) { return 20 * Mathf.Log10(2 * v); }
+
+		static float MixerBGM()
+		{
+			float v;
+			SceneDataManager.Instance.AudioMaster.GetFloat("BGM", out v);
+			return v;
+		}
+
+		[Fact]
+		public void AVolumeIsKeptOnOkAndRestoredOnCancel()
+		{
+			OpenHomeSeen();
+			OpenOption("OptVolume");
+			Find<Slider>("BGMVol").value = 0.9f;
+			Tap("VolumeOK");
+			Engine.Wait(1f);
+			Assert.Equal(0.9f, PlayerPrefs.GetFloat("bgm"), 3);
+			Tap("OptVolume");	// OK のあとはオプション一覧に戻っている
+			Engine.Wait(1f);
+			Find<Slider>("BGMVol").value = 0.1f;
+			Assert.Equal(Db(0.1f), MixerBGM(), 2);
+			Tap("VolumeCancel");
+			Assert.Equal(0.9f, SceneDataManager.Instance.PlayerData.BGMVolume, 3);
+			Assert.Equal(Db(0.9f), MixerBGM(), 2);
+		}
+
+		[Fact]
+		public void PuzzleReplaySwitchesAndIsKept()
+		{
+			OpenHomeSeen();
+			OpenOption("OptReplay");
+			Assert.True(Active("ReplayOff"));
+			Tap("ReplaySwitch");
+			Tap("ReplayOK");
+			Assert.True(Active("ReplayOn") || SceneDataManager.Instance.PlayerData.isPuzzleReplay == 1);
+			Assert.Equal(1, PlayerPrefs.GetInt("ispuzzlereplay"));
+			Assert.Equal(1, SceneDataManager.Instance.PlayerData.isPuzzleReplay);
+		}
+
+		[Fact]
+		public void TheHelpViewerShowsTheChosenPage()
+		{
+			OpenHomeSeen();
+			OpenOption("OptHelp");
+			Tap("HelpPage3");
+			Engine.Wait(1f);
+			Assert.True(Active("HelpText3"));
+			Assert.False(Active("HelpText1"));
+			Assert.NotEqual("", TextOf("Text_Title"));
+			Tap("CloseButton");
+			Engine.Wait(1f);
+			Assert.False(Active("PopHelp"));
+		}
+
+		// 8. ショップ (クリスタルとの交換)
+		[Fact]
+		public void HeartsAreExchangedForCrystals()
+		{
+			OpenHomeSeen();
+			Tap("heartShopButton");
+			Engine.Wait(1f);
+			Assert.Equal("45", TextOf("HeartShopWindow(Clone)/PurchasePanel/PurchaseButton(1)/price"));
+			Tap("PurchaseButton(1)");
+			Tap("PurchaseCheckWindow(Clone)/DecitionButton");
+			Engine.Wait(1f);
+			Assert.Equal(55, SceneDataManager.Instance.PlayerData.CurCrystal);
+			Assert.Equal(20, SceneDataManager.Instance.PlayerData.CurHeart);
+			Assert.Contains("ハートを", TextOf("PurchaseCompleteWindow(Clone)/Text"));
+		}
+
+		[Fact]
+		public void TooFewCrystalsOpenTheShortageWindowWhichLeadsToTheCrystalShop()
+		{
+			OpenHome(5, p => { p["lastLogin"] = DateTime.Now.ToString("yyyy-MM-dd"); p["crystal"] = 10; });
+			Tap("ebiShopButton");
+			Engine.Wait(1f);
+			Tap("PurchaseButton(1)");
+			Tap("PurchaseCheckWindow(Clone)/DecitionButton");
+			Engine.Wait(1f);
+			Assert.Equal(5000, SceneDataManager.Instance.PlayerData.CurEvi);
+			Assert.Contains("クリスタルが足りません", TextOf("ShortageWindow(Clone)/Text"));
+			Tap("ShortageWindow(Clone)/DecitionButton");
+			Engine.Wait(1f);
+			Assert.True(Active("AgeVerificationWindow(Clone)"));
+		}
+
+		[Fact]
+		public void AShopApiErrorLeavesTheShopButtonsUsable()
+		{
+			OpenHomeSeen();
+			Server.State.Maintenance = true;
+			Tap("heartShopButton");
+			Engine.Wait(1f);
+			Assert.True(Find<Button>("heartShopButton").interactable);
+			Assert.False(Active("ShopCurtain"));
+		}
+
+		// 9. クリスタルの購入 (年齢確認、paymentBeforeAPI、ストア)
+		[Fact]
+		public void AnUnpaidStorePurchaseGrantsNothing()
+		{
+			OpenHomeSeen();
+			Tap("cristalShopButton");
+			Engine.Wait(1f);
+			Tap("AgeVerificationWindow(Clone)/DecitionButton");
+			Engine.Wait(0.5f);
+			Tap("CristalShopWindow(Clone)/PurchasePanel/PurchaseButton(0)");
+			Engine.Wait(2f);
+			Assert.Equal("txuid0001-1", (string)((JObject)Server.State.Data["transactions"]).Properties().First().Name);
+			Assert.Equal(100, SceneDataManager.Instance.PlayerData.CurCrystal);
+			Assert.Equal(100, (int)Me["crystal"]);
+		}
+
+		[Fact]
+		public void AMinorSeesOnlyTheItemsUnderTheMonthlyLimit()
+		{
+			OpenHome(5, p => { p["lastLogin"] = DateTime.Now.ToString("yyyy-MM-dd"); p["monthPayment"] = new JObject { { DateTime.Now.ToString("yyyy-MM"), 4000 } }; });
+			Tap("cristalShopButton");
+			Engine.Wait(1f);
+			Tap("Under15Button");
+			Engine.Wait(0.5f);
+			Assert.True(Active("PurchaseButton(0)"));
+			Assert.True(Active("PurchaseButton(1)"));
+			Assert.False(Active("PurchaseButton(2)"));
+			Assert.True(Active("CheckPermissionWindow(Clone)"));
+		}
+
+		[Fact]
+		public void APaidPurchaseNeedsTheTransactionOfPaymentBefore()
+		{
+			StartServer();
+			JObject answer = Server.Call("paymentAPI", new Dictionary<string, string> {
+				{ "uid", "uid0001" }, { "params", "{\"shopId\":301,\"transactionId\":\"forged\",\"receipt\":\"r\"}" } });
+			Assert.Equal((int)APIErrorCode.重複エラー, (int)answer["status"]);
+			Assert.Equal(100, (int)Me["crystal"]);
+		}
+
+		// 10. ハートの回復タイマー
+		[Fact]
+		public void TheHeartTimerCountsDownAndAsksAgainWhenItEnds()
+		{
+			OpenHome(5, p =>
+			{
+				p["lastLogin"] = DateTime.Now.ToString("yyyy-MM-dd");
+				p["heart"] = 3;
+				p["heartCureTime"] = DateTime.Now.AddSeconds(-596).ToString("yyyy-MM-dd HH:mm:ss");
+			});
+			Assert.Equal(3, SceneDataManager.Instance.PlayerData.CurHeart);
+			// 残り4秒 (実時間): 過ぎるとサーバーに聞き直して1つ回復する
+			for (int i = 0; i < 80 && SceneDataManager.Instance.PlayerData.CurHeart == 3; i++)
+			{
+				Engine.Wait(0.1f);
+				System.Threading.Thread.Sleep(100);
+			}
+			Assert.Equal(4, SceneDataManager.Instance.PlayerData.CurHeart);
+		}
+
+		// 11. ショップの開くアニメーション、おさらい、ランキング報酬、小物
+		[Fact]
+		public void TheRankingRewardWindowShowsACardRewardWithItsOwnIcon()
+		{
+			OpenHomeSeen();
+			GameObject go = new GameObject("BounsWindow");
+			BounsWindow win = go.AddComponent<BounsWindow>();
+			win.BoxParentTrans = go.transform;
+			win.BonusBoxObj = new GameObject("Box");
+			new GameObject("Ranking").transform.SetParent(win.BonusBoxObj.transform);
+			new GameObject("Cards").transform.SetParent(win.BonusBoxObj.transform);
+			win.IconObj = new GameObject("Icon");
+			new GameObject("NumImg").AddComponent<Image>().transform.SetParent(win.IconObj.transform);
+			new GameObject("Text").AddComponent<Text>().transform.SetParent(win.IconObj.transform);
+			win.IconObj.AddComponent<Image>();
+			win.ItemNumObj = new GameObject("ItemNum");
+			win.ItemNumObj.AddComponent<Image>();
+			win.ItemNumObj.AddComponent<LayoutElement>();
+			win.RankNumObj = new GameObject("RankNum");
+			win.RankNumObj.AddComponent<Image>();
+			win.RankNumObj.AddComponent<LayoutElement>();
+			RankingInfo info = new RankingInfo();
+			info.Init(SimpleJSON.JSON.Parse("{\"top\":[],\"my\":[],\"bonus\":[{\"rankFrom\":1,\"rankTo\":3,\"bonusName\":\"SR\",\"bounsDesc\":\"\",\"bonusId\":7,\"bonusType\":1,\"bonusCount\":1}]}"));
+			win.LoadBounsInfo(info);
+			win.BonusWindow_Active();
+			Engine.Frames(2);
+			Assert.Contains(go.GetComponentsInChildren<Image>(true), i => i.sprite != null && i.sprite.name == "7");
+		}
+
+		[Fact]
+		public void TheShopOpenAnimationEndsWithTheEventSystemBack()
+		{
+			OpenHomeSeen();
+			GameObject shop = new GameObject("ShopAnim");
+			Transform main = new GameObject("Main").transform;
+			main.SetParent(shop.transform);
+			for (int i = 0; i < 2; i++)
+			{
+				Image item = new GameObject("Item" + i).AddComponent<Image>();
+				item.transform.SetParent(main);
+				new GameObject("Frame").AddComponent<Image>().transform.SetParent(item.transform);
+			}
+			openShopAnim_Script anim = shop.AddComponent<openShopAnim_Script>();
+			Engine.Frames(2);
+			Assert.False(Active("EventSystem"));
+			Assert.True(Engine.RunUntil(() => anim == null, 10f));
+			Assert.True(Active("EventSystem"));
+		}
+	}
+}
