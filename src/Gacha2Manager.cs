@@ -436,7 +436,7 @@ namespace Gacha
 
 			// EvidenceのIndexを探す
 			for (int i = 0; i < CardNum; i++) {
-				foreach (int resultIndex in getResultIndexesFromID(cardList[i].Id)) {
+				foreach (int resultIndex in getResultIndexesFromID(cardList[i].Id) ?? new List<int>()) {
 								result[resultIndex].indexOfCardList = i;
 				}
 			}
@@ -444,10 +444,10 @@ namespace Gacha
 			Debug.Assert(resultNum != 0);
 			
 			if (resultNum == 0 || CardNum == 0) {
-				resultNum = 10;
-				JurenLength = 10;
-				Rarelevel = Gacha2Dictionaries.RareLevelName(UnityEngine.Random.Range(1,5) + 1);
 				Debug.LogError("evi error");
+				Gacha2BGMManager.Instance.dontDestroyEnabled = false;
+				SceneLoadManager.Instance.LoadNextScene(SceneState.Home);
+				yield break;
 			}
 			Debug.Log("resultNum = " + resultNum);
 			Debug.Log("cardNum   = " + CardNum);
@@ -501,7 +501,7 @@ namespace Gacha
 		{
 			foreach (GameObject bg in bgs) {
 				bg.transform.Translate(new Vector3(-(ScrollVerocity + speed) * Time.deltaTime, 0f, 0f));
-				if (bg.transform.position.x < -bg2width/2.0f) {
+				if (bg.transform.position.x < -width/2.0f) {
 					bg.transform.Translate(new Vector3(width, 0, 0));
 				}
 			}
@@ -749,7 +749,7 @@ namespace Gacha
 				Juren();
 			}
 			else {
-				SceneManager.LoadScene("GachaResult");
+				SceneLoadManager.Instance.LoadNextScene(SceneState.GachaResult);
 			}
 		}
 
@@ -757,10 +757,10 @@ namespace Gacha
 		{
 	        StartCoroutine(whiteoutMask.GetComponent<Gacha2WhiteOut>().Appear(0));
 
-			Rarelevel = Gacha2Dictionaries.RareLevelName(result[10 - JurenLength].Rarity);
+			Rarelevel = Gacha2Dictionaries.RareLevelName(result[resultNum - JurenLength].Rarity);
 			Debug.Log("cardList.size = " + cardList.Length);
 			Debug.Log("10 - jurenlength = " + (10 - JurenLength));
-	        currentCharacterName = cardList[result[10 - JurenLength].indexOfCardList].SystemName;
+	        currentCharacterName = cardList[result[resultNum - JurenLength].indexOfCardList].SystemName;
 
 	        StartCoroutine(LastSceneCoroutine());
 		}

@@ -14,4 +14,5 @@ public enum SceneState
 	Novel,
 	UtageDialogue,
 	Prologue,
+	GachaResult,
 }

@@ -81,9 +81,9 @@ public class GachaSelectWindow : MonoBehaviour {
 	public void ConfirmWinDisplay( GachaData data ){
 		gachaData = data;
         if( data.gachaType == 1 ){
-            confirmwin.OnDisplay (data.gachaId, data.frequency, (int)player.CurEvi, data.price);
+            confirmwin.OnDisplay (data.gachaType, data.frequency, (int)player.CurEvi, data.price);
 		}else if( data.gachaType == 2 ){
-            confirmwin.OnDisplay (data.gachaId, data.frequency, player.CurCrystal, data.price);
+            confirmwin.OnDisplay (data.gachaType, data.frequency, player.CurCrystal, data.price);
 		}
 	}
 	public void GOGachaScene(){
@@ -105,7 +105,7 @@ public class GachaSelectWindow : MonoBehaviour {
         JsonData data = new JsonData();
         if(player.isTutorial != 5)
         {
-            data["gachaId"] = 2;//チュートリアル時はIDを固定
+            data["gachaId"] = Gacha2DataManager.Id = 2;//チュートリアル時はIDを固定
         }
         else
         {

@@ -254,6 +254,8 @@ public class GachaSelecter : MonoBehaviour {
 
 	void setGachaLRObj(){
 		setGachaData (GachaObj [DisplayObjNum], Gacha [gachaSelected]);
+		Gacha2DataManager.price_1 = Gacha [gachaSelected].price1;
+		Gacha2DataManager.price_10 = Gacha [gachaSelected].price10;
 		setGachaData (GachaObj [getLeftObj (DisplayObjNum)], Gacha [getLeftNum (gachaSelected)]);
 		setGachaData (GachaObj [getRightObj (DisplayObjNum)], Gacha [getRightNum (gachaSelected)]);
 		Debug.Log("Selected: " + DisplayObjNum + " "+ Gacha[gachaSelected].id);

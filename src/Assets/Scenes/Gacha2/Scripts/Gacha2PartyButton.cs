@@ -90,7 +90,7 @@ namespace Gacha{
 
 			Gacha2DataManager.response = data;
 
-			SceneManager.LoadScene ("Gacha3");
+			SingletonMonoBehaviour<multi.SceneLoadManager>.Instance.LoadNextScene(SceneState.Gacha);
 		}
 	}
 }

@@ -35,6 +35,7 @@ namespace Gacha {
 
 			whiteout = (GameObject)Instantiate (this.whiteout, this.transform.position, Quaternion.identity);
 			StartCoroutine (this.whiteout.GetComponentInChildren<Gacha2WhiteOut> ().Appear (0.0f));
+			SingletonMonoBehaviour<multi.SceneLoadManager>.Instance.FinishLoadScene ();
 
 			//どれだけ出たか
 			//resultには出たキャラクターのid情報と旧絆on,offが入っている
@@ -47,7 +48,7 @@ namespace Gacha {
 			// リザルトが1人も居なかったら以下のナンダカンダをせずに帰ってしまう
 			if (result == null) {
 				Gacha2BGMManager.Instance.dontDestroyEnabled = false;
-				SceneManager.LoadScene ("Gacha3");
+				SingletonMonoBehaviour<multi.SceneLoadManager>.Instance.LoadNextScene(SceneState.Gacha);
 			}
 
 			//出た分繰り返し

@@ -5,7 +5,7 @@ namespace Gacha {
 	public class Gacha2SkipButton : MonoBehaviour {
 
 		public void OnTapSkipButton () {
-			SceneManager.LoadScene ("GachaResult");
+			torretroLib.SingletonMonoBehaviour<multi.SceneLoadManager>.Instance.LoadNextScene(SceneState.GachaResult);
 		}
 	}
 }

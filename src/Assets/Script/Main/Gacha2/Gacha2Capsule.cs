@@ -112,9 +112,11 @@ namespace Gacha
 
                 case Gacha2Manager.GachaState.Released:
                     // Gacha2SE.
+                    if (mAudioSource.clip != mLaunchSE) {
                     mAudioSource.clip = mLaunchSE;
                     mAudioSource.loop = false;
                     mAudioSource.Play();
+                    }
 
                     Vector3 pos = transform.position;
                     if (pos.x < 0)
@@ -203,7 +205,7 @@ namespace Gacha
                 if (Gacha2Manager.scrollstate == 2 || Gacha2Manager.scrollstate == 5)
                 {
                     elapsedTime = 0;
-                    transform.position = new Vector3(Mathf.Lerp(startPos.x, initialPos.x, t), Mathf.Lerp(startPos.x, initialPos.x, t), transform.position.z);
+                    transform.position = new Vector3(Mathf.Lerp(startPos.x, initialPos.x, t), Mathf.Lerp(startPos.y, initialPos.y, t), transform.position.z);
                     t = Mathf.Clamp(t + 0.01f, 0, 1);
                 }
                 else
@@ -278,7 +280,7 @@ namespace Gacha
                 if (Gacha2Manager.scrollstate == 2 || Gacha2Manager.scrollstate == 5)
                 {
                     elapsedTime = 0;
-                    transform.position = new Vector3(Mathf.Lerp(startPos.x, initialPos.x, t), Mathf.Lerp(startPos.x, initialPos.x, t), transform.position.z);
+                    transform.position = new Vector3(Mathf.Lerp(startPos.x, initialPos.x, t), Mathf.Lerp(startPos.y, initialPos.y, t), transform.position.z);
                     t = Mathf.Clamp(t + 0.01f, 0, 1);
                 }
                 else
