@@ -149,14 +149,17 @@ namespace UnityEngine.StandIn
 		}
 		public static void Touch(float x, float y) {
 			Input.BeginPress(0, new Vector2(x, y));
+			GameObject pressed = PointerDown(x, y);
 			EngineCore.Frame();
 			Input.EndPress(0, new Vector2(x, y));
+			PointerUp(pressed, x, y);
 			EngineCore.Frame();
 			Input.ClearEdges();
 		}
 		public static void Drag(float x1, float y1, float x2, float y2) {
 			const int steps = 10;
 			Input.BeginPress(0, new Vector2(x1, y1));
+			GameObject pressed = PointerDown(x1, y1);
 			EngineCore.Frame();
 			for (int i = 1; i <= steps; i++) {
 				float t = i / (float)steps;
@@ -164,8 +167,28 @@ namespace UnityEngine.StandIn
 				EngineCore.Frame();
 			}
 			Input.EndPress(0, new Vector2(x2, y2));
+			PointerUp(pressed, x2, y2);
 			EngineCore.Frame();
 			Input.ClearEdges();
+		}
+		// A press on a 2D collider reaches its IPointerDownHandler / IPointerUpHandler, as Unity's Physics2DRaycaster does.
+		static GameObject PointerDown(float x, float y) {
+			Camera cam = Camera.main;
+			if ((object)cam == null) return null;
+			Collider2D hit = Physics2D.OverlapPoint(cam.ScreenToWorldPoint(new Vector3(x, y, 0f)));
+			if ((object)hit == null || !IsAlive(hit.gameObject)) return null;
+			PointerEventData ev = PressEvent(hit.gameObject, x, y);
+			return ExecuteEvents.ExecuteHierarchy(hit.gameObject, ev, ExecuteEvents.pointerDownHandler);
+		}
+		static void PointerUp(GameObject pressed, float x, float y) {
+			if ((object)pressed == null || !IsAlive(pressed)) return;
+			ExecuteEvents.ExecuteHierarchy(pressed, PressEvent(pressed, x, y), ExecuteEvents.pointerUpHandler);
+		}
+		static PointerEventData PressEvent(GameObject target, float x, float y) {
+			PointerEventData ev = new PointerEventData(EventSystem.current);
+			ev.position = new Vector2(x, y); ev.button = PointerEventData.InputButton.Left; ev.pointerId = -1;
+			ev.pointerCurrentRaycast = new RaycastResult { gameObject = target };
+			return ev;
 		}
 		public static void Key(string name) {
 			KeyCode k;
