@@ -37,7 +37,12 @@ namespace Boot
 					last.frame = new GameObject[] { GameStart.Obj("frame0", go.transform), GameStart.Obj("frame1", go.transform) };
 				});
 			}
-			Engine.Prefab("Prefabs/GachaDialogueSet", go => go.AddComponent<Dialogue.mDialogueManager>());
+			Engine.Prefab("Prefabs/GachaDialogueSet", go =>
+			{
+				go.AddComponent<CanvasGroup>();
+				go.AddComponent<Dialogue.mDialogueBGMList>();
+				go.AddComponent<Dialogue.mDialogueManager>();
+			});
 			Engine.RegisterScene("Gacha3", BuildDraw);
 			Engine.RegisterScene("GachaResult", BuildResult);
 			// Home: only its gacha part until the home area's builder lands (that builder calls BuildHome and drops this line).
