@@ -181,9 +181,8 @@ namespace Boot
 			manager.flareWhiteMask.image.color = new Color(1f, 1f, 1f, 0f);
 
 			GameObject canvas = GameStart.Obj("Canvas", null);
-			GameStart.AddButton("SkipButton", canvas.transform).gameObject.AddComponent<Gacha2SkipButton>();
-			Button skip = canvas.transform.Find("SkipButton").GetComponent<Button>();
-			skip.onClick.AddListener(skip.GetComponent<Gacha2SkipButton>().OnTapSkipButton);
+			Button skip = GameStart.AddButton("SkipButton", canvas.transform);
+			skip.onClick.AddListener(skip.gameObject.AddComponent<Gacha2SkipButton>().OnTapSkipButton);
 		}
 
 		/// <summary>GachaResult: the list of cards drawn, the draw-again and back buttons, the card detail, the bond window and the tutorial.</summary>

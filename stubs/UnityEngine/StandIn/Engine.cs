@@ -15,7 +15,7 @@ namespace UnityEngine.StandIn
 	//            or Reset), fills its unset serialized fields, registers it for Resources.Load(path); RegisterPrefab(path, obj).
 	//   Build(builder): Awake/OnEnable deferred while builder runs, then unset serialized fields filled, then woken.
 	//   Frames:  Frame(), Frames(n), Wait(seconds), RunUntil(condition, maxSeconds). One frame = 1/60 s * Time.timeScale.
-	//   Input:   Tap(nameOrPath), Touch(x, y), Drag(x1, y1, x2, y2), Key(name).  Show(): the active tree as text.
+	//   Input:   Tap(nameOrPath), Touch(x, y), Drag(x1, y1, x2, y2) (a press on a 2D collider reaches its pointer down/up handlers), Key(name).  Show(): the active tree as text.
 	//   Reset(): destroys scene and DontDestroyOnLoad objects, stops tweens/coroutines/invokes, time to 0, reloads PlayerPrefs.
 	//   Out / Logged: where Debug.Log goes and an event raised per line.  QuitRequested: Application.Quit was called.
 	public static class Engine
@@ -171,25 +171,6 @@ namespace UnityEngine.StandIn
 			EngineCore.Frame();
 			Input.ClearEdges();
 		}
-		// A press on a 2D collider reaches its IPointerDownHandler / IPointerUpHandler, as Unity's Physics2DRaycaster does.
-		static GameObject PointerDown(float x, float y) {
-			Camera cam = Camera.main;
-			if ((object)cam == null) return null;
-			Collider2D hit = Physics2D.OverlapPoint(cam.ScreenToWorldPoint(new Vector3(x, y, 0f)));
-			if ((object)hit == null || !IsAlive(hit.gameObject)) return null;
-			PointerEventData ev = PressEvent(hit.gameObject, x, y);
-			return ExecuteEvents.ExecuteHierarchy(hit.gameObject, ev, ExecuteEvents.pointerDownHandler);
-		}
-		static void PointerUp(GameObject pressed, float x, float y) {
-			if ((object)pressed == null || !IsAlive(pressed)) return;
-			ExecuteEvents.ExecuteHierarchy(pressed, PressEvent(pressed, x, y), ExecuteEvents.pointerUpHandler);
-		}
-		static PointerEventData PressEvent(GameObject target, float x, float y) {
-			PointerEventData ev = new PointerEventData(EventSystem.current);
-			ev.position = new Vector2(x, y); ev.button = PointerEventData.InputButton.Left; ev.pointerId = -1;
-			ev.pointerCurrentRaycast = new RaycastResult { gameObject = target };
-			return ev;
-		}
 		public static void Key(string name) {
 			KeyCode k;
 			if (!Input.TryParseKey(name, out k)) { EngineCore.Log("[engine] key: unknown key '" + name + "'"); return; }
@@ -227,6 +208,26 @@ namespace UnityEngine.StandIn
 			if ((object)b != null && b.enabled) sb.Append(b.interactable ? "  Button" : "  Button(disabled)");
 			sb.Append('\n');
 			foreach (Transform c in t.m_Children.ToArray()) if (c.m_GameObject.activeSelf) ShowTree(c, depth + 1, sb, ddol);
+		}
+
+		// A press on a 2D collider reaches its IPointerDownHandler / IPointerUpHandler, as Unity's Physics2DRaycaster does.
+		static GameObject PointerDown(float x, float y) {
+			Camera cam = Camera.main;
+			if ((object)cam == null) return null;
+			Collider2D hit = Physics2D.OverlapPoint(cam.ScreenToWorldPoint(new Vector3(x, y, 0f)));
+			if ((object)hit == null || !IsAlive(hit.gameObject)) return null;
+			PointerEventData ev = PressEvent(hit.gameObject, x, y);
+			return ExecuteEvents.ExecuteHierarchy(hit.gameObject, ev, ExecuteEvents.pointerDownHandler);
+		}
+		static void PointerUp(GameObject pressed, float x, float y) {
+			if ((object)pressed == null || !IsAlive(pressed)) return;
+			ExecuteEvents.ExecuteHierarchy(pressed, PressEvent(pressed, x, y), ExecuteEvents.pointerUpHandler);
+		}
+		static PointerEventData PressEvent(GameObject target, float x, float y) {
+			PointerEventData ev = new PointerEventData(EventSystem.current);
+			ev.position = new Vector2(x, y); ev.button = PointerEventData.InputButton.Left; ev.pointerId = -1;
+			ev.pointerCurrentRaycast = new RaycastResult { gameObject = target };
+			return ev;
 		}
 	}
 
