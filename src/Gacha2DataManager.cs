@@ -1,20 +1,19 @@
 using SimpleJSON;
 
-/// <summary>ホームのガチャ選択からガチャシーンへ渡すデータ</summary>
+/// <summary>ホーム・ガチャ演出・結果の間の受け渡し (選んだガチャ、回数、gachaStartAPIの結果)</summary>
 public static class Gacha2DataManager
 {
 	/// <summary>ガチャID</summary>
 	public static int Id;
-
-	/// <summary>1: エビ 2: クリスタル</summary>
+	/// <summary>1: エビデンス 2: クリスタル</summary>
 	public static int gachaType;
-
-	/// <summary>回数 (1 / 10)</summary>
+	/// <summary>1回 か 10連</summary>
 	public static int frequency;
-
-	/// <summary>gachaStartAPI の結果</summary>
+	/// <summary>gachaStartAPIの結果</summary>
 	public static JSONNode response;
-
-	/// <summary>ガチャシーンからもう一度引いたか</summary>
+	/// <summary>結果画面から「もう一度」引いた</summary>
 	public static bool repeated;
+	/// <summary>1回と10連の値段</summary>
+	public static int price_1;
+	public static int price_10;
 }

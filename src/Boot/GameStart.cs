@@ -24,6 +24,7 @@ namespace Boot
 		{
 			SplashScenes.Register();
 			HomeScenes.Register();
+			GachaScenes.Register();
 			Engine.Build(BuildPersistent);
 		}
 

@@ -81,8 +81,7 @@ namespace Boot
 			home.storyDownloadWin.downloadWin = Win(home.storyDownloadWin.transform);
 			Btn("DownloadOKButton", home.storyDownloadWin.downloadWin.transform, home.storyDownloadWin.DownloadOK);
 			Btn("DownloadCancelButton", home.storyDownloadWin.downloadWin.transform, home.storyDownloadWin.DownloadCancel);
-			home.gachawin = BuildGachaSelectWindow(canvas, player);
-			Btn("GachaButton", canvas, () => home.gachawin.SetWindow_Active());
+			home.gachawin = GachaScenes.BuildHome(canvas);
 			home.eventbannerwin = BuildEventBanner(canvas, home);
 			home.optionwin = BuildOptionWindows(canvas, home);
 			home.tutorialWin = BuildTutorial(canvas, home);
@@ -139,25 +138,6 @@ namespace Boot
 			present.NoticeNumText = Txt("PresentNum", present.NoticeButton.transform);
 			Btn("PresentButton", canvas, () => present.gameObject.SetActive(true), present.SetWindow_Active);
 			return present;
-		}
-
-		static GachaSelectWindow BuildGachaSelectWindow(Transform canvas, PlayerDataManager player)
-		{
-			GachaSelectWindow gacha = Obj("GachaSelectWindow", canvas).AddComponent<GachaSelectWindow>();
-			gacha.gameObject.AddComponent<AudioPlayer>();
-			gacha.player = player;
-			gacha.win = Win(gacha.transform);
-			gacha.confirmwin = Obj("GachaConfirm", gacha.win.transform).AddComponent<GachaConfirm>();
-			gacha.confirmwin.Player = player;
-			gacha.selecter = Obj("GachaSelecter", gacha.win.transform).AddComponent<GachaSelecter>();
-			gacha.selecter.gameObject.AddComponent<AudioPlayer>();
-			gacha.selecter.Panels = new GameObject[] { Obj("Panel0", gacha.selecter.transform), Obj("Panel1", gacha.selecter.transform), Obj("Panel2", gacha.selecter.transform) };
-			gacha.selecter.currency = new Sprite[] { Spr("Home/crystal"), Spr("Home/evi") };
-			gacha.HomeTutorialObjects = new GameObject[] { Obj("GachaTutorial0", gacha.transform, false), Obj("GachaTutorial1", gacha.transform, false), Obj("GachaTutorial2", gacha.transform, false), Obj("GachaTutorial3", gacha.transform, false) };
-			gacha.Arrows = new GameObject[] { Obj("GachaArrowL", gacha.win.transform), Obj("GachaArrowR", gacha.win.transform) };
-			gacha.Curtains = new GameObject[] { Obj("GachaCurtain0", gacha.transform, false), Obj("GachaCurtain1", gacha.transform, false) };
-			Btn("GachaCloseButton", gacha.win.transform, gacha.SetWindow_InActive);
-			return gacha;
 		}
 
 		static HomeEventBanner BuildEventBanner(Transform canvas, HomeSceneManager home)

@@ -172,7 +172,7 @@ namespace Game.Tests
 			Assert.Equal("pochi_on", pochi.GetChild(1).GetComponent<Image>().sprite.name);
 			Tap("EventBanner");
 			Engine.Wait(1f);
-			Assert.True(Active("GachaSelectWindow/win"));
+			Assert.True(Active("GachaSelectWindow"));
 		}
 
 		[Fact]
