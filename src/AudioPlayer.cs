@@ -17,8 +17,16 @@ public class AudioPlayer : MonoBehaviour
 	/// <summary>AudioPlay() で鳴らすSE</summary>
 	public SoundType soundType;
 
+	/// <summary>AudioPlay() で鳴らすクリップ (あればsoundTypeより優先)</summary>
+	public AudioClip clip;
+
 	public void AudioPlay()
 	{
+		if (clip != null)
+		{
+			GameAudioManager.Instance.AudioPlay(SEType.Other, clip);
+			return;
+		}
 		AudioPlay(soundType);
 	}
 
