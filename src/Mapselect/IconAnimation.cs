@@ -103,7 +103,7 @@ public class IconAnimation : MonoBehaviour {
 		if (stageData.stageID != 0) {
 			for (int i = 0; i < stages.Length; i++) {
 				if (stageData.stageID + 1 == stages [i].ID && stages [i].IsCelar == 1) {
-					GetComponent<MapViewAnim> ().SetScrollViewPos (mapCreator.Map.GetMapPhase (stages [i - 1].No));
+					GetComponent<MapViewAnim> ().SetScrollViewPos (mapCreator.Map.GetMapPhase (stages [Mathf.Max (i - 1, 0)].No));
 					return true;
 				}
 			}

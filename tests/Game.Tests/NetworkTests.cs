@@ -60,7 +60,10 @@ namespace Game.Tests
 		[Fact]
 		public void AnOtherStatusShowsTheApiWindowWhoseButtonLoadsTheNextScene()
 		{
+			StartServer();
+			SceneDataManager.Instance.PlayerData.Uid = "uid0001";
 			Engine.LoadScene("Map");
+			Assert.True(Engine.RunUntil(() => Log.Contains("MapSceneManager: Map LoadFinish"), 10f));
 			SceneDataManager.Instance.checkError.isAPIErrorCheck(999);
 			Engine.Wait(0.5f);
 			Assert.True(Active("apiWin"));

@@ -167,7 +167,7 @@ public class RankingWindow : MonoBehaviour
 	private void setcardIcon (int cardid, Image cardImg)
 	{
 		string path = "cardIcon/";
-		Sprite img = Resources.Load<Sprite> (path);
+		Sprite img = Resources.Load<Sprite> (path + cardid);
 		if (img == null)
 		{
 			img = Resources.Load<Sprite> ("cardIcon/leader");

@@ -275,6 +275,7 @@ public class StageWindow : MonoBehaviour
 			}
 
 			//チュートリアルボタン挿入確認
+			target.GetComponent<ButtonAnimation> ().Event.RemoveAllListeners ();
 			if (TutorialList.TryGetValue (targetinfo [count].ID.ToString (), out tutorialFileName))
 			{
 				target.GetComponent<ButtonAnimation> ().Event.AddListener (() =>

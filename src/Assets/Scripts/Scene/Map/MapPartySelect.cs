@@ -220,6 +220,7 @@ public class MapPartySelect : MonoBehaviour
         SelectedParty = get_rightPartyNum(SelectedParty);
         setTeamNumImg();
         SceneDataManager.Instance.PartyData.SelectedParty = SelectedParty;
+        PlayerPrefs.SetInt("selectedparty", SelectedParty); PlayerPrefs.Save();
     }
 
     private void rightSwipeChanger()
@@ -231,6 +232,7 @@ public class MapPartySelect : MonoBehaviour
         SelectedParty = get_leftPartyNum(SelectedParty);
         setTeamNumImg();
         SceneDataManager.Instance.PartyData.SelectedParty = SelectedParty;
+        PlayerPrefs.SetInt("selectedparty", SelectedParty); PlayerPrefs.Save();
     }
 
     private void setTeamNumImg()

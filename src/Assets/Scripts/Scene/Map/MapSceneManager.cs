@@ -103,6 +103,7 @@ public class MapSceneManager : MonoBehaviour
                 jsonParams4["mapId"] = stageData.EventMapID;
                 form4.AddField("params", jsonParams4.ToJson());
                 yield return StartCoroutine(NetworkManager.Post(eventLoadFinish, form4, "mapAPI"));
+                if (isRanking) yield return StartCoroutine(NetworkManager.Post(eventRankingLoadFinish, form4, "eventRankingAPI"));
             }
         }
         int mapID = SceneDataManager.Instance.StageData.MapId;
