@@ -24,6 +24,7 @@ namespace Boot
 		{
 			SplashScenes.Register();
 			MapScenes.Register();
+			PartySelectScenes.Register();
 			Engine.Build(BuildPersistent);
 		}
 

@@ -145,8 +145,15 @@ namespace GameServer.Apis
 			return new JObject {
 				{ "party", Parties(r).DeepClone() },
 				{ "cardList", Cards(r).DeepClone() },
-				{ "homeCharacter", new JObject { { "id", (int?)r.Player["homeCharacterId"] ?? 0 }, { "name", r.Player["homeCharacterName"] } } },
+				{ "homeCharacter", new JObject { { "id", HomeCard(r) }, { "name", r.Player["homeCharacterName"] } } },
 			};
+		}
+
+		// The card id of the home character (the player's card with homeCharacterName), or the first card.
+		static int HomeCard(Request r)
+		{
+			JObject card = Cards(r).Cast<JObject>().FirstOrDefault(c => (string)c["systemName"] == (string)r.Player["homeCharacterName"]) ?? Cards(r).FirstOrDefault() as JObject;
+			return card == null ? 0 : (int)card["id"];
 		}
 
 		// Stores the three parties: four owned cards each (by card id), no card twice in a party.

@@ -58,6 +58,7 @@ namespace PartySelectScene
             //必ずDataからデータを取得する
             Card = SceneDataManager.Instance.CardData;
             Party = SceneDataManager.Instance.PartyData;
+            playerData = SceneDataManager.Instance.PlayerData;
             
             SceneLoadManager.Instance.StartLoadScene(loadFinish);
             SceneDataManager.Instance.GameData.CachePath = Application.temporaryCachePath + "/cache/";
@@ -104,7 +105,7 @@ namespace PartySelectScene
         {
             int counter = 0;
             int iconCounter = 0;
-            int skillIconCount = skillIconName.Count;
+            skillIconCount = skillIconName.Count;
 
 
             // プレイヤー編成情報取得
@@ -156,7 +157,7 @@ namespace PartySelectScene
         {
             for (int i = 0; i < NumberOfMember; i++)
             {
-                if (Party.PartyInfo[party].member[i].uuid == data.Uuid)
+                if (Party.PartyInfo[party].member[i].uuid == data.Id)
                 {
                     return i;
                 }
@@ -190,6 +191,7 @@ namespace PartySelectScene
             _form = System.Text.Encoding.UTF8.GetString(form.data);
             StartCoroutine(NetworkManager.Post(PartyFinish, form, "partyAPI"));
             Party.SelectedParty = SelectedParty;
+            PlayerPrefs.SetInt("selectedparty", SelectedParty); PlayerPrefs.Save();
         }
         public void HomeCharacterAPI()
         {
@@ -218,7 +220,7 @@ namespace PartySelectScene
             }
             for (int i = 0; i < skillIconCount; i++)
             {
-                AssetBundleFile.Unload(skillIconName[i] + "_card", false);
+                AssetBundleFile.Unload(skillIconName[i], false);
             }
 
             CardIconl.Clear();
