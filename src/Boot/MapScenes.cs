@@ -100,7 +100,7 @@ namespace Boot
 		{
 			GameObject cam = GameStart.Obj("Main Camera", null);
 			cam.tag = "MainCamera";
-			cam.AddComponent<Camera>();
+			cam.AddComponent<Camera>().orthographicSize = Screen.height / 2f;
 			Transform canvas = GameStart.Obj("Canvas", null).transform;
 			canvas.gameObject.AddComponent<Canvas>();
 			GameObject dialogue = DialogueSet();
@@ -185,7 +185,7 @@ namespace Boot
 			go.AddComponent<CanvasGroup>();
 			w.TutorialFileList = Resources.Load<TextAsset>("TutorialFileList");
 			tutorial.DialogueSet = dialogue;
-			tutorial.MapTutorialManager = BuildTutorialManager(go.transform);
+			tutorial.MapTutorialManager = BuildTutorialManager(canvas);
 			tutorial.Curtain = Img("DialogueCurtain", canvas, false);
 			Transform t = go.transform;
 			w.StageNumText = Txt("StageNumText", t);
@@ -219,8 +219,7 @@ namespace Boot
 				Transform row = GameStart.Obj("Party" + (i + 1), partyGo.transform).transform;
 				party.PartyObj[i] = (RectTransform)row;
 				Transform leader = GameStart.Obj("Leader", row).transform;
-				Img("Leader", leader);
-				GameStart.Obj("frame", leader, false);
+				GameStart.Obj("frame", Img("Leader", leader).transform, false);
 				for (int j = 1; j < 4; j++) GameStart.Obj("frame", Img("Member" + j, row).transform, false);
 			}
 			party.TeamNumImg = Sprites("Map/teamnum_", 3);

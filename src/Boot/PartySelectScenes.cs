@@ -70,7 +70,7 @@ namespace Boot
 		{
 			GameObject cam = GameStart.Obj("Main Camera", null);
 			cam.tag = "MainCamera";
-			cam.AddComponent<Camera>();
+			cam.AddComponent<Camera>().orthographicSize = Screen.height / 2f;
 			Transform canvas = GameStart.Obj("Canvas", null).transform;
 			canvas.gameObject.AddComponent<Canvas>();
 

@@ -1,0 +1,318 @@
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Reflection;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using multi;
+using PartySelectScene;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>Issue 6: the Map and PartySelect scenes against the stand-in server, as the seed's player.</summary>
+	public class MapPartyTests : GameTest
+	{
+		static readonly string[] Chars = { "kirishima", "aoyama", "seki", "imaoji", "natsume", "yui", "watabe" };
+
+		JObject Player { get { return Server.State.Player("uid0001"); } }
+		JObject Progress { get { return (JObject)Server.State.Data["mapProgress"]["uid0001"]["1"]; } }
+
+		/// <summary>The seed's player (uid saved, tutorial at the given step) with the card art in the cache.</summary>
+		void Play(int tutorial = 5)
+		{
+			StartServer();
+			PlayerPrefs.SetString("uid", "uid0001");
+			PlayerPrefs.SetInt("istutorial", tutorial);
+			PlayerPrefs.Save();
+			Restart();
+			string cache = Path.Combine(Application.temporaryCachePath, "cache");
+			Directory.CreateDirectory(cache);
+			foreach (string c in Chars)
+				foreach (string suffix in new[] { "_iconl", "_iconl_name", "_icons", "_card" })
+					using (ZipArchive z = ZipFile.Open(Path.Combine(cache, c + suffix), ZipArchiveMode.Create))
+						z.CreateEntry(c + suffix + ".png");
+		}
+
+		void Clear(int stage, int star)
+		{
+			((JObject)Progress["stages"])[stage.ToString()] = new JObject { { "star", star }, { "hiScore", 1000 * stage } };
+		}
+
+		void LoadMap()
+		{
+			Engine.LoadScene("Map");
+			Assert.True(Engine.RunUntil(() => Log.Contains("MapSceneManager: Map LoadFinish"), 15f));
+			Assert.True(Engine.RunUntil(() => !Active("DontAllowTouch") && Active("StageWindow"), 15f));
+		}
+
+		static StageButton Stage(int no) { return MapCreator.mapCreator.GetStageObj(no); }
+
+		static string Text(string path) { return Find<Text>(path).text; }
+
+		/// <summary>A click on that object, as the event system sends it.</summary>
+		static void Click(Component c)
+		{
+			ExecuteEvents.Execute(c.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+			Engine.Frame();
+		}
+
+		static void Press(string button, float x, float y)
+		{
+			typeof(Input).GetMethod(button, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { 0, new Vector2(x, y) });
+		}
+
+		/// <summary>A finger down on the object, dragged by dx pixels, then up (the EventTrigger's PointerDown, Drag, PointerUp).</summary>
+		static void Swipe(string name, float dx)
+		{
+			GameObject go = Engine.FindActive(name);
+			PointerEventData ev = new PointerEventData(EventSystem.current);
+			Press("BeginPress", 540, 900);
+			ExecuteEvents.Execute(go, ev, ExecuteEvents.pointerDownHandler);
+			Engine.Frame();
+			Press("MovePress", 540 + dx, 900);
+			ExecuteEvents.Execute(go, ev, ExecuteEvents.dragHandler);
+			Engine.Frame();
+			Press("EndPress", 540 + dx, 900);
+			ExecuteEvents.Execute(go, ev, ExecuteEvents.pointerUpHandler);
+			Engine.Frame();
+			typeof(Input).GetMethod("ClearEdges", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+		}
+
+		/// <summary>A finger held on the object for that long.</summary>
+		static void Hold(string name, float seconds)
+		{
+			ExecuteEvents.Execute(Engine.FindActive(name), new PointerEventData(EventSystem.current), ExecuteEvents.pointerDownHandler);
+			Engine.Wait(seconds);
+		}
+
+		// --- Map ---
+
+		[Fact]
+		public void TheMapPlacesItsStagesAndTheIconMovesToTheNewestStageWhoseWindowOpens()
+		{
+			Play();
+			LoadMap();
+			Assert.Equal(7, Object.FindObjectsOfType<StageButton>().Length);
+			Assert.True(Stage(4).GetComponent<ButtonAnimation>().enabled);
+			Assert.False(Stage(5).GetComponent<ButtonAnimation>().enabled);
+			Assert.Equal("4", Text("StageWindow/StageNumText"));
+			Assert.Equal(4, PlayerPrefs.GetInt("mappos"));
+		}
+
+		[Fact]
+		public void TheStageWindowShowsTheStageAndMarksThePartyCardsWhoseGimmickIsNotInIt()
+		{
+			Play();
+			LoadMap();
+			Click(Stage(3));
+			Assert.Equal("3", Text("StageWindow/StageNumText"));
+			Assert.Equal("23", Text("StageWindow/GameTypeText"));
+			Assert.Equal("3200", Text("StageWindow/HighScoreText"));
+			Assert.Equal("1", Text("StageWindow/ConstHeartText"));
+			Assert.True(Active("Stars/star1"));
+			Assert.False(Active("Stars/star2"));
+			Assert.True(Active("DialogueButton"));
+			// card 4 (gimmick 102) is not usable on stage 3 (gimmick 101); card 3 (101) is
+			Assert.True(Active("Party1/Member3/frame"));
+			Assert.False(Active("Party1/Member2/frame"));
+		}
+
+		[Fact]
+		public void ASwipeChangesThePartyWhichIsKeptAfterARestartAndALongPressGoesToPartySelect()
+		{
+			Play();
+			LoadMap();
+			Swipe("PartySwipeArea", -70);
+			Engine.Wait(0.6f);
+			Assert.Equal(1, SceneDataManager.Instance.PartyData.SelectedParty);
+			Engine.Tap("SkillCheckButton");
+			Engine.Wait(1f);
+			Assert.Equal("青山のリーダースキル", Text("LeaderSkillFrame/LeaderSkill/Name"));
+			Hold("PartySwipeArea", 0.7f);
+			Assert.True(Engine.RunUntil(() => SceneLoadManager.Instance.CurScene == SceneState.PartySelect, 5f));
+			Restart();
+			Assert.Equal(1, SceneDataManager.Instance.PartyData.SelectedParty);
+		}
+
+		[Fact]
+		public void StartingAPuzzleSpendsTheHeartsOnTheServerAndLoadsTheGameScene()
+		{
+			Play();
+			LoadMap();
+			Engine.Tap("GoPuzzleButton");
+			Assert.True(Engine.RunUntil(() => SceneLoadManager.Instance.CurScene == SceneState.Game, 10f));
+			StageDataManager stage = SceneDataManager.Instance.StageData;
+			Assert.Equal(4, stage.stageID);
+			Assert.Equal(9, SceneDataManager.Instance.PlayerData.CurHeart);
+			Assert.Equal(9, (int)Player["heart"]);
+			Assert.Equal("kirishima", (string)stage.puzzleData["party"][0]["systemName"]);
+		}
+
+		[Fact]
+		public void AMarkedCardOpensTheSkillWarningFirstAndItsOkStartsThePuzzle()
+		{
+			Play();
+			LoadMap();
+			Click(Stage(3));
+			Engine.Tap("GoPuzzleButton");
+			Engine.Wait(0.5f);
+			Assert.True(Active("SkillWarningWin/warningWin"));
+			Assert.Equal(SceneState.Map, SceneLoadManager.Instance.CurScene);
+			Engine.Tap("WarningOKButton");
+			Assert.True(Engine.RunUntil(() => SceneLoadManager.Instance.CurScene == SceneState.Game, 10f));
+		}
+
+		[Fact]
+		public void WithTooFewHeartsTheServerRefusesAndTheMapStays()
+		{
+			Play();
+			Player["heart"] = 0;
+			Player["heartCureTime"] = GameServer.State.FormatTime(System.DateTime.Now);
+			LoadMap();
+			Engine.Tap("GoPuzzleButton");
+			Engine.Wait(2f);
+			Assert.Equal("ハートが不足しています。", SceneDataManager.Instance.ErrorWindow.errorText.text);
+			Assert.Equal(SceneState.Map, SceneLoadManager.Instance.CurScene);
+			Assert.Equal(0, (int)Player["heart"]);
+		}
+
+		[Fact]
+		public void TheGimmickButtonShowsTheStagesTutorialSlidesOneATap()
+		{
+			Play();
+			LoadMap();
+			Assert.True(Active("GimmickButton"));
+			Engine.Tap("GimmickButton");
+			Engine.Wait(0.5f);
+			for (int i = 0; i < 3; i++)
+			{
+				Assert.True(Active("TutorialSlide"));
+				Engine.Tap("TutorialSlide");
+				Engine.Wait(0.5f);
+			}
+			Assert.False(Active("TutorialSlide"));
+			Assert.Contains("MapTutorial: filename: tutorial_gimmick_102", Log);
+		}
+
+		[Fact]
+		public void ATargetTapStartsOneTutorialHoweverOftenTheWindowWasOpened()
+		{
+			Play();
+			LoadMap();
+			Click(Stage(2));
+			Click(Stage(4));
+			Engine.Tap("Target3/Target0");
+			Engine.Wait(0.5f);
+			Assert.Single(Log, l => l.EndsWith("Fail to Load: tutorial_target_1"));
+		}
+
+		[Fact]
+		public void AClearedStagesStoryPlaysBothHalves()
+		{
+			Play();
+			LoadMap();
+			Click(Stage(3));
+			Engine.Tap("DialogueButton");
+			Assert.True(Engine.RunUntil(() => Log.Any(l => l.Contains("> main1_3b")), 10f));
+			Assert.Contains(Log, l => l.Contains("> main1_3a"));
+		}
+
+		[Fact]
+		public void StarsReleaseTheBlockOnTheServerAndOpenTheNextStage()
+		{
+			Play();
+			Clear(4, 3);
+			Clear(5, 3);
+			LoadMap();
+			Click(MapCreator.mapCreator.GetBlockObj(1));
+			Engine.Wait(0.5f);
+			Assert.Equal("12", Text("allStarNum"));
+			Engine.Tap("StarButton");
+			Assert.True(Engine.RunUntil(() => Stage(6).GetComponent<ButtonAnimation>().enabled, 10f));
+			Assert.Contains(1, Progress["blocks"].Select(b => (int)b));
+			Assert.True(Engine.RunUntil(() => Log.Any(l => l.Contains("> main1_10c")), 10f));
+			Assert.Equal(100, (int)Player["crystal"]);
+		}
+
+		[Fact]
+		public void TooFewStarsLeaveOnlyCrystalsWhichAreSpent()
+		{
+			Play();
+			Clear(4, 1);
+			Clear(5, 1);
+			LoadMap();
+			Click(MapCreator.mapCreator.GetBlockObj(1));
+			Engine.Wait(0.5f);
+			Assert.False(Find<Button>("StarButton").enabled);
+			Engine.Tap("ToCrystalButton");
+			Engine.Wait(0.5f);
+			Engine.Tap("CrystalButton");
+			Assert.True(Engine.RunUntil(() => Stage(6).GetComponent<ButtonAnimation>().enabled, 10f));
+			Assert.Equal(90, (int)Player["crystal"]);
+			Assert.Equal(90, SceneDataManager.Instance.PlayerData.CurCrystal);
+		}
+
+		[Fact]
+		public void TheLastBlockPlaysTheEndingRoll()
+		{
+			Play();
+			for (int i = 4; i <= 7; i++) Clear(i, 3);
+			((JArray)Progress["blocks"]).Add(1);
+			LoadMap();
+			Click(MapCreator.mapCreator.GetBlockObj(2));
+			Engine.Wait(0.5f);
+			Engine.Tap("StarButton");
+			Assert.True(Engine.RunUntil(() => Active("Endroll"), 15f));
+		}
+
+		[Fact]
+		public void TheEventMapAndItsRankingTopTenAndMyRank()
+		{
+			Play();
+			Player["eventPoint"] = 15000;
+			SceneDataManager.Instance.StageData.EventMapID = 2;
+			LoadMap();
+			Engine.Tap("ToEventMapButton");
+			Assert.True(Engine.RunUntil(() => Active("RankingButton"), 10f));
+			Assert.Equal(3, Object.FindObjectsOfType<StageButton>().Length);
+			Engine.Tap("RankingButton");
+			Engine.Wait(0.5f);
+			Text[] names = Object.FindObjectsOfType<Text>().Where(t => t.name == "Name" && t.transform.parent.name == "RankBox(Clone)").ToArray();
+			Assert.Equal(10, names.Length);
+			Engine.Tap("MyRankButton");
+			Engine.Wait(0.5f);
+			names = Object.FindObjectsOfType<Text>().Where(t => t.name == "Name" && t.transform.parent.name == "RankBox(Clone)").ToArray();
+			Assert.Equal("たろう", Assert.Single(names).text);
+			Engine.Tap("RetNormalMapButton");
+			Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<StageButton>().Length == 7, 10f));
+		}
+
+		[Fact]
+		public void TheFirstVisitTutorialEndsAtHomeAndTheHomeButtonGoesHome()
+		{
+			Play(0);
+			Engine.LoadScene("Map");
+			Assert.True(Engine.RunUntil(() => Active("ChibiWin"), 15f));
+			Engine.Wait(1f);
+			Engine.Touch(540, 900);
+			Engine.Wait(1.5f);
+			Engine.Touch(540, 900);
+			Assert.True(Engine.RunUntil(() => Active("TutorialWin/TutorialManager/TutorialSlide"), 5f));
+			Engine.Tap("TutorialWin/TutorialManager/TutorialSlide");
+			Engine.Wait(0.2f);
+			Engine.Tap("TutorialWin/TutorialManager/TutorialSlide");
+			Assert.True(Engine.RunUntil(() => SceneLoadManager.Instance.CurScene == SceneState.Home, 5f));
+			Assert.Equal(1, PlayerPrefs.GetInt("istutorial"));
+
+			Restart();
+			SceneDataManager.Instance.PlayerData.isTutorial = 5;
+			LoadMap();
+			Engine.Tap("HomeButton");
+			Assert.True(Engine.RunUntil(() => SceneLoadManager.Instance.CurScene == SceneState.Home, 5f));
+		}
+	}
+}
