@@ -314,5 +314,170 @@ namespace Game.Tests
 			Engine.Tap("HomeButton");
 			Assert.True(Engine.RunUntil(() => SceneLoadManager.Instance.CurScene == SceneState.Home, 5f));
 		}
+			// --- PartySelect ---
+
+		static int Member(int party, int member) { return SceneDataManager.Instance.PartyData.PartyInfo[party].member[member].uuid; }
+
+		static string Sprite(string path) { Sprite s = Find<Image>(path).sprite; return s == null ? null : s.name; }
+
+		void LoadPartySelect()
+		{
+			Engine.LoadScene("PartySelect");
+			Assert.True(Engine.RunUntil(() => Active("Card6") && Sprite("Card6") != null, 10f));
+			Engine.Wait(1f);
+		}
+
+		/// <summary>A party-select button (it acts once its press animation ends).</summary>
+		static void Press(string name)
+		{
+			Assert.True(Engine.Tap(name));
+			Engine.Wait(0.5f);
+		}
+
+		/// <summary>Replaces party 1's second member with the card shown at that place of the list, through the compare window.</summary>
+		static void Replace(string card)
+		{
+			Engine.Tap("Party1/Member2");
+			Engine.Wait(0.5f);
+			Engine.Tap(card);
+			Engine.Wait(0.5f);
+			Press("ReplaceOKButton");
+		}
+
+		[Fact]
+		public void PartySelectShowsTheCardListTheThreePartiesAndTheHomeCharacter()
+		{
+			Play();
+			LoadPartySelect();
+			Assert.Equal(7, Object.FindObjectsOfType<ButtonAttachedToCardList>().Length);
+			Assert.Equal("10", Text("Party1/Member1/LevelImage"));
+			Assert.Equal("40", Text("Party2/Member4/LevelImage"));
+			Assert.Equal("kirishima_icons", Sprite("HomeCharacter"));
+			Assert.Equal("party_on_0", Sprite("PartyButton1"));
+		}
+
+		[Fact]
+		public void APartyButtonShowsThatPartyAndTheCompareWindowReplacesAMember()
+		{
+			Play();
+			LoadPartySelect();
+			Press("PartyButton2");
+			Engine.Wait(0.5f);
+			Assert.Equal(1, Object.FindObjectOfType<PartySelectSceneManager>().SelectedParty);
+			Assert.Equal("party_on_1", Sprite("PartyButton2"));
+			Engine.Tap("Party1/Member2");
+			Engine.Wait(0.5f);
+			Engine.Tap("Card3");
+			Engine.Wait(0.5f);
+			Assert.Equal("青山", Text("Before/Name"));
+			Assert.Equal("結衣", Text("After/Name"));
+			Assert.Equal("リーダースキルなし", Text("After/LeaderSkillFrame/LeaderSkill/Name"));
+			Press("ReplaceOKButton");
+			Assert.Equal(6, Member(0, 1));
+		}
+
+		[Fact]
+		public void ACardAlreadyInThePartySwapsPlaces()
+		{
+			Play();
+			LoadPartySelect();
+			Replace("Card4");
+			Assert.Equal(3, Member(0, 1));
+			Assert.Equal(2, Member(0, 2));
+		}
+
+		[Fact]
+		public void TheHomeCharacterIsChangedOnTheServer()
+		{
+			Play();
+			LoadPartySelect();
+			Press("HomeCharacter");
+			Engine.Tap("Card1");
+			Engine.Wait(0.5f);
+			Press("ReplaceOKButton");
+			Assert.True(Engine.RunUntil(() => (string)Player["homeCharacterName"] == "natsume", 5f));
+			Assert.Equal(5, (int)Player["homeCharacterId"]);
+			Assert.Equal("natsume_icons", Sprite("HomeCharacter"));
+		}
+
+		[Fact]
+		public void AHeldMemberOpensItsDetailWhoseStoryButtonGoesToTheCharactersStory()
+		{
+			Play();
+			Server.State.Data["cards"]["uid0001"][0]["storyStatus"] = 1;
+			LoadPartySelect();
+			Hold("Party1/Member1", 0.7f);
+			Engine.Wait(0.5f);
+			Assert.Equal("霧島", Text("Menu/CharacterName"));
+			Assert.Equal("0/1000", Text("Menu/Gauge/gaugeImage"));
+			Press("StoryButton");
+			Assert.True(Engine.RunUntil(() => SceneLoadManager.Instance.CurScene == SceneState.UtageDialogue, 5f));
+			Assert.Equal(1, PlayerPrefs.GetInt("substoryCharacterID"));
+			Assert.Equal(SubstoryDataSender.ScenarioType.Kizuna, SubstoryDataSender.scenarioType);
+		}
+
+		[Fact]
+		public void AHeldCardOfTheListOpensItsDetail()
+		{
+			Play();
+			LoadPartySelect();
+			Press("ToCardListButton");
+			Hold("Card2", 0.7f);
+			Engine.Wait(0.5f);
+			Assert.Equal("aoyama_iconl", Sprite("Card2"));
+			Assert.Equal("青山", Text("Menu/CharacterName"));
+		}
+
+		[Fact]
+		public void SortingByCardIdReordersTheListKeepsTheKindAndATapPicksTheCardShown()
+		{
+			Play();
+			LoadPartySelect();
+			Press("ToCardListButton");
+			Press("SortButton");
+			Engine.Tap("Sort7");
+			Assert.True(Engine.RunUntil(() => Sprite("Card6") == "watabe_iconl", 5f));
+			Assert.Equal("kirishima_iconl", Sprite("Card0"));
+			Assert.Equal(7, PlayerPrefs.GetInt("sortkind"));
+			Assert.Equal("sort_on_7", Sprite("Sort7"));
+			Press("DisplayButton");
+			Assert.True(Active("Card0/skillDetail"));
+			Assert.Equal(1, PlayerPrefs.GetInt("carddisplay"));
+			Press("ReturnButton");
+			Replace("Card6");
+			Assert.Equal(7, Member(0, 1));
+		}
+
+		[Fact]
+		public void SavingStoresThePartiesOnTheServerAndGoesBackToTheMap()
+		{
+			Play();
+			LoadMap();
+			Hold("PartySwipeArea", 0.7f);
+			Assert.True(Engine.RunUntil(() => SceneLoadManager.Instance.CurScene == SceneState.PartySelect, 5f));
+			Assert.True(Engine.RunUntil(() => Active("Card6") && Sprite("Card6") != null, 10f));
+			Engine.Wait(1f);
+			Press("SkillCheckButton");
+			Assert.Equal("霧島のリーダースキル", Text("SkillExplanationWindow/SkillWindow/LeaderSkillFrame/LeaderSkill/Name"));
+			Press("SkillCloseButton");
+			Replace("Card3");
+			Press("BackButton");
+			Assert.True(Engine.RunUntil(() => SceneLoadManager.Instance.CurScene == SceneState.Map, 10f));
+			Assert.Equal(6, (int)Server.State.Data["parties"]["uid0001"][0]["member"][1]["uuid"]);
+		}
+
+		[Fact]
+		public void ThePartyTutorialEndsAtHome()
+		{
+			Play(3);
+			LoadPartySelect();
+			for (int i = 0; i < 8 && SceneLoadManager.Instance.CurScene == SceneState.PartySelect; i++)
+			{
+				Engine.Wait(3f);
+				Engine.Touch(540, 900);
+			}
+			Assert.True(Engine.RunUntil(() => SceneLoadManager.Instance.CurScene == SceneState.Home, 5f));
+			Assert.Equal(4, PlayerPrefs.GetInt("istutorial"));
+		}
 	}
 }

@@ -161,7 +161,7 @@ public class CardListViewManager : MonoBehaviour
     public Sprite[] SortButtonOffSprite;
     public Image[] SortButtonsImage;
 
-    int NumberOfSortButton = 7;
+    int NumberOfSortButton = 8;
     public EventTriggerManager eventtrigger;
 
     public int state;

@@ -158,7 +158,7 @@ namespace PartySelectScene{
 		}
 		
 		private void onMaskFinish(){
-			Mask.DOFade(0f, 0.3f).Delay();
+			Mask.DOFade(0f, 0.3f).SetDelay(0.3f);
 		}
 	}
 }
