@@ -404,7 +404,6 @@ namespace Game.Tests
 		public void AHeldMemberOpensItsDetailWhoseStoryButtonGoesToTheCharactersStory()
 		{
 			Play();
-			Server.State.Data["cards"]["uid0001"][0]["storyStatus"] = 1;
 			LoadPartySelect();
 			Hold("Party1/Member1", 0.7f);
 			Engine.Wait(0.5f);
