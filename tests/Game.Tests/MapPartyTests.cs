@@ -283,6 +283,8 @@ namespace Game.Tests
 			Engine.Wait(0.5f);
 			Text[] names = Object.FindObjectsOfType<Text>().Where(t => t.name == "Name" && t.transform.parent.name == "RankBox(Clone)").ToArray();
 			Assert.Equal(10, names.Length);
+			// the leader icon of each row is its card's ("icon" 1 for the top player)
+			Assert.Equal("1", names.Single(t => t.text == "探偵2").transform.parent.Find("Leader").GetComponent<Image>().sprite.name);
 			Engine.Tap("MyRankButton");
 			Engine.Wait(0.5f);
 			names = Object.FindObjectsOfType<Text>().Where(t => t.name == "Name" && t.transform.parent.name == "RankBox(Clone)").ToArray();
