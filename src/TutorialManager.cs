@@ -45,7 +45,7 @@ public class TutorialManager : MonoBehaviour
 		if (curtain != null) curtain.SetActive(false);
 	}
 
-	/// <summary>マップのギミック・目標のチュートリアル。ファイル名のスライドを同じように順に出す</summary>
+	/// <summary>マップのチュートリアル。ファイル名のスライドを順に出す</summary>
 	public IEnumerator StartTutorial(List<string> files)
 	{
 		yield return StartCoroutine(StartGimmickTutorial(files));
