@@ -25,6 +25,8 @@ namespace Boot
 			SplashScenes.Register();
 			HomeScenes.Register();
 			GachaScenes.Register();
+			MapScenes.Register();
+			PartySelectScenes.Register();
 			Engine.Build(BuildPersistent);
 		}
 
