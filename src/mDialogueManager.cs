@@ -136,7 +136,7 @@ namespace Dialogue
 			}
 		}
 		
-		public IEnumerator StartDialogue(string _sheetName, bool isPuzzle, bool isTutorial = false)
+		public IEnumerator StartDialogue(string _sheetName, bool isPuzzle = false, bool isTutorial = false)
 		{
 			System.GC.Collect();
 			Resources.UnloadUnusedAssets();

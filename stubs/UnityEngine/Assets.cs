@@ -73,7 +73,11 @@ namespace UnityEngine
 		public static RenderTexture active { get; set; }
 		public bool Create() { return true; }
 		public void Release() { }
+		public RenderTextureFormat format { get; private set; }
+		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { this.format = format; }
 	}
+
+	public enum RenderTextureFormat { ARGB32, Depth, ARGBHalf, Default = 7 }
 
 	public sealed class Sprite : Object
 	{

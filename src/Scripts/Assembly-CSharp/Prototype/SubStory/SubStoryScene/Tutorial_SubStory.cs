@@ -10,7 +10,7 @@ using multi;
 
 public class Tutorial_SubStory : MonoBehaviour
 {
-    MapSceneManager mapMana;
+    //MapSceneManager mapMana; (マップ画面のもの: この画面では使わない)
 
     public GameObject DialogueSet;
     public string charaName = "yui_fukidashi_tutorial";
@@ -64,7 +64,7 @@ public class Tutorial_SubStory : MonoBehaviour
 
     void Init()
     {
-        mapMana = MapSceneManager.manager;
+        //mapMana = MapSceneManager.manager;
         chibi = new Tutorial.ChibiCharaClass(ChibiCharaTrans);
         chibi.ChangeText(serifs[0]);
         Curtain.color = Color.black;

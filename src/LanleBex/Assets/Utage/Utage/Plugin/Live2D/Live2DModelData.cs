@@ -129,7 +129,7 @@ namespace Utage
                             string fileName = item_i["file"].toString();
                             AddSubFile(file, rootDir, fileName + ".bytes");
 
-                            if (item_i.getMap(null).ContainsKey("sound") && settings.SoundType != LipSyncType.Non)
+                            if (item_i.getMap(null).ContainsKey("sound") && settings.SoundType != Live2DSettings.Sound.Ignore)
                             {
                                 AddSubFile(file, rootDir, item_i["sound"].toString());
                             }
@@ -224,7 +224,7 @@ namespace Utage
 
                                 //ボイス
                                 AssetFile voice = null;
-                                if (Settings.SoundType != LipSyncType.Non && item_i.getMap(null).ContainsKey("sound"))
+                                if (Settings.SoundType != Live2DSettings.Sound.Ignore && item_i.getMap(null).ContainsKey("sound"))
                                 {
                                     voice = ReadSubFile(file, rootDir, item_i["sound"].toString());
                                 }
