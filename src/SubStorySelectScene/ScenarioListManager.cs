@@ -136,7 +136,7 @@ namespace SubStorySelectScene
                 Info.Id = data["main"][i]["id"].AsInt;
                 Info.Title = (string)data["main"][i]["title"];
                 Info.TitleJpn = (string)data["main"][i]["titleJpn"];
-                Info.Type = data["main"][i]["title"].AsInt;
+                Info.Type = data["main"][i]["type"].AsInt;
                 Info.Popular = data["main"][i]["popular"].AsInt;
                 Info.Intimacy = data["main"][i]["intimacy"].AsInt;
                 Info.FileName = (string)data["main"][i]["fileName"];
@@ -156,7 +156,7 @@ namespace SubStorySelectScene
                 Info.Id = data["bonds"][i]["id"].AsInt;
                 Info.Title = (string)data["bonds"][i]["title"];
                 Info.TitleJpn = (string)data["bonds"][i]["titleJpn"];
-                Info.Type = data["bonds"][i]["title"].AsInt;
+                Info.Type = data["bonds"][i]["type"].AsInt;
                 Info.Popular = data["bonds"][i]["popular"].AsInt;
                 Info.Intimacy = data["bonds"][i]["intimacy"].AsInt;
                 Info.FileName = (string)data["bonds"][i]["fileName"];
@@ -178,7 +178,7 @@ namespace SubStorySelectScene
                 Info.Id = data["event"][i]["id"].AsInt;
                 Info.Title = (string)data["event"][i]["title"];
                 Info.TitleJpn = (string)data["event"][i]["titleJpn"];
-                Info.Type = data["event"][i]["title"].AsInt;
+                Info.Type = data["event"][i]["type"].AsInt;
                 Info.Popular = data["event"][i]["popular"].AsInt;
                 Info.Intimacy = data["event"][i]["intimacy"].AsInt;
                 Info.FileName = (string)data["event"][i]["fileName"];

@@ -47,6 +47,7 @@ public class StoryInfosData : ScriptableObject
             info.Intimacy = data["story"][i]["intimacy"].AsInt;
             info.CostFileName = data["story"][i]["cost_file_name"];
             info.CostFileNameJpn = data["story"][i]["cost_file_name_jp"];
+            if (data["story"][i]["cost_type"] != null) info.CostType = data["story"][i]["cost_type"].AsInt;
 
             if (info.IsStill == 1 && data["story"][i]["stillFile"] != null)
             {

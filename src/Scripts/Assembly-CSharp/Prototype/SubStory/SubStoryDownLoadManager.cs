@@ -113,7 +113,7 @@ namespace SubStorySelectScene
                 info.Id                 = mainScenariosNode[i]["id"].AsInt;
                 info.Title              = mainScenariosNode[i]["title"];
                 info.TitleJpn           = mainScenariosNode[i]["titleJpn"];
-                info.Type               = mainScenariosNode[i]["title"].AsInt;
+                info.Type               = mainScenariosNode[i]["type"].AsInt;
                 info.Popular            = mainScenariosNode[i]["popular"].AsInt;
                 info.Intimacy           = mainScenariosNode[i]["intimacy"].AsInt;
                 info.FileName           = mainScenariosNode[i]["fileName"];
@@ -169,7 +169,7 @@ namespace SubStorySelectScene
                 info.Id                 = bondsScenariosNode[i]["id"].AsInt;
                 info.Title              = bondsScenariosNode[i]["title"];
                 info.TitleJpn           = bondsScenariosNode[i]["titleJpn"];
-                info.Type               = bondsScenariosNode[i]["title"].AsInt;
+                info.Type               = bondsScenariosNode[i]["type"].AsInt;
                 info.Popular            = bondsScenariosNode[i]["popular"].AsInt;
                 info.Intimacy           = bondsScenariosNode[i]["intimacy"].AsInt;
                 info.FileName           = bondsScenariosNode[i]["fileName"];
@@ -202,7 +202,7 @@ namespace SubStorySelectScene
                 info.Id                 = eventScenariosNode[i]["id"].AsInt;
                 info.Title              = eventScenariosNode[i]["title"];
                 info.TitleJpn           = eventScenariosNode[i]["titleJpn"];
-                info.Type               = eventScenariosNode[i]["title"].AsInt;
+                info.Type               = eventScenariosNode[i]["type"].AsInt;
                 info.Popular            = eventScenariosNode[i]["popular"].AsInt;
                 info.Intimacy           = eventScenariosNode[i]["intimacy"].AsInt;
                 info.FileName           = eventScenariosNode[i]["fileName"];

@@ -54,6 +54,7 @@ namespace SubStorySelectScene {
 
 		Vector3 CostPos;
 		Vector3 HavePos;
+		Vector3? CostBasePos, HaveBasePos; // 最初の位置 (開くたびにずれないように)
 
 		public StoryInfo m_storyInfo = new StoryInfo();
 
@@ -164,7 +165,7 @@ namespace SubStorySelectScene {
             text_costValueUnit.text = sb_CostValueUnit.ToString();
 
 			//CostValueのPosition調整
-			CostPos = costValue.localPosition;
+			CostPos = (CostBasePos ?? (CostBasePos = costValue.localPosition)).Value;
 			for(int i = 0; i < storyInfo.CostFileNameJpn.Length - 2; i++){
 				CostPos.x -= 23.05f;
 			}
@@ -195,7 +196,7 @@ namespace SubStorySelectScene {
             text_haveValueUnit.text = sb_HaveEviUnit.ToString();
 
 //			HavePositionの調整
-			HavePos = haveValue.localPosition;
+			HavePos = (HaveBasePos ?? (HaveBasePos = haveValue.localPosition)).Value;
 			for(int i = 0; i < storyInfo.CostFileNameJpn.Length - 2; i++){
 				HavePos.x -= 23.05f;
 			}

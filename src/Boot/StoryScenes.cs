@@ -1,0 +1,180 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.StandIn;
+using Dialogue;
+using LoadAsset;
+using SubStorySelectScene;
+
+namespace Boot
+{
+	/// <summary>The sub-story scenes (ScenarioSelect, UtageDialogue, Novel) and the prefabs they instantiate.</summary>
+	public static class StoryScenes
+	{
+		public static void Register()
+		{
+			Engine.Prefab("Prefabs/characterButton", go =>
+			{
+				go.AddComponent<RectTransform>();
+				go.AddComponent<Image>();
+				go.AddComponent<Button>();
+				go.AddComponent<AudioPlayer>();
+				go.AddComponent<Character>().newImage = GameStart.Obj("newImage", go.transform).AddComponent<Image>();
+				go.AddComponent<CharacterButton>();
+			});
+			Engine.RegisterScene("ScenarioSelect", BuildScenarioSelect);
+		}
+
+		static T Window<T>(string name, Transform parent) where T : WindowCtrl
+		{
+			GameObject go = GameStart.Obj(name, parent);
+			go.AddComponent<Animator>();
+			go.AddComponent<CanvasGroup>();
+			return go.AddComponent<T>();
+		}
+
+		static void BuildScenarioSelect()
+		{
+			Transform root = GameStart.Obj("ScenarioSelect", null).transform;
+			// WindowCtrl.OnEnable registers with WindowsManager: it comes first
+			GameStart.Obj("WindowsManager", root).AddComponent<WindowsManager>();
+			GameStart.Obj("SelectedObjectManager", root).AddComponent<SelectedObjectManager>();
+			GameStart.Obj("ScenarioListManager", root).AddComponent<ScenarioListManager>();
+			StoryInfosData stories = ScriptableObject.CreateInstance<StoryInfosData>();
+
+			// 0: character carousel
+			CharacterViewCtrl view = Window<CharacterViewCtrl>("CharacterView", root);
+			CharacterScrollCtrl scroll = view.gameObject.AddComponent<CharacterScrollCtrl>();
+			GameStart.Obj("CharacterObjListManager", root).AddComponent<CharacterObjListManager>();
+			RectTransform viewPort = GameStart.Obj("Viewport", view.transform).AddComponent<RectTransform>();
+			viewPort.sizeDelta = new Vector2(Screen.width, 600f);
+			RectTransform content = GameStart.Obj("Content", viewPort).AddComponent<RectTransform>();
+			foreach (MonoBehaviour owner in new MonoBehaviour[] { view, scroll })
+			{
+				GameStart.SetField(owner, "mViewPort", viewPort);
+				GameStart.SetField(owner, "mParent", content);
+			}
+			GameObject tutorial = GameStart.Obj("TutorialWin", root, false);
+			tutorial.AddComponent<AudioPlayer>();
+			Tutorial_SubStory tutorialCtrl = tutorial.AddComponent<Tutorial_SubStory>();
+			tutorialCtrl.DialogueSet = DialoguePrefab();
+			view.TutorialWinObj = tutorial;
+
+			// 1: scenario list
+			ScenarioWindowCtrl scenario = Window<ScenarioWindowCtrl>("ScenarioWindow", root);
+			GameStart.SetField(scenario, "prefab", Engine.Prefab("Prefabs/scenarioButton", go =>
+			{
+				go.AddComponent<Image>();
+				ScenarioButton sb = go.AddComponent<ScenarioButton>();
+				sb.MIsNewImage = GameStart.Obj("isNew", go.transform).AddComponent<Image>();
+				go.AddComponent<Button>().onClick.AddListener(sb.OnTap);
+			}));
+			GameStart.AddButton("MainTab", scenario.transform, scenario.OnTapMain);
+			GameStart.AddButton("BondsTab", scenario.transform, scenario.OnTapBonds);
+			GameStart.AddButton("EventTab", scenario.transform, scenario.OnTapEvent);
+			GameStart.SetField(scenario, "backButton", GameStart.AddButton("ScenarioBack", scenario.transform, scenario.OnTapBack));
+			ScenarioSortWindowButton sortOpen = GameStart.Obj("SortWindowButton", scenario.transform).AddComponent<ScenarioSortWindowButton>();
+			sortOpen.gameObject.AddComponent<Button>().onClick.AddListener(sortOpen.OnTap);
+
+			// 2: story list
+			StoryWindowCtrl story = Window<StoryWindowCtrl>("StoryWindow", root);
+			GameStart.SetField(story, "storyInfosData_", stories);
+			GameStart.SetField(story, "mContentsParent", GameStart.Obj("StoryPanel", story.transform));
+			GameStart.SetField(story, "mPrefab", StoryButtonPrefab("Prefabs/storyButton", true));
+			GameStart.SetField(story, "mVacant", StoryButtonPrefab("Prefabs/storyVacant", false));
+			SummaryButton summary = GameStart.Obj("SummaryButton", story.transform).AddComponent<SummaryButton>();
+			summary.gameObject.AddComponent<Button>().onClick.AddListener(summary.OnTap);
+			StillGalleryButton gallery = GameStart.Obj("StillGalleryButton", story.transform).AddComponent<StillGalleryButton>();
+			gallery.gameObject.AddComponent<Button>().onClick.AddListener(gallery.OnTap);
+			GameStart.AddButton("StoryBack", story.transform, story.OnTapBack);
+
+			// 3: story purchase confirm
+			MiniStoryWindowCtrl mini = Window<MiniStoryWindowCtrl>("MiniStoryWindow", root);
+			GameObject ok = GameStart.Obj("button_OK", mini.transform);
+			MiniStoryButton read = ok.AddComponent<MiniStoryButton>();
+			Button okButton = ok.AddComponent<Button>();
+			okButton.onClick.AddListener(read.Evi_Check);
+			GameStart.SetField(mini, "button_OK", okButton);
+			GameStart.SetField(mini, "button_cancel", GameStart.AddButton("button_cancel", mini.transform, mini.OnTapBack));
+
+			// 4: tabs, 5: profile, 6: gallery, 7: still full screen, 8: sort, 9: summary
+			Window<TabCtrl>("Tab", root);
+			ProfileWindowCtrl profile = Window<ProfileWindowCtrl>("ProfileWindow", root);
+			GameStart.AddButton("ProfileBack", profile.transform, profile.OnTapBack);
+			GalleryWindowCtrl galleryWin = Window<GalleryWindowCtrl>("GalleryWindow", root);
+			GameStart.SetField(galleryWin, "storyInfosData_", stories);
+			GameStart.SetField(galleryWin, "prefab", Engine.Prefab("Prefabs/stillButton", go =>
+			{
+				go.AddComponent<RectTransform>();
+				go.AddComponent<Image>();
+				go.AddComponent<Button>();
+				GameStart.SetField(go.AddComponent<StillButton>(), "mFrameImage", GameStart.Obj("frame", go.transform).AddComponent<Image>());
+			}).GetComponent<RectTransform>());
+			GameStart.AddButton("GalleryBack", galleryWin.transform, galleryWin.OnTapBack);
+			FrontImageWindowCtrl front = Window<FrontImageWindowCtrl>("FrontImageWindow", root);
+			GameObject menu = GameStart.Obj("Menu", front.transform);
+			menu.AddComponent<Animator>();
+			GameStart.SetField(front, "mMenuAnimation", menu.AddComponent<MenuAnimation>());
+			front.gameObject.AddComponent<AudioPlayer>();
+			GameStart.AddButton("FrontImage", front.transform, front.OnTapFrontImage);
+			GameStart.AddButton("Save", menu.transform, front.OnTapSave);
+			GameStart.AddButton("FrontBack", menu.transform, front.OnTapBack);
+			ScenarioSortWindowCtrl sort = Window<ScenarioSortWindowCtrl>("SortWindow", root);
+			SortButton(sort, "mSortByTimeButton", ScenarioWindowCtrl.Order.New);
+			SortButton(sort, "mSortByReverseTimeButton", ScenarioWindowCtrl.Order.Old);
+			SortButton(sort, "mSortByRecommendButton", ScenarioWindowCtrl.Order.Recommend);
+			SummaryWindowCtrl summaryWin = Window<SummaryWindowCtrl>("SummaryWindow", root);
+			GameStart.AddButton("SummaryBack", summaryWin.transform, summaryWin.OnTapBack);
+
+			// BGM, the Utage cover, cache delete
+			GameObject bgm = GameStart.Obj("SubStoryAudioManager", root);
+			SubStoryAudioManager audio = bgm.AddComponent<SubStoryAudioManager>();
+			audio.audi = bgm.AddComponent<AudioSource>();
+			audio.BGM = Resources.Load<AudioClip>("Audio/bgm/substory");
+			GameObject cover = GameStart.Obj("UtageStarter", root);
+			cover.AddComponent<CanvasGroup>();
+			cover.AddComponent<UtageStarterCtrl>();
+			GameObject cache = GameStart.Obj("CacheDelete", root);
+			cache.AddComponent<CacheDelete>();
+			CacheDeleteCtrl cacheCtrl = cache.AddComponent<CacheDeleteCtrl>();
+			GameObject confirmGo = GameStart.Obj("CacheDeleteConfirm", cache.transform);
+			CacheDeleteConfirmWindow confirm = confirmGo.AddComponent<CacheDeleteConfirmWindow>();
+			GameStart.SetField(cacheCtrl, "confirm", confirm);
+		}
+
+		static void SortButton(ScenarioSortWindowCtrl sort, string field, ScenarioWindowCtrl.Order order)
+		{
+			GameObject go = GameStart.Obj(field, sort.transform);
+			go.AddComponent<Image>();
+			ScenarioSortButton b = go.AddComponent<ScenarioSortButton>();
+			GameStart.SetField(b, "mOrder", order);
+			Button button = go.AddComponent<Button>();
+			button.onClick.AddListener(b.OnTap);
+			GameStart.SetField(sort, field, button);
+		}
+
+		// a story button: new badge and cost text as children; the vacant slot has no click
+		static GameObject StoryButtonPrefab(string path, bool tappable)
+		{
+			return Engine.Prefab(path, go =>
+			{
+				go.AddComponent<Image>();
+				StoryButton sb = go.AddComponent<StoryButton>();
+				Button button = go.AddComponent<Button>();
+				if (tappable) button.onClick.AddListener(sb.OnTap);
+				GameStart.Obj("storyIsNewImage", go.transform).AddComponent<Image>();
+				GameStart.Obj("costText", go.transform).AddComponent<Text>();
+			});
+		}
+
+		// the mini dialogue player
+		static GameObject DialoguePrefab()
+		{
+			return Engine.Prefab("Prefabs/DialogueSet", go =>
+			{
+				go.AddComponent<CanvasGroup>();
+				go.AddComponent<mDialogueBGMList>();
+				go.AddComponent<mDialogueManager>();
+			});
+		}
+	}
+}
