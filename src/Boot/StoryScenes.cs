@@ -21,7 +21,15 @@ namespace Boot
 				go.AddComponent<Character>().newImage = GameStart.Obj("newImage", go.transform).AddComponent<Image>();
 				go.AddComponent<CharacterButton>();
 			});
+			Engine.Prefab("Prefabs/ShortageWindow", go =>
+			{
+				go.AddComponent<Animator>();
+				ShortageWindow window = go.AddComponent<ShortageWindow>();
+				GameStart.SetField(window, "text", GameStart.Obj("text", go.transform).AddComponent<Text>());
+				GameStart.SetField(window, "decitionButton", GameStart.Obj("decitionButton", go.transform).AddComponent<Button>());
+			});
 			Engine.RegisterScene("ScenarioSelect", BuildScenarioSelect);
+			Engine.RegisterScene("Novel", BuildNovel);
 		}
 
 		static T Window<T>(string name, Transform parent) where T : WindowCtrl
@@ -133,12 +141,48 @@ namespace Boot
 			GameObject cover = GameStart.Obj("UtageStarter", root);
 			cover.AddComponent<CanvasGroup>();
 			cover.AddComponent<UtageStarterCtrl>();
+			// the header's shop (a short evi opens its shortage window)
+			GameObject header = GameStart.Obj("PurchaseController", root);
+			GameStart.SetField(header.AddComponent<PurchaseController>(), "playerData", multi.SceneDataManager.Instance.PlayerData);
 			GameObject cache = GameStart.Obj("CacheDelete", root);
 			cache.AddComponent<CacheDelete>();
 			CacheDeleteCtrl cacheCtrl = cache.AddComponent<CacheDeleteCtrl>();
 			GameObject confirmGo = GameStart.Obj("CacheDeleteConfirm", cache.transform);
 			CacheDeleteConfirmWindow confirm = confirmGo.AddComponent<CacheDeleteConfirmWindow>();
 			GameStart.SetField(cacheCtrl, "confirm", confirm);
+		}
+
+		// Utage on the story's start file, with the project's extensions
+		static void BuildNovel()
+		{
+			Transform root = GameStart.Obj("Novel", null).transform;
+			NovelDataManager novel = multi.SceneDataManager.Instance.NovelData;
+			Utage.AdvEngine engine = GameStart.Obj("AdvEngine", root).AddComponent<Utage.AdvEngine>();
+			GameStart.Obj("bg", engine.transform).AddComponent<Image>();
+			Utage.AdvEngine.CustomCommands["Shake2"] = (row, dataManager) => new AdvCommandShake2(row, dataManager);
+			CommandManager commands = GameStart.Obj("CommandManager", root).AddComponent<CommandManager>();
+			commands.engine = engine;
+			// easeid 0: 片側に振れて戻る, 1: 両側に振れる
+			commands.animationCurves = new AnimationCurve[] {
+				new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 1f), new Keyframe(1f, 0f)),
+				new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.25f, 1f), new Keyframe(0.75f, -1f), new Keyframe(1f, 0f)) };
+			UtageUguiMainGame mainGame = GameStart.Obj("UtageUguiMainGame", root).AddComponent<UtageUguiMainGame>();
+			AutoSaver saver = GameStart.Obj("AutoSaver", root).AddComponent<AutoSaver>();
+			GameStart.SetField(saver, "mUtageMainGame", mainGame);
+			GameStart.SetField(GameStart.Obj("AutoLoader", root).AddComponent<AutoLoader>(), "mUtageMainGame", mainGame);
+			GameStart.Obj("Live2DFadeManager", root).AddComponent<Live2DFadeManager>();
+			GameStart.Obj("Live2DForUtage", root).AddComponent<Utage.Live2DForUtage>();
+			// ページが進むたびに読みかけのタイトルを残し、読み終えたら消す
+			engine.OnPageTextChange.AddListener(e => { AutoSaver.SaveTitle(novel.TitleName); saver.OnPageTextChange(); });
+			engine.OnEndScenario.AddListener(() =>
+			{
+				AutoSaver.SaveTitle(string.Empty);
+				SubstoryDataSender.characterIsSpecified = true;
+				multi.SceneLoadManager.Instance.LoadNextScene(SceneState.ScenarioSelect);
+			});
+			Utage.AdvEngineStarter starter = engine.gameObject.AddComponent<Utage.AdvEngineStarter>();
+			starter.engine = engine;
+			starter.scenarioLabel = novel.StartFile;
 		}
 
 		static void SortButton(ScenarioSortWindowCtrl sort, string field, ScenarioWindowCtrl.Order order)

@@ -206,6 +206,17 @@ namespace Utage
 		}
 	}
 
+	// starts the engine on a scenario label when the scene starts (Utage's AdvEngineStarter)
+	public class AdvEngineStarter : MonoBehaviour
+	{
+		public AdvEngine engine;
+		public string scenarioLabel;
+		public bool isAutomaticPlay = true;
+		void Start() {
+			if (isAutomaticPlay && !string.IsNullOrEmpty(scenarioLabel)) engine.JumpScenario(scenarioLabel);
+		}
+	}
+
 	public class AdvGraphicObject : MonoBehaviour { }
 	public class AdvGraphicObjectLive2D : AdvGraphicObject { }
 

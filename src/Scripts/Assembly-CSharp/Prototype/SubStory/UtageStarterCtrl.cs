@@ -68,6 +68,7 @@ namespace SubStorySelectScene
             {
                 yield return www;
                 AssetBundle bundle = www.assetBundle;
+                if (bundle == null) yield break; // 素材がないときは黒のまま
                 
                 if (state == 0)
                 {
