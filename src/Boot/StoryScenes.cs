@@ -28,8 +28,14 @@ namespace Boot
 				GameStart.SetField(window, "text", GameStart.Obj("text", go.transform).AddComponent<Text>());
 				GameStart.SetField(window, "decitionButton", GameStart.Obj("decitionButton", go.transform).AddComponent<Button>());
 			});
+			RegisterDialogueSet();
 			Engine.RegisterScene("ScenarioSelect", BuildScenarioSelect);
 			Engine.RegisterScene("Novel", BuildNovel);
+			Engine.RegisterScene("UtageDialogue", () =>
+			{
+				GameObject go = GameStart.Obj("UtageDialogue", null);
+				GameStart.SetField(go.AddComponent<UtageDialogueManager>(), "DialogueSet", Resources.Load<GameObject>("Prefabs/DialogueSet"));
+			});
 		}
 
 		static T Window<T>(string name, Transform parent) where T : WindowCtrl
@@ -64,7 +70,7 @@ namespace Boot
 			GameObject tutorial = GameStart.Obj("TutorialWin", root, false);
 			tutorial.AddComponent<AudioPlayer>();
 			Tutorial_SubStory tutorialCtrl = tutorial.AddComponent<Tutorial_SubStory>();
-			tutorialCtrl.DialogueSet = DialoguePrefab();
+			tutorialCtrl.DialogueSet = Resources.Load<GameObject>("Prefabs/DialogueSet");
 			view.TutorialWinObj = tutorial;
 
 			// 1: scenario list
@@ -210,15 +216,64 @@ namespace Boot
 			});
 		}
 
-		// the mini dialogue player
-		static GameObject DialoguePrefab()
+		// the mini dialogue player: its templates (inactive) and the layers they go under
+		static void RegisterDialogueSet()
 		{
-			return Engine.Prefab("Prefabs/DialogueSet", go =>
+			Engine.Prefab("Prefabs/DialogueSet", go =>
 			{
 				go.AddComponent<CanvasGroup>();
-				go.AddComponent<mDialogueBGMList>();
-				go.AddComponent<mDialogueManager>();
+				mDialogueBGMList lists = go.AddComponent<mDialogueBGMList>();
+				lists.BGMFileList = Resources.Load<TextAsset>("Dialogue/BGMFileList");
+				lists.SEFileList = Resources.Load<TextAsset>("Dialogue/SEFileList");
+				lists.CharacterPosList = Resources.Load<TextAsset>("Dialogue/CharacterPosList");
+				mDialogueManager m = go.AddComponent<mDialogueManager>();
+				Transform t = go.transform;
+				m.BGTransform = GameStart.Obj("BG", t).transform;
+				m.CharacterTransform = GameStart.Obj("Characters", t).transform;
+				m.BalloonTransform = GameStart.Obj("Balloons", t).transform;
+				m.CutInTransform = GameStart.Obj("CutIns", t).transform;
+				m.InfoTransform = GameStart.Obj("Infos", t).transform;
+				m.PoemTransform = GameStart.Obj("PoemRoot", t).AddComponent<RectTransform>();
+				Transform templates = GameStart.Obj("Templates", t, false).transform;
+				m.BGObj = GameStart.Obj("BGObj", templates);
+				m.BGObj.AddComponent<Image>();
+				m.CharacterObj = GameStart.Obj("Character", templates);
+				m.CharacterObj.AddComponent<RectTransform>();
+				m.CharacterObj.AddComponent<Image>();
+				GameObject chara = GameStart.Obj("CharacterObj", m.CharacterObj.transform);
+				chara.AddComponent<RectTransform>();
+				chara.AddComponent<Image>();
+				chara.AddComponent<Animator>();
+				m.BalloonObj = GameStart.Obj("Balloon", templates);
+				m.BalloonObj.AddComponent<RectTransform>();
+				m.BalloonObj.AddComponent<Animator>();
+				GameStart.Obj("Serif", m.BalloonObj.transform).AddComponent<Text>();
+				GameObject back = GameStart.Obj("Back", m.BalloonObj.transform);
+				back.AddComponent<Image>();
+				GameStart.Obj("Name", back.transform, false).AddComponent<Text>();
+				m.InfoObj = GameStart.Obj("Info", templates);
+				m.InfoObj.AddComponent<Animator>();
+				GameStart.Obj("Text", m.InfoObj.transform).AddComponent<Text>();
+				m.InfoObj2 = GameStart.Obj("Info2", t, false);
+				m.InfoObj2.AddComponent<Animator>();
+				GameStart.Obj("Text", m.InfoObj2.transform).AddComponent<Text>();
+				m.CutInObj = GameStart.Obj("CutIn", templates);
+				m.CutInObj.AddComponent<Animator>();
+				GameStart.Obj("target", m.CutInObj.transform);
+				foreach (string part in new[] { "Chara", "CharaShadow", "BGChara", "realText" }) GameStart.Obj(part, m.CutInObj.transform).AddComponent<Image>();
+				m.BGMObj = GameStart.Obj("BGMObj", templates);
+				m.BGMObj.AddComponent<AudioSource>();
+				m.Poemobj = GameStart.Obj("Poem", templates).AddComponent<Text>();
+				m.SE = GameStart.Obj("SE", t).AddComponent<AudioSource>();
+				m.Voice = GameStart.Obj("Voice", t).AddComponent<AudioSource>();
+				m.TapSE = GameStart.Obj("TapSE", t).AddComponent<AudioSource>();
+				m.Skip = GameStart.Obj("Skip", t).AddComponent<Image>();
+				m.Skip.gameObject.AddComponent<Button>().onClick.AddListener(m.SkipDialogue);
+				// 吹き出しの画像 (16種)
+				m.balloonimg = new Sprite[16];
+				for (int i = 0; i < m.balloonimg.Length; i++) m.balloonimg[i] = Resources.Load<Sprite>("Dialogue/balloon_" + i);
 			});
 		}
+
 	}
 }

@@ -258,7 +258,12 @@ namespace UnityEngine
 			if (type == typeof(AudioClip) || (audio && type == typeof(Object))) return AudioClip.Blank(stem, 1f);
 			if (type == typeof(GameObject)) { Object p = Engine.FindPrefab(stem); return p; }
 			if (typeof(Object).IsAssignableFrom(type) && !type.IsAbstract && !typeof(Component).IsAssignableFrom(type)) {
-				try { Object o = (Object)Activator.CreateInstance(type, true); o.name = stem; return o; } catch (Exception) { return null; }
+				try {
+					Object o = (Object)Activator.CreateInstance(type, true); o.name = stem;
+					// a ScriptableObject asset (.asset) is its serialized fields as JSON
+					if (o is ScriptableObject && b.Length > 0) JsonUtility.FromJsonOverwrite(System.Text.Encoding.UTF8.GetString(b), o);
+					return o;
+				} catch (Exception) { return null; }
 			}
 			return null;
 		}
