@@ -1,0 +1,297 @@
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Text;
+using Newtonsoft.Json.Linq;
+using SubStorySelectScene;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using multi;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>Sub stories (issue 9): carousel, scenario and story lists, purchase, the Utage cover and Novel, the mini dialogue player, cache delete.</summary>
+	public class StoryTests : GameTest
+	{
+		public StoryTests()
+		{
+			SubstoryDataSender.characterIsSpecified = false;
+			SubstoryDataSender.characterId = 1;
+			// a restart of the app clears the scenario button's double-tap guard (a 500 ms timer on real time)
+			typeof(ScenarioButton).GetField("mIsRunning", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+		}
+
+		/// <summary>The seed's player (tutorial done) enters the sub-story select scene.</summary>
+		void Enter(int isTutorial = 5)
+		{
+			StartServer();
+			PlayerPrefs.SetString("uid", "uid0001");
+			PlayerPrefs.SetString("first", "太郎");
+			PlayerPrefs.SetInt("istutorial", isTutorial);
+			PlayerPrefs.Save();
+			Restart();
+			Engine.LoadScene("ScenarioSelect");
+			Assert.True(Engine.RunUntil(() => CharacterScrollCtrl.Instance != null && CharacterScrollCtrl.Instance.IsFinishInstanciate, 10f));
+			Engine.Wait(1.5f);
+		}
+
+		static Character[] Characters()
+		{
+			return CharacterObjListManager.Instance.mCharacterList.Select(g => g.GetComponent<Character>()).ToArray();
+		}
+
+		/// <summary>Taps the character's button, then the scenario (by id) in its list, and waits for the story list.</summary>
+		void OpenScenario(int characterId, int scenarioId, string tab = null)
+		{
+			Characters().First(c => c.Id == characterId).GetComponent<Button>().onClick.Invoke();
+			Assert.True(Engine.RunUntil(() => ScenarioButtons().Length > 0, 10f));
+			Engine.Wait(0.5f);
+			if (tab != null) Engine.Tap(tab);
+			ScenarioButtons().First(b => b.MScenarioInfo.Id == scenarioId).GetComponent<Button>().onClick.Invoke();
+			Assert.True(Engine.RunUntil(() => StoryButtons().Length > 0, 10f));
+		}
+
+		static ScenarioButton[] ScenarioButtons()
+		{
+			return Object.FindObjectsOfType<ScenarioButton>().Where(b => b.gameObject.activeInHierarchy).OrderBy(b => b.transform.GetSiblingIndex()).ToArray();
+		}
+
+		static StoryButton[] StoryButtons()
+		{
+			GameObject panel = Engine.FindActive("StoryWindow/StoryPanel");
+			return panel == null ? new StoryButton[0] : panel.GetComponentsInChildren<StoryButton>().ToArray();
+		}
+
+		static string Text(string path) { return Find<Text>(path).text; }
+
+		/// <summary>A bundle in the download cache: a zip of named assets, as the stand-in reads it.</summary>
+		static void CacheBundle(string name, string entry, string content)
+		{
+			string dir = Application.temporaryCachePath + "/cache/";
+			Directory.CreateDirectory(dir);
+			using (ZipArchive zip = ZipFile.Open(dir + name, ZipArchiveMode.Create))
+			using (StreamWriter w = new StreamWriter(zip.CreateEntry(entry).Open(), new UTF8Encoding(false)))
+				w.Write(content);
+		}
+
+		// Job 1: the carousel places the characters with a story in sort order and centres the one last chosen.
+		[Fact]
+		public void TheCarouselPlacesTheCharactersWithStoriesInSortOrder()
+		{
+			Enter();
+			Assert.Equal(new[] { 1, 3, 2 }, Characters().Select(c => c.Id).ToArray());
+			Assert.Equal(new[] { "kirishima", "watabe", "seki" }, Characters().Select(c => c.SystemName).ToArray());
+			Assert.True(Characters()[2].isNew);
+			Assert.True(Characters()[0].transform.localScale.x > Characters()[1].transform.localScale.x);
+		}
+
+		// Job 1: a character named on entry (back from a story) is centred and its scenarios opened.
+		[Fact]
+		public void ACharacterNamedOnEntryIsOpened()
+		{
+			SubstoryDataSender.characterIsSpecified = true;
+			SubstoryDataSender.characterId = 2;
+			Enter();
+			Assert.True(Engine.RunUntil(() => ScenarioButtons().Length > 0, 10f));
+			Assert.Equal(2, SelectedObjectManager.Instance.MCharacter.GetComponent<Character>().Id);
+			Assert.Equal(2, PlayerPrefs.GetInt("substoryCharacterID"));
+			Assert.Equal(new[] { 201 }, ScenarioButtons().Select(b => b.MScenarioInfo.Id).ToArray());
+		}
+
+		// Job 2: the scenario list, its tabs and its sort orders.
+		[Fact]
+		public void TheScenarioListSortsByRecommendNewAndOldAndSwitchesTabs()
+		{
+			Enter();
+			Characters()[0].GetComponent<Button>().onClick.Invoke();
+			Assert.True(Engine.RunUntil(() => ScenarioButtons().Length > 0, 10f));
+			Assert.Equal(new[] { 102, 101 }, ScenarioButtons().Select(b => b.MScenarioInfo.Id).ToArray());
+			Engine.Tap("SortWindowButton");
+			Engine.Tap("mSortByReverseTimeButton");
+			Assert.Equal(new[] { 101, 102 }, ScenarioButtons().Select(b => b.MScenarioInfo.Id).ToArray());
+			Engine.Tap("mSortByTimeButton");
+			Assert.Equal(new[] { 102, 101 }, ScenarioButtons().Select(b => b.MScenarioInfo.Id).ToArray());
+			Engine.Tap("EventTab");
+			Assert.Equal(new[] { 121 }, ScenarioButtons().Select(b => b.MScenarioInfo.Id).ToArray());
+			Assert.Equal((int)SubstoryDataSender.ScenarioType.Event, ScenarioButtons()[0].MScenarioInfo.scenarioType);
+			Engine.Tap("BondsTab");
+			Assert.False(ScenarioButtons()[0].GetComponent<Button>().interactable);
+			Engine.Tap("ScenarioBack");
+			Engine.Wait(1f);
+			Assert.Same(Characters()[0].transform.parent, Characters()[1].transform.parent);
+		}
+
+		// Job 3: a tap on the chosen character shows its profile picture.
+		[Fact]
+		public void TheChosenCharacterOpensItsProfile()
+		{
+			Enter();
+			CacheBundle("kirishima_profiles", "kirishima_profiles.png", "");
+			Characters()[0].GetComponent<Button>().onClick.Invoke();
+			Assert.True(Engine.RunUntil(() => ScenarioButtons().Length > 0, 10f));
+			Engine.Wait(0.5f);
+			Characters()[0].GetComponent<Button>().onClick.Invoke();
+			Assert.True(Engine.RunUntil(() => Find<Image>("ProfileWindow/profileImage").sprite != null, 5f));
+			Assert.Equal("kirishima_profiles", Find<Image>("ProfileWindow/profileImage").sprite.name);
+		}
+
+		// Job 4: the story list fills the missing number with a vacant slot and keeps the happy end locked below its intimacy.
+		[Fact]
+		public void TheStoryListHasVacantSlotsAndLocksTheHappyEndBelowItsIntimacy()
+		{
+			Enter();
+			OpenScenario(1, 101);
+			Engine.Wait(1f);
+			StoryButton[] stories = StoryButtons();
+			Assert.Equal(new[] { 1, 2, 3, 4, 5 }, stories.Select(s => s.mStoryInfo.No).ToArray());
+			Assert.False(stories[2].mStoryInfo.IsActive);
+			Assert.Equal("300", stories[1].transform.Find("costText").GetComponent<Text>().text);
+			Assert.Equal("霧島の事件簿", Text("StoryWindow/mScenarioTitleText"));
+			Assert.False(stories[4].GetComponent<Button>().interactable);
+		}
+
+		// Job 5: the summary shows the scenario's text; the gallery shows a read still and the stills not yet read as none.
+		[Fact]
+		public void TheSummaryAndTheGalleryShowTheScenario()
+		{
+			Enter();
+			OpenScenario(1, 101);
+			Engine.Wait(1f);
+			Engine.Tap("SummaryButton");
+			Assert.Equal("霧島と初めての事件に挑む。", Text("SummaryWindow/mText"));
+			Engine.Tap("StillGalleryButton");
+			Engine.Wait(1f);
+			Button[] stills = Engine.FindActive("GalleryWindow/BoxOfPrefab").GetComponentsInChildren<Button>();
+			Assert.Equal(2, stills.Length);
+			Assert.All(stills, s => Assert.False(s.interactable));
+		}
+
+		// Job 6: the confirm shows cost and what the player owns; short evi opens the shortage window and spends nothing.
+		[Fact]
+		public void ShortEviOpensTheShortageWindow()
+		{
+			Enter();
+			OpenScenario(1, 102);
+			Engine.Wait(1f);
+			SceneDataManager.Instance.PlayerData.CurEvi = 100;
+			StoryButtons()[0].GetComponent<Button>().onClick.Invoke();
+			Engine.Frames(2);
+			Assert.Equal("消費エビ：", Text("MiniStoryWindow/text_costType"));
+			Assert.Equal("9999", Text("MiniStoryWindow/text_costValue"));
+			Assert.Equal("100", Text("MiniStoryWindow/text_haveValue"));
+			Engine.Tap("button_OK");
+			Engine.Wait(0.5f);
+			Assert.Equal("エビが足りません\nショップへ移動しますか？", Text("ShortageWindow(Clone)/text"));
+			Assert.Equal(5000, (int)Server.State.Player("uid0001")["evi"]);
+		}
+
+		// Job 6: an event story shows the event points owned, and its cost labels stay put when the confirm opens again.
+		[Fact]
+		public void AnEventStoryShowsEventPointsAndItsLabelsDoNotDrift()
+		{
+			Enter();
+			OpenScenario(1, 121, "EventTab");
+			Engine.Wait(1f);
+			SceneDataManager.Instance.PlayerData.CurEventPoint = 60;
+			StoryButton story = StoryButtons()[0];
+			story.GetComponent<Button>().onClick.Invoke();
+			Assert.Equal("所持イベントP：", Text("MiniStoryWindow/text_haveType"));
+			Assert.Equal("　　　60", Text("MiniStoryWindow/text_haveValue"));
+			Vector3 first = Engine.FindActive("MiniStoryWindow/costValue").transform.localPosition;
+			story.GetComponent<Button>().onClick.Invoke();
+			Assert.Equal(first, Engine.FindActive("MiniStoryWindow/costValue").transform.localPosition);
+		}
+
+		// Jobs 6, 7, 10: reading spends the evi, the cover leads to the Novel scene on the story's start file,
+		// Shake2 shakes its target, the title is kept while reading and cleared at the end, then the character reopens.
+		[Fact]
+		public void ReadingAStorySpendsEviAndPlaysItInTheNovelScene()
+		{
+			Enter();
+			SceneDataManager.Instance.PlayerData.Init(SimpleJSON.JSON.Parse(Server.State.Player("uid0001").ToString()));
+			OpenScenario(1, 101);
+			Engine.Wait(1f);
+			Assert.Equal(5000, SceneDataManager.Instance.PlayerData.CurEvi);
+			StoryButtons()[1].GetComponent<Button>().onClick.Invoke();
+			Engine.Tap("button_OK");
+			Assert.True(Engine.RunUntil(() => Engine.FindActive("Novel") != null, 15f));
+			Assert.Equal(4700, (int)Server.State.Player("uid0001")["evi"]);
+			Assert.Equal(4700, SceneDataManager.Instance.PlayerData.CurEvi);
+			Assert.Contains(1002, ((JArray)Server.State.Data["storyPlayers"]["uid0001"]["read"]).Select(t => (int)t));
+			Utage.AdvEngine engine = Find<Utage.AdvEngine>("AdvEngine");
+			Assert.True(Engine.RunUntil(() => engine.Page.IsWaitingInput, 5f));
+			Assert.Equal("sub101_02", engine.CurrentScenarioLabel);
+			Assert.Equal(SceneDataManager.Instance.NovelData.TitleName, PlayerPrefs.GetString("preTitleName"));
+			Engine.Touch(10, 10);
+			Engine.Frames(5);
+			Assert.NotEqual(0f, Engine.FindActive("AdvEngine/bg").transform.localPosition.x);
+			Engine.Touch(10, 10);
+			Engine.Frames(2);
+			Engine.Touch(10, 10);
+			Assert.True(Engine.RunUntil(() => ScenarioButtons().Length > 0, 15f));
+			Assert.Equal("", PlayerPrefs.GetString("preTitleName"));
+		}
+
+		// storyStartReadingAPI: a read story costs nothing again; event-point stories spend event points.
+		[Fact]
+		public void TheServerChargesOnlyTheFirstReadingFromTheStorysWallet()
+		{
+			StartServer();
+			JObject Read(int scenario, int story) => Server.Call("storyStartReadingAPI", new System.Collections.Generic.Dictionary<string, string> {
+				{ "uid", "uid0001" }, { "params", new JObject { { "scenarioId", scenario }, { "storyId", story } }.ToString() } });
+			Assert.Equal(0, (int)Read(101, 1002)["status"]);
+			Assert.Equal(4700, (int)Read(101, 1002)["player"]["evi"]);
+			Assert.Equal(200, (int)Read(121, 1211)["status"]);
+			Server.State.Player("uid0001")["eventPoint"] = 60;
+			JObject answer = Read(121, 1211);
+			Assert.Equal(10, (int)answer["player"]["eventPoint"]);
+			Assert.Equal(4700, (int)answer["player"]["evi"]);
+		}
+
+		// Job 9: the mini dialogue player plays a sheet (background, character, balloon with the player's name, info) on taps.
+		// Jobs 9 and 8: the UtageDialogue scene plays its five intro dialogues, then opens the sub-story select.
+		[Fact]
+		public void TheUtageDialogueScenePlaysItsDialoguesThenOpensScenarioSelect()
+		{
+			Enter();
+			string sheet = "{\"param\":[" +
+				"{\"order\":1,\"type\":\"背景\",\"templateName\":\"bg_office\",\"text\":\"\",\"talker\":\"\",\"animation\":\"\",\"position\":\"\",\"wait\":0}," +
+				"{\"order\":1,\"type\":\"キャラクター\",\"templateName\":\"normal\",\"text\":\"kirishima\",\"talker\":\"\",\"animation\":\"\",\"position\":\"左\",\"wait\":0}," +
+				"{\"order\":1,\"type\":\"吹き出し\",\"templateName\":\"normal\",\"text\":\"＊名前＊くん、事件だ。\",\"talker\":\"霧島\",\"animation\":\"\",\"position\":\"左\",\"wait\":0}," +
+				"{\"order\":2,\"type\":\"情報\",\"templateName\":\"info\",\"text\":\"探偵事務所にて\",\"talker\":\"\",\"animation\":\"\",\"position\":\"\",\"wait\":0}," +
+				"{\"order\":-1,\"type\":\"\",\"templateName\":\"\",\"text\":\"\",\"talker\":\"\",\"animation\":\"\",\"position\":\"\",\"wait\":0}]}";
+			for (int i = 1; i <= 5; i++) CacheBundle("utage_dialogue" + i, "utage_dialogue" + i + ".asset", sheet);
+			Engine.LoadScene("UtageDialogue");
+			Assert.True(Engine.RunUntil(() => Engine.FindActive("Balloon(Clone)/Serif") != null, 10f));
+			Assert.Equal("太郎くん、事件だ。", Text("Balloon(Clone)/Serif"));
+			Assert.Equal("霧島", Text("Balloon(Clone)/Back/Name"));
+			Engine.Wait(0.5f);
+			Engine.Touch(10, 10);
+			Engine.Wait(0.5f);
+			Assert.Equal("探偵事務所にて", Text("Info(Clone)/Text"));
+			for (int i = 0; i < 5; i++) { Engine.Touch(10, 10); Engine.Wait(4f); Engine.Touch(10, 10); Engine.Wait(1f); }
+			Assert.True(Engine.RunUntil(() => ScenarioButtons().Length > 0, 30f));
+			Assert.Equal(1, PlayerPrefs.GetInt("isutageloadend"));
+		}
+
+		// Job 12: the cache delete removes the scenario bundles only, or the whole download cache.
+		[Fact]
+		public void CacheDeleteRemovesTheScenarioDataOrAllOfIt()
+		{
+			Enter();
+			CacheBundle("story01", "story01.png", "");
+			CacheBundle("kirishima_select", "kirishima_select.png", "");
+			LoadAsset.CacheDelete deleter = Find<LoadAsset.CacheDelete>("CacheDelete");
+			deleter.StartScenarioDelete();
+			Assert.True(Engine.RunUntil(() => deleter.isDeletedCompletely(LoadAsset.CacheDelete.Type.Scenario), 5f));
+			string dir = Application.temporaryCachePath + "/cache/";
+			Assert.False(File.Exists(dir + "story01"));
+			Assert.True(File.Exists(dir + "kirishima_select"));
+			deleter.StartCacheDelete();
+			Assert.True(Engine.RunUntil(() => deleter.isDeletedCompletely(LoadAsset.CacheDelete.Type.Cache), 5f));
+			Assert.Empty(Directory.GetFiles(dir));
+		}
+	}
+}
