@@ -71,6 +71,19 @@ namespace Boot
 			tutorial.AddComponent<AudioPlayer>();
 			Tutorial_SubStory tutorialCtrl = tutorial.AddComponent<Tutorial_SubStory>();
 			tutorialCtrl.DialogueSet = Resources.Load<GameObject>("Prefabs/DialogueSet");
+			tutorialCtrl.serifs = new string[] {
+				"ここではキャラクターたちのサブストーリーが読めるよ！",
+				"ストーリーを読むにはエヴィを使うんだ。",
+				"読みたいストーリーをタップしてね！",
+				"これでサブストーリーの説明はおしまい！" };
+			tutorialCtrl.ChibiCharaTrans = GameStart.Obj("ChibiChara", tutorial.transform).transform;
+			tutorialCtrl.ChibiCharaTrans.gameObject.AddComponent<Image>();
+			GameStart.Obj("Serif", tutorialCtrl.ChibiCharaTrans).AddComponent<Text>();
+			GameObject win = GameStart.Obj("win", tutorial.transform);
+			win.AddComponent<CanvasGroup>();
+			tutorialCtrl.win = win.AddComponent<WindowAnimation>();
+			tutorialCtrl.phase3Win = GameStart.Obj("phase3Win", tutorial.transform);
+			GameStart.AddButton("TutorialCharaButton", tutorialCtrl.phase3Win.transform, tutorialCtrl.Button1);
 			view.TutorialWinObj = tutorial;
 
 			// 1: scenario list
@@ -263,7 +276,9 @@ namespace Boot
 				foreach (string part in new[] { "Chara", "CharaShadow", "BGChara", "realText" }) GameStart.Obj(part, m.CutInObj.transform).AddComponent<Image>();
 				m.BGMObj = GameStart.Obj("BGMObj", templates);
 				m.BGMObj.AddComponent<AudioSource>();
-				m.Poemobj = GameStart.Obj("Poem", templates).AddComponent<Text>();
+				// ポエムの雛形はポエムの親の下 (ClearPoemが名前で残す)
+				m.Poemobj = GameStart.Obj("Poem", m.PoemTransform, false).AddComponent<Text>();
+				m.Poemobj.gameObject.AddComponent<CanvasGroup>();
 				m.SE = GameStart.Obj("SE", t).AddComponent<AudioSource>();
 				m.Voice = GameStart.Obj("Voice", t).AddComponent<AudioSource>();
 				m.TapSE = GameStart.Obj("TapSE", t).AddComponent<AudioSource>();
