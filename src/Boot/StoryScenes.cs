@@ -156,6 +156,7 @@ namespace Boot
 			GameObject bgm = GameStart.Obj("SubStoryAudioManager", root);
 			SubStoryAudioManager audio = bgm.AddComponent<SubStoryAudioManager>();
 			audio.audi = bgm.AddComponent<AudioSource>();
+			audio.audi.loop = true;
 			audio.BGM = Resources.Load<AudioClip>("Audio/bgm/substory");
 			GameObject cover = GameStart.Obj("UtageStarter", root);
 			cover.AddComponent<CanvasGroup>();

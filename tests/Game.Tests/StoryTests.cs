@@ -85,6 +85,7 @@ namespace Game.Tests
 			Assert.Equal(new[] { "kirishima", "watabe", "seki" }, Characters().Select(c => c.SystemName).ToArray());
 			Assert.True(Characters()[2].isNew);
 			Assert.True(Characters()[0].transform.localScale.x > Characters()[1].transform.localScale.x);
+			Assert.True(Find<AudioSource>("SubStoryAudioManager").isPlaying);
 		}
 
 		// Job 1: a character named on entry (back from a story) is centred and its scenarios opened.
@@ -216,6 +217,8 @@ namespace Game.Tests
 			Assert.Equal(5000, SceneDataManager.Instance.PlayerData.CurEvi);
 			StoryButtons()[1].GetComponent<Button>().onClick.Invoke();
 			Engine.Tap("button_OK");
+			Engine.Wait(1f);
+			Assert.True(Find<AudioSource>("SubStoryAudioManager").volume < 1f);
 			Assert.True(Engine.RunUntil(() => Engine.FindActive("Novel") != null, 15f));
 			Assert.Equal(4700, (int)Server.State.Player("uid0001")["evi"]);
 			Assert.Equal(4700, SceneDataManager.Instance.PlayerData.CurEvi);
@@ -274,6 +277,41 @@ namespace Game.Tests
 			for (int i = 0; i < 5; i++) { Engine.Touch(10, 10); Engine.Wait(4f); Engine.Touch(10, 10); Engine.Wait(1f); }
 			Assert.True(Engine.RunUntil(() => ScenarioButtons().Length > 0, 30f));
 			Assert.Equal(1, PlayerPrefs.GetInt("isutageloadend"));
+		}
+
+		// Job 8: the sub-story tutorial plays its dialogue, has the player tap the character, then ends on Home.
+		[Fact]
+		public void TheTutorialEndsOnHomeWithTheTutorialStepSaved()
+		{
+			StartServer();
+			CacheBundle("tutorial4", "tutorial4.asset", "{\"param\":[" +
+				"{\"order\":1,\"type\":\"吹き出し\",\"templateName\":\"normal\",\"text\":\"ようこそ\",\"talker\":\"ユイ\",\"animation\":\"\",\"position\":\"左\",\"wait\":0}," +
+				"{\"order\":-1,\"type\":\"\",\"templateName\":\"\",\"text\":\"\",\"talker\":\"\",\"animation\":\"\",\"position\":\"\",\"wait\":0}]}");
+			Enter(isTutorial: 4);
+			Assert.Equal("ここではキャラクターたちのサブストーリーが読めるよ！", Text("TutorialWin/ChibiChara/Serif"));
+			Assert.True(Engine.RunUntil(() => { Engine.Touch(10, 10); return Active("TutorialCharaButton"); }, 20f));
+			Engine.Tap("TutorialCharaButton");
+			Assert.True(Engine.RunUntil(() => ScenarioButtons().Length > 0, 10f));
+			Assert.True(Engine.RunUntil(() => { Engine.Touch(10, 10); return SceneLoadManager.Instance.CurScene == SceneState.Home; }, 20f));
+			Assert.Equal(2, PlayerPrefs.GetInt("istutorial"));
+		}
+
+		// Job 11: a Live2D pose shows one part of each group with its linked parts, and switches to the part made visible.
+		[Fact]
+		public void ALive2DPoseShowsOnePartOfEachGroupWithItsLinks()
+		{
+			live2d.Live2DModelUnity model = live2d.Live2DModelUnity.loadModel(Encoding.UTF8.GetBytes("512 512"));
+			Utage.Live2DPose pose = Utage.Live2DPose.LoadCustom("{\"fade_in\":500,\"parts_visible\":[{\"group\":[{\"id\":\"PARTS_ARM_A\",\"link\":[\"PARTS_HAND_A\"]},{\"id\":\"PARTS_ARM_B\"}]}]}");
+			pose.initModel(model);
+			Assert.Equal(1f, model.getPartsOpacity("PARTS_ARM_A"));
+			Assert.Equal(0f, model.getPartsOpacity("PARTS_ARM_B"));
+			Assert.Equal(1f, model.getPartsOpacity("PARTS_HAND_A"));
+			model.setParamFloat("VISIBLE:PARTS_ARM_A", 0f);
+			model.setParamFloat("VISIBLE:PARTS_ARM_B", 1f);
+			pose.updateParamNoFade(model);
+			Assert.Equal(0f, model.getPartsOpacity("PARTS_ARM_A"));
+			Assert.Equal(1f, model.getPartsOpacity("PARTS_ARM_B"));
+			Assert.Equal(0f, model.getPartsOpacity("PARTS_HAND_A"));
 		}
 
 		// Job 12: the cache delete removes the scenario bundles only, or the whole download cache.
