@@ -189,7 +189,8 @@ namespace Boot
 			UtageUguiMainGame mainGame = GameStart.Obj("UtageUguiMainGame", root).AddComponent<UtageUguiMainGame>();
 			AutoSaver saver = GameStart.Obj("AutoSaver", root).AddComponent<AutoSaver>();
 			GameStart.SetField(saver, "mUtageMainGame", mainGame);
-			GameStart.SetField(GameStart.Obj("AutoLoader", root).AddComponent<AutoLoader>(), "mUtageMainGame", mainGame);
+			AutoLoader loader = GameStart.Obj("AutoLoader", root).AddComponent<AutoLoader>();
+			GameStart.SetField(loader, "mUtageMainGame", mainGame);
 			GameStart.Obj("Live2DFadeManager", root).AddComponent<Live2DFadeManager>();
 			GameStart.Obj("Live2DForUtage", root).AddComponent<Utage.Live2DForUtage>();
 			// ページが進むたびに読みかけのタイトルを残し、読み終えたら消す
@@ -203,6 +204,8 @@ namespace Boot
 			Utage.AdvEngineStarter starter = engine.gameObject.AddComponent<Utage.AdvEngineStarter>();
 			starter.engine = engine;
 			starter.scenarioLabel = novel.StartFile;
+			// 読みかけのタイトルなら続きから
+			loader.LoadForContinueOnDemand();
 		}
 
 		static void SortButton(ScenarioSortWindowCtrl sort, string field, ScenarioWindowCtrl.Order order)

@@ -165,12 +165,34 @@ namespace Utage
 		public bool IsEndScenario { get; private set; }
 		public UnityEvent OnEndScenario = new UnityEvent();
 
-		public void JumpScenario(string label) {
+		public void JumpScenario(string label) { JumpScenario(label, 0); }
+		void JumpScenario(string label, int fromRow) {
 			TextAsset sheet = Resources.Load<TextAsset>(ScenarioFolder + label);
 			if (sheet == null) { Debug.LogError("[utage] scenario not found: " + label); return; }
 			CurrentScenarioLabel = label;
 			IsEndScenario = false;
-			StartCoroutine(Play(StringGridRow.ParseTsv(sheet.text)));
+			StopAllCoroutines();
+			StartCoroutine(Play(StringGridRow.ParseTsv(sheet.text), fromRow));
+		}
+
+		// クイックセーブ: each text page saves the scenario and the page's row; QuickLoad resumes there
+		const string QuickSaveKey = "utage_quicksave";
+		string pendingLabel;
+		int pendingRow;
+		bool started;
+		public bool HasPendingLoad { get { return pendingLabel != null; } }
+		public bool QuickLoad() {
+			string[] save = PlayerPrefs.GetString(QuickSaveKey, string.Empty).Split('\t');
+			int row;
+			if (save.Length != 2 || !int.TryParse(save[1], out row)) return false;
+			Debug.Log("[utage] quick load " + save[0] + " row " + row);
+			if (started) JumpScenario(save[0], row);
+			else { pendingLabel = save[0]; pendingRow = row; }
+			return true;
+		}
+		void Start() {
+			started = true;
+			if (pendingLabel != null) { JumpScenario(pendingLabel, pendingRow); pendingLabel = null; }
 		}
 
 		public AdvCommand CreateCommand(StringGridRow row) {
@@ -182,13 +204,15 @@ namespace Utage
 			return null;
 		}
 
-		IEnumerator Play(List<StringGridRow> rows) {
+		IEnumerator Play(List<StringGridRow> rows, int fromRow) {
 			IsPlaying = true;
-			foreach (StringGridRow row in rows) {
+			for (int i = fromRow; i < rows.Count; i++) {
+				StringGridRow row = rows[i];
 				AdvCommand cmd = CreateCommand(row);
 				if (cmd == null) continue;
 				cmd.DoCommand(this);
 				if (cmd is AdvCommandText) {
+					PlayerPrefs.SetString(QuickSaveKey, CurrentScenarioLabel + "\t" + i);
 					Debug.Log("[utage] " + Page.CharacterLabel + ": " + Page.Text);
 					OnPageTextChange.Invoke(this);
 				}
@@ -213,7 +237,7 @@ namespace Utage
 		public string scenarioLabel;
 		public bool isAutomaticPlay = true;
 		void Start() {
-			if (isAutomaticPlay && !string.IsNullOrEmpty(scenarioLabel)) engine.JumpScenario(scenarioLabel);
+			if (isAutomaticPlay && !string.IsNullOrEmpty(scenarioLabel) && !engine.HasPendingLoad && engine.CurrentScenarioLabel == null) engine.JumpScenario(scenarioLabel);
 		}
 	}
 

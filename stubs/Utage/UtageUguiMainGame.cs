@@ -1,4 +1,5 @@
-// Stand-in for Utage's TemplateUI class UtageUguiMainGame (no Unity runs here): only the quick-load entry the game calls.
+// Stand-in for Utage's TemplateUI class UtageUguiMainGame (no Unity runs here): only the quick-load entry the game calls
+// (it resumes the scene's AdvEngine at its quick save).
 using UnityEngine;
 
 public class UtageUguiMainGame : MonoBehaviour
@@ -11,5 +12,7 @@ public class UtageUguiMainGame : MonoBehaviour
 		QuickLoadCount++;
 		quickLoadCalled = true;
 		Debug.Log("[utage] quick load");
+		Utage.AdvEngine engine = FindObjectOfType<Utage.AdvEngine>();
+		if (engine != null) engine.QuickLoad();
 	}
 }

@@ -237,6 +237,31 @@ namespace Game.Tests
 			Assert.Equal("", PlayerPrefs.GetString("preTitleName"));
 		}
 
+		// Job 10: a title left in the middle resumes at its page when it is opened again.
+		[Fact]
+		public void AnInterruptedTitleResumesWhereItWasLeft()
+		{
+			Enter();
+			for (int visit = 0; visit < 2; visit++)
+			{
+				OpenScenario(1, 101);
+				Engine.Wait(1f);
+				StoryButtons()[0].GetComponent<Button>().onClick.Invoke();
+				Engine.Tap("button_OK");
+				Assert.True(Engine.RunUntil(() => Find<Utage.AdvEngine>("AdvEngine") != null && Find<Utage.AdvEngine>("AdvEngine").Page.IsWaitingInput, 15f));
+				if (visit == 1) break;
+				Engine.Touch(10, 10);
+				Engine.Frames(2);
+				Assert.Equal("……今の揺れ、気づいたか？", Find<Utage.AdvEngine>("AdvEngine").Page.Text);
+				// the player leaves the story (the app goes back to the select scene)
+				Engine.LoadScene("ScenarioSelect");
+				Assert.True(Engine.RunUntil(() => CharacterScrollCtrl.Instance != null && CharacterScrollCtrl.Instance.IsFinishInstanciate, 10f));
+				Engine.Wait(1.5f);
+				typeof(ScenarioButton).GetField("mIsRunning", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+			}
+			Assert.Equal("……今の揺れ、気づいたか？", Find<Utage.AdvEngine>("AdvEngine").Page.Text);
+		}
+
 		// storyStartReadingAPI: a read story costs nothing again; event-point stories spend event points.
 		[Fact]
 		public void TheServerChargesOnlyTheFirstReadingFromTheStorysWallet()
