@@ -164,12 +164,26 @@ namespace Boot
 			// the header's shop (a short evi opens its shortage window)
 			GameObject header = GameStart.Obj("PurchaseController", root);
 			GameStart.SetField(header.AddComponent<PurchaseController>(), "playerData", multi.SceneDataManager.Instance.PlayerData);
-			GameObject cache = GameStart.Obj("CacheDelete", root);
+			// ダウンロードデータの削除: 種類を選ぶ窓、確認の窓、完了の窓
+			GameObject cache = GameStart.Obj("CacheDelete", root, false);
 			cache.AddComponent<CacheDelete>();
 			CacheDeleteCtrl cacheCtrl = cache.AddComponent<CacheDeleteCtrl>();
-			GameObject confirmGo = GameStart.Obj("CacheDeleteConfirm", cache.transform);
-			CacheDeleteConfirmWindow confirm = confirmGo.AddComponent<CacheDeleteConfirmWindow>();
+			GameStart.AddButton("CacheDeleteButton", root, cacheCtrl.Open);
+			WindowAnimation kinds = PopUp("window", cache.transform);
+			GameStart.SetField(cacheCtrl, "window", kinds);
+			GameStart.AddButton("GameDataButton", kinds.transform, cacheCtrl.OnTapGame);
+			GameStart.AddButton("ScenarioDataButton", kinds.transform, cacheCtrl.OnTapScenario);
+			CacheDeleteConfirmWindow confirm = GameStart.Obj("CacheDeleteConfirm", cache.transform).AddComponent<CacheDeleteConfirmWindow>();
 			GameStart.SetField(cacheCtrl, "confirm", confirm);
+			WindowAnimation confirmWin = PopUp("window", confirm.transform);
+			GameStart.SetField(confirm, "window", confirmWin);
+			GameStart.SetField(confirm, "OK", PopUpButton("OK", confirmWin.transform, confirm.OnTapYes));
+			GameStart.SetField(confirm, "Cancel", PopUpButton("Cancel", confirmWin.transform, confirm.OnTapNo));
+			WindowAnimation finish = PopUp("finishWindow", confirm.transform);
+			GameStart.Obj("finishText", finish.transform).AddComponent<Text>().text = "データを削除しました";
+			GameStart.SetField(confirm, "finishWindow", finish);
+			GameStart.Obj("nextCurtain", confirm.transform).AddComponent<Image>();
+			GameStart.SetField(confirm, "nextCurtain", confirm.transform.Find("nextCurtain").gameObject);
 		}
 
 		// Utage on the story's start file, with the project's extensions
@@ -206,6 +220,20 @@ namespace Boot
 			starter.scenarioLabel = novel.StartFile;
 			// 読みかけのタイトルなら続きから
 			loader.LoadForContinueOnDemand();
+		}
+
+		static WindowAnimation PopUp(string name, Transform parent)
+		{
+			GameObject go = GameStart.Obj(name, parent, false);
+			go.AddComponent<CanvasGroup>();
+			return go.AddComponent<WindowAnimation>();
+		}
+
+		static ButtonAnimation PopUpButton(string name, Transform parent, UnityEngine.Events.UnityAction onClick)
+		{
+			ButtonAnimation b = GameStart.Obj(name, parent).AddComponent<ButtonAnimation>();
+			b.Event.AddListener(onClick);
+			return b;
 		}
 
 		static void SortButton(ScenarioSortWindowCtrl sort, string field, ScenarioWindowCtrl.Order order)

@@ -116,7 +116,7 @@ namespace UnityEngine
 		}
 		public static void Quit(int exitCode) { Quit(); }
 		public static void OpenURL(string url) { EngineCore.Log("[engine] OpenURL " + url); }
-		[Obsolete] public static void CaptureScreenshot(string filename) { EngineCore.Log("[engine] CaptureScreenshot " + filename); }
+		[Obsolete] public static void CaptureScreenshot(string filename) { ScreenCapture.CaptureScreenshot(filename); }
 		[Obsolete] public static void CaptureScreenshot(string filename, int superSize) { CaptureScreenshot(filename); }
 		[Obsolete] public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
 		[Obsolete] public static void LoadLevel(int index) { SceneManagement.SceneManager.LoadScene(index); }
@@ -186,7 +186,14 @@ namespace UnityEngine
 
 	public static class ScreenCapture
 	{
-		public static void CaptureScreenshot(string filename) { EngineCore.Log("[engine] CaptureScreenshot " + filename); }
+		// writes the (blank) screen as a PNG file; a relative name goes under persistentDataPath, as on a phone
+		public static void CaptureScreenshot(string filename) {
+			EngineCore.Log("[engine] CaptureScreenshot " + filename);
+			string path = System.IO.Path.IsPathRooted(filename) ? filename : System.IO.Path.Combine(Application.persistentDataPath, filename);
+			string dir = System.IO.Path.GetDirectoryName(path);
+			if (!string.IsNullOrEmpty(dir)) System.IO.Directory.CreateDirectory(dir);
+			System.IO.File.WriteAllBytes(path, CaptureScreenshotAsTexture().EncodeToPNG());
+		}
 		public static void CaptureScreenshot(string filename, int superSize) { CaptureScreenshot(filename); }
 		public static Texture2D CaptureScreenshotAsTexture() { return new Texture2D(Screen.width, Screen.height); }
 	}

@@ -153,11 +153,13 @@ namespace Game.Tests
 			Assert.False(stories[4].GetComponent<Button>().interactable);
 		}
 
-		// Job 5: the summary shows the scenario's text; the gallery shows a read still and the stills not yet read as none.
+		// Job 5: the summary shows the scenario's text; the gallery shows the read still, which opens full screen and saves.
 		[Fact]
-		public void TheSummaryAndTheGalleryShowTheScenario()
+		public void TheSummaryAndTheGalleryShowTheScenarioAndSaveAStill()
 		{
 			Enter();
+			((JArray)Server.State.Data["storyPlayers"]["uid0001"]["read"]).Add(1001);
+			CacheBundle("still_101_1", "still_101_1.jpg", "");
 			OpenScenario(1, 101);
 			Engine.Wait(1f);
 			Engine.Tap("SummaryButton");
@@ -165,8 +167,12 @@ namespace Game.Tests
 			Engine.Tap("StillGalleryButton");
 			Engine.Wait(1f);
 			Button[] stills = Engine.FindActive("GalleryWindow/BoxOfPrefab").GetComponentsInChildren<Button>();
-			Assert.Equal(2, stills.Length);
-			Assert.All(stills, s => Assert.False(s.interactable));
+			Assert.Equal(new[] { true, false }, stills.Select(b => b.interactable).ToArray());
+			Assert.Equal("still_101_1", stills[0].GetComponent<Image>().sprite.name);
+			stills[0].onClick.Invoke();
+			Assert.Equal("still_101_1", Find<Image>("FrontImageWindow/mFrontImage").sprite.name);
+			Engine.Tap("Save");
+			Assert.True(Engine.RunUntil(() => File.Exists(Application.persistentDataPath + "/images/screenshot.png"), 5f));
 		}
 
 		// Job 6: the confirm shows cost and what the player owns; short evi opens the shortage window and spends nothing.
@@ -346,15 +352,18 @@ namespace Game.Tests
 			Enter();
 			CacheBundle("story01", "story01.png", "");
 			CacheBundle("kirishima_select", "kirishima_select.png", "");
-			LoadAsset.CacheDelete deleter = Find<LoadAsset.CacheDelete>("CacheDelete");
-			deleter.StartScenarioDelete();
-			Assert.True(Engine.RunUntil(() => deleter.isDeletedCompletely(LoadAsset.CacheDelete.Type.Scenario), 5f));
 			string dir = Application.temporaryCachePath + "/cache/";
+			Engine.Tap("CacheDeleteButton");
+			Engine.Tap("ScenarioDataButton");
+			Engine.Wait(0.5f);
+			Engine.Tap("CacheDeleteConfirm/window/OK");
+			Assert.True(Engine.RunUntil(() => Active("finishWindow"), 5f));
 			Assert.False(File.Exists(dir + "story01"));
 			Assert.True(File.Exists(dir + "kirishima_select"));
-			deleter.StartCacheDelete();
-			Assert.True(Engine.RunUntil(() => deleter.isDeletedCompletely(LoadAsset.CacheDelete.Type.Cache), 5f));
-			Assert.Empty(Directory.GetFiles(dir));
+			Engine.Tap("GameDataButton");
+			Engine.Wait(0.5f);
+			Engine.Tap("CacheDeleteConfirm/window/OK");
+			Assert.True(Engine.RunUntil(() => Directory.GetFiles(dir).Length == 0, 5f));
 		}
 	}
 }
