@@ -205,7 +205,10 @@ namespace Boot
 			GameStart.SetField(saver, "mUtageMainGame", mainGame);
 			AutoLoader loader = GameStart.Obj("AutoLoader", root).AddComponent<AutoLoader>();
 			GameStart.SetField(loader, "mUtageMainGame", mainGame);
-			GameStart.Obj("Live2DFadeManager", root).AddComponent<Live2DFadeManager>();
+			// Live2Dのフェード: モデルごとのカメラと、その絵を貼る板
+			Live2DFadeManager fade = GameStart.Obj("Live2DFadeManager", root).AddComponent<Live2DFadeManager>();
+			GameStart.SetField(fade, "mCameraPrefab", Engine.Prefab("Prefabs/Live2DRenderCamera", go => go.AddComponent<Camera>()).transform);
+			GameStart.SetField(fade, "mPlanePrefab", Engine.Prefab("Prefabs/Live2DPlane", go => go.AddComponent<MeshRenderer>()).transform);
 			GameStart.Obj("Live2DForUtage", root).AddComponent<Utage.Live2DForUtage>();
 			// ページが進むたびに読みかけのタイトルを残し、読み終えたら消す
 			engine.OnPageTextChange.AddListener(e => { AutoSaver.SaveTitle(novel.TitleName); saver.OnPageTextChange(); });

@@ -345,6 +345,24 @@ namespace Game.Tests
 			Assert.Equal(0f, model.getPartsOpacity("PARTS_HAND_A"));
 		}
 
+		// Job 11: Live2DFadeManager draws a model through its own camera and plate, fades it in, and removes the set after the fade out.
+		[Fact]
+		public void Live2DFadeManagerFadesAModelInAndRemovesItsSetAfterTheFadeOut()
+		{
+			Engine.LoadScene("Novel");
+			Utage.AdvGraphicObjectLive2D model = new GameObject("kirishima").AddComponent<Utage.AdvGraphicObjectLive2D>();
+			Live2DFadeManager.Instance.OnDrawModel(model, 0.3f);
+			MeshRenderer plate = Object.FindObjectOfType<MeshRenderer>();
+			Assert.Equal(30f, model.transform.position.x);
+			Engine.Wait(0.5f);
+			Assert.Equal(1f, plate.material.GetColor("_Color").a);
+			Assert.Same(plate.material.mainTexture, Object.FindObjectsOfType<Camera>().First(c => c.targetTexture != null).targetTexture);
+			Live2DFadeManager.Instance.OnFadeOut(model, 0.5f);
+			Engine.Wait(0.7f);
+			Assert.True(plate == null);
+			Assert.DoesNotContain(Object.FindObjectsOfType<Camera>(), c => c.targetTexture != null);
+		}
+
 		// Job 12: the cache delete removes the scenario bundles only, or the whole download cache.
 		[Fact]
 		public void CacheDeleteRemovesTheScenarioDataOrAllOfIt()
