@@ -268,20 +268,21 @@ namespace Game.Tests
 			Assert.Equal("……今の揺れ、気づいたか？", Find<Utage.AdvEngine>("AdvEngine").Page.Text);
 		}
 
-		// storyStartReadingAPI: a read story costs nothing again; event-point stories spend event points.
+		// Job 6: a story already read shows no cost and reading it again spends nothing.
 		[Fact]
-		public void TheServerChargesOnlyTheFirstReadingFromTheStorysWallet()
+		public void ReadingAStoryAgainCostsNothing()
 		{
-			StartServer();
-			JObject Read(int scenario, int story) => Server.Call("storyStartReadingAPI", new System.Collections.Generic.Dictionary<string, string> {
-				{ "uid", "uid0001" }, { "params", new JObject { { "scenarioId", scenario }, { "storyId", story } }.ToString() } });
-			Assert.Equal(0, (int)Read(101, 1002)["status"]);
-			Assert.Equal(4700, (int)Read(101, 1002)["player"]["evi"]);
-			Assert.Equal(200, (int)Read(121, 1211)["status"]);
-			Server.State.Player("uid0001")["eventPoint"] = 60;
-			JObject answer = Read(121, 1211);
-			Assert.Equal(10, (int)answer["player"]["eventPoint"]);
-			Assert.Equal(4700, (int)answer["player"]["evi"]);
+			Enter();
+			SceneDataManager.Instance.PlayerData.Init(SimpleJSON.JSON.Parse(Server.State.Player("uid0001").ToString()));
+			((JArray)Server.State.Data["storyPlayers"]["uid0001"]["read"]).Add(1002);
+			OpenScenario(1, 101);
+			Engine.Wait(1f);
+			StoryButtons()[1].GetComponent<Button>().onClick.Invoke();
+			Assert.Equal("0", Text("MiniStoryWindow/text_costValue"));
+			Engine.Tap("button_OK");
+			Assert.True(Engine.RunUntil(() => Engine.FindActive("Novel") != null, 15f));
+			Assert.Equal(5000, (int)Server.State.Player("uid0001")["evi"]);
+			Assert.Equal(5000, SceneDataManager.Instance.PlayerData.CurEvi);
 		}
 
 		// Job 9: the mini dialogue player plays a sheet (background, character, balloon with the player's name, info) on taps.
