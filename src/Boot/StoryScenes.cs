@@ -28,6 +28,24 @@ namespace Boot
 				GameStart.SetField(window, "text", GameStart.Obj("text", go.transform).AddComponent<Text>());
 				GameStart.SetField(window, "decitionButton", GameStart.Obj("decitionButton", go.transform).AddComponent<Button>());
 			});
+			Engine.Prefab("Prefabs/scenarioButton", go =>
+			{
+				go.AddComponent<Image>();
+				ScenarioButton sb = go.AddComponent<ScenarioButton>();
+				sb.MIsNewImage = GameStart.Obj("isNew", go.transform).AddComponent<Image>();
+				go.AddComponent<Button>().onClick.AddListener(sb.OnTap);
+			});
+			StoryButtonPrefab("Prefabs/storyButton", true);
+			StoryButtonPrefab("Prefabs/storyVacant", false);
+			Engine.Prefab("Prefabs/stillButton", go =>
+			{
+				go.AddComponent<RectTransform>();
+				go.AddComponent<Image>();
+				go.AddComponent<Button>();
+				GameStart.SetField(go.AddComponent<StillButton>(), "mFrameImage", GameStart.Obj("frame", go.transform).AddComponent<Image>());
+			});
+			Engine.Prefab("Prefabs/Live2DRenderCamera", go => go.AddComponent<Camera>());
+			Engine.Prefab("Prefabs/Live2DPlane", go => go.AddComponent<MeshRenderer>());
 			RegisterDialogueSet();
 			Engine.RegisterScene("ScenarioSelect", BuildScenarioSelect);
 			Engine.RegisterScene("Novel", BuildNovel);
@@ -88,13 +106,7 @@ namespace Boot
 
 			// 1: scenario list
 			ScenarioWindowCtrl scenario = Window<ScenarioWindowCtrl>("ScenarioWindow", root);
-			GameStart.SetField(scenario, "prefab", Engine.Prefab("Prefabs/scenarioButton", go =>
-			{
-				go.AddComponent<Image>();
-				ScenarioButton sb = go.AddComponent<ScenarioButton>();
-				sb.MIsNewImage = GameStart.Obj("isNew", go.transform).AddComponent<Image>();
-				go.AddComponent<Button>().onClick.AddListener(sb.OnTap);
-			}));
+			GameStart.SetField(scenario, "prefab", Resources.Load<GameObject>("Prefabs/scenarioButton"));
 			GameStart.AddButton("MainTab", scenario.transform, scenario.OnTapMain);
 			GameStart.AddButton("BondsTab", scenario.transform, scenario.OnTapBonds);
 			GameStart.AddButton("EventTab", scenario.transform, scenario.OnTapEvent);
@@ -106,8 +118,8 @@ namespace Boot
 			StoryWindowCtrl story = Window<StoryWindowCtrl>("StoryWindow", root);
 			GameStart.SetField(story, "storyInfosData_", stories);
 			GameStart.SetField(story, "mContentsParent", GameStart.Obj("StoryPanel", story.transform));
-			GameStart.SetField(story, "mPrefab", StoryButtonPrefab("Prefabs/storyButton", true));
-			GameStart.SetField(story, "mVacant", StoryButtonPrefab("Prefabs/storyVacant", false));
+			GameStart.SetField(story, "mPrefab", Resources.Load<GameObject>("Prefabs/storyButton"));
+			GameStart.SetField(story, "mVacant", Resources.Load<GameObject>("Prefabs/storyVacant"));
 			SummaryButton summary = GameStart.Obj("SummaryButton", story.transform).AddComponent<SummaryButton>();
 			summary.gameObject.AddComponent<Button>().onClick.AddListener(summary.OnTap);
 			StillGalleryButton gallery = GameStart.Obj("StillGalleryButton", story.transform).AddComponent<StillGalleryButton>();
@@ -129,13 +141,7 @@ namespace Boot
 			GameStart.AddButton("ProfileBack", profile.transform, profile.OnTapBack);
 			GalleryWindowCtrl galleryWin = Window<GalleryWindowCtrl>("GalleryWindow", root);
 			GameStart.SetField(galleryWin, "storyInfosData_", stories);
-			GameStart.SetField(galleryWin, "prefab", Engine.Prefab("Prefabs/stillButton", go =>
-			{
-				go.AddComponent<RectTransform>();
-				go.AddComponent<Image>();
-				go.AddComponent<Button>();
-				GameStart.SetField(go.AddComponent<StillButton>(), "mFrameImage", GameStart.Obj("frame", go.transform).AddComponent<Image>());
-			}).GetComponent<RectTransform>());
+			GameStart.SetField(galleryWin, "prefab", Resources.Load<RectTransform>("Prefabs/stillButton"));
 			GameStart.AddButton("GalleryBack", galleryWin.transform, galleryWin.OnTapBack);
 			FrontImageWindowCtrl front = Window<FrontImageWindowCtrl>("FrontImageWindow", root);
 			GameObject menu = GameStart.Obj("Menu", front.transform);
@@ -207,8 +213,8 @@ namespace Boot
 			GameStart.SetField(loader, "mUtageMainGame", mainGame);
 			// Live2Dのフェード: モデルごとのカメラと、その絵を貼る板
 			Live2DFadeManager fade = GameStart.Obj("Live2DFadeManager", root).AddComponent<Live2DFadeManager>();
-			GameStart.SetField(fade, "mCameraPrefab", Engine.Prefab("Prefabs/Live2DRenderCamera", go => go.AddComponent<Camera>()).transform);
-			GameStart.SetField(fade, "mPlanePrefab", Engine.Prefab("Prefabs/Live2DPlane", go => go.AddComponent<MeshRenderer>()).transform);
+			GameStart.SetField(fade, "mCameraPrefab", Resources.Load<Transform>("Prefabs/Live2DRenderCamera"));
+			GameStart.SetField(fade, "mPlanePrefab", Resources.Load<Transform>("Prefabs/Live2DPlane"));
 			GameStart.Obj("Live2DForUtage", root).AddComponent<Utage.Live2DForUtage>();
 			// ページが進むたびに読みかけのタイトルを残し、読み終えたら消す
 			engine.OnPageTextChange.AddListener(e => { AutoSaver.SaveTitle(novel.TitleName); saver.OnPageTextChange(); });
@@ -251,9 +257,9 @@ namespace Boot
 		}
 
 		// a story button: new badge and cost text as children; the vacant slot has no click
-		static GameObject StoryButtonPrefab(string path, bool tappable)
+		static void StoryButtonPrefab(string path, bool tappable)
 		{
-			return Engine.Prefab(path, go =>
+			Engine.Prefab(path, go =>
 			{
 				go.AddComponent<Image>();
 				StoryButton sb = go.AddComponent<StoryButton>();
