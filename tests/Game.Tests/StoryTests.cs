@@ -194,11 +194,13 @@ namespace Game.Tests
 			Assert.Equal(5000, (int)Server.State.Player("uid0001")["evi"]);
 		}
 
-		// Job 6: an event story shows the event points owned, and its cost labels stay put when the confirm opens again.
+		// Job 6: an event story shows the event points owned, its cost labels stay put when the confirm opens again,
+		// and it is paid with event points.
 		[Fact]
-		public void AnEventStoryShowsEventPointsAndItsLabelsDoNotDrift()
+		public void AnEventStoryIsPaidWithEventPointsAndItsLabelsDoNotDrift()
 		{
 			Enter();
+			Server.State.Player("uid0001")["eventPoint"] = 60;
 			OpenScenario(1, 121, "EventTab");
 			Engine.Wait(1f);
 			SceneDataManager.Instance.PlayerData.CurEventPoint = 60;
@@ -209,6 +211,10 @@ namespace Game.Tests
 			Vector3 first = Engine.FindActive("MiniStoryWindow/costValue").transform.localPosition;
 			story.GetComponent<Button>().onClick.Invoke();
 			Assert.Equal(first, Engine.FindActive("MiniStoryWindow/costValue").transform.localPosition);
+			SceneDataManager.Instance.PlayerData.CurEvi = 0;
+			Engine.Tap("button_OK");
+			Assert.True(Engine.RunUntil(() => (int)Server.State.Player("uid0001")["eventPoint"] == 10, 5f));
+			Assert.Equal(5000, (int)Server.State.Player("uid0001")["evi"]);
 		}
 
 		// Jobs 6, 7, 10: reading spends the evi, the cover leads to the Novel scene on the story's start file,

@@ -20,10 +20,11 @@ public class MiniStoryButton : MonoBehaviour {
 	}
 
 	public void Evi_Check() {
-		if (playerData.CurEvi >= MiniStoryWindowCtrl.Evi_need_num) {
+		int have = mParent.m_storyInfo.CostType == 2 ? playerData.CurEventPoint : playerData.CurEvi; // イベントストーリーはイベントポイントで払う
+		if (have >= MiniStoryWindowCtrl.Evi_need_num) {
 			OnTap();
 		}
-		else if (playerData.CurEvi < MiniStoryWindowCtrl.Evi_need_num) {
+		else if (have < MiniStoryWindowCtrl.Evi_need_num) {
 			PurchaseController.purchaseController.createShortageWindow(2);
 			Debug.Log("エビの不足、こちら");
 		}
