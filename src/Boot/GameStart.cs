@@ -27,6 +27,7 @@ namespace Boot
 			GachaScenes.Register();
 			MapScenes.Register();
 			PartySelectScenes.Register();
+			StoryScenes.Register();
 			Engine.Build(BuildPersistent);
 		}
 

@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace Dialogue
 {
-	//会話シート (Excelから作ったアセット)。一行が一つの命令
+	/// <summary>ミニADVのシナリオシート (Excelから取り込んだ行の並び)</summary>
 	public class mainStory : ScriptableObject
 	{
 		public List<Param> param = new List<Param>();
@@ -11,14 +11,15 @@ namespace Dialogue
 		[System.Serializable]
 		public class Param
 		{
-			public int order;				// 0: BGM一覧の行、-1: 終わり、それ以外: タップごとのまとまり
-			public string type;				// 背景, キャラクター, カットイン, ボイス, SE ...
+			// 0: BGMリストの見出し行 / -1: 終了
+			public int order;
+			public string type;
 			public string templateName;
 			public string text;
 			public string talker;
 			public string animation;
 			public string position;
-			public double wait;				// 次の行までの秒数 (ボイス・SEでは番号)
+			public double wait;
 		}
 	}
 }

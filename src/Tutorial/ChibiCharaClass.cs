@@ -3,38 +3,27 @@ using UnityEngine.UI;
 
 namespace Tutorial
 {
-	/// <summary>チュートリアルのちびキャラ (吹き出しつきの画像とセリフ)</summary>
+	/// <summary>チュートリアルの案内役 (ちびキャラと吹き出しのセリフ)</summary>
 	public class ChibiCharaClass
 	{
-		private Image chibiImage;
-		private Text serifText;
+		Text serif;
+		Image chara;
 
-		/// <summary>root の下の Image (キャラ) と Text (セリフ) を使う</summary>
-		public ChibiCharaClass(Transform root)
+		public ChibiCharaClass(Transform chibiTrans)
 		{
-			chibiImage = root.GetComponentInChildren<Image>(true);
-			serifText = root.GetComponentInChildren<Text>(true);
+			serif = chibiTrans.GetComponentInChildren<Text>(true);
+			chara = chibiTrans.GetComponent<Image>();
+			if (chara == null) chara = chibiTrans.GetComponentInChildren<Image>(true);
 		}
 
-		/// <summary>キャラの画像</summary>
-		public Sprite ChibiCharaSprite
-		{
-			set
-			{
-				if (chibiImage != null)
-				{
-					chibiImage.sprite = value;
-				}
-			}
-		}
-
-		/// <summary>セリフを変える</summary>
 		public void ChangeText(string text)
 		{
-			if (serifText != null)
-			{
-				serifText.text = text;
-			}
+			if (serif != null) serif.text = text;
+		}
+
+		public Sprite ChibiCharaSprite
+		{
+			set { if (chara != null) chara.sprite = value; }
 		}
 	}
 }

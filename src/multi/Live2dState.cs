@@ -1,9 +1,10 @@
 namespace multi
 {
-	/// <summary>Live2Dキャラを出している場面 (ホームとパズルでモーションとタップの動きが変わる)</summary>
+	/// <summary>Live2Dキャラクターを表示しているシーン</summary>
 	[System.Flags]
 	public enum Live2dState
 	{
+		None = 0,
 		Home = 1,
 		Game = 2,
 	}

@@ -1,34 +1,33 @@
 using System.Collections.Generic;
-using SimpleJSON;
+using LitJson;
 
 namespace multi
 {
-	/// <summary>Live2Dのテクスチャアトラス (TexturePacker形式のjson) の配置</summary>
+	/// <summary>テクスチャアトラスのレイアウト (TexturePacker形式のJSON)</summary>
 	public class TextureAtlasLayout
 	{
 		public int width;
 		public int height;
+		List<TextureLayout> frames = new List<TextureLayout>();
 
-		private List<TextureLayout> frames = new List<TextureLayout>();
-
-		/// <summary>jsonを読む。frames は配列でもハッシュでもよい</summary>
 		public static TextureAtlasLayout loadJson(byte[] bytes)
 		{
+			string text = System.Text.Encoding.UTF8.GetString(bytes);
+			JsonData json = JsonMapper.ToObject(text);
 			TextureAtlasLayout layout = new TextureAtlasLayout();
-			JSONNode json = JSON.Parse(System.Text.Encoding.UTF8.GetString(bytes));
-			layout.width = json["meta"]["size"]["w"].AsInt;
-			layout.height = json["meta"]["size"]["h"].AsInt;
-			JSONNode frames = json["frames"];
+			layout.width = (int)json["meta"]["size"]["w"];
+			layout.height = (int)json["meta"]["size"]["h"];
+			JsonData frames = json["frames"];
 			for (int i = 0; i < frames.Count; i++)
 			{
-				JSONNode f = frames[i];
+				JsonData f = frames[i];
 				TextureLayout l = new TextureLayout();
-				l.x = f["frame"]["x"].AsInt;
-				l.y = f["frame"]["y"].AsInt;
-				l.srcWidth = f["sourceSize"]["w"].AsInt;
-				l.srcHeight = f["sourceSize"]["h"].AsInt;
-				l.trimX = f["spriteSourceSize"]["x"].AsInt;
-				l.trimY = f["spriteSourceSize"]["y"].AsInt;
+				l.x = (int)f["frame"]["x"];
+				l.y = (int)f["frame"]["y"];
+				l.srcWidth = (int)f["sourceSize"]["w"];
+				l.srcHeight = (int)f["sourceSize"]["h"];
+				l.trimX = (int)f["spriteSourceSize"]["x"];
+				l.trimY = (int)f["spriteSourceSize"]["y"];
 				layout.frames.Add(l);
 			}
 			return layout;
@@ -40,7 +39,7 @@ namespace multi
 		}
 	}
 
-	/// <summary>アトラスの中の一枚</summary>
+	/// <summary>アトラス内のひとつの画像</summary>
 	public class TextureLayout
 	{
 		public int srcWidth;

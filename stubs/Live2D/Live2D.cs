@@ -1,23 +1,18 @@
-// Stand-in for the Live2D Cubism 2 SDK for Unity (namespaces live2d and live2d.framework):
-// a plain model that keeps its parameters, part opacities, textures and matrix, and draws nothing.
-// Motions (.mtn text) are parsed for their parameter curves and length, so a motion "plays" on the
-// simulated time: MotionQueueManager.updateParam writes the current frame's values and isFinished()
-// turns true when the motion's time is over.
+// Stand-in for the Live2D Cubism 2 SDK for Unity (namespaces live2d and live2d.framework) (no Unity runs here):
+// a model that keeps its parameters and part opacities, motions that last their time on the engine's clock,
+// pose, physics, eye blink and the SDK's json reader. Nothing is drawn on screen.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
+using System.Linq;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 
 namespace live2d
 {
 	public static class Live2D
 	{
-		static bool s_Initialized;
-
-		public static void init() { s_Initialized = true; }
-
-		/// <summary>Stand-in only: whether init() was called.</summary>
-		public static bool IsInitialized { get { return s_Initialized; } }
+		public static bool Initialized;
+		public static void init() { Initialized = true; }
 	}
 
 	public static class UtSystem
@@ -25,206 +20,322 @@ namespace live2d
 		public static long getUserTimeMSec() { return (long)(Time.time * 1000f); }
 	}
 
-	public abstract class ALive2DModel
+	public class DrawParam
 	{
-		protected readonly Dictionary<string, float> m_Params = new Dictionary<string, float>();
-		protected readonly Dictionary<string, float> m_SavedParams = new Dictionary<string, float>();
-		protected readonly Dictionary<string, float> m_PartsOpacity = new Dictionary<string, float>();
+		public float a = 1, r = 1, g = 1, b = 1;
+		public void setBaseColor(float alpha, float red, float green, float blue) { a = alpha; r = red; g = green; b = blue; }
+	}
 
-		public void setParamFloat(string paramId, float value) { m_Params[paramId] = value; }
-		public void setParamFloat(string paramId, float value, float weight)
-		{
-			float cur = getParamFloat(paramId);
-			m_Params[paramId] = cur + (value - cur) * weight;
+	// the model: parameters and parts by id (index = order of first use)
+	public class ALive2DModel
+	{
+		readonly List<string> paramIds = new List<string>();
+		readonly List<float> paramValues = new List<float>();
+		List<float> savedValues;
+		readonly List<string> partIds = new List<string>();
+		readonly List<float> partOpacities = new List<float>();
+		readonly List<string> drawIds = new List<string>();
+		readonly DrawParam drawParam = new DrawParam();
+		protected float canvasWidth = 1024, canvasHeight = 1024;
+
+		public int getParamIndex(string id) {
+			int i = paramIds.IndexOf(id);
+			if (i < 0) { paramIds.Add(id); paramValues.Add(0f); i = paramIds.Count - 1; }
+			return i;
 		}
-		public float getParamFloat(string paramId) { float v; return m_Params.TryGetValue(paramId, out v) ? v : 0f; }
-		public void addToParamFloat(string paramId, float value) { m_Params[paramId] = getParamFloat(paramId) + value; }
-		public void multParamFloat(string paramId, float value) { m_Params[paramId] = getParamFloat(paramId) * value; }
-		public void setPartsOpacity(string partsId, float opacity) { m_PartsOpacity[partsId] = opacity; }
-		public float getPartsOpacity(string partsId) { float v; return m_PartsOpacity.TryGetValue(partsId, out v) ? v : 1f; }
-		public void saveParam() { m_SavedParams.Clear(); foreach (KeyValuePair<string, float> p in m_Params) m_SavedParams[p.Key] = p.Value; }
-		public void loadParam() { m_Params.Clear(); foreach (KeyValuePair<string, float> p in m_SavedParams) m_Params[p.Key] = p.Value; }
-		public virtual void update() { }
-		public float getCanvasWidth() { return m_CanvasWidth; }
-		public float getCanvasHeight() { return m_CanvasHeight; }
-
-		protected float m_CanvasWidth = 1280f;
-		protected float m_CanvasHeight = 1280f;
-
-		/// <summary>Stand-in only: the parameter ids set so far.</summary>
-		public ICollection<string> ParamIds { get { return m_Params.Keys; } }
+		public int getPartsDataIndex(string id) {
+			int i = partIds.IndexOf(id);
+			if (i < 0) { partIds.Add(id); partOpacities.Add(1f); i = partIds.Count - 1; }
+			return i;
+		}
+		public float getParamFloat(int index) { return index >= 0 && index < paramValues.Count ? paramValues[index] : 0f; }
+		public float getParamFloat(string id) { return getParamFloat(getParamIndex(id)); }
+		public void setParamFloat(int index, float value) { if (index >= 0 && index < paramValues.Count) paramValues[index] = value; }
+		public void setParamFloat(string id, float value) { setParamFloat(getParamIndex(id), value); }
+		public void setParamFloat(string id, float value, float weight) {
+			int i = getParamIndex(id);
+			paramValues[i] = paramValues[i] * (1 - weight) + value * weight;
+		}
+		public void addToParamFloat(string id, float value, float weight = 1f) { int i = getParamIndex(id); paramValues[i] += value * weight; }
+		public void setPartsOpacity(int index, float opacity) { if (index >= 0 && index < partOpacities.Count) partOpacities[index] = opacity; }
+		public void setPartsOpacity(string id, float opacity) { setPartsOpacity(getPartsDataIndex(id), opacity); }
+		public float getPartsOpacity(int index) { return index >= 0 && index < partOpacities.Count ? partOpacities[index] : 0f; }
+		public float getPartsOpacity(string id) { return getPartsOpacity(getPartsDataIndex(id)); }
+		public void saveParam() { savedValues = new List<float>(paramValues); }
+		public void loadParam() {
+			if (savedValues == null) return;
+			for (int i = 0; i < savedValues.Count; i++) paramValues[i] = savedValues[i];
+		}
+		public float getCanvasWidth() { return canvasWidth; }
+		public float getCanvasHeight() { return canvasHeight; }
+		public DrawParam getDrawParam() { return drawParam; }
+		public int getDrawDataIndex(string id) {
+			int i = drawIds.IndexOf(id);
+			if (i < 0) { drawIds.Add(id); i = drawIds.Count - 1; }
+			return i;
+		}
+		// the model has no meshes here: a draw data's points are the canvas corners
+		public float[] getTransformedPoints(int index) {
+			return new float[] { 0, 0, canvasWidth, 0, canvasWidth, canvasHeight, 0, canvasHeight };
+		}
+		public int UpdateCount;
+		public void update() { UpdateCount++; }
 	}
 
 	public class Live2DModelUnity : ALive2DModel
 	{
-		int m_RenderMode;
-		int m_Layer;
-		Matrix4x4 m_Matrix = Matrix4x4.identity;
-		readonly Dictionary<int, Texture2D> m_Textures = new Dictionary<int, Texture2D>();
-		int m_DrawCount;
+		int renderMode;
+		public int Layer;
+		public Matrix4x4 Matrix = Matrix4x4.identity;
+		public readonly Dictionary<int, Texture2D> Textures = new Dictionary<int, Texture2D>();
+		public int DrawCount;
 
-		public static Live2DModelUnity loadModel(byte[] buf)
-		{
-			if (buf == null) throw new ArgumentNullException("buf");
-			return new Live2DModelUnity();
+		// a moc file: its bytes hold the model; the canvas is 1024 x 1024 unless the bytes say "W H" in text
+		public static Live2DModelUnity loadModel(byte[] bytes) {
+			if (bytes == null) throw new ArgumentNullException("bytes");
+			Live2DModelUnity m = new Live2DModelUnity();
+			string[] wh = System.Text.Encoding.UTF8.GetString(bytes).Trim().Split(' ');
+			float w, h;
+			if (wh.Length == 2 && float.TryParse(wh[0], out w) && float.TryParse(wh[1], out h)) { m.canvasWidth = w; m.canvasHeight = h; }
+			return m;
 		}
-
-		public void setRenderMode(int mode) { m_RenderMode = mode; }
-		public int getRenderMode() { return m_RenderMode; }
-		public void setLayer(int layer) { m_Layer = layer; }
-		public int getLayer() { return m_Layer; }
-		public void setTexture(int no, Texture2D texture) { m_Textures[no] = texture; }
+		public void setRenderMode(int mode) { renderMode = mode; }
+		public int getRenderMode() { return renderMode; }
+		public void setLayer(int layer) { Layer = layer; }
+		public void setTexture(int no, Texture2D texture) { Textures[no] = texture; }
 		public void setTextureMap(int srcIndex, int dstIndex, float width, float height, float originX, float originY, bool flip) { }
-		public void setMatrix(Matrix4x4 matrix) { m_Matrix = matrix; }
-		public void draw() { m_DrawCount++; }
-
-		/// <summary>Stand-in only: how many times draw() was called.</summary>
-		public int DrawCount { get { return m_DrawCount; } }
+		public void setMatrix(Matrix4x4 m) { Matrix = m; }
+		public void draw() { DrawCount++; }
 	}
 
 	public abstract class AMotion
 	{
-		protected int m_FadeInMsec = 1000;
-		protected int m_FadeOutMsec = 1000;
-
-		public void setFadeIn(int fadeInMsec) { m_FadeInMsec = fadeInMsec; }
-		public void setFadeOut(int fadeOutMsec) { m_FadeOutMsec = fadeOutMsec; }
-		public int getFadeIn() { return m_FadeInMsec; }
-		public int getFadeOut() { return m_FadeOutMsec; }
-
-		/// <summary>Length of the motion in milliseconds (-1: endless).</summary>
-		public abstract int getDurationMSec();
-
-		/// <summary>Writes the values of the motion at timeMSec into the model.</summary>
-		public abstract void updateParam(ALive2DModel model, long timeMSec);
+		protected int fadeInMsec = 1000, fadeOutMsec = 1000;
+		public void setFadeIn(int msec) { fadeInMsec = msec; }
+		public void setFadeOut(int msec) { fadeOutMsec = msec; }
+		public int getFadeIn() { return fadeInMsec; }
+		public int getFadeOut() { return fadeOutMsec; }
+		public virtual long DurationMSec { get { return 0; } }
+		public virtual void updateParam(ALive2DModel model, float elapsedSec) { }
 	}
 
+	// a .mtn file: lines "$fps=30" and "PARAM_ID=v0,v1,..."; its length is the longest curve
 	public class Live2DMotion : AMotion
 	{
-		float m_Fps = 30f;
-		int m_FrameCount;
-		bool m_Loop;
-		readonly Dictionary<string, float[]> m_Curves = new Dictionary<string, float[]>();
-
-		/// <summary>Parses the .mtn text: "$fps=30" and "PARAM_ID=v0,v1,..." lines.</summary>
-		public static Live2DMotion loadMotion(byte[] buf)
-		{
-			Live2DMotion motion = new Live2DMotion();
-			if (buf == null) return motion;
-			string text = System.Text.Encoding.UTF8.GetString(buf);
-			foreach (string raw in text.Split('\n'))
-			{
+		public readonly Dictionary<string, float[]> Curves = new Dictionary<string, float[]>();
+		float fps = 30f;
+		public static Live2DMotion loadMotion(byte[] bytes) {
+			Live2DMotion m = new Live2DMotion();
+			foreach (string raw in System.Text.Encoding.UTF8.GetString(bytes ?? new byte[0]).Split('\n')) {
 				string line = raw.Trim();
-				if (line.Length == 0 || line.StartsWith("#")) continue;
+				if (line.StartsWith("$fps=")) { float.TryParse(line.Substring(5), out m.fps); continue; }
+				if (line.Length == 0 || line.StartsWith("#") || line.StartsWith("$")) continue;
 				int eq = line.IndexOf('=');
 				if (eq <= 0) continue;
-				string key = line.Substring(0, eq).Trim();
-				string val = line.Substring(eq + 1).Trim();
-				if (key == "$fps")
-				{
-					float fps;
-					if (float.TryParse(val, NumberStyles.Float, CultureInfo.InvariantCulture, out fps) && fps > 0) motion.m_Fps = fps;
-				}
-				else if (key.StartsWith("$")) { }
-				else
-				{
-					string[] parts = val.Split(',');
-					float[] values = new float[parts.Length];
-					for (int i = 0; i < parts.Length; i++)
-						float.TryParse(parts[i].Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out values[i]);
-					motion.m_Curves[key] = values;
-					motion.m_FrameCount = Math.Max(motion.m_FrameCount, values.Length);
-				}
+				m.Curves[line.Substring(0, eq)] = line.Substring(eq + 1).Split(',').Select(s => { float f; float.TryParse(s, out f); return f; }).ToArray();
 			}
-			return motion;
+			return m;
 		}
-
-		public void setLoop(bool loop) { m_Loop = loop; }
-
-		public override int getDurationMSec()
-		{
-			if (m_Loop) return -1;
-			return (int)(m_FrameCount * 1000f / m_Fps);
-		}
-
-		public override void updateParam(ALive2DModel model, long timeMSec)
-		{
-			int frame = (int)(timeMSec * m_Fps / 1000f);
-			foreach (KeyValuePair<string, float[]> curve in m_Curves)
-			{
-				float[] v = curve.Value;
-				if (v.Length == 0) continue;
-				int f = m_Loop ? frame % v.Length : Math.Min(frame, v.Length - 1);
-				model.setParamFloat(curve.Key, v[f]);
-			}
+		public override long DurationMSec { get { return Curves.Count == 0 ? 0 : (long)(Curves.Values.Max(c => c.Length) * 1000f / fps); } }
+		public override void updateParam(ALive2DModel model, float elapsedSec) {
+			int frame = (int)(elapsedSec * fps);
+			foreach (var c in Curves) if (c.Value.Length > 0) model.setParamFloat(c.Key, c.Value[Math.Min(frame, c.Value.Length - 1)]);
 		}
 	}
 
 	public class MotionQueueManager
 	{
-		AMotion m_Motion;
-		long m_StartMSec;
-		int m_Serial;
-
-		public int startMotion(AMotion motion, bool isAutoDelete)
-		{
-			m_Motion = motion;
-			m_StartMSec = UtSystem.getUserTimeMSec();
-			return ++m_Serial;
+		AMotion current;
+		long startTime;
+		public int startMotion(AMotion motion, bool autoDelete) {
+			current = motion;
+			startTime = UtSystem.getUserTimeMSec();
+			return 1;
 		}
-
-		public bool updateParam(ALive2DModel model)
-		{
-			if (m_Motion == null) return false;
-			m_Motion.updateParam(model, UtSystem.getUserTimeMSec() - m_StartMSec);
+		public bool updateParam(ALive2DModel model) {
+			if (current == null) return false;
+			current.updateParam(model, (UtSystem.getUserTimeMSec() - startTime) / 1000f);
+			if (isFinished()) current = null;
 			return true;
 		}
+		public bool isFinished() { return current == null || UtSystem.getUserTimeMSec() - startTime >= current.DurationMSec; }
+		public void stopAllMotions() { current = null; }
+	}
 
-		public bool isFinished()
-		{
-			if (m_Motion == null) return true;
-			int duration = m_Motion.getDurationMSec();
-			if (duration < 0) return false;
-			return UtSystem.getUserTimeMSec() - m_StartMSec >= duration;
+	// the SDK's json reader
+	public class Value
+	{
+		readonly JToken token;
+		public Value(JToken token) { this.token = token; }
+		public Value get(string key) { return this[key]; }
+		public Value this[string key] { get { JToken t = token is JObject o ? o[key] : null; return t == null ? null : new Value(t); } }
+		public Value this[int index] { get { return new Value(((JArray)token)[index]); } }
+		public Dictionary<string, Value> getMap(Dictionary<string, Value> defaultV) {
+			if (!(token is JObject o)) return defaultV;
+			return o.Properties().ToDictionary(p => p.Name, p => new Value(p.Value));
 		}
+		public List<Value> getVector(List<Value> defaultV) {
+			if (!(token is JArray a)) return defaultV;
+			return a.Select(t => new Value(t)).ToList();
+		}
+		public HashSet<string> keySet() { return new HashSet<string>(((JObject)token).Properties().Select(p => p.Name)); }
+		public string toString() { return token.Type == JTokenType.String ? (string)token : token.ToString(Newtonsoft.Json.Formatting.None); }
+		public override string ToString() { return toString(); }
+		public int toInt() { return (int)Convert.ToDouble(toString(), System.Globalization.CultureInfo.InvariantCulture); }
+		public float toFloat() { return (float)Convert.ToDouble(toString(), System.Globalization.CultureInfo.InvariantCulture); }
+	}
 
-		public void stopAllMotions() { m_Motion = null; }
-
-		/// <summary>Stand-in only: the motion playing now (null when none).</summary>
-		public AMotion CurrentMotion { get { return isFinished() ? null : m_Motion; } }
+	public static class Json
+	{
+		public static Value parseFromString(string text) { return new Value(JToken.Parse(text)); }
+		public static Value parseFromBytes(char[] buf) { return parseFromString(new string(buf)); }
+		public static Value parseFromBytes(byte[] buf) { return parseFromString(System.Text.Encoding.UTF8.GetString(buf)); }
 	}
 }
 
 namespace live2d.framework
 {
-	/// <summary>Pose (.json): groups of parts of which one is shown. The stand-in keeps the groups and shows the first part of each.</summary>
+	public class L2DPartsParam
+	{
+		public string id;
+		public int paramIndex = -1;
+		public int partsIndex = -1;
+		public List<L2DPartsParam> link;
+		public L2DPartsParam(string id) { this.id = id; }
+		public void initIndex(ALive2DModel model) {
+			paramIndex = model.getParamIndex("VISIBLE:" + id);
+			partsIndex = model.getPartsDataIndex(id);
+			model.setParamFloat(paramIndex, 1);
+		}
+	}
+
+	// 表示パーツのグループ切り替え (the SDK's pose, as the Cubism 2 framework does it)
 	public class L2DPose
 	{
-		readonly List<string[]> m_Groups = new List<string[]>();
+		protected List<L2DPartsParam[]> partsGroupList = new List<L2DPartsParam[]>();
+		protected int fadeInMS = 500;
+		long lastTime;
+		ALive2DModel lastModel;
 
-		public static L2DPose load(char[] buf)
-		{
-			L2DPose pose = new L2DPose();
-			if (buf == null) return pose;
-			SimpleJSON.JSONNode json = SimpleJSON.JSON.Parse(new string(buf));
-			if (json == null) return pose;
-			SimpleJSON.JSONNode groups = json["parts_visible"];
-			for (int i = 0; i < groups.Count; i++)
-			{
-				SimpleJSON.JSONNode group = groups[i]["group"];
-				string[] ids = new string[group.Count];
-				for (int j = 0; j < group.Count; j++) ids[j] = group[j]["id"];
-				pose.m_Groups.Add(ids);
-			}
-			return pose;
+		public void updateParam(ALive2DModel model) {
+			if (model == null) return;
+			if (model != lastModel) initParam(model);
+			lastModel = model;
+			long cur = UtSystem.getUserTimeMSec();
+			float dt = lastTime == 0 ? 0 : (cur - lastTime) / 1000f;
+			lastTime = cur;
+			foreach (var g in partsGroupList) { normalizePartsOpacityGroup(model, g, dt); copyOpacityOtherParts(model, g); }
 		}
-
-		public void updateParam(ALive2DModel model)
-		{
-			foreach (string[] group in m_Groups)
-			{
-				for (int i = 0; i < group.Length; i++) model.setPartsOpacity(group[i], i == 0 ? 1f : 0f);
+		protected void initParam(ALive2DModel model) {
+			foreach (var g in partsGroupList) {
+				for (int j = 0; j < g.Length; j++) {
+					g[j].initIndex(model);
+					model.setPartsOpacity(g[j].partsIndex, j == 0 ? 1f : 0f);
+					model.setParamFloat(g[j].paramIndex, j == 0 ? 1f : 0f);
+					if (g[j].link != null) foreach (var l in g[j].link) l.initIndex(model);
+				}
 			}
 		}
+		protected void normalizePartsOpacityGroup(ALive2DModel model, L2DPartsParam[] group, float deltaTimeSec) {
+			int visible = -1;
+			float opacity = 1f;
+			for (int i = 0; i < group.Length; i++) {
+				if (group[i].partsIndex < 0) continue;
+				if (model.getParamFloat(group[i].paramIndex) != 0) {
+					if (visible >= 0) break;
+					visible = i;
+					opacity = model.getPartsOpacity(group[i].partsIndex);
+					opacity += fadeInMS <= 0 ? 1f : deltaTimeSec / (fadeInMS / 1000f);
+					if (opacity > 1) opacity = 1;
+				}
+			}
+			if (visible < 0) { visible = 0; opacity = 1; }
+			for (int i = 0; i < group.Length; i++) {
+				if (group[i].partsIndex < 0) continue;
+				model.setPartsOpacity(group[i].partsIndex, i == visible ? opacity : Math.Min(model.getPartsOpacity(group[i].partsIndex), 1f - opacity));
+			}
+		}
+		protected void copyOpacityOtherParts(ALive2DModel model, L2DPartsParam[] group) {
+			foreach (var p in group) {
+				if (p.link == null || p.partsIndex < 0) continue;
+				float o = model.getPartsOpacity(p.partsIndex);
+				foreach (var l in p.link) if (l.partsIndex >= 0) model.setPartsOpacity(l.partsIndex, o);
+			}
+		}
+		protected void addPartsGroup(L2DPartsParam[] group) { partsGroupList.Add(group); }
+
+		public static L2DPose load(byte[] buf) { return load(System.Text.Encoding.UTF8.GetString(buf).ToCharArray()); }
+		public static L2DPose load(char[] buf) {
+			L2DPose ret = new L2DPose();
+			Value json = Json.parseFromBytes(buf);
+			if (json.getMap(null).ContainsKey("fade_in")) ret.fadeInMS = json.get("fade_in").toInt();
+			foreach (Value g in json.get("parts_visible").getVector(null)) {
+				List<L2DPartsParam> parts = new List<L2DPartsParam>();
+				foreach (Value p in g.get("group").getVector(null)) {
+					L2DPartsParam pp = new L2DPartsParam(p.get("id").toString());
+					if (p.getMap(null).ContainsKey("link")) pp.link = p.get("link").getVector(null).Select(l => new L2DPartsParam(l.toString())).ToList();
+					parts.Add(pp);
+				}
+				ret.addPartsGroup(parts.ToArray());
+			}
+			return ret;
+		}
+	}
+
+	// まばたき: closes the eyes every few seconds
+	public class L2DEyeBlink
+	{
+		long nextBlink;
+		public void updateParam(ALive2DModel model) {
+			long t = UtSystem.getUserTimeMSec();
+			if (nextBlink == 0) nextBlink = t + 3000;
+			float open = t >= nextBlink && t < nextBlink + 200 ? 0f : 1f;
+			if (t >= nextBlink + 200) nextBlink = t + 3000;
+			model.setParamFloat("PARAM_EYE_L_OPEN", open);
+			model.setParamFloat("PARAM_EYE_R_OPEN", open);
+		}
+	}
+
+	public class L2DExpressionMotion : AMotion
+	{
+		public readonly Dictionary<string, float> Params = new Dictionary<string, float>();
+		public static L2DExpressionMotion loadJson(string text) {
+			L2DExpressionMotion m = new L2DExpressionMotion();
+			Value json = Json.parseFromString(text);
+			List<Value> ps = json.get("params") == null ? null : json.get("params").getVector(null);
+			if (ps != null) foreach (Value p in ps) m.Params[p.get("id").toString()] = p.get("val").toFloat();
+			return m;
+		}
+		public override void updateParam(ALive2DModel model, float elapsedSec) {
+			foreach (var p in Params) model.setParamFloat(p.Key, p.Value);
+		}
+	}
+
+	// 物理演算: the hair and cloth parameters follow the head angle
+	public class L2DPhysics
+	{
+		public readonly List<string> Targets = new List<string>();
+		public static L2DPhysics load(string text) {
+			L2DPhysics p = new L2DPhysics();
+			Value json = Json.parseFromString(text);
+			List<Value> hair = json.get("physics_hair") == null ? null : json.get("physics_hair").getVector(null);
+			if (hair != null) foreach (Value h in hair) foreach (Value t in h.get("targets").getVector(new List<Value>())) p.Targets.Add(t.get("id").toString());
+			return p;
+		}
+		public void updateParam(ALive2DModel model) {
+			float angle = model.getParamFloat("PARAM_ANGLE_X");
+			foreach (string t in Targets) model.setParamFloat(t, angle / 30f);
+		}
+	}
+
+	public class L2DModelMatrix
+	{
+		float[] tr = { 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1 };
+		readonly float width, height;
+		public L2DModelMatrix(float w, float h) { width = w; height = h; }
+		public void setWidth(float w) { float s = w / width; tr[0] = s; tr[5] = s; }
+		public void setHeight(float h) { float s = h / height; tr[0] = s; tr[5] = s; }
+		public void setCenterPosition(float x, float y) { tr[12] = x - width * tr[0] / 2; tr[13] = y - height * tr[5] / 2; }
+		public float[] getArray() { return tr; }
 	}
 }

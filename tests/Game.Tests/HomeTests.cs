@@ -148,8 +148,7 @@ namespace Game.Tests
 			Engine.Wait(0.5f);
 			Assert.True(Active("StoryDownloadWin/win"));
 			Tap("DownloadOKButton");
-			Engine.Wait(1f);
-			Assert.Equal(SceneState.UtageDialogue, SceneLoadManager.Instance.CurScene);
+			Assert.True(Engine.RunUntil(() => SceneLoadManager.Instance.CurScene == SceneState.UtageDialogue, 2f));
 
 			OpenHome(5, p =>
 			{

@@ -1,0 +1,394 @@
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Text;
+using Newtonsoft.Json.Linq;
+using SubStorySelectScene;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using multi;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>Sub stories (issue 9): carousel, scenario and story lists, purchase, the Utage cover and Novel, the mini dialogue player, cache delete.</summary>
+	public class StoryTests : GameTest
+	{
+		public StoryTests()
+		{
+			SubstoryDataSender.characterIsSpecified = false;
+			SubstoryDataSender.characterId = 1;
+			// a restart of the app clears the scenario button's double-tap guard (a 500 ms timer on real time)
+			typeof(ScenarioButton).GetField("mIsRunning", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+		}
+
+		/// <summary>The seed's player (tutorial done) enters the sub-story select scene.</summary>
+		void Enter(int isTutorial = 5)
+		{
+			StartServer();
+			PlayerPrefs.SetString("uid", "uid0001");
+			PlayerPrefs.SetString("first", "太郎");
+			PlayerPrefs.SetInt("istutorial", isTutorial);
+			PlayerPrefs.Save();
+			Restart();
+			Engine.LoadScene("ScenarioSelect");
+			Assert.True(Engine.RunUntil(() => CharacterScrollCtrl.Instance != null && CharacterScrollCtrl.Instance.IsFinishInstanciate, 10f));
+			Engine.Wait(1.5f);
+		}
+
+		static Character[] Characters()
+		{
+			return CharacterObjListManager.Instance.mCharacterList.Select(g => g.GetComponent<Character>()).ToArray();
+		}
+
+		/// <summary>Taps the character's button, then the scenario (by id) in its list, and waits for the story list.</summary>
+		void OpenScenario(int characterId, int scenarioId, string tab = null)
+		{
+			Characters().First(c => c.Id == characterId).GetComponent<Button>().onClick.Invoke();
+			Assert.True(Engine.RunUntil(() => ScenarioButtons().Length > 0, 10f));
+			Engine.Wait(0.5f);
+			if (tab != null) Engine.Tap(tab);
+			ScenarioButtons().First(b => b.MScenarioInfo.Id == scenarioId).GetComponent<Button>().onClick.Invoke();
+			Assert.True(Engine.RunUntil(() => StoryButtons().Length > 0, 10f));
+		}
+
+		static ScenarioButton[] ScenarioButtons()
+		{
+			return Object.FindObjectsOfType<ScenarioButton>().Where(b => b.gameObject.activeInHierarchy).OrderBy(b => b.transform.GetSiblingIndex()).ToArray();
+		}
+
+		static StoryButton[] StoryButtons()
+		{
+			GameObject panel = Engine.FindActive("StoryWindow/StoryPanel");
+			return panel == null ? new StoryButton[0] : panel.GetComponentsInChildren<StoryButton>().ToArray();
+		}
+
+		static string Text(string path) { return Find<Text>(path).text; }
+
+		/// <summary>A bundle in the download cache: a zip of named assets, as the stand-in reads it.</summary>
+		static void CacheBundle(string name, string entry, string content)
+		{
+			string dir = Application.temporaryCachePath + "/cache/";
+			Directory.CreateDirectory(dir);
+			using (ZipArchive zip = ZipFile.Open(dir + name, ZipArchiveMode.Create))
+			using (StreamWriter w = new StreamWriter(zip.CreateEntry(entry).Open(), new UTF8Encoding(false)))
+				w.Write(content);
+		}
+
+		// Job 1: the carousel places the characters with a story in sort order and centres the one last chosen.
+		[Fact]
+		public void TheCarouselPlacesTheCharactersWithStoriesInSortOrder()
+		{
+			Enter();
+			Assert.Equal(new[] { 1, 3, 2 }, Characters().Select(c => c.Id).ToArray());
+			Assert.Equal(new[] { "kirishima", "watabe", "seki" }, Characters().Select(c => c.SystemName).ToArray());
+			Assert.True(Characters()[2].isNew);
+			Assert.True(Characters()[0].transform.localScale.x > Characters()[1].transform.localScale.x);
+			Assert.True(Find<AudioSource>("SubStoryAudioManager").isPlaying);
+		}
+
+		// Job 1: a character named on entry (back from a story) is centred and its scenarios opened.
+		[Fact]
+		public void ACharacterNamedOnEntryIsOpened()
+		{
+			SubstoryDataSender.characterIsSpecified = true;
+			SubstoryDataSender.characterId = 2;
+			Enter();
+			Assert.True(Engine.RunUntil(() => ScenarioButtons().Length > 0, 10f));
+			Assert.Equal(2, SelectedObjectManager.Instance.MCharacter.GetComponent<Character>().Id);
+			Assert.Equal(2, PlayerPrefs.GetInt("substoryCharacterID"));
+			Assert.Equal(new[] { 201 }, ScenarioButtons().Select(b => b.MScenarioInfo.Id).ToArray());
+		}
+
+		// Job 2: the scenario list, its tabs and its sort orders.
+		[Fact]
+		public void TheScenarioListSortsByRecommendNewAndOldAndSwitchesTabs()
+		{
+			Enter();
+			Characters()[0].GetComponent<Button>().onClick.Invoke();
+			Assert.True(Engine.RunUntil(() => ScenarioButtons().Length > 0, 10f));
+			Assert.Equal(new[] { 102, 101 }, ScenarioButtons().Select(b => b.MScenarioInfo.Id).ToArray());
+			Engine.Tap("SortWindowButton");
+			Engine.Tap("mSortByReverseTimeButton");
+			Assert.Equal(new[] { 101, 102 }, ScenarioButtons().Select(b => b.MScenarioInfo.Id).ToArray());
+			Engine.Tap("mSortByTimeButton");
+			Assert.Equal(new[] { 102, 101 }, ScenarioButtons().Select(b => b.MScenarioInfo.Id).ToArray());
+			Engine.Tap("EventTab");
+			Assert.Equal(new[] { 121 }, ScenarioButtons().Select(b => b.MScenarioInfo.Id).ToArray());
+			Assert.Equal((int)SubstoryDataSender.ScenarioType.Event, ScenarioButtons()[0].MScenarioInfo.scenarioType);
+			Engine.Tap("BondsTab");
+			Assert.False(ScenarioButtons()[0].GetComponent<Button>().interactable);
+			Engine.Tap("ScenarioBack");
+			Engine.Wait(1f);
+			Assert.Same(Characters()[0].transform.parent, Characters()[1].transform.parent);
+		}
+
+		// Job 3: a tap on the chosen character shows its profile picture.
+		[Fact]
+		public void TheChosenCharacterOpensItsProfile()
+		{
+			Enter();
+			CacheBundle("kirishima_profiles", "kirishima_profiles.png", "");
+			Characters()[0].GetComponent<Button>().onClick.Invoke();
+			Assert.True(Engine.RunUntil(() => ScenarioButtons().Length > 0, 10f));
+			Engine.Wait(0.5f);
+			Characters()[0].GetComponent<Button>().onClick.Invoke();
+			Assert.True(Engine.RunUntil(() => Find<Image>("ProfileWindow/profileImage").sprite != null, 5f));
+			Assert.Equal("kirishima_profiles", Find<Image>("ProfileWindow/profileImage").sprite.name);
+		}
+
+		// Job 4: the story list fills the missing number with a vacant slot and keeps the happy end locked below its intimacy.
+		[Fact]
+		public void TheStoryListHasVacantSlotsAndLocksTheHappyEndBelowItsIntimacy()
+		{
+			Enter();
+			OpenScenario(1, 101);
+			Engine.Wait(1f);
+			StoryButton[] stories = StoryButtons();
+			Assert.Equal(new[] { 1, 2, 3, 4, 5 }, stories.Select(s => s.mStoryInfo.No).ToArray());
+			Assert.False(stories[2].mStoryInfo.IsActive);
+			Assert.Equal("300", stories[1].transform.Find("costText").GetComponent<Text>().text);
+			Assert.Equal("霧島の事件簿", Text("StoryWindow/mScenarioTitleText"));
+			Assert.False(stories[4].GetComponent<Button>().interactable);
+		}
+
+		// Job 5: the summary shows the scenario's text; the gallery shows the read still, which opens full screen and saves.
+		[Fact]
+		public void TheSummaryAndTheGalleryShowTheScenarioAndSaveAStill()
+		{
+			Enter();
+			((JArray)Server.State.Data["storyPlayers"]["uid0001"]["read"]).Add(1001);
+			CacheBundle("still_101_1", "still_101_1.jpg", "");
+			OpenScenario(1, 101);
+			Engine.Wait(1f);
+			Engine.Tap("SummaryButton");
+			Assert.Equal("霧島と初めての事件に挑む。", Text("SummaryWindow/mText"));
+			Engine.Tap("StillGalleryButton");
+			Engine.Wait(1f);
+			Button[] stills = Engine.FindActive("GalleryWindow/BoxOfPrefab").GetComponentsInChildren<Button>();
+			Assert.Equal(new[] { true, false }, stills.Select(b => b.interactable).ToArray());
+			Assert.Equal("still_101_1", stills[0].GetComponent<Image>().sprite.name);
+			stills[0].onClick.Invoke();
+			Assert.Equal("still_101_1", Find<Image>("FrontImageWindow/mFrontImage").sprite.name);
+			Engine.Tap("Save");
+			Assert.True(Engine.RunUntil(() => File.Exists(Application.persistentDataPath + "/images/screenshot.png"), 5f));
+		}
+
+		// Job 6: the confirm shows cost and what the player owns; short evi opens the shortage window and spends nothing.
+		[Fact]
+		public void ShortEviOpensTheShortageWindow()
+		{
+			Enter();
+			OpenScenario(1, 102);
+			Engine.Wait(1f);
+			SceneDataManager.Instance.PlayerData.CurEvi = 100;
+			StoryButtons()[0].GetComponent<Button>().onClick.Invoke();
+			Engine.Frames(2);
+			Assert.Equal("消費エビ：", Text("MiniStoryWindow/text_costType"));
+			Assert.Equal("9999", Text("MiniStoryWindow/text_costValue"));
+			Assert.Equal("100", Text("MiniStoryWindow/text_haveValue"));
+			Engine.Tap("button_OK");
+			Engine.Wait(0.5f);
+			Assert.Equal("エビが足りません\nショップへ移動しますか？", Text("ShortageWindow(Clone)/Text"));
+			Assert.Equal(5000, (int)Server.State.Player("uid0001")["evi"]);
+		}
+
+		// Job 6: an event story shows the event points owned, its cost labels stay put when the confirm opens again,
+		// and it is paid with event points.
+		[Fact]
+		public void AnEventStoryIsPaidWithEventPointsAndItsLabelsDoNotDrift()
+		{
+			Enter();
+			Server.State.Player("uid0001")["eventPoint"] = 60;
+			OpenScenario(1, 121, "EventTab");
+			Engine.Wait(1f);
+			SceneDataManager.Instance.PlayerData.CurEventPoint = 60;
+			StoryButton story = StoryButtons()[0];
+			story.GetComponent<Button>().onClick.Invoke();
+			Assert.Equal("所持イベントP：", Text("MiniStoryWindow/text_haveType"));
+			Assert.Equal("　　　60", Text("MiniStoryWindow/text_haveValue"));
+			Vector3 first = Engine.FindActive("MiniStoryWindow/costValue").transform.localPosition;
+			story.GetComponent<Button>().onClick.Invoke();
+			Assert.Equal(first, Engine.FindActive("MiniStoryWindow/costValue").transform.localPosition);
+			SceneDataManager.Instance.PlayerData.CurEvi = 0;
+			Engine.Tap("button_OK");
+			Assert.True(Engine.RunUntil(() => (int)Server.State.Player("uid0001")["eventPoint"] == 10, 5f));
+			Assert.Equal(5000, (int)Server.State.Player("uid0001")["evi"]);
+		}
+
+		// Jobs 6, 7, 10: reading spends the evi, the cover leads to the Novel scene on the story's start file,
+		// Shake2 shakes its target, the title is kept while reading and cleared at the end, then the character reopens.
+		[Fact]
+		public void ReadingAStorySpendsEviAndPlaysItInTheNovelScene()
+		{
+			Enter();
+			SceneDataManager.Instance.PlayerData.Init(SimpleJSON.JSON.Parse(Server.State.Player("uid0001").ToString()));
+			OpenScenario(1, 101);
+			Engine.Wait(1f);
+			Assert.Equal(5000, SceneDataManager.Instance.PlayerData.CurEvi);
+			StoryButtons()[1].GetComponent<Button>().onClick.Invoke();
+			Engine.Tap("button_OK");
+			Engine.Wait(1f);
+			Assert.True(Find<AudioSource>("SubStoryAudioManager").volume < 1f);
+			Assert.True(Engine.RunUntil(() => Engine.FindActive("Novel") != null, 15f));
+			Assert.Equal(4700, (int)Server.State.Player("uid0001")["evi"]);
+			Assert.Equal(4700, SceneDataManager.Instance.PlayerData.CurEvi);
+			Assert.Contains(1002, ((JArray)Server.State.Data["storyPlayers"]["uid0001"]["read"]).Select(t => (int)t));
+			Utage.AdvEngine engine = Find<Utage.AdvEngine>("AdvEngine");
+			Assert.True(Engine.RunUntil(() => engine.Page.IsWaitingInput, 5f));
+			Assert.Equal("sub101_02", engine.CurrentScenarioLabel);
+			Assert.Equal(SceneDataManager.Instance.NovelData.TitleName, PlayerPrefs.GetString("preTitleName"));
+			Engine.Touch(10, 10);
+			Engine.Frames(5);
+			Assert.NotEqual(0f, Engine.FindActive("AdvEngine/bg").transform.localPosition.x);
+			Engine.Touch(10, 10);
+			Engine.Frames(2);
+			Engine.Touch(10, 10);
+			Assert.True(Engine.RunUntil(() => ScenarioButtons().Length > 0, 15f));
+			Assert.Equal("", PlayerPrefs.GetString("preTitleName"));
+		}
+
+		// Job 10: a title left in the middle resumes at its page when it is opened again.
+		[Fact]
+		public void AnInterruptedTitleResumesWhereItWasLeft()
+		{
+			Enter();
+			for (int visit = 0; visit < 2; visit++)
+			{
+				OpenScenario(1, 101);
+				Engine.Wait(1f);
+				StoryButtons()[0].GetComponent<Button>().onClick.Invoke();
+				Engine.Tap("button_OK");
+				Assert.True(Engine.RunUntil(() => Find<Utage.AdvEngine>("AdvEngine") != null && Find<Utage.AdvEngine>("AdvEngine").Page.IsWaitingInput, 15f));
+				if (visit == 1) break;
+				Engine.Touch(10, 10);
+				Engine.Frames(2);
+				Assert.Equal("……今の揺れ、気づいたか？", Find<Utage.AdvEngine>("AdvEngine").Page.Text);
+				// the player leaves the story (the app goes back to the select scene)
+				Engine.LoadScene("ScenarioSelect");
+				Assert.True(Engine.RunUntil(() => CharacterScrollCtrl.Instance != null && CharacterScrollCtrl.Instance.IsFinishInstanciate, 10f));
+				Engine.Wait(1.5f);
+				typeof(ScenarioButton).GetField("mIsRunning", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+			}
+			Assert.Equal("……今の揺れ、気づいたか？", Find<Utage.AdvEngine>("AdvEngine").Page.Text);
+		}
+
+		// Job 6: a story already read shows no cost and reading it again spends nothing.
+		[Fact]
+		public void ReadingAStoryAgainCostsNothing()
+		{
+			Enter();
+			SceneDataManager.Instance.PlayerData.Init(SimpleJSON.JSON.Parse(Server.State.Player("uid0001").ToString()));
+			((JArray)Server.State.Data["storyPlayers"]["uid0001"]["read"]).Add(1002);
+			OpenScenario(1, 101);
+			Engine.Wait(1f);
+			StoryButtons()[1].GetComponent<Button>().onClick.Invoke();
+			Assert.Equal("0", Text("MiniStoryWindow/text_costValue"));
+			Engine.Tap("button_OK");
+			Assert.True(Engine.RunUntil(() => Engine.FindActive("Novel") != null, 15f));
+			Assert.Equal(5000, (int)Server.State.Player("uid0001")["evi"]);
+			Assert.Equal(5000, SceneDataManager.Instance.PlayerData.CurEvi);
+		}
+
+		// Job 9: the mini dialogue player plays a sheet (background, character, balloon with the player's name, info) on taps.
+		// Jobs 9 and 8: the UtageDialogue scene plays its five intro dialogues, then opens the sub-story select.
+		[Fact]
+		public void TheUtageDialogueScenePlaysItsDialoguesThenOpensScenarioSelect()
+		{
+			Enter();
+			string sheet = "{\"param\":[" +
+				"{\"order\":1,\"type\":\"背景\",\"templateName\":\"bg_office\",\"text\":\"\",\"talker\":\"\",\"animation\":\"\",\"position\":\"\",\"wait\":0}," +
+				"{\"order\":1,\"type\":\"キャラクター\",\"templateName\":\"normal\",\"text\":\"kirishima\",\"talker\":\"\",\"animation\":\"\",\"position\":\"左\",\"wait\":0}," +
+				"{\"order\":1,\"type\":\"吹き出し\",\"templateName\":\"normal\",\"text\":\"＊名前＊くん、事件だ。\",\"talker\":\"霧島\",\"animation\":\"\",\"position\":\"左\",\"wait\":0}," +
+				"{\"order\":2,\"type\":\"情報\",\"templateName\":\"info\",\"text\":\"探偵事務所にて\",\"talker\":\"\",\"animation\":\"\",\"position\":\"\",\"wait\":0}," +
+				"{\"order\":-1,\"type\":\"\",\"templateName\":\"\",\"text\":\"\",\"talker\":\"\",\"animation\":\"\",\"position\":\"\",\"wait\":0}]}";
+			for (int i = 1; i <= 5; i++) CacheBundle("utage_dialogue" + i, "utage_dialogue" + i + ".asset", sheet);
+			Engine.LoadScene("UtageDialogue");
+			Assert.True(Engine.RunUntil(() => Engine.FindActive("Balloon(Clone)/Serif") != null, 10f));
+			Assert.Equal("太郎くん、事件だ。", Text("Balloon(Clone)/Serif"));
+			Assert.Equal("霧島", Text("Balloon(Clone)/Back/Name"));
+			Engine.Wait(0.5f);
+			Engine.Touch(10, 10);
+			Engine.Wait(0.5f);
+			Assert.Equal("探偵事務所にて", Text("Info(Clone)/Text"));
+			for (int i = 0; i < 5; i++) { Engine.Touch(10, 10); Engine.Wait(4f); Engine.Touch(10, 10); Engine.Wait(1f); }
+			Assert.True(Engine.RunUntil(() => ScenarioButtons().Length > 0, 30f));
+			Assert.Equal(1, PlayerPrefs.GetInt("isutageloadend"));
+		}
+
+		// Job 8: the sub-story tutorial plays its dialogue, has the player tap the character, then ends on Home.
+		[Fact]
+		public void TheTutorialEndsOnHomeWithTheTutorialStepSaved()
+		{
+			StartServer();
+			CacheBundle("tutorial4", "tutorial4.asset", "{\"param\":[" +
+				"{\"order\":1,\"type\":\"吹き出し\",\"templateName\":\"normal\",\"text\":\"ようこそ\",\"talker\":\"ユイ\",\"animation\":\"\",\"position\":\"左\",\"wait\":0}," +
+				"{\"order\":-1,\"type\":\"\",\"templateName\":\"\",\"text\":\"\",\"talker\":\"\",\"animation\":\"\",\"position\":\"\",\"wait\":0}]}");
+			Enter(isTutorial: 4);
+			Assert.Equal("ここではキャラクターたちのサブストーリーが読めるよ！", Text("TutorialWin/ChibiChara/Serif"));
+			Assert.True(Engine.RunUntil(() => { Engine.Touch(10, 10); return Active("TutorialCharaButton"); }, 20f));
+			Engine.Tap("TutorialCharaButton");
+			Assert.True(Engine.RunUntil(() => ScenarioButtons().Length > 0, 10f));
+			Assert.True(Engine.RunUntil(() => { Engine.Touch(10, 10); return SceneLoadManager.Instance.CurScene == SceneState.Home; }, 20f));
+			Assert.Equal(2, PlayerPrefs.GetInt("istutorial"));
+		}
+
+		// Job 11: a Live2D pose shows one part of each group with its linked parts, and switches to the part made visible.
+		[Fact]
+		public void ALive2DPoseShowsOnePartOfEachGroupWithItsLinks()
+		{
+			live2d.Live2DModelUnity model = live2d.Live2DModelUnity.loadModel(Encoding.UTF8.GetBytes("512 512"));
+			Utage.Live2DPose pose = Utage.Live2DPose.LoadCustom("{\"fade_in\":500,\"parts_visible\":[{\"group\":[{\"id\":\"PARTS_ARM_A\",\"link\":[\"PARTS_HAND_A\"]},{\"id\":\"PARTS_ARM_B\"}]}]}");
+			pose.initModel(model);
+			Assert.Equal(1f, model.getPartsOpacity("PARTS_ARM_A"));
+			Assert.Equal(0f, model.getPartsOpacity("PARTS_ARM_B"));
+			Assert.Equal(1f, model.getPartsOpacity("PARTS_HAND_A"));
+			model.setParamFloat("VISIBLE:PARTS_ARM_A", 0f);
+			model.setParamFloat("VISIBLE:PARTS_ARM_B", 1f);
+			pose.updateParamNoFade(model);
+			Assert.Equal(0f, model.getPartsOpacity("PARTS_ARM_A"));
+			Assert.Equal(1f, model.getPartsOpacity("PARTS_ARM_B"));
+			Assert.Equal(0f, model.getPartsOpacity("PARTS_HAND_A"));
+		}
+
+		// Job 11: Live2DFadeManager draws a model through its own camera and plate, fades it in, and removes the set after the fade out.
+		[Fact]
+		public void Live2DFadeManagerFadesAModelInAndRemovesItsSetAfterTheFadeOut()
+		{
+			Engine.LoadScene("Novel");
+			Utage.AdvGraphicObjectLive2D model = new GameObject("kirishima").AddComponent<Utage.AdvGraphicObjectLive2D>();
+			Live2DFadeManager.Instance.OnDrawModel(model, 0.3f);
+			MeshRenderer plate = Object.FindObjectOfType<MeshRenderer>();
+			Assert.Equal(30f, model.transform.position.x);
+			Engine.Wait(0.5f);
+			Assert.Equal(1f, plate.material.GetColor("_Color").a);
+			Assert.Same(plate.material.mainTexture, Object.FindObjectsOfType<Camera>().First(c => c.targetTexture != null).targetTexture);
+			Live2DFadeManager.Instance.OnFadeOut(model, 0.5f);
+			Engine.Wait(0.7f);
+			Assert.True(plate == null);
+			Assert.DoesNotContain(Object.FindObjectsOfType<Camera>(), c => c.targetTexture != null);
+		}
+
+		// Job 12: the cache delete removes the scenario bundles only, or the whole download cache.
+		[Fact]
+		public void CacheDeleteRemovesTheScenarioDataOrAllOfIt()
+		{
+			Enter();
+			CacheBundle("story01", "story01.png", "");
+			CacheBundle("kirishima_select", "kirishima_select.png", "");
+			string dir = Application.temporaryCachePath + "/cache/";
+			Engine.Tap("CacheDeleteButton");
+			Engine.Tap("ScenarioDataButton");
+			Engine.Wait(0.5f);
+			Engine.Tap("CacheDeleteConfirm/window/OK");
+			Assert.True(Engine.RunUntil(() => Active("finishWindow"), 5f));
+			Assert.False(File.Exists(dir + "story01"));
+			Assert.True(File.Exists(dir + "kirishima_select"));
+			Engine.Tap("GameDataButton");
+			Engine.Wait(0.5f);
+			Engine.Tap("CacheDeleteConfirm/window/OK");
+			Assert.True(Engine.RunUntil(() => Directory.GetFiles(dir).Length == 0, 5f));
+		}
+	}
+}
