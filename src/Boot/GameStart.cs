@@ -23,6 +23,7 @@ namespace Boot
 		public static void Setup()
 		{
 			SplashScenes.Register();
+			GameScenes.Register();
 			Engine.Build(BuildPersistent);
 		}
 

@@ -524,13 +524,13 @@ public class GameClearProcess : MonoBehaviour {
 		//レベルに変化がある場合+アイコンの見た目を変化させる
 		for(int i = 0; i < party.Count; i++) {
 			for(int j = 0; j < party.Count; j++) {
-				if(_party[i] == party[i]["uuid"].AsInt) {
-					getExp[i] = party[i]["exp"].AsInt;
-					nextExpnext[i] = party[i]["levelUp"]["expNext"].AsInt;
-					nextExpstart[i] = party[i]["levelUp"]["expStart"].AsInt;
-					nextLevel[i] = party[i]["levelUp"]["level"].AsInt;
-					nextExp[i] = party[i]["levelUp"]["exp"].AsInt;
-					preLevel[i] = party[i]["levelUp"]["level_before"].AsInt;
+				if(_party[i] == party[j]["uuid"].AsInt) {
+					getExp[i] = party[j]["exp"].AsInt;
+					nextExpnext[i] = party[j]["levelUp"]["expNext"].AsInt;
+					nextExpstart[i] = party[j]["levelUp"]["expStart"].AsInt;
+					nextLevel[i] = party[j]["levelUp"]["level"].AsInt;
+					nextExp[i] = party[j]["levelUp"]["exp"].AsInt;
+					preLevel[i] = party[j]["levelUp"]["level_before"].AsInt;
 					break;
 				}
 			}
@@ -548,8 +548,8 @@ public class GameClearProcess : MonoBehaviour {
 		kizunaStoryList.Clear();
 		for(int i = 0; i < party.Count; i++) {
 			for(int j = 0; j < party.Count; j++) {
-				if(_party[i] == party[i]["uuid"].AsInt) {
-					int _uuid = party[i]["uuid"].AsInt;
+				if(_party[i] == party[j]["uuid"].AsInt) {
+					int _uuid = party[j]["uuid"].AsInt;
 					int _cardScenarioLevel = SingletonMonoBehaviour<SceneDataManager>.Instance.CardData.GetCard(_uuid).CardScenarioLevel;
 					int _voiceScenarioLevel = SingletonMonoBehaviour<SceneDataManager>.Instance.CardData.GetCard(_uuid).VoiceScenarioLevel;
 					Debug.Log("KIZUNASTORY: preLevel" + preLevel[i] + "\nnextLevel" + nextLevel[i] + "\ncardLevel" + _cardScenarioLevel + "\n");
@@ -604,6 +604,7 @@ public class GameClearProcess : MonoBehaviour {
 			return;
 		}
 		SingletonMonoBehaviour<SceneDataManager>.Instance.PlayerData.CurHeart = apiData["player"]["heart"].AsInt;
+		SingletonMonoBehaviour<SceneDataManager>.Instance.StageData.puzzleData = apiData;
 		PieceManager.action.DeleteParticle();
 		AudioManager.audioManager.SeUnload();
 		SingletonMonoBehaviour<SceneLoadManager>.Instance.LoadNextScene(SceneState.Game);

@@ -25,10 +25,11 @@ namespace GameScene.Object
 			set { curType = value; }
 		}
 
+		//通常ピースの状態は UsualPieceState.state にある (PieceRender はこちらを読む)
 		public PieceManager.PieceState CurState
 		{
-			get { return curState; }
-			set { curState = value; }
+			get { UsualPieceState usual = this as UsualPieceState; return usual != null ? usual.State : curState; }
+			set { UsualPieceState usual = this as UsualPieceState; if (usual != null) usual.State = value; else curState = value; }
 		}
 
 		public int Type

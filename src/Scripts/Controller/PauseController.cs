@@ -128,6 +128,7 @@ public class PauseController : MonoBehaviour {
             return;
         }
         SceneDataManager.Instance.PlayerData.CurHeart = apiData["player"]["heart"].AsInt;
+        SceneDataManager.Instance.StageData.puzzleData = apiData;
         PieceManager.action.DeleteParticle();
         AudioManager.audioManager.SeUnload();
         SceneLoadManager.Instance.LoadNextScene(SceneState.Game);

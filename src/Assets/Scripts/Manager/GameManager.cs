@@ -1097,7 +1097,7 @@ namespace GameScene.Manager{
 				Clear ();
 			}
 			Debug.Log ("Move count" + MoveCount);
-			if ((int)StageManager.CurStageType == (int)StageManager.StageType.move) {
+			if ((int)StageManager.CurStageType == (int)StageManager.StageType.time) {
 				while (true) {
 					Debug.Log ("koko 1");
 					yield return new WaitForSeconds (0.15f);

@@ -251,6 +251,7 @@ public class GameOverProcess : MonoBehaviour
         }
 
         playerData.CurHeart = data["player"]["heart"].AsInt;
+        stageData.puzzleData = data;
 
         PieceManager.action.DeleteParticle();
         AudioManager.audioManager.SeUnload();

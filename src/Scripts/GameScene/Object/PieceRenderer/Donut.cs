@@ -75,7 +75,7 @@ namespace GameScene.Object
 
             dead = true;
 
-            StageManager.TimeCount = donut;
+            GameManager.action.MoveCount = donut;
             GenerateDonuts();
         }
 

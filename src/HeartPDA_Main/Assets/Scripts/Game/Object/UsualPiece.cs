@@ -114,7 +114,7 @@ namespace GameScene.Object
             } else {
                 myCollider.enabled = true;
             }
-            CurPieceState [state].DeleteState ();
+            CurPieceState [this.state].DeleteState ();
 
             this.state = state;
             this.type = type;
@@ -257,7 +257,7 @@ namespace GameScene.Object
 				}
 
 			}
-			if (powerType == PieceManager.PowerType.arrowHorizontal || powerType == PieceManager.PowerType.arrowHorizontal) {
+			if (powerType == PieceManager.PowerType.arrowHorizontal || powerType == PieceManager.PowerType.arrowVertical) {
                 CurPieceState[state].FinalArrowAction ();
                 StartCoroutine(arrowFinish());
             } else {

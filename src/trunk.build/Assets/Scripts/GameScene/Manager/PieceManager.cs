@@ -1429,7 +1429,7 @@ namespace GameScene.Manager
                 {
                     for (int Y = 0; Y < width; Y++)
                     {
-                        if ((int)pie.Type == ran)
+                        if (pieceMap[X * width + Y] != null && (int)pieceMap[X * width + Y].Type == ran && pieceMap[X * width + Y] != pie)
                         {
                             Deletepiece(X, Y);
                         }
@@ -1500,7 +1500,7 @@ namespace GameScene.Manager
         {
             int x = (int)pos.x;
             int y = (int)pos.y;
-            if (x > 0 && width > x && y > 0 && y < height)
+            if (x >= 0 && width > x && y >= 0 && y < height && pieceMap[x * width + y] != null)
             {
                 pieceMap[x * width + y].Destory();
             }
@@ -1533,10 +1533,10 @@ namespace GameScene.Manager
                 p = PieceBox[0];
                 PieceBox.RemoveAt(0);
             }
-            if (piecedata["class"].AsInt == 0)
+            else if (piecedata["class"].AsInt == 0)
             {
                 var pie = (GameObject)Instantiate((GameObject)Resources.Load("Prefabs/Pieces/Piece", typeof(GameObject)));
-                PieceBox.Add(p);
+                p = pie.GetComponent<UsualPiece>();
             }
             else if (piecedata["class"].AsInt == 1)
             {
@@ -2699,11 +2699,11 @@ namespace GameScene.Manager
                         if(UnityEngine.Random.Range(0, 2) == 1)
                         {
                             p.ChangeState(PieceState.arrowVertical, type);
-                            p.powerType = PowerType.arrowHorizontal;
+                            p.powerType = PowerType.arrowVertical;
                         }
                         else
                         {
-                            p.powerType = PowerType.arrowVertical;
+                            p.powerType = PowerType.arrowHorizontal;
                             p.ChangeState(PieceState.arrowHorizontal, type);
                         }
                     }
@@ -3058,7 +3058,7 @@ namespace GameScene.Manager
         }
         public static Sprite GetSprite(PieceState state, int type)
         {
-            return sprite[(int)state].GetValue(type) as Sprite;
+            return GetSprite((int)state, type);
         }
 
         public static Sprite GetSprite(int state, int type)
@@ -3068,6 +3068,7 @@ namespace GameScene.Manager
                 type = 0;
             }
             Debug.Log("state = " + state + ".type = " + type);
+            if (!sprite.ContainsKey(state) || sprite[state] == null || type >= sprite[state].Length) return null;
             return sprite[state].GetValue(type) as Sprite;
         }
     }
