@@ -28,6 +28,7 @@ namespace Boot
 			MapScenes.Register();
 			PartySelectScenes.Register();
 			StoryScenes.Register();
+			GameScenes.Register();
 			Engine.Build(BuildPersistent);
 		}
 

@@ -115,28 +115,15 @@ namespace GameServer.Apis
 		}
 
 		// Spends the stage's hearts (after bringing them up to date) and hands the party's cards to the puzzle.
-		[Api("puzzleStartAPI")]
-		public static JObject PuzzleStart(Request r)
+		// The stage of a map (params mapId, stageId) as the puzzle APIs price it: heart, continue cost, star scores, exp.
+		public static JObject PuzzleStage(Request r)
 		{
 			int mapId = r.ParamInt("mapId", 1);
 			int stageId = r.ParamInt("stageId");
 			JObject stage = PlayerMap(r, mapId)["stage"].Cast<JObject>().FirstOrDefault(s => (int)s["id"] == stageId);
-			if (stage == null) throw new ApiException(ApiStatus.イベント開催中ではない, "no such stage: " + stageId);
-			Common.CureHeart(r.Player, r.Now);
-			int heart = (int)r.Player["heart"];
-			int cost = (int)stage["costHeart"];
-			if (heart < cost) throw new ApiException(ApiStatus.ハート不足, "heart " + heart + " < " + cost);
-			if (heart >= ((int?)r.Player["heartMax"] ?? 10)) r.Player["heartCureTime"] = State.FormatTime(r.Now);
-			r.Player["heart"] = heart - cost;
-			JArray party = new JArray();
-			JArray ids = r.Params["party"] as JArray ?? new JArray();
-			foreach (JToken id in ids)
-			{
-				JObject card = Cards(r).Cast<JObject>().FirstOrDefault(c => (int)c["id"] == (int)id);
-				if (card == null) throw new ApiException(ApiStatus.アイテム不足, "no such card: " + id);
-				party.Add(new JObject { { "systemName", card["systemName"] }, { "skill_wave_file", (string)card["systemName"] + "_wave" }, { "sub_voice", (string)card["systemName"] + "_voice" } });
-			}
-			return new JObject { { "player", new JObject { { "heart", (int)r.Player["heart"] } } }, { "stage", stage }, { "party", party } };
+			if (stage == null) return null;
+			return new JObject { { "mapId", mapId }, { "heart", stage["costHeart"] }, { "continueCrystal", stage["continue_crystal"] },
+				{ "continueMove", stage["restart_turn"] }, { "starScore", stage["starScore"] }, { "exp", stage["expRate"] } };
 		}
 
 		[Api("partyListAPI")]
