@@ -239,11 +239,6 @@ namespace Boot
 			});
 			Engine.Prefab("Prefabs/Gimmicks/cell", go => go.AddComponent<MoveGimmickState>());
 			Engine.Prefab("Prefabs/Gimmicks/fixcell", go => go.AddComponent<FixCell>());
-			Engine.Prefab("Prefabs/DialogueSet", go =>
-			{
-				go.AddComponent<CanvasGroup>();
-				go.AddComponent<Dialogue.mDialogueManager>();
-			});
 		}
 
 		static T State<T>(GameObject piece, string name) where T : UsualPieceState
