@@ -11,8 +11,6 @@ public class DailyLoginWindow : MonoBehaviour
 	public WindowAnimation win;
 	public Text bonusName;
 
-	JSONNode _login;
-
 	void Awake()
 	{
 		win.closeFinish.AddListener(() =>
@@ -24,7 +22,6 @@ public class DailyLoginWindow : MonoBehaviour
 	/// <summary>homeAPI の loginBonus を受け取る</summary>
 	public void LoadDailyData(JSONNode login)
 	{
-		_login = login;
 		if (login != null && login["name"] != null)
 		{
 			bonusName.text = login["name"];
