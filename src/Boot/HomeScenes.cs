@@ -52,6 +52,7 @@ namespace Boot
 			GameObject live2d = Obj("Live2dController", null);
 			live2d.AddComponent<AudioSource>();
 			live2d.AddComponent<Live2dController>();
+			Obj("Live2dModel", live2d.transform).AddComponent<BoxCollider2D>().size = new Vector2(4f, 8f);
 
 			// ホーム画面のボタン
 			Btn("MapButton", canvas, home.__GoMapScene);

@@ -103,7 +103,9 @@ namespace live2d
 		public int getRenderMode() { return renderMode; }
 		public void setLayer(int layer) { Layer = layer; }
 		public void setTexture(int no, Texture2D texture) { Textures[no] = texture; }
-		public void setTextureMap(int srcIndex, int dstIndex, float width, float height, float originX, float originY, bool flip) { }
+		// an atlas: the source texture srcIndex is the rect (originX, originY, width, height) of texture dstIndex, in 0..1
+		public readonly Dictionary<int, float[]> TextureMaps = new Dictionary<int, float[]>();
+		public void setTextureMap(int srcIndex, int dstIndex, float width, float height, float originX, float originY, bool flip) { TextureMaps[srcIndex] = new float[] { dstIndex, originX, originY, width, height }; }
 		public void setMatrix(Matrix4x4 m) { Matrix = m; }
 		public void draw() { DrawCount++; }
 	}

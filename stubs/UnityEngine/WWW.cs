@@ -256,7 +256,7 @@ namespace UnityEngine
 			}
 			if (type == typeof(Texture2D) || type == typeof(Texture) || (image && type == typeof(Object))) { Texture2D t = new Texture2D(2, 2); t.LoadImage(b); t.name = stem; return t; }
 			if (type == typeof(AudioClip) || (audio && type == typeof(Object))) return AudioClip.Blank(stem, 1f);
-			if (type == typeof(GameObject)) { Object p = Engine.FindPrefab(stem); return p; }
+			if (type == typeof(GameObject)) { Object p = Engine.FindPrefab(stem); return (object)p != null ? p : PrefabFromJson(stem, b); }
 			if (typeof(Object).IsAssignableFrom(type) && !type.IsAbstract && !typeof(Component).IsAssignableFrom(type)) {
 				try {
 					Object o = (Object)Activator.CreateInstance(type, true); o.name = stem;
@@ -266,6 +266,34 @@ namespace UnityEngine
 				} catch (Exception) { return null; }
 			}
 			return null;
+		}
+		// A prefab the start did not register is its components as JSON: {"Namespace.Component": {"field": value, ...}, ...};
+		// a field of an Object type names another asset of this bundle. It stays out of any scene, as a loaded prefab does.
+		GameObject PrefabFromJson(string stem, byte[] b) {
+			Newtonsoft.Json.Linq.JObject json;
+			try { json = Newtonsoft.Json.Linq.JObject.Parse(Encoding.UTF8.GetString(b)); } catch (Exception) { return null; }
+			GameObject root = null;
+			SceneKind old = EngineCore.CreationKind;
+			EngineCore.CreationKind = SceneKind.Prefab;
+			try {
+				EngineCore.RunDeferred(delegate {
+					root = new GameObject(stem);
+					foreach (Newtonsoft.Json.Linq.JProperty c in json.Properties()) {
+						Type t = null;
+						foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies()) if ((t = a.GetType(c.Name)) != null) break;
+						if (t == null || !typeof(Component).IsAssignableFrom(t)) { Debug.LogError("AssetBundle: no component type " + c.Name + " for " + stem); continue; }
+						Component comp = root.AddComponent(t);
+						foreach (Newtonsoft.Json.Linq.JProperty f in ((Newtonsoft.Json.Linq.JObject)c.Value).Properties()) {
+							System.Reflection.FieldInfo fi = null;
+							for (Type bt = t; bt != null && fi == null; bt = bt.BaseType) fi = bt.GetField(f.Name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+							if (fi == null) continue;
+							fi.SetValue(comp, typeof(Object).IsAssignableFrom(fi.FieldType) ? LoadAsset((string)f.Value, fi.FieldType) : f.Value.ToObject(fi.FieldType));
+						}
+					}
+				}, true, false);
+			}
+			finally { EngineCore.CreationKind = old; }
+			return root;
 		}
 		public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
 		public T LoadAsset<T>(string name) where T : Object { return LoadAsset(name, typeof(T)) as T; }

@@ -475,6 +475,8 @@ namespace UnityEngine.StandIn
 				if (TweenTick != null) { try { TweenTick(); } catch (Exception e) { Debug.LogException(e); } }
 				ResumeCoroutines(false);
 				foreach (Behaviour b in snap) if (!b.m_Destroyed && b.m_EnableCalled && b.m_Started) CallMessage(b, "LateUpdate");
+				// the frame is rendered (one camera here): OnRenderObject, before the end-of-frame coroutines
+				foreach (Behaviour b in snap) if (!b.m_Destroyed && b.m_EnableCalled && b.m_Started) CallMessage(b, "OnRenderObject");
 				ResumeCoroutines(true);
 				ProcessDestroys();
 			}
