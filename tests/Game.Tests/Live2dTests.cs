@@ -198,5 +198,40 @@ namespace Game.Tests
 
 			WaitForIdle(c);
 		}
+	
+		// the puzzle (Game scene, entered as GameScenes does: puzzleStartAPI, then Game): the leader's model with the game motions;
+		// a tap on the character while playing fires the leader skill
+		[Fact]
+		public void InThePuzzleTheLeadersModelLoadsTheGameMotionsAndATapFiresTheLeaderSkill()
+		{
+			OpenHome();
+			Engine.LoadScene("Game");
+			Assert.True(Engine.RunUntil(() => GameScene.Manager.GameManager.CheckState(GameScene.Manager.GameState.Playing) && Live2dController.Instance != null && Live2dController.Instance.IsFinish, 20f), "the puzzle never started with its model");
+			Live2dController c = Live2dController.Instance;
+			Dictionary<string, TextAsset> motions = Field<Dictionary<string, TextAsset>>(c, "mtnFiles");
+			Assert.Equal(new[] { "chainDouble0", "chainDouble1", "chargeSkill", "clear" }, motions.Keys.OrderBy(k => k, StringComparer.Ordinal));
+			WaitForIdle(c);
+			c.MotionChange("chainDouble");  // one of the two
+			Engine.Frame();
+			Assert.Contains(MotionParam(c), new[] { 11f, 12f });
+			WaitForIdle(c);
+
+			// the tap target: GameScenes (another developer's, unfinished) has no Live2dModel collider yet, so the test puts one
+			// where the camera looks, as Home's start does
+			GameObject target = new GameObject("Live2dModel");
+			target.transform.SetParent(c.transform);
+			target.transform.position = new Vector3(Camera.main.transform.position.x, Camera.main.transform.position.y, 0f);
+			target.AddComponent<BoxCollider2D>().size = new Vector2(4f, 8f);
+			GameScene.Manager.StageManager.subSkill[] skills = GameScene.Manager.StageManager.SubSkill;  // [0]: the leader's
+			Engine.Touch(540, 960);  // not charged yet: nothing
+			Assert.Equal(skills[0].recastTurn, skills[0].restTurn);
+			Assert.False(GameScene.Manager.SkillManager.skillMana.isSkillLaunch);
+
+			skills[0].restTurn = 0;  // the leader's skill charged (its recast turns played)
+			Engine.Touch(540, 960);
+			Assert.True(GameScene.Manager.SkillManager.skillMana.isSkillLaunch);
+			Assert.Equal(skills[0].recastTurn, skills[0].restTurn);
+			Assert.Equal(skills[0].recastTurn.ToString(), Field<Text[]>(GameScene.Manager.SkillManager.skillMana, "IconNums")[0].text);
+		}
 	}
 }
