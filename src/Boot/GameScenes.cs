@@ -237,7 +237,7 @@ namespace Boot
 				piece.myCollider = collider;
 				piece.myRender = go.AddComponent<SpriteRenderer>();
 			});
-			Engine.Prefab("Prefabs/Gimmicks/cell", go => go.AddComponent<MoveGimmickState>());
+			Engine.Prefab("Prefabs/Gimmicks/cell", go => go.AddComponent<MoveGimmickState>().state = GimmickManager.MoveGimmickState.cell);
 			Engine.Prefab("Prefabs/Gimmicks/fixcell", go => go.AddComponent<FixCell>());
 			Engine.Prefab("Prefabs/DialogueSet", go =>
 			{

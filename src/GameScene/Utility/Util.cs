@@ -45,9 +45,13 @@ namespace GameScene.Utility
 		}
 
 		/// <summary>入れ替えの移動。delay秒後にtime秒でlocalPosへ。
-		/// gimは移動先の固定ギミック: 移動中はピースの手前に描く</summary>
+		/// gimは移動先の固定ギミック: 絵のあるもの (壁・ガラス板) は移動中ピースの手前に描く。絵のないセルはそのまま</summary>
 		public static void MoveTo(GameObject go, Vector3 localPos, float time, float delay, FixGimmick gim = null, TweenCallback onComplete = null)
 		{
+			if (gim != null && gim.GetComponent<SpriteRenderer>() == null)
+			{
+				gim = null;
+			}
 			if (gim != null)
 			{
 				gim.ChangeOrderInLayer();

@@ -92,7 +92,6 @@ namespace GameServer.Apis
 			int score = r.ParamInt("score");
 			JArray starScore = (JArray)stage["starScore"];
 			int star = starScore.Count(s => score >= (int)s);
-			if (star == 0) throw new ApiException(999, "score below the first star");
 			string id = r.ParamInt("stageId").ToString();
 			JObject clears = Clears(r);
 			JObject before = clears[id] as JObject;
@@ -107,7 +106,7 @@ namespace GameServer.Apis
 			if (r.ParamInt("stageId") >= ((int?)r.Player["stageNow"] ?? 1)) r.Player["stageNow"] = r.ParamInt("stageId") + 1;
 
 			// 経験値: the star's share of the stage's exp to each member; levels every 100 * level exp.
-			int exp = (int)stage["exp"][star - 1];
+			int exp = (int)stage["exp"][Math.Max(star, 1) - 1];
 			JArray partyResult = new JArray();
 			foreach (JObject c in party)
 			{

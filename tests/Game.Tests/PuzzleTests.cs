@@ -1,0 +1,196 @@
+using System;
+using GameScene.Manager;
+using GameScene.Object;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using multi;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>Issue 3: the puzzle scene entered as from the map (puzzleStartAPI, then Game), played with drags and taps.</summary>
+	public class PuzzleTests : GameTest
+	{
+		// The Game scene's camera shows cell (x, y) at screen (60 + 120x, 480 + 120y).
+		static void Swap(int x1, int y1, int x2, int y2)
+		{
+			Engine.Drag(60 + 120 * x1, 480 + 120 * y1, 60 + 120 * x2, 480 + 120 * y2);
+		}
+
+		static Piece At(int x, int y) { return PieceManager.PieceMap[x * 9 + y]; }
+
+		JObject ServerPlayer() { return Server.State.Player("uid0001"); }
+
+		void EnterStage(int stage)
+		{
+			StartServer();
+			PlayerPrefs.SetString("uid", "uid0001");
+			PlayerPrefs.SetInt("istutorial", 5);
+			PlayerPrefs.Save();
+			Restart();
+			SceneDataManager.Instance.StageData.stageID = stage;
+			GameManager.GameStartFlag = false;    // a static the last test's scene left set
+			Engine.LoadScene("Game");
+			Assert.True(Engine.RunUntil(() => GameManager.GameStartFlag && GameManager.CheckState(GameState.Playing), 30f));
+		}
+
+		// Gives the piece at (x, y) that colour, as the shuffle does (its look and its piece id).
+		static void Colour(int x, int y, int colour)
+		{
+			At(x, y).ChangeState(0, colour, 0);
+			At(x, y).ID = colour;
+		}
+
+		static void Paint(Func<int, int, int> colour)
+		{
+			for (int x = 0; x < 9; x++)
+				for (int y = 0; y < 9; y++)
+					Colour(x, y, colour(x, y));
+		}
+
+		static int Moves { get { return int.Parse(Engine.FindActive("GameManager/moveRender").GetComponent<Text>().text); } }
+
+		void WaitForTurn()
+		{
+			Assert.True(Engine.RunUntil(() => !GameManager.CheckState(GameState.DropAndSpawn) && !PieceManager.action.pieceDropRunning
+				&& (GameManager.CheckState(GameState.Playing) || GameManager.CheckState(GameState.Lose) || GameManager.CheckState(GameState.Win)), 20f));
+			Engine.Wait(1f);
+		}
+
+		[Fact]
+		public void TheStageBootsWithAFullBoardWithoutALineAndShowsTargetsAndMoves()
+		{
+			EnterStage(1);
+			Assert.Equal(9, (int)ServerPlayer()["heart"]);  // cured to 10, one spent
+			for (int x = 0; x < 9; x++)
+				for (int y = 0; y < 9; y++)
+				{
+					Assert.NotNull(At(x, y));
+					Assert.Equal(new Vector2(x, y), At(x, y).Position);
+					if (x < 7) Assert.False(At(x, y).Type == At(x + 1, y).Type && At(x, y).Type == At(x + 2, y).Type);
+					if (y < 7) Assert.False(At(x, y).Type == At(x, y + 1).Type && At(x, y).Type == At(x, y + 2).Type);
+				}
+			Assert.Equal(20, Moves);
+			Assert.Equal("15", GameObject.Find("Canvas").transform.Find("TargetWindow/targetNum2/num").GetComponent<Text>().text);
+		}
+		// Colour (x + 2y) % 5 leaves no line of three. Row 0 reads A A B after painting; cell (2,1) holds A: swapping (2,0) with (2,1) makes A A A.
+		static void PaintWithAMove()
+		{
+			Paint((x, y) => (x + 2 * y) % 5);
+			Colour(1, 0, 0);
+			Colour(2, 1, 0);
+		}
+
+		static string TargetLeft(int i)
+		{
+			return GameObject.Find("Canvas").transform.Find("TargetWindow/targetNum2").GetChild(i).GetComponent<Text>().text;
+		}
+
+		[Fact]
+		public void ADragThatMakesNoLineBouncesBackAndOneThatDoesSwapsRemovesAndCountsAMove()
+		{
+			EnterStage(1);
+			PaintWithAMove();
+			Piece left = At(3, 0), right = At(4, 0);
+			Swap(3, 0, 4, 0);
+			Engine.Wait(1f);
+			Assert.Same(left, At(3, 0));
+			Assert.Equal(new Vector3(3, 0, 0), left.transform.localPosition);
+			Assert.Equal(20, Moves);
+
+			Swap(2, 0, 2, 1);
+			WaitForTurn();
+			Assert.Equal(19, Moves);
+			Assert.True(GameManager.action.PuzzleScore >= 60);
+			Assert.Equal("12", TargetLeft(0));    // three of colour 0 taken off the first target
+			Assert.Equal("15", TargetLeft(1));
+			for (int x = 0; x < 9; x++)
+				for (int y = 0; y < 9; y++)
+					Assert.Equal(new Vector2(x, y), At(x, y).Position);
+		}
+
+		[Fact]
+		public void FourInALineMakeAnArrowPiece()
+		{
+			EnterStage(1);
+			Paint((x, y) => (x + 2 * y) % 5);
+			Colour(1, 0, 0);
+			Colour(2, 0, 4);
+			Colour(3, 0, 0);
+			Colour(2, 1, 0);
+			Swap(2, 0, 2, 1);
+			WaitForTurn();
+			int arrows = 0;
+			foreach (Piece p in PieceManager.PieceMap)
+				if (p.State == PieceManager.PieceState.arrowHorizontal || p.State == PieceManager.PieceState.arrowVertical) arrows++;
+			Assert.Equal(1, arrows);
+		}
+
+		[Fact]
+		public void TheLastMoveWithoutClearingLosesAndContinueSpendsCrystalsForMoreMoves()
+		{
+			EnterStage(1);
+			GameManager.action.MoveCount = -19;
+			PaintWithAMove();
+			Swap(2, 0, 2, 1);
+			Assert.True(Engine.RunUntil(() => Active("ContinueWindow"), 20f));
+			Assert.True(GameManager.CheckState(GameState.Lose));
+			Assert.True(Engine.Tap("ContinueButton"));
+			Assert.True(Engine.RunUntil(() => GameManager.CheckState(GameState.Playing), 10f));
+			Assert.Equal(95, (int)ServerPlayer()["crystal"]);
+			Assert.Equal(95, SceneDataManager.Instance.PlayerData.CurCrystal);
+			Assert.Equal(5, Moves);
+		}
+
+		[Fact]
+		public void QuittingAtGameOverReportsItAndGoesBackToTheMap()
+		{
+			EnterStage(1);
+			GameManager.action.MoveCount = -19;
+			PaintWithAMove();
+			Swap(2, 0, 2, 1);
+			Assert.True(Engine.RunUntil(() => Active("ContinueWindow"), 20f));
+			Assert.True(Engine.Tap("NoButton"));
+			Engine.Wait(0.5f);
+			Assert.True(Engine.Tap("QuitButton"));
+			Assert.True(Engine.RunUntil(() => SceneLoadManager.Instance.CurScene == SceneState.Map, 15f));
+			Assert.Equal(1, (int)Server.State.Data["puzzleLost"]["uid0001:1"]);
+			Assert.Equal(100, (int)ServerPlayer()["crystal"]);
+		}
+
+		[Fact]
+		public void ATimeStageThatRunsOutShowsTheContinueWindow()
+		{
+			EnterStage(2);
+			Assert.Equal(60, Moves);
+			Engine.Wait(30f);
+			Assert.InRange(Moves, 29, 31);
+			Assert.True(Engine.RunUntil(() => Active("ContinueWindow"), 40f));
+			Assert.Equal(0, Moves);
+		}
+
+		[Fact]
+		public void PauseResumesAndRetryStartsTheStageAgainWithTheNewAnswer()
+		{
+			EnterStage(1);
+			Assert.True(Engine.Tap("PauseButton"));
+			Assert.True(GameManager.CheckState(GameState.Pause));
+			Assert.True(Engine.Tap("ResumeButton"));
+			Assert.True(GameManager.CheckState(GameState.Playing));
+
+			SimpleJSON.JSONNode first = SceneDataManager.Instance.StageData.puzzleData;
+			Assert.True(Engine.Tap("PauseButton"));
+			Engine.Wait(0.5f);
+			Assert.True(Engine.Tap("PauseController/PauseWindow/RetryButton"));
+			Engine.Wait(0.5f);
+			Assert.True(Engine.Tap("RetryOK"));
+			Assert.True(Engine.RunUntil(() => SceneDataManager.Instance.StageData.puzzleData != first, 10f));
+			Assert.True(Engine.RunUntil(() => GameManager.GameStartFlag && GameManager.CheckState(GameState.Playing), 30f));
+			Assert.Equal(8, (int)ServerPlayer()["heart"]);
+			Assert.Equal(8, SceneDataManager.Instance.StageData.puzzleData["player"]["heart"].AsInt);
+			Assert.Equal(20, Moves);
+		}
+	}
+}
