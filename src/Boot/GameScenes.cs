@@ -62,7 +62,10 @@ namespace Boot
 			GameStart.SetField(skills, "IconNums", nums);
 			GameStart.SetField(skills, "Readys", readys);
 			GameStart.SetField(skills, "Lights", lights);
-			GameStart.Obj("Live2dController", null).AddComponent<Live2dController>();
+			// the leader character above the board (the camera looks at the board's centre, cell 4,4): its tap fires the leader skill
+			BoxCollider2D leader = HomeScenes.BuildLive2d().transform.Find("Live2dModel").GetComponent<BoxCollider2D>();
+			leader.transform.localPosition = new Vector3(4f, 10.6f, 0f);
+			leader.size = new Vector2(4f, 2.5f);
 
 			// ピースの画像 (色ごと)
 			GameStart.SetField(pieces, "PieceSprites", Sprites("piece/block", 6));

@@ -16,6 +16,15 @@ namespace Boot
 			Engine.RegisterScene("Home", BuildHome);
 		}
 
+		/// <summary>The Live2D character (Home and the puzzle): its voice source and the "Live2dModel" collider its tap check hits.</summary>
+		public static Live2dController BuildLive2d()
+		{
+			GameObject live2d = Obj("Live2dController", null);
+			live2d.AddComponent<AudioSource>();
+			Obj("Live2dModel", live2d.transform).AddComponent<BoxCollider2D>().size = new Vector2(4f, 8f);
+			return live2d.AddComponent<Live2dController>();
+		}
+
 		static GameObject Obj(string name, Transform parent, bool active = true) { return GameStart.Obj(name, parent, active); }
 		static Button Btn(string name, Transform parent, params UnityAction[] onClick) { return GameStart.AddButton(name, parent, onClick); }
 		static Text Txt(string name, Transform parent) { return Obj(name, parent).AddComponent<Text>(); }
@@ -49,10 +58,7 @@ namespace Boot
 			GameStart.SetField(home, "bg", Img("bg", canvas));
 			GameStart.SetField(home, "backImg", new Sprite[] { Spr("Home/bg_day"), Spr("Home/bg_evening"), Spr("Home/bg_night") });
 			home.HomeBGM = home.GetComponent<AudioSource>();
-			GameObject live2d = Obj("Live2dController", null);
-			live2d.AddComponent<AudioSource>();
-			live2d.AddComponent<Live2dController>();
-			Obj("Live2dModel", live2d.transform).AddComponent<BoxCollider2D>().size = new Vector2(4f, 8f);
+			BuildLive2d();
 
 			// ホーム画面のボタン
 			Btn("MapButton", canvas, home.__GoMapScene);

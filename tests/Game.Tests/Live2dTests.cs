@@ -216,19 +216,13 @@ namespace Game.Tests
 			Assert.Contains(MotionParam(c), new[] { 11f, 12f });
 			WaitForIdle(c);
 
-			// the tap target: GameScenes (another developer's, unfinished) has no Live2dModel collider yet, so the test puts one
-			// where the camera looks, as Home's start does
-			GameObject target = new GameObject("Live2dModel");
-			target.transform.SetParent(c.transform);
-			target.transform.position = new Vector3(Camera.main.transform.position.x, Camera.main.transform.position.y, 0f);
-			target.AddComponent<BoxCollider2D>().size = new Vector2(4f, 8f);
 			GameScene.Manager.StageManager.subSkill[] skills = GameScene.Manager.StageManager.SubSkill;  // [0]: the leader's
-			Engine.Touch(540, 960);  // not charged yet: nothing
+			Engine.Touch(540, 1750);  // on the leader above the board, not charged yet: nothing
 			Assert.Equal(skills[0].recastTurn, skills[0].restTurn);
 			Assert.False(GameScene.Manager.SkillManager.skillMana.isSkillLaunch);
 
 			skills[0].restTurn = 0;  // the leader's skill charged (its recast turns played)
-			Engine.Touch(540, 960);
+			Engine.Touch(540, 1750);
 			Assert.True(GameScene.Manager.SkillManager.skillMana.isSkillLaunch);
 			Assert.Equal(skills[0].recastTurn, skills[0].restTurn);
 			Assert.Equal(skills[0].recastTurn.ToString(), Field<Text[]>(GameScene.Manager.SkillManager.skillMana, "IconNums")[0].text);
