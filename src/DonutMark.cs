@@ -14,7 +14,7 @@ namespace GameScene.Object
         public Material myMaterial;
         System.Random rnd = new System.Random();
         List<Vector3> donutMarks = new List<Vector3>();
-        private static int makeEaterCounter;
+        internal static int makeEaterCounter;
         private List<int[]> distanceMapList = new List<int[]>();
         public override void Init(Vector3 pos, JSONNode data, bool createdBlast = false)
         {
@@ -45,6 +45,7 @@ namespace GameScene.Object
             {
                 return;
             }
+            rebornDonutEater();
         }
         /// <summary>
         /// Donuteater生産
@@ -85,6 +86,7 @@ namespace GameScene.Object
 
         void setDistanceMapList()
         {
+            distanceMapList.Clear();
             for(int i = 0; i < donutMarks.Count; ++i)
             {
                 int[] distanceMap = new int[GimmickManager.moveGimmicks.Length];

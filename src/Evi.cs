@@ -17,7 +17,7 @@ namespace GameScene.Object
             hp -= 1;
             if (hp <= 0)
             {
-                beCell();
+                BeCell();
                 return;
             }
             GetComponent<SpriteRenderer>().sprite = mySprites[hp - 1];

@@ -13,7 +13,7 @@ namespace GameScene.Object
         static int TargetNum = 3;
         static bool IsFirstCall = true;
         static Dictionary<int, bool> TargetPlaces = new Dictionary<int, bool>();
-        static List<int> FootmarkPlaces = new List<int>();
+        internal static List<int> FootmarkPlaces = new List<int>();
         public Material myMaterial;
         MoveGimmick mimicGimmick;
         System.Random rnd = new System.Random();

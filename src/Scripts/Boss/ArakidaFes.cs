@@ -199,7 +199,7 @@ namespace GameScene.Object
             {
                 num = 2;
             }
-            if (hp == 20 || hp == 10)
+            if (hp == 20 || hp == 15 || hp == 10)
             {
                 StartCoroutine(BossAnimation(skill:1, skill2:num));
             }
@@ -295,11 +295,11 @@ namespace GameScene.Object
             }
             if (skill == 1)
             {
-                Skill0();
+                Skill1();
             }
             if (skill2 == 2)
             {
-                Skill0();
+                Skill2();
             }
             yield return new WaitForSeconds(0.15f);
             IsAnimationFinish2 = false;

@@ -20,7 +20,7 @@ namespace GameScene.Object
         [SerializeField] private ParticleSystem particle;
 
         public Material myMaterial;
-        static int makeTraffickerCounter;
+        internal static int makeTraffickerCounter;
         private SpriteRenderer sp;
 
         static Junkie()
@@ -102,6 +102,7 @@ namespace GameScene.Object
         //ジャンキーと盤面の関係をジャンキーの数だけ計算
         private void setDistanceMapList()
         {
+            distanceMapList.Clear();
             for (int i = 0; i < junkies.Count; i++)
             {
                 int[] distanceMap = new int[GimmickManager.moveGimmicks.Length];

@@ -111,6 +111,13 @@ namespace GameScene.Manager {
         }
 		public static void Reset() {
 			CleanSwitch();
+			// ステージごとの状態を戻す
+			WaterAru = DoroAru = magmaStart = magmaSeikou = magmaLimit = oilCheck = false;
+			magmaIndex = -1;
+			oilPosition = new Vector3(-1f, 0f);
+			GameScene.Object.Junkie.makeTraffickerCounter = 0;
+			GameScene.Object.DonutMark.makeEaterCounter = 0;
+			GameScene.Object.Footmark.FootmarkPlaces.Clear();
 		}
         public static float gimSwapTime = 0;
         private static Dictionary<CreateGimmickType, int> regenerationGim = new Dictionary<CreateGimmickType, int>();
@@ -175,13 +182,10 @@ namespace GameScene.Manager {
                 return;
             }
 
-            var go = (GameObject)Instantiate(Resources.Load("Prefabs/Gimmicks/fixcell"));
+            var go = (GameObject)Instantiate(Resources.Load(glass ? "Prefabs/Gimmicks/glass_plate" : "Prefabs/Gimmicks/fixcell"));
             Destroy(fixGimmicks[X * GameScene.Object.Grid.width + Y].gameObject);
             int s = 109;
             var data = DataManager.GetPieceData(s);
-            if (glass) {
-                go = (GameObject)Instantiate(Resources.Load("Prefabs/Gimmicks/glass_plate"));
-            }
             go.transform.SetParent(moveGimmickParent.transform, false);
             go.transform.localPosition = new Vector3(X, Y);
             GameScene.Object.FixGimmick gim = go.GetComponent<GameScene.Object.FixGimmick>();
@@ -823,7 +827,7 @@ namespace GameScene.Manager {
                 checkPiece.Position = post;
                 PieceManager.PieceMap[prex * GameScene.Object.Grid.width + prey] = null;
                 PieceManager.PieceMap[postx * GameScene.Object.Grid.width + posty] = checkPiece;
-                Common.moveFromLocal(checkPiece, post,2);
+                checkPiece.StartCoroutine(Common.moveFromLocal(checkPiece, post,2));
             }
         }
 
@@ -1146,7 +1150,7 @@ namespace GameScene.Manager {
                     return true;
                 }
                 foreach (GameScene.Object.FixGimmick g in fixGimmicks) {
-                    if (reverseVector3toNum(g.Position) == num) {
+                    if (g != null && g.state != FixGimmickState.none && reverseVector3toNum(g.Position) == num) {
                         return true;
                     }
                 }
@@ -1173,7 +1177,7 @@ namespace GameScene.Manager {
 
         //ギミックの無いスペースの場所に移動する
         public static Vector3 getAroundNoGimmickSpaceRandomly(Vector3 pos, bool kuhaku = false) {
-            if (!isNoGimmickSpaceAround(pos)) {
+            if (!isNoGimmickSpaceAround(pos, kuhaku)) {
                 return nilVector3;
             }
             while (true) {
@@ -1206,17 +1210,17 @@ namespace GameScene.Manager {
         }
 
         //周り４つをチェックする
-        public static bool isNoGimmickSpaceAround(Vector3 pos) {
-            if (isNoGimmickSpace(pos + Vector3.up)) {
+        public static bool isNoGimmickSpaceAround(Vector3 pos, bool kuhaku = false) {
+            if (isNoGimmickSpace(pos + Vector3.up, kuhaku)) {
                 return true;
             }
-            if (isNoGimmickSpace(pos + Vector3.right)) {
+            if (isNoGimmickSpace(pos + Vector3.right, kuhaku)) {
                 return true;
             }
-            if (isNoGimmickSpace(pos + Vector3.down)) {
+            if (isNoGimmickSpace(pos + Vector3.down, kuhaku)) {
                 return true;
             }
-            if (isNoGimmickSpace(pos + Vector3.left)) {
+            if (isNoGimmickSpace(pos + Vector3.left, kuhaku)) {
                 return true;
             }
             return false;

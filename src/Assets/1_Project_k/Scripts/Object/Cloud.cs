@@ -36,6 +36,7 @@ namespace GameScene.Object
         public override void Init(Vector3 pos, JSONNode data, bool createdBlast = false)
         {
             position = pos;
+            m_CreateBlast = createdBlast;
             type = data["type"].AsInt;
             hp = data["hp"].AsInt;
             target = data["target"].AsInt;

@@ -31,6 +31,7 @@ namespace GameScene.Object
         public override void Init(Vector3 pos, SimpleJSON.JSONNode data, bool createdBlast = false)
         {
             position = pos;
+            m_CreateBlast = createdBlast;
             type = (int)data["type"].AsInt;
             hp = (int)data["hp"].AsInt;
             target = (int)data["target"].AsInt;

@@ -229,7 +229,7 @@ namespace GameScene.Object
 					p += 1;
 
                     yield return new WaitForSeconds(0.42f);
-                }
+                } else break;   // 空きがなければ動かない
             }
             IsAnimationFinish = false;
         }

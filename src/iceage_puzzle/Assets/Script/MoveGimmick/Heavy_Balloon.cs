@@ -75,7 +75,7 @@ namespace GameScene.Object
 			if (this.hp<=0)
 			{
 				GimmickManager.bombRhombus(this.position, this.state);
-				this.beCell();
+				this.BeCell();
 				return;
 			}
 			Debug.Log("Ballon Hp:" + this.hp);
