@@ -20,6 +20,7 @@ namespace Boot
 		{
 			RegisterPrefabs();
 			Engine.RegisterScene("Game", BuildGame);
+			GimmickPrefabs.Register();
 		}
 
 		static void BuildGame()
@@ -237,7 +238,7 @@ namespace Boot
 				piece.myCollider = collider;
 				piece.myRender = go.AddComponent<SpriteRenderer>();
 			});
-			Engine.Prefab("Prefabs/Gimmicks/cell", go => go.AddComponent<MoveGimmickState>());
+			Engine.Prefab("Prefabs/Gimmicks/cell", go => go.AddComponent<MoveGimmickState>().state = GimmickManager.MoveGimmickState.cell);
 			Engine.Prefab("Prefabs/Gimmicks/fixcell", go => go.AddComponent<FixCell>());
 		}
 
