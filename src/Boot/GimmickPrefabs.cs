@@ -54,6 +54,36 @@ namespace Boot
 				GameStart.SetField(jump, "bossNumber", GameStart.Obj("BossNumber", child.transform).AddComponent<DynaNumRender>());
 				GameStart.SetField(go.GetComponent<Kujyo>(), "bossChild", jump);
 			});
+			// 草 (83-85): 1ターン攻撃されないと伸びる
+			Engine.Prefab("Prefabs/Gimmicks/weed", go =>
+			{
+				Animator a = Body<Weed>(go, GimmickManager.MoveGimmickState.weed, "gimmick/weed", 3);
+				a.AddState("Appear", 0.2f);
+				a.AddState("Exit", 0.3f, new AnimationEventData(0.25f, "exitAnim"));
+				a.AddTransition("appear", "Appear");
+				a.AddTransition("exit", "Exit");
+			});
+			// トラフィッカー (92) とジャンキー (93): ジャンキーの隣に着いたら負け
+			Engine.Prefab("Prefabs/Gimmicks/trafficker", go =>
+			{
+				Animator a = Body<Trafficker>(go, GimmickManager.MoveGimmickState.trafficker, "gimmick/trafficker", 1);
+				a.AddState("Exit", 0.3f);
+				a.AddTransition("exit", "Exit");
+				go.AddComponent<Animation>();
+			});
+			Engine.Prefab("Prefabs/Gimmicks/junkie", go =>
+			{
+				Body<Junkie>(go, GimmickManager.MoveGimmickState.junkie, "gimmick/junkie", 1);
+				GameStart.SetField(go.GetComponent<Junkie>(), "particle", GameStart.Obj("particle", go.transform).AddComponent<ParticleSystem>());
+			});
+			// 壁 (106): 固定ギミック、スキルでだけ消える
+			Engine.Prefab("Prefabs/Gimmicks/wall", go =>
+			{
+				go.AddComponent<SpriteRenderer>();
+				Wall wall = go.AddComponent<Wall>();
+				wall.state = GimmickManager.FixGimmickState.wall;
+				wall.mySprites = new List<Sprite>(Sprites("gimmick/wall", 1));
+			});
 			// ガラス板 (109): 固定ギミック
 			Engine.Prefab("Prefabs/Gimmicks/glass_plate", go =>
 			{

@@ -14,7 +14,7 @@ namespace Game.Tests
 	{
 		static MoveGimmick At(int x, int y) { return GimmickManager.moveGimmicks[x * 9 + y]; }
 
-		void Enter(int stageId)
+		void Enter(int stageId, bool started = true)
 		{
 			StartServer();
 			PlayerPrefs.SetString("uid", "uid0001");
@@ -25,13 +25,13 @@ namespace Game.Tests
 			Engine.LoadScene("Game");
 			Assert.True(Engine.RunUntil(() => SceneLoadManager.Instance.CurScene == SceneState.Game && GimmickManager.moveGimmicks != null
 				&& GimmickManager.moveGimmicks[0] != null, 15f));
-			Engine.Frames(2);
+			if (started) Assert.True(Engine.RunUntil(() => GameManager.GameStartFlag, 15f));   // 開始の演出が終わるまで
 		}
 
 		[Fact]
 		public void AStagesGimmickIdsBecomeTheirGimmicksOnTheBoard()
 		{
-			Enter(11);
+			Enter(11, false);
 			Assert.IsType<Cloud>(At(4, 4));
 			Assert.Equal(3, At(4, 4).hp);
 			Assert.IsType<Cube>(At(1, 1));
@@ -75,6 +75,27 @@ namespace Game.Tests
 			moved.SkillDamage(10);
 			Assert.True(Engine.RunUntil(() => System.Array.Find(GimmickManager.moveGimmicks, g => g is Kujyo) == null, 5f));
 			Assert.True(game.PuzzleScore >= score + 3000);
+		}
+			static void Turn()
+		{
+			GimmickManager.callBeginOfTurn();
+			GimmickManager.callEndOfTurn();
+			Engine.Wait(1.5f);
+		}
+
+		[Fact]
+		public void ATraffickerWalksToTheJunkieAndReachingItLosesTheStage()
+		{
+			Enter(13);
+			Assert.IsType<Trafficker>(At(0, 8));
+			Assert.IsType<Junkie>(At(3, 8));
+			Assert.IsType<Wall>(GimmickManager.fixGimmicks[8 * 9 + 0]);
+			Turn();
+			Assert.IsType<Trafficker>(At(1, 8));
+			Assert.NotEqual(GameState.Lose, GameManager.curState);
+			Turn();
+			Assert.IsType<Trafficker>(At(2, 8));
+			Assert.Equal(GameState.Lose, GameManager.curState);
 		}
 	}
 }
