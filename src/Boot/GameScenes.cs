@@ -20,6 +20,7 @@ namespace Boot
 		{
 			RegisterPrefabs();
 			Engine.RegisterScene("Game", BuildGame);
+			GimmickPrefabs.Register();
 		}
 
 		static void BuildGame()
