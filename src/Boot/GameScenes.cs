@@ -20,6 +20,7 @@ namespace Boot
 		{
 			RegisterPrefabs();
 			Engine.RegisterScene("Game", BuildGame);
+			SkillPrefabs.Register();
 		}
 
 		static void BuildGame()
@@ -100,6 +101,7 @@ namespace Boot
 			tutorial.transform.Find("Slide").gameObject.SetActive(false);
 			GameStart.Obj("AudioManager", null).AddComponent<AudioManager>();
 			game.DialogueSet = Resources.Load<GameObject>("Prefabs/DialogueSet");
+			SkillPrefabs.Build(skills);
 		}
 
 		static WindowAnimation Win(string name, Transform parent)

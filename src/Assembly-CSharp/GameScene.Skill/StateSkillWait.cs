@@ -17,6 +17,7 @@ namespace GameScene.Skill
                     PieceManager.PieceMap[i].SkillWait(num);
                 }
             }
+            FinishSkill();
         }
 
         private bool check(int[] array, int num, int i)

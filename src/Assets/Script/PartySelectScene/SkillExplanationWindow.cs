@@ -69,7 +69,7 @@ namespace PartySelectScene
 			skill.transform.FindChild("Name").GetComponent<Text>().text = skilldata.Name;
 			skill.transform.FindChild("Explanation").gameObject.SetActive(true);
 			skill.transform.FindChild("Explanation").GetComponent<Text>().text = skilldata.Desc;
-			SetNumbers (skilldata.Level, skill.transform.FindChild("LevelImage").gameObject);
+			SetNumbers (skilldata.Level, skill);
 		}
 
 		IEnumerator setSkillIconResource(GameObject skill, string iconName)

@@ -15,6 +15,7 @@ namespace GameScene.Skill{
 					}
 				}
 			}
+			FinishSkill();
 		}
 		
 		public override void AfterAnimation(){

@@ -12,6 +12,7 @@ namespace GameScene.Skill{
 					gmc.SkillDamage();
 				}
 			}
+			FinishSkill();
 		}
 		
 		public override void AfterAnimation(){

@@ -49,7 +49,7 @@ namespace GameScene.Skill
 
         public override void AfterEachAnimation(int i)
         {
-            PieceManager.action.RegenerationPiece(xs[i] / Grid.height, xs[i] % Grid.height, new Vector3(i / Grid.height, i % Grid.height), null, 156, true);
+            PieceManager.action.RegenerationPiece(xs[i] / Grid.height, xs[i] % Grid.height, new Vector3(xs[i] / Grid.height, xs[i] % Grid.height), null, 156, true);
             SkillAnimationmanager.GetComponent<ScreenMaskManager>().PieceUp(xs[i]);
         }
 

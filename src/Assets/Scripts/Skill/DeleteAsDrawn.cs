@@ -22,7 +22,7 @@ namespace GameScene.Skill
         void Start()
         {
             Chosen = new int[Grid.width * Grid.height];
-            manager = GameObject.Find("Manager").GetComponent<PieceManager>();
+            manager = PieceManager.action;
         }
 
         // Update is called once per frame

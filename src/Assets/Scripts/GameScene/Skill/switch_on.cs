@@ -7,6 +7,7 @@ namespace GameScene.Skill{
 		public override void Action(int num){
 			GameScene.Object.MoveGimmick temp = GimmickManager.moveGimmicks[GimmickManager.GETSWITCH()];
 			temp.SkillAction();
+			FinishSkill();
 		}
 
 		public override void AfterAnimation() {

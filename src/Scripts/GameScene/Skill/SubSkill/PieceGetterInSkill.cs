@@ -24,7 +24,7 @@ namespace GameScene.Skill {
 		// Use this for initialization
 		void Start() {
 			Chosen = new int[Grid.width * Grid.height];
-			manager = GameObject.Find("Manager").GetComponent<GameScene.Manager.PieceManager>();
+			manager = GameScene.Manager.PieceManager.action;
 		}
 		
 		// Update is called once per frame

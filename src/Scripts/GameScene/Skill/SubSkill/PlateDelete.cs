@@ -18,7 +18,7 @@ namespace GameScene.Skill {
 			int[] plateList = new int[Grid.width * Grid.height];
 			int maxNum = 0;
 			for(int i=0;i<Grid.width * Grid.height;i++) {
-				if(GimmickManager.moveGimmicks[i] != null && GimmickManager.fixGimmicks[i].state == GimmickManager.FixGimmickState.board) {
+				if(GimmickManager.fixGimmicks[i] != null && GimmickManager.fixGimmicks[i].state == GimmickManager.FixGimmickState.board) {
 					plateList[maxNum] = i;
 					maxNum++;
 				}

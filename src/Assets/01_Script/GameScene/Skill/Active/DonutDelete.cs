@@ -32,6 +32,11 @@ namespace GameScene.Skill
             {
                 num = d;
             }
+            if (num == 0)
+            {
+                FinishSkill();
+                return;
+            }
 
             int index = 0;
             while (index < num)

@@ -16,6 +16,7 @@ namespace GameScene.Skill
                     }
                 }
             }
+            FinishSkill();
         }
         public override void AfterAnimation()
         {

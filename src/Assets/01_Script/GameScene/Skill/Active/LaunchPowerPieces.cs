@@ -59,7 +59,7 @@ namespace GameScene.Skill
                 if (piece.powerType == Manager.PieceManager.PowerType.rainbow)
                 {
                     int index = UnityEngine.Random.Range(0, Manager.StageManager.PieceLimit);
-                    Manager.PieceManager.action.PowerProcess(Manager.PieceManager.PowerType.rainbow, transform.position, (Manager.PieceManager.PieceType)index);
+                    Manager.PieceManager.action.PowerProcess(Manager.PieceManager.PowerType.rainbow, piece.Position, (Manager.PieceManager.PieceType)index);
                 }
 
                 piece.Destory(false, false, false);

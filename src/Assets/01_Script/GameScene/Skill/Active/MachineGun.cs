@@ -31,7 +31,7 @@ namespace GameScene.Skill
                 {
                     running = false;
                     After(count);
-                    Manager.GameManager.action.Playing();
+                    FinishSkill();
                 }
             }
         }

@@ -52,6 +52,7 @@ namespace GameScene.Skill
             }
 
 
+            FinishSkill();
         }
 
         bool check(int[] array, int num, int i)

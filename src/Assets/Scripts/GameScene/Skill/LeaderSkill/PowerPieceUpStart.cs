@@ -1,5 +1,6 @@
 using GameScene.Manager;
 using UnityEngine;
+using System.Collections;
 using static GameScene.Manager.PieceManager;
 using GameScene.Object;
 
@@ -10,6 +11,14 @@ namespace GameScene.Skill
         public PieceState state;
         public override void Action(int num)
         {
+            StartCoroutine(StartAction(num));
+        }
+        IEnumerator StartAction(int num)
+        {
+            while (!GridManager.mapCreate)
+            {
+                yield return null;
+            }
             var shooted = new int[num];
             int i;
             var type = new int[Grid.width * Grid.height];
