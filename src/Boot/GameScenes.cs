@@ -21,6 +21,7 @@ namespace Boot
 			RegisterPrefabs();
 			Engine.RegisterScene("Game", BuildGame);
 			GimmickPrefabs.Register();
+			SkillPrefabs.Register();
 		}
 
 		static void BuildGame()
@@ -50,14 +51,14 @@ namespace Boot
 			Transform skillUI = GameStart.Obj("SkillUI", null).transform;
 			Image[] icons = new Image[4];
 			Text[] nums = new Text[4];
-			GameObject[] readys = new GameObject[4], lights = new GameObject[4];
+			GameObject[] readys = new GameObject[4], lights = new GameObject[3];
 			for (int i = 0; i < 4; i++)
 			{
-				// サブスキルのアイコン (タップで発動)
-				icons[i] = GameStart.Obj("SkillIcon" + (i + 1), skillUI).AddComponent<Image>();
+				// スキルのアイコン: 0 はリーダー、1-3 はサブスキル (タップで発動)
+				icons[i] = GameStart.Obj("SkillIcon" + i, skillUI).AddComponent<Image>();
 				nums[i] = GameStart.Obj("num", icons[i].transform).AddComponent<Text>();
 				readys[i] = GameStart.Obj("ready", icons[i].transform, false);
-				lights[i] = GameStart.Obj("light", icons[i].transform, false);
+				if (i > 0) lights[i - 1] = GameStart.Obj("light", icons[i].transform, false);
 			}
 			GameStart.SetField(skills, "IconImg", icons);
 			GameStart.SetField(skills, "IconNums", nums);
@@ -104,6 +105,7 @@ namespace Boot
 			tutorial.transform.Find("Slide").gameObject.SetActive(false);
 			GameStart.Obj("AudioManager", null).AddComponent<AudioManager>();
 			game.DialogueSet = Resources.Load<GameObject>("Prefabs/DialogueSet");
+			SkillPrefabs.Build(skills);
 		}
 
 		static WindowAnimation Win(string name, Transform parent)
