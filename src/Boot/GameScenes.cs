@@ -14,7 +14,7 @@ namespace Boot
 	/// <summary>The Game (puzzle) scene, the piece, gimmick-piece, cell and particle prefabs, and the way in from the map.</summary>
 	public static class GameScenes
 	{
-		const int PoolSize = 90;
+		const int PoolSize = 162;    // a full board plus a full board in flight: removed pieces come back only after their animation, and spawn() loops until each empty cell gets one
 
 		public static void Register()
 		{

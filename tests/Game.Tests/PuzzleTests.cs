@@ -192,5 +192,55 @@ namespace Game.Tests
 			Assert.Equal(8, SceneDataManager.Instance.StageData.puzzleData["player"]["heart"].AsInt);
 			Assert.Equal(20, Moves);
 		}
+
+		// Targets done but the last line: the match clears the stage with 19 moves left and a bomb on the board.
+		void ClearStage()
+		{
+			EnterStage(1);
+			foreach (GameManager.TargetScore t in GameManager.action.TargetScores) t.disappearVal = 0;
+			PaintWithAMove();
+			At(8, 8).ChangeState(PieceManager.PieceState.bomb, 3, 0);
+			At(8, 8).powerType = PieceManager.PowerType.initiatingBomb;
+			Swap(2, 0, 2, 1);
+			// "tap to next" fades in (from 0.3) when the result window has shown everything
+			Assert.True(Engine.RunUntil(() => Log.Contains("GameClearProcess: execute") && Find<Image>("TapToNextImg").color.a < 1f, 60f));
+		}
+
+		[Fact]
+		public void ClearingTurnsTheMovesLeftIntoBonusShowsTheResultAndGoesToTheMap()
+		{
+			ClearStage();
+			Assert.Contains("Clear Bonus Evi : 19", Log);
+			Assert.Contains(Log, l => l.StartsWith("PowerPiece Find in"));
+			foreach (Piece p in PieceManager.PieceMap) Assert.Equal(PieceManager.PowerType.none, p.powerType);
+			int score = GameManager.action.PuzzleScore;
+			Assert.True(score > 3000 + 19 * 500);
+			Assert.Equal(score.ToString(), Find<Text>("TotalScore").text);
+			Assert.True(Active("Star3") && Active("HighScore") && Active("Reward(Clone)"));
+			Assert.Equal(score, (int)Server.State.Data["puzzleClears"]["uid0001"]["1"]["score"]);
+			Assert.True(Active("PerfectObj"));
+			Engine.Wait(1.5f);
+			Engine.Touch(500, 500);    // a tap anywhere goes on to the bond window
+			Assert.True(Engine.RunUntil(() => Active("KizunaWindow"), 10f));
+			Assert.Equal("+" + (GameManager.action.EviCount + 200), Find<Text>("EviPlusNum").text);    // bonus evi and the dropped 200
+			Assert.Equal((int)ServerPlayer()["evi"], SceneDataManager.Instance.PlayerData.CurEvi);
+			Assert.True(Engine.Tap("OKButton"));
+			Assert.True(Engine.RunUntil(() => SceneLoadManager.Instance.CurScene == SceneState.Map, 30f));
+		}
+
+		[Fact]
+		public void RetryOnTheResultStartsTheStageAgain()
+		{
+			ClearStage();
+			Engine.Wait(1.5f);
+			Engine.Touch(500, 500);    // a tap anywhere goes on to the bond window
+			Assert.True(Engine.RunUntil(() => Active("KizunaWindow"), 10f));
+			Assert.True(Engine.Tap("KizunaWindow/RetryButton"));
+			Engine.Wait(0.5f);
+			Assert.True(Engine.Tap("GameClearProcess/RetryWindow/RetryOK"));
+			Assert.True(Engine.RunUntil(() => GameManager.GameStartFlag && GameManager.CheckState(GameState.Playing) && Moves == 20, 30f));
+			Assert.Equal(8, (int)ServerPlayer()["heart"]);
+		}
+
 	}
 }

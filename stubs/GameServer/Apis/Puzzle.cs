@@ -133,7 +133,7 @@ namespace GameServer.Apis
 				drops.Add(drop);
 			}
 			return new JObject {
-				{ "result", new JObject { { "get_crystal", crystal }, { "star", star }, { "starNow", oldStar },
+				{ "result", new JObject { { "get_crystal", crystal }, { "star", oldStar }, { "starNow", Math.Max(star, oldStar) },
 					{ "isHiScore", score > hiScore ? 1 : 0 }, { "party", partyResult }, { "dropItem", drops } } },
 				{ "cardList", new JArray(Cards(r)) }, { "player", Player(r) } };
 		}
