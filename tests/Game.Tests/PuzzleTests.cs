@@ -242,5 +242,80 @@ namespace Game.Tests
 			Assert.Equal(8, (int)ServerPlayer()["heart"]);
 		}
 
+
+		static int Count(PieceManager.PieceState state)
+		{
+			int n = 0;
+			foreach (Piece p in PieceManager.PieceMap) if (p != null && p.State == state) n++;
+			return n;
+		}
+
+		[Fact]
+		public void FiveInALineMakeARainbow()
+		{
+			EnterStage(1);
+			Paint((x, y) => (x + 2 * y) % 5);    // row 0: 0 1 [0 0 4 0 0] 2 3, and a 0 under the 4
+			Colour(2, 0, 0); Colour(3, 0, 0); Colour(6, 0, 0); Colour(4, 1, 0);
+			Swap(4, 0, 4, 1);
+			WaitForTurn();
+			Assert.Equal(1, Count(PieceManager.PieceState.rainbow));
+		}
+
+		[Fact]
+		public void AnLMakesABomb()
+		{
+			EnterStage(1);
+			Paint((x, y) => (x + 2 * y) % 5);    // 0 0 _ in row 0 and 0 0 up column 4 meet at (4, 0), where the 0 of (5, 0) slides in
+			Colour(2, 0, 0); Colour(3, 0, 0); Colour(4, 1, 0); Colour(4, 2, 0); Colour(4, 3, 3);
+			Swap(5, 0, 4, 0);
+			WaitForTurn();
+			Assert.Equal(1, Count(PieceManager.PieceState.bomb));
+		}
+
+		// Sets a power piece of colour 0 at (1, 0): the swap of PaintWithAMove makes it part of a line, so it fires.
+		static void PowerInTheLine(PieceManager.PieceState state, PieceManager.PowerType power)
+		{
+			PaintWithAMove();
+			At(1, 0).ChangeState(state, 0, 0);
+			At(1, 0).powerType = power;
+			Engine.Wait(1f);    // the drop check that each change of look starts
+		}
+
+		static bool Gone(Piece p) { return Array.IndexOf(PieceManager.PieceMap, p) < 0; }
+
+		// a bomb goes off 1.5 s after its match, while the turn looks idle
+		void PowerTurn()
+		{
+			Engine.Wait(3f);
+			WaitForTurn();
+		}
+
+		[Fact]
+		public void ABombClearsItsSquareAndArrowsTheirRowAndColumn()
+		{
+			EnterStage(1);
+			PowerInTheLine(PieceManager.PieceState.bomb, PieceManager.PowerType.initiatingBomb);
+			Piece nearBomb = At(0, 1), farFromBomb = At(4, 4);
+			Swap(2, 0, 2, 1);
+			PowerTurn();
+			Assert.True(Gone(nearBomb));
+			Assert.False(Gone(farFromBomb));
+
+			// the game's "horizontal" arrow clears its column (destroyCollumn), the "vertical" one its row
+			PowerInTheLine(PieceManager.PieceState.arrowVertical, PieceManager.PowerType.arrowVertical);
+			Piece[] row = new Piece[6];
+			for (int x = 3; x < 9; x++) row[x - 3] = At(x, 0);
+			Swap(2, 0, 2, 1);
+			PowerTurn();
+			Assert.Equal(6, Array.FindAll(row, Gone).Length);
+
+			PowerInTheLine(PieceManager.PieceState.arrowHorizontal, PieceManager.PowerType.arrowHorizontal);
+			Piece[] column = new Piece[8];
+			for (int y = 1; y < 9; y++) column[y - 1] = At(1, y);
+			Swap(2, 0, 2, 1);
+			PowerTurn();
+			// the sweep goes up 0.04 s a cell while the column already drops into the arrow's cell: the top pieces fall behind it
+			Assert.True(Array.FindAll(column, Gone).Length >= 5);
+		}
 	}
 }
