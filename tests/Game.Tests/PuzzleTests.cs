@@ -192,5 +192,130 @@ namespace Game.Tests
 			Assert.Equal(8, SceneDataManager.Instance.StageData.puzzleData["player"]["heart"].AsInt);
 			Assert.Equal(20, Moves);
 		}
+
+		// Targets done but the last line: the match clears the stage with 19 moves left and a bomb on the board.
+		void ClearStage()
+		{
+			EnterStage(1);
+			foreach (GameManager.TargetScore t in GameManager.action.TargetScores) t.disappearVal = 0;
+			PaintWithAMove();
+			At(8, 8).ChangeState(PieceManager.PieceState.bomb, 3, 0);
+			At(8, 8).powerType = PieceManager.PowerType.initiatingBomb;
+			Swap(2, 0, 2, 1);
+			// "tap to next" fades in (from 0.3) when the result window has shown everything
+			Assert.True(Engine.RunUntil(() => Log.Contains("GameClearProcess: execute") && Find<Image>("TapToNextImg").color.a < 1f, 60f));
+		}
+
+		[Fact]
+		public void ClearingTurnsTheMovesLeftIntoBonusShowsTheResultAndGoesToTheMap()
+		{
+			ClearStage();
+			Assert.Contains("Clear Bonus Evi : 19", Log);
+			Assert.Contains(Log, l => l.StartsWith("PowerPiece Find in"));
+			foreach (Piece p in PieceManager.PieceMap) Assert.Equal(PieceManager.PowerType.none, p.powerType);
+			int score = GameManager.action.PuzzleScore;
+			Assert.True(score > 3000 + 19 * 500);
+			Assert.Equal(score.ToString(), Find<Text>("TotalScore").text);
+			Assert.True(Active("Star3") && Active("HighScore") && Active("Reward(Clone)"));
+			Assert.Equal(score, (int)Server.State.Data["puzzleClears"]["uid0001"]["1"]["score"]);
+			Assert.True(Active("PerfectObj"));
+			Engine.Wait(1.5f);
+			Engine.Touch(500, 500);    // a tap anywhere goes on to the bond window
+			Assert.True(Engine.RunUntil(() => Active("KizunaWindow"), 10f));
+			Assert.Equal("+" + (GameManager.action.EviCount + 200), Find<Text>("EviPlusNum").text);    // bonus evi and the dropped 200
+			Assert.Equal((int)ServerPlayer()["evi"], SceneDataManager.Instance.PlayerData.CurEvi);
+			Assert.True(Engine.Tap("OKButton"));
+			Assert.True(Engine.RunUntil(() => SceneLoadManager.Instance.CurScene == SceneState.Map, 30f));
+		}
+
+		[Fact]
+		public void RetryOnTheResultStartsTheStageAgain()
+		{
+			ClearStage();
+			Engine.Wait(1.5f);
+			Engine.Touch(500, 500);    // a tap anywhere goes on to the bond window
+			Assert.True(Engine.RunUntil(() => Active("KizunaWindow"), 10f));
+			Assert.True(Engine.Tap("KizunaWindow/RetryButton"));
+			Engine.Wait(0.5f);
+			Assert.True(Engine.Tap("GameClearProcess/RetryWindow/RetryOK"));
+			Assert.True(Engine.RunUntil(() => GameManager.GameStartFlag && GameManager.CheckState(GameState.Playing) && Moves == 20, 30f));
+			Assert.Equal(8, (int)ServerPlayer()["heart"]);
+		}
+
+
+		static int Count(PieceManager.PieceState state)
+		{
+			int n = 0;
+			foreach (Piece p in PieceManager.PieceMap) if (p != null && p.State == state) n++;
+			return n;
+		}
+
+		[Fact]
+		public void FiveInALineMakeARainbow()
+		{
+			EnterStage(1);
+			Paint((x, y) => (x + 2 * y) % 5);    // row 0: 0 1 [0 0 4 0 0] 2 3, and a 0 under the 4
+			Colour(2, 0, 0); Colour(3, 0, 0); Colour(6, 0, 0); Colour(4, 1, 0);
+			Swap(4, 0, 4, 1);
+			WaitForTurn();
+			Assert.Equal(1, Count(PieceManager.PieceState.rainbow));
+		}
+
+		[Fact]
+		public void AnLMakesABomb()
+		{
+			EnterStage(1);
+			Paint((x, y) => (x + 2 * y) % 5);    // 0 0 _ in row 0 and 0 0 up column 4 meet at (4, 0), where the 0 of (5, 0) slides in
+			Colour(2, 0, 0); Colour(3, 0, 0); Colour(4, 1, 0); Colour(4, 2, 0); Colour(4, 3, 3);
+			Swap(5, 0, 4, 0);
+			WaitForTurn();
+			Assert.Equal(1, Count(PieceManager.PieceState.bomb));
+		}
+
+		// Sets a power piece of colour 0 at (1, 0): the swap of PaintWithAMove makes it part of a line, so it fires.
+		static void PowerInTheLine(PieceManager.PieceState state, PieceManager.PowerType power)
+		{
+			PaintWithAMove();
+			At(1, 0).ChangeState(state, 0, 0);
+			At(1, 0).powerType = power;
+			Engine.Wait(1f);    // the drop check that each change of look starts
+		}
+
+		static bool Gone(Piece p) { return Array.IndexOf(PieceManager.PieceMap, p) < 0; }
+
+		// a bomb goes off 1.5 s after its match, while the turn looks idle
+		void PowerTurn()
+		{
+			Engine.Wait(3f);
+			WaitForTurn();
+		}
+
+		[Fact]
+		public void ABombClearsItsSquareAndArrowsTheirRowAndColumn()
+		{
+			EnterStage(1);
+			PowerInTheLine(PieceManager.PieceState.bomb, PieceManager.PowerType.initiatingBomb);
+			Piece nearBomb = At(0, 1), farFromBomb = At(4, 4);
+			Swap(2, 0, 2, 1);
+			PowerTurn();
+			Assert.True(Gone(nearBomb));
+			Assert.False(Gone(farFromBomb));
+
+			// the game's "horizontal" arrow clears its column (destroyCollumn), the "vertical" one its row
+			PowerInTheLine(PieceManager.PieceState.arrowVertical, PieceManager.PowerType.arrowVertical);
+			Piece[] row = new Piece[6];
+			for (int x = 3; x < 9; x++) row[x - 3] = At(x, 0);
+			Swap(2, 0, 2, 1);
+			PowerTurn();
+			Assert.Equal(6, Array.FindAll(row, Gone).Length);
+
+			PowerInTheLine(PieceManager.PieceState.arrowHorizontal, PieceManager.PowerType.arrowHorizontal);
+			Piece[] column = new Piece[8];
+			for (int y = 1; y < 9; y++) column[y - 1] = At(1, y);
+			Swap(2, 0, 2, 1);
+			PowerTurn();
+			// the sweep goes up 0.04 s a cell while the column already drops into the arrow's cell: the top pieces fall behind it
+			Assert.True(Array.FindAll(column, Gone).Length >= 5);
+		}
 	}
 }
