@@ -417,11 +417,11 @@ namespace Game.Tests
 			{
 				p["lastLogin"] = DateTime.Now.ToString("yyyy-MM-dd");
 				p["heart"] = 3;
-				p["heartCureTime"] = DateTime.Now.AddSeconds(-596).ToString("yyyy-MM-dd HH:mm:ss");
+				p["heartCureTime"] = DateTime.Now.AddSeconds(-585).ToString("yyyy-MM-dd HH:mm:ss");
 			});
 			Assert.Equal(3, SceneDataManager.Instance.PlayerData.CurHeart);
-			// 残り4秒 (実時間): 過ぎるとサーバーに聞き直して1つ回復する
-			for (int i = 0; i < 80 && SceneDataManager.Instance.PlayerData.CurHeart == 3; i++)
+			// 残り15秒 (実時間): 過ぎるとサーバーに聞き直して1つ回復する
+			for (int i = 0; i < 250 && SceneDataManager.Instance.PlayerData.CurHeart == 3; i++)
 			{
 				Engine.Wait(0.1f);
 				System.Threading.Thread.Sleep(100);
