@@ -61,6 +61,8 @@ namespace UnityEngine.StandIn
 				}, true, false);
 			}
 			finally { EngineCore.CreationKind = old; }
+			Object before;
+			if (s_Prefabs.TryGetValue(Normalize(path), out before) && before is GameObject) EngineCore.Forget((GameObject)before);
 			s_Prefabs[Normalize(path)] = root;
 			return root;
 		}

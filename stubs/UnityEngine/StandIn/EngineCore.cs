@@ -55,6 +55,14 @@ namespace UnityEngine.StandIn
 			if (index > s_Roots.Count) index = s_Roots.Count;
 			s_Roots.Insert(index, g);
 		}
+		// a prefab built again under its path (the start runs once per restart): the old tree leaves the frame loop, still usable by whoever holds it
+		internal static void Forget(GameObject prefab) {
+			if (prefab.m_Kind != SceneKind.Prefab || (object)prefab.m_Transform.m_Parent != null) return;
+			HashSet<Component> tree = new HashSet<Component>();
+			foreach (GameObject g in Descendants(prefab, true)) tree.UnionWith(g.m_Components);
+			s_Behaviours.RemoveAll(b => tree.Contains(b));
+			s_Roots.Remove(prefab);
+		}
 		internal static Scene SceneOf(GameObject g) {
 			SceneKind k = g.m_Transform.root.m_GameObject.m_Kind;
 			if (k == SceneKind.DontDestroy) return new Scene("DontDestroyOnLoad", -1, -1);
@@ -113,9 +121,9 @@ namespace UnityEngine.StandIn
 		}
 
 		// ---------- reflection messages ----------
-		static readonly Dictionary<string, MethodInfo> s_MethodCache = new Dictionary<string, MethodInfo>();
+		static readonly Dictionary<(Type, string, int), MethodInfo> s_MethodCache = new Dictionary<(Type, string, int), MethodInfo>();
 		internal static MethodInfo FindMethod(Type t, string name, int paramCount) {
-			string key = t.AssemblyQualifiedName + "|" + name + "|" + paramCount;
+			(Type, string, int) key = (t, name, paramCount);
 			MethodInfo found;
 			if (s_MethodCache.TryGetValue(key, out found)) return found;
 			found = null;
