@@ -15,8 +15,20 @@ namespace Boot
 		static void Main(string[] args)
 		{
 			Setup();
-			Engine.LoadScene(args.Length > 0 ? args[0] : "Splash");
+			Engine.SceneCommand = line => Load(line.Split(' '));
+			Load(args.Length > 0 ? args : new[] { "Splash" });
 			Player.Run(Console.In, Console.Out);
+		}
+
+		/// <summary>`Game N` plays stage N, entered as from the map; any other name loads that scene.</summary>
+		static void Load(string[] words)
+		{
+			if (words.Length > 1)
+			{
+				SceneDataManager.Instance.StageData.stageID = int.Parse(words[1]);
+				SceneDataManager.Instance.StageData.puzzleData = null;
+			}
+			Engine.LoadScene(words[0]);
 		}
 
 		/// <summary>Registers the scenes and prefabs and makes the persistent objects (tests call it after Engine.Reset).</summary>
