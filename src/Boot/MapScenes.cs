@@ -224,7 +224,10 @@ namespace Boot
 			}
 			party.TeamNumImg = Sprites("Map/teamnum_", 3);
 			party.teamnumObj = Img("TeamNum", partyGo.transform).gameObject;
+			// 窓の下寄り、横いっぱいのスワイプ面 (画面の (40..1040, 310..610))
+			((RectTransform)partyGo.transform).anchoredPosition = new Vector2(0f, -500f);
 			GameObject swipe = Img("PartySwipeArea", partyGo.transform).gameObject;
+			((RectTransform)swipe.transform).sizeDelta = new Vector2(1000f, 300f);
 			Trigger(swipe, EventTriggerType.PointerDown, party.SwipeStart);
 			Trigger(swipe, EventTriggerType.Drag, party.OnDrug);
 			Trigger(swipe, EventTriggerType.PointerUp, party.SwipeFinish);

@@ -1,7 +1,10 @@
 // Stand-in for Unity's UnityEngine.EventSystems (EventSystem, pointer events, EventTrigger, handler interfaces) (no Unity runs here).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.Events;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
 
 namespace UnityEngine.EventSystems
 {
@@ -125,7 +128,45 @@ namespace UnityEngine.EventSystems
 		public void SetSelectedGameObject(GameObject selected, BaseEventData pointer) { m_Selected = selected; }
 		public bool IsPointerOverGameObject() { return false; }
 		public bool IsPointerOverGameObject(int pointerId) { return false; }
-		public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) { raycastResults.Clear(); }
+		public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) { RaycastUI(eventData.position, raycastResults); }
+		// The GraphicRaycaster's hit test: the active raycast-target Graphics under a Canvas whose RectTransform holds the
+		// point (a root Canvas covers the screen, its origin at the screen's centre), unless a parent CanvasGroup blocks no
+		// raycasts or a parent Mask clips the point; topmost first (higher sortingOrder, then later in the hierarchy).
+		internal static void RaycastUI(Vector2 screen, List<RaycastResult> results) {
+			results.Clear();
+			Vector3 canvasPoint = new Vector3(screen.x - Screen.width / 2f, screen.y - Screen.height / 2f, 0f);
+			List<GameObject> all = EngineCore.LiveSceneObjectsInOrder();
+			List<RaycastResult> hits = new List<RaycastResult>();
+			for (int i = all.Count - 1; i >= 0; i--) {
+				GameObject g = all[i];
+				Graphic gr = g.activeInHierarchy ? g.GetComponent<Graphic>() : null;
+				if ((object)gr == null || !gr.isActiveAndEnabled || !gr.raycastTarget) continue;
+				Canvas root = null;
+				for (Transform t = g.transform; (object)t != null; t = t.m_Parent) { Canvas c = t.GetComponent<Canvas>(); if ((object)c != null && c.enabled) root = c; }
+				if ((object)root == null) continue;
+				Vector3 world = root.transform.TransformPoint(canvasPoint);
+				if (!Holds(g.transform, world) || !Reached(g.transform, world)) continue;
+				hits.Add(new RaycastResult { gameObject = g, screenPosition = screen, worldPosition = world, sortingOrder = root.sortingOrder, depth = i });
+			}
+			results.AddRange(hits.OrderByDescending(h => h.sortingOrder));
+		}
+		static bool Holds(Transform t, Vector3 world) {
+			Vector3 s = t.lossyScale;
+			return s.x != 0f && s.y != 0f && ((RectTransform)t).rect.Contains((Vector2)t.InverseTransformPoint(world));
+		}
+		static bool Reached(Transform t, Vector3 world) {
+			for (; (object)t != null; t = t.m_Parent) {
+				foreach (CanvasGroup g in t.GetComponents<CanvasGroup>()) {
+					if (!g.enabled) continue;
+					if (!g.blocksRaycasts) return false;
+					if (g.ignoreParentGroups) return true;
+				}
+				Mask m = t.GetComponent<Mask>();
+				RectMask2D m2 = t.GetComponent<RectMask2D>();
+				if ((((object)m != null && m.isActiveAndEnabled) || ((object)m2 != null && m2.isActiveAndEnabled)) && !Holds(t, world)) return false;
+			}
+			return true;
+		}
 		void OnEnable() { if (s_Current == null) s_Current = this; }
 		void OnDisable() { if (s_Current == this) s_Current = null; }
 	}
@@ -139,6 +180,7 @@ namespace UnityEngine.EventSystems
 		public static EventFunction<IPointerDownHandler> pointerDownHandler { get { return (h, d) => h.OnPointerDown(Validate<PointerEventData>(d)); } }
 		public static EventFunction<IPointerUpHandler> pointerUpHandler { get { return (h, d) => h.OnPointerUp(Validate<PointerEventData>(d)); } }
 		public static EventFunction<IPointerClickHandler> pointerClickHandler { get { return (h, d) => h.OnPointerClick(Validate<PointerEventData>(d)); } }
+		public static EventFunction<IInitializePotentialDragHandler> initializePotentialDrag { get { return (h, d) => h.OnInitializePotentialDrag(Validate<PointerEventData>(d)); } }
 		public static EventFunction<IBeginDragHandler> beginDragHandler { get { return (h, d) => h.OnBeginDrag(Validate<PointerEventData>(d)); } }
 		public static EventFunction<IDragHandler> dragHandler { get { return (h, d) => h.OnDrag(Validate<PointerEventData>(d)); } }
 		public static EventFunction<IEndDragHandler> endDragHandler { get { return (h, d) => h.OnEndDrag(Validate<PointerEventData>(d)); } }

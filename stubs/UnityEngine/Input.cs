@@ -105,6 +105,11 @@ namespace UnityEngine
 			Touch t = new Touch(); t.fingerId = 0; t.position = pos; t.rawPosition = pos; t.deltaPosition = pos - old; t.phase = TouchPhase.Moved; t.tapCount = 1; t.deltaTime = Time.deltaTime;
 			s_Touches.Add(t);
 		}
+		// the press stays where it is (a finger held still)
+		internal static void HoldPress(int button) {
+			s_Down[button] = false; s_Up[button] = false;
+			for (int i = 0; i < s_Touches.Count; i++) { Touch t = s_Touches[i]; t.phase = TouchPhase.Stationary; t.deltaPosition = Vector2.zero; s_Touches[i] = t; }
+		}
 		internal static void EndPress(int button, Vector2 pos) {
 			Vector2 old = s_MousePosition;
 			s_MousePosition = pos; s_Held[button] = false; s_Down[button] = false; s_Up[button] = true;

@@ -358,7 +358,11 @@ namespace UnityEngine.UI
 		public float verticalNormalizedPosition { get { return m_Normalized.y; } set { normalizedPosition = new Vector2(m_Normalized.x, value); } }
 		public void StopMovement() { velocity = Vector2.zero; }
 		public virtual void OnBeginDrag(PointerEventData eventData) { }
-		public virtual void OnDrag(PointerEventData eventData) { }
+		// the content follows the finger on the allowed axes (no elasticity or inertia here)
+		public virtual void OnDrag(PointerEventData eventData) {
+			if (m_Content == null || !IsActive() || eventData.button != PointerEventData.InputButton.Left) return;
+			m_Content.anchoredPosition += new Vector2(m_Horizontal ? eventData.delta.x : 0f, m_Vertical ? eventData.delta.y : 0f);
+		}
 		public virtual void OnEndDrag(PointerEventData eventData) { }
 		public virtual void OnScroll(PointerEventData data) { }
 	}

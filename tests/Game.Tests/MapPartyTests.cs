@@ -1,7 +1,6 @@
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
-using System.Reflection;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -60,28 +59,6 @@ namespace Game.Tests
 			Engine.Frame();
 		}
 
-		static void Press(string button, float x, float y)
-		{
-			typeof(Input).GetMethod(button, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { 0, new Vector2(x, y) });
-		}
-
-		/// <summary>A finger down on the object, dragged by dx pixels, then up (the EventTrigger's PointerDown, Drag, PointerUp).</summary>
-		static void Swipe(string name, float dx)
-		{
-			GameObject go = Engine.FindActive(name);
-			PointerEventData ev = new PointerEventData(EventSystem.current);
-			Press("BeginPress", 540, 900);
-			ExecuteEvents.Execute(go, ev, ExecuteEvents.pointerDownHandler);
-			Engine.Frame();
-			Press("MovePress", 540 + dx, 900);
-			ExecuteEvents.Execute(go, ev, ExecuteEvents.dragHandler);
-			Engine.Frame();
-			Press("EndPress", 540 + dx, 900);
-			ExecuteEvents.Execute(go, ev, ExecuteEvents.pointerUpHandler);
-			Engine.Frame();
-			typeof(Input).GetMethod("ClearEdges", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-		}
-
 		/// <summary>A finger held on the object for that long.</summary>
 		static void Hold(string name, float seconds)
 		{
@@ -121,18 +98,25 @@ namespace Game.Tests
 			Assert.False(Active("Party1/Member2/frame"));
 		}
 
+		/// <summary>The party area of the stage window, on the screen (the Map builder's layout).</summary>
+		const float PartyX = 540, PartyY = 460;
+
 		[Fact]
 		public void ASwipeChangesThePartyWhichIsKeptAfterARestartAndALongPressGoesToPartySelect()
 		{
 			Play();
 			LoadMap();
-			Swipe("PartySwipeArea", -70);
+			Engine.Drag(PartyX, PartyY, PartyX - 30, PartyY);    // under the threshold: the party stays
+			Engine.Wait(0.6f);
+			Assert.Equal(0, SceneDataManager.Instance.PartyData.SelectedParty);
+			Engine.Drag(PartyX, PartyY, PartyX - 70, PartyY);
 			Engine.Wait(0.6f);
 			Assert.Equal(1, SceneDataManager.Instance.PartyData.SelectedParty);
+			Assert.Equal("teamnum_1", Sprite("TeamNum"));
 			Engine.Tap("SkillCheckButton");
 			Engine.Wait(1f);
 			Assert.Equal("青山のリーダースキル", Text("LeaderSkillFrame/LeaderSkill/Name"));
-			Hold("PartySwipeArea", 0.7f);
+			Engine.Touch(PartyX, PartyY, 0.7f);
 			Assert.True(Engine.RunUntil(() => SceneLoadManager.Instance.CurScene == SceneState.PartySelect, 5f));
 			Restart();
 			Assert.Equal(1, SceneDataManager.Instance.PartyData.SelectedParty);
@@ -454,7 +438,7 @@ namespace Game.Tests
 		{
 			Play();
 			LoadMap();
-			Hold("PartySwipeArea", 0.7f);
+			Engine.Touch(PartyX, PartyY, 0.7f);
 			Assert.True(Engine.RunUntil(() => SceneLoadManager.Instance.CurScene == SceneState.PartySelect, 5f));
 			Assert.True(Engine.RunUntil(() => Active("Card6") && Sprite("Card6") != null, 10f));
 			Engine.Wait(1f);

@@ -15,7 +15,9 @@ namespace UnityEngine.StandIn
 	//            or Reset), fills its unset serialized fields, registers it for Resources.Load(path); RegisterPrefab(path, obj).
 	//   Build(builder): Awake/OnEnable deferred while builder runs, then unset serialized fields filled, then woken.
 	//   Frames:  Frame(), Frames(n), Wait(seconds), RunUntil(condition, maxSeconds). One frame = 1/60 s * Time.timeScale.
-	//   Input:   Tap(nameOrPath), Touch(x, y), Drag(x1, y1, x2, y2) (a press on a 2D collider reaches its pointer down/up handlers), Key(name).  Show(): the active tree as text.
+	//   Input:   Tap(nameOrPath), Touch(x, y[, seconds held]), Drag(x1, y1, x2, y2) (a press reaches the topmost UI object under it as the
+//            EventSystem sends it: pointer down/up, click, begin drag/drag/end drag; else a 2D collider's pointer down/up), Key(name).
+//   Show():  the active tree as text.
 	//   Reset(): destroys scene and DontDestroyOnLoad objects, stops tweens/coroutines/invokes, time to 0, reloads PlayerPrefs.
 	//   Out / Logged: where Debug.Log goes and an event raised per line.  QuitRequested: Application.Quit was called.
 	public static class Engine
@@ -133,7 +135,9 @@ namespace UnityEngine.StandIn
 		static Vector3 ScreenPositionOf(GameObject g) {
 			Camera cam = Camera.main;
 			Vector3 p = g.transform.position;
-			if ((object)cam != null && !(g.transform is RectTransform && g.GetComponentInParent<Canvas>() != null)) return cam.WorldToScreenPoint(p);
+			Canvas canvas = g.GetComponentInParent<Canvas>();
+			if ((object)canvas != null) { Vector3 c = canvas.rootCanvas.transform.InverseTransformPoint(p); return new Vector3(c.x + Screen.width / 2f, c.y + Screen.height / 2f, 0f); }
+			if ((object)cam != null) return cam.WorldToScreenPoint(p);
 			return new Vector3(p.x, p.y, 0f);
 		}
 		// The active object by name, by path from a root ("A/B/C"), or by path suffix; prefers one that reacts to a click.
@@ -149,27 +153,34 @@ namespace UnityEngine.StandIn
 			}
 			return first;
 		}
-		public static void Touch(float x, float y) {
+		public static void Touch(float x, float y) { Touch(x, y, 0f); }
+		// A touch held still for that many seconds before it lifts (0: a tap).
+		public static void Touch(float x, float y, float seconds) {
 			Input.BeginPress(0, new Vector2(x, y));
-			GameObject pressed = PointerDown(x, y);
+			UIPointer ui = UIPointer.Down(x, y);
+			GameObject pressed = ui == null ? PointerDown(x, y) : null;
 			EngineCore.Frame();
+			if (seconds > 0f) { Input.HoldPress(0); Wait(seconds); }
 			Input.EndPress(0, new Vector2(x, y));
-			PointerUp(pressed, x, y);
+			if (ui != null) ui.Up(x, y); else PointerUp(pressed, x, y);
 			EngineCore.Frame();
 			Input.ClearEdges();
 		}
 		public static void Drag(float x1, float y1, float x2, float y2) {
 			const int steps = 10;
 			Input.BeginPress(0, new Vector2(x1, y1));
-			GameObject pressed = PointerDown(x1, y1);
+			UIPointer ui = UIPointer.Down(x1, y1);
+			GameObject pressed = ui == null ? PointerDown(x1, y1) : null;
 			EngineCore.Frame();
 			for (int i = 1; i <= steps; i++) {
 				float t = i / (float)steps;
-				Input.MovePress(0, new Vector2(x1 + (x2 - x1) * t, y1 + (y2 - y1) * t));
+				Vector2 p = new Vector2(x1 + (x2 - x1) * t, y1 + (y2 - y1) * t);
+				Input.MovePress(0, p);
+				if (ui != null) ui.Move(p);
 				EngineCore.Frame();
 			}
 			Input.EndPress(0, new Vector2(x2, y2));
-			PointerUp(pressed, x2, y2);
+			if (ui != null) ui.Up(x2, y2); else PointerUp(pressed, x2, y2);
 			EngineCore.Frame();
 			Input.ClearEdges();
 		}
@@ -212,6 +223,72 @@ namespace UnityEngine.StandIn
 			foreach (Transform c in t.m_Children.ToArray()) if (c.m_GameObject.activeSelf) ShowTree(c, depth + 1, sb, ddol);
 		}
 
+		// A press on the UI, as Unity's EventSystem (its touch input module) sends it to the topmost UI object under the
+		// point (EventSystem.RaycastUI): enter and pointer down there; potential drag, then begin drag once the press has
+		// moved the drag threshold, and drag at each move, to the drag handler; pointer up, click when it did not move,
+		// drop, end drag and exit at the release.
+		sealed class UIPointer
+		{
+			readonly PointerEventData ev = new PointerEventData(EventSystem.current);
+			static RaycastResult Hit(Vector2 p) {
+				List<RaycastResult> r = new List<RaycastResult>();
+				EventSystem.RaycastUI(p, r);
+				return r.Count > 0 ? r[0] : new RaycastResult();
+			}
+			public static UIPointer Down(float x, float y) {
+				Vector2 p = new Vector2(x, y);
+				RaycastResult hit = Hit(p);
+				if (!hit.isValid) return null;
+				UIPointer u = new UIPointer();
+				PointerEventData ev = u.ev;
+				GameObject go = hit.gameObject;
+				ev.position = p; ev.pressPosition = p; ev.button = PointerEventData.InputButton.Left; ev.pointerId = 0;
+				ev.eligibleForClick = true; ev.useDragThreshold = true;
+				ev.pointerCurrentRaycast = hit; ev.pointerPressRaycast = hit;
+				ev.pointerEnter = go;
+				ExecuteEvents.ExecuteHierarchy(go, ev, ExecuteEvents.pointerEnterHandler);
+				GameObject pressed = ExecuteEvents.ExecuteHierarchy(go, ev, ExecuteEvents.pointerDownHandler);
+				ev.pointerPress = (object)pressed != null ? pressed : ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
+				ev.rawPointerPress = go;
+				ev.clickTime = Time.unscaledTime;
+				ev.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(go);
+				if ((object)ev.pointerDrag != null) ExecuteEvents.Execute(ev.pointerDrag, ev, ExecuteEvents.initializePotentialDrag);
+				return u;
+			}
+			public void Move(Vector2 p) {
+				ev.delta = p - ev.position; ev.position = p;
+				ev.pointerCurrentRaycast = Hit(p);
+				if ((object)ev.pointerDrag == null || !IsAlive(ev.pointerDrag)) return;
+				int threshold = EventSystem.current != null ? EventSystem.current.pixelDragThreshold : 10;
+				if (!ev.dragging && (p - ev.pressPosition).sqrMagnitude >= threshold * threshold) {
+					ExecuteEvents.Execute(ev.pointerDrag, ev, ExecuteEvents.beginDragHandler);
+					ev.dragging = true;
+					ev.eligibleForClick = false;
+				}
+				if (!ev.dragging) return;
+				if ((object)ev.pointerPress != null && ev.pointerPress != ev.pointerDrag) {
+					ExecuteEvents.Execute(ev.pointerPress, ev, ExecuteEvents.pointerUpHandler);
+					ev.pointerPress = null; ev.rawPointerPress = null;
+				}
+				ExecuteEvents.Execute(ev.pointerDrag, ev, ExecuteEvents.dragHandler);
+			}
+			public void Up(float x, float y) {
+				Vector2 p = new Vector2(x, y);
+				ev.delta = p - ev.position; ev.position = p;
+				ev.pointerCurrentRaycast = Hit(p);
+				GameObject over = ev.pointerCurrentRaycast.gameObject;
+				if ((object)ev.pointerPress != null) ExecuteEvents.Execute(ev.pointerPress, ev, ExecuteEvents.pointerUpHandler);
+				if ((object)ev.pointerPress != null && ev.eligibleForClick && ev.pointerPress == ExecuteEvents.GetEventHandler<IPointerClickHandler>(over))
+					ExecuteEvents.Execute(ev.pointerPress, ev, ExecuteEvents.pointerClickHandler);
+				else if (ev.dragging && (object)over != null)
+					ExecuteEvents.ExecuteHierarchy(over, ev, ExecuteEvents.dropHandler);
+				if (ev.dragging && (object)ev.pointerDrag != null) ExecuteEvents.Execute(ev.pointerDrag, ev, ExecuteEvents.endDragHandler);
+				ev.eligibleForClick = false; ev.pointerPress = null; ev.rawPointerPress = null; ev.dragging = false; ev.pointerDrag = null;
+				if ((object)ev.pointerEnter != null) ExecuteEvents.ExecuteHierarchy(ev.pointerEnter, ev, ExecuteEvents.pointerExitHandler);
+				ev.pointerEnter = null;
+			}
+		}
+
 		// A press on a 2D collider reaches its IPointerDownHandler / IPointerUpHandler, as Unity's Physics2DRaycaster does.
 		static GameObject PointerDown(float x, float y) {
 			Camera cam = Camera.main;
@@ -235,7 +312,7 @@ namespace UnityEngine.StandIn
 
 	public static class Player
 	{
-		const string Usage = "commands: tap NAME|PATH, touch X Y, drag X1 Y1 X2 Y2, key NAME, wait SECONDS, frames N, show, scene NAME, quit";
+		const string Usage = "commands: tap NAME|PATH, touch X Y [SECONDS], drag X1 Y1 X2 Y2, key NAME, wait SECONDS, frames N, show, scene NAME, quit";
 		public static void Run(TextReader input, TextWriter output) {
 			string line;
 			while (!Engine.QuitRequested && (line = input.ReadLine()) != null) {
@@ -249,7 +326,7 @@ namespace UnityEngine.StandIn
 					switch (a[0].ToLowerInvariant()) {
 						case "quit": return;
 						case "tap": if (rest.Length == 0) goto default; Engine.Tap(rest); break;
-						case "touch": if (a.Length < 3) goto default; Engine.Touch(F(a[1]), F(a[2])); break;
+						case "touch": if (a.Length < 3) goto default; Engine.Touch(F(a[1]), F(a[2]), a.Length > 3 ? F(a[3]) : 0f); break;
 						case "drag": if (a.Length < 5) goto default; Engine.Drag(F(a[1]), F(a[2]), F(a[3]), F(a[4])); break;
 						case "key": if (rest.Length == 0) goto default; Engine.Key(rest); break;
 						case "wait": if (a.Length < 2) goto default; Engine.Wait(F(a[1])); break;
