@@ -158,6 +158,9 @@ namespace Boot
 			Trigger(trigger, EventTriggerType.PointerDown, e => banner.OnSwipe());
 			Trigger(trigger, EventTriggerType.Drag, e => banner.OnDrug());
 			Trigger(trigger, EventTriggerType.PointerUp, e => banner.OnFinish());
+			// バナーの上の透明な幕 (BannerCurtain が毎フレーム透明にする)
+			Image bannerCurtain = Img("BannerCurtain", banner.transform);
+			bannerCurtain.gameObject.AddComponent<BannerCurtain>().BannerCur = bannerCurtain;
 			banner.PochiParent = Obj("Pochi", banner.transform).transform;
 			banner.PochiImg = Img("PochiImg", banner.transform, false).gameObject;
 			banner.PochiSprites = new Sprite[] { Spr("Home/pochi_off"), Spr("Home/pochi_on") };

@@ -138,7 +138,12 @@ namespace Boot
 			GameStart.AddButton("GalleryBack", galleryWin.transform, galleryWin.OnTapBack);
 			FrontImageWindowCtrl front = Window<FrontImageWindowCtrl>("FrontImageWindow", root);
 			GameObject menu = GameStart.Obj("Menu", front.transform);
-			menu.AddComponent<Animator>();
+			// the menu is down (hidden) over a full-screen still; a tap on the still brings it up, another takes it down
+			Animator menuAnimator = menu.AddComponent<Animator>();
+			menuAnimator.AddState("G_Menu_Down", 0.3f);
+			menuAnimator.AddState("G_Menu_Up", 0.3f);
+			menuAnimator.AddTransition("isUp", "G_Menu_Up");
+			menuAnimator.AddTransition("isDown", "G_Menu_Down");
 			GameStart.SetField(front, "mMenuAnimation", menu.AddComponent<MenuAnimation>());
 			front.gameObject.AddComponent<AudioPlayer>();
 			GameStart.AddButton("FrontImage", front.transform, front.OnTapFrontImage);

@@ -459,6 +459,34 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheBannerCurtainStaysClear()
+		{
+			OpenHomeSeen();
+			Image curtain = Find<Image>("EventBanner/BannerCurtain");
+			curtain.color = Color.white;
+			Engine.Frame();
+			Assert.Equal(Color.clear, curtain.color);
+		}
+
+		[Fact]
+		public void ATapOnAFullScreenStillBringsItsMenuUpAndAnotherTakesItDown()
+		{
+			OpenHome(5, p =>
+			{
+				p["lastLogin"] = DateTime.Now.ToString("yyyy-MM-dd");
+				PlayerPrefs.SetInt("isutageloadend", 1);
+			});
+			Tap("StoryButton");
+			Assert.True(Engine.RunUntil(() => SceneLoadManager.Instance.CurScene == SceneState.ScenarioSelect, 5f));
+			Engine.Wait(1f);
+			Animator menu = Find<Animator>("FrontImageWindow/Menu");
+			Tap("FrontImage");
+			Assert.True(menu.GetCurrentAnimatorStateInfo(0).IsName("Base.G_Menu_Up"));
+			Tap("FrontImage");
+			Assert.True(menu.GetCurrentAnimatorStateInfo(0).IsName("Base.G_Menu_Down"));
+		}
+
+		[Fact]
 		public void TheShopOpenAnimationEndsWithTheEventSystemBack()
 		{
 			OpenHomeSeen();
