@@ -16,8 +16,8 @@ namespace UnityEngine.StandIn
 	//   Build(builder): Awake/OnEnable deferred while builder runs, then unset serialized fields filled, then woken.
 	//   Frames:  Frame(), Frames(n), Wait(seconds), RunUntil(condition, maxSeconds). One frame = 1/60 s * Time.timeScale.
 	//   Input:   Tap(nameOrPath), Touch(x, y[, seconds held]), Drag(x1, y1, x2, y2) (a press reaches the topmost UI object under it as the
-//            EventSystem sends it: pointer down/up, click, begin drag/drag/end drag; else a 2D collider's pointer down/up), Key(name).
-//   Show():  the active tree as text.
+	//            EventSystem sends it: pointer down/up, click, begin drag/drag/end drag; else a 2D collider's pointer down/up), Key(name).
+	//   Show():  the active tree as text.
 	//   Reset(): destroys scene and DontDestroyOnLoad objects, stops tweens/coroutines/invokes, time to 0, reloads PlayerPrefs.
 	//   Out / Logged: where Debug.Log goes and an event raised per line.  QuitRequested: Application.Quit was called.
 	public static class Engine
