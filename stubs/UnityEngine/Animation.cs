@@ -37,7 +37,8 @@ namespace UnityEngine
 		public float Elapsed;
 		public int NextEvent;
 		public bool Playing;
-		public void Start(AnimStateData s, float startTime) { State = s; Elapsed = startTime; NextEvent = 0; Playing = true; SkipEventsBefore(startTime); }
+		int m_Starts;
+		public void Start(AnimStateData s, float startTime) { m_Starts++; State = s; Elapsed = startTime; NextEvent = 0; Playing = true; SkipEventsBefore(startTime); }
 		void SkipEventsBefore(float t) { if (t <= 0f) return; List<AnimationEventData> ev = Sorted(); while (NextEvent < ev.Count && ev[NextEvent].time < t) NextEvent++; }
 		List<AnimationEventData> Sorted() { List<AnimationEventData> l = new List<AnimationEventData>(State.events); l.Sort((a, b) => a.time.CompareTo(b.time)); return l; }
 		public void Tick(float dt, GameObject go) {
@@ -49,8 +50,9 @@ namespace UnityEngine
 				while (NextEvent < ev.Count && ev[NextEvent].time <= limit + 1e-5f) {
 					AnimationEventData e = ev[NextEvent++];
 					if (go.m_Destroyed) return;
+					int starts = m_Starts;
 					if (e.arg != null) go.SendMessage(e.functionName, e.arg); else go.SendMessage(e.functionName);
-					if (State == null || !Playing) return;
+					if (State == null || !Playing || starts != m_Starts) return;    // the event played another state
 				}
 				if (State.loop && State.length > 0 && Elapsed >= State.length) { Elapsed -= State.length; NextEvent = 0; continue; }
 				break;
