@@ -97,5 +97,91 @@ namespace Game.Tests
 			Assert.IsType<Trafficker>(At(2, 8));
 			Assert.Equal(GameState.Lose, GameManager.curState);
 		}
+
+		static Piece PieceAt(int x, int y) { return PieceManager.PieceMap[x * 9 + y]; }
+
+		// A swap of (x, y-1) with (x, y) that lines up three of a sixth colour on row y, centred on x: the board is painted
+		// (x + 2y) % 5 around it, so nothing else lines up.
+		static void MatchRowAt(int x, int y)
+		{
+			for (int i = 0; i < 9; i++)
+				for (int j = 0; j < 9; j++)
+					if (PieceAt(i, j) != null && PieceAt(i, j).State == PieceManager.PieceState.normal) { PieceAt(i, j).ChangeState(0, (i + 2 * j) % 5, 0); PieceAt(i, j).ID = (i + 2 * j) % 5; }
+			foreach (Vector2 c in new Vector2[] { new Vector2(x - 1, y), new Vector2(x + 1, y), new Vector2(x, y - 1) })
+			{
+				PieceAt((int)c.x, (int)c.y).ChangeState(0, 5, 0);
+				PieceAt((int)c.x, (int)c.y).ID = 5;
+			}
+			Engine.Drag(60 + 120 * x, 480 + 120 * (y - 1), 60 + 120 * x, 480 + 120 * y);
+		}
+
+		static bool TurnOver()
+		{
+			Engine.Wait(0.5f);
+			return Engine.RunUntil(() => !GameManager.CheckState(GameState.DropAndSpawn) && !PieceManager.action.pieceDropRunning
+				&& !PieceManager.action.owariCheck && (GameManager.CheckState(GameState.Playing) || GameManager.CheckState(GameState.Lose)), 15f);
+		}
+
+		static int Count(GimmickManager.MoveGimmickState state) { return GimmickManager.countSameGimmicks(state); }
+
+		[Fact]
+		public void ATurnWaitsForTheHitWeedAndItsEndReachesEveryGimmick()
+		{
+			Enter(14);
+			MatchRowAt(3, 3);                  // (3,3) は草 (3,4, hp 1) の下
+			Assert.True(TurnOver());           // 草の消えるアニメを待ってターンが終わる
+			Assert.Equal(GimmickManager.MoveGimmickState.cell, At(3, 4).state);
+			Assert.Equal(3, At(5, 4).hp);      // 攻撃されなかった草は伸びる
+			Assert.Equal(2, At(1, 1).hp);
+		}
+
+		[Fact]
+		public void AMatchAPowerPieceAndASkillDamageAGimmickAndAtHpZeroItIsACell()
+		{
+			Enter(14);
+			GameManager game = GameManager.action;
+			int score = game.PuzzleScore;
+			GridManager.GridObjDamage(1, 0, PieceManager.PieceType.aoyama);           // わたあめ (1,1) hp 2 の下のマッチ
+			Assert.Equal(1, At(1, 1).hp);
+			PieceManager.action.PowerProcess(PieceManager.PowerType.initiatingBomb, new Vector2(2, 2), PieceManager.PieceType.aoyama);
+			Assert.True(Engine.RunUntil(() => At(1, 1).state == GimmickManager.MoveGimmickState.cell, 3f));
+			Assert.True(game.PuzzleScore >= score + 80);
+			GridManager.GridObjDamage(1, 3, PieceManager.PieceType.aoyama);    // ひびはマッチでは消えず、スキルで消える
+			Assert.IsType<Crack>(At(1, 4));
+			At(1, 4).SkillDelete();
+			Assert.True(Engine.RunUntil(() => At(1, 4).state == GimmickManager.MoveGimmickState.cell, 3f));
+		}
+
+		[Fact]
+		public void BlockersBreakAsTheirRulesSay()
+		{
+			Enter(14);
+			GameManager game = GameManager.action;
+			GameManager.TargetScore target = System.Array.Find(game.TargetScores, t => t.targetID == 95);
+			int left = target.disappearVal;
+			// 星キューブ hp 1 (94) はマッチで消え、隣の id (95) のターゲットを減らす; hp 2 (95) はマッチでは割れず、スキルで割れる
+			GridManager.GridObjDamage(3, 0, PieceManager.PieceType.aoyama);
+			GridManager.GridObjDamage(5, 0, PieceManager.PieceType.aoyama);
+			Assert.True(Engine.RunUntil(() => At(3, 1).state == GimmickManager.MoveGimmickState.cell, 3f));
+			Assert.Equal(left - 1, target.disappearVal);
+			Assert.Equal(2, At(5, 1).hp);
+			At(5, 1).SkillDamage();
+			Assert.Equal(1, At(5, 1).hp);
+			// ドーナツキューブ: パワーで一段、マッチで消える
+			At(7, 1).PowerDamage();
+			GridManager.GridObjDamage(7, 0, PieceManager.PieceType.aoyama);
+			// エビ: マッチ二回で消える
+			GridManager.GridObjDamage(7, 3, PieceManager.PieceType.aoyama);
+			GridManager.GridObjDamage(7, 5, PieceManager.PieceType.aoyama);
+			Assert.True(Engine.RunUntil(() => At(7, 1).state == GimmickManager.MoveGimmickState.cell && At(7, 4).state == GimmickManager.MoveGimmickState.cell, 3f));
+			// 板 (0,0): 同じ色のパワーで割れて 300 点、ふつうのマスに戻る; 鍵穴は何も受けない
+			int score = game.PuzzleScore;
+			GimmickManager.fixGimmicks[0].PowerDamage();
+			Assert.True(Engine.RunUntil(() => GimmickManager.fixGimmicks[0] is FixCell, 3f));
+			Assert.True(game.PuzzleScore >= score + 300);
+			Assert.IsType<KeyHole>(GimmickManager.fixGimmicks[8 * 9]);
+			GridManager.GridObjDamage(4, 5, PieceManager.PieceType.aoyama);    // 鍵はマッチを受けない
+			Assert.IsType<Lock>(At(4, 6));
+		}
 	}
 }
