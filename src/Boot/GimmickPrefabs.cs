@@ -196,7 +196,7 @@ namespace Boot
 		{
 			Engine.Prefab("Prefabs/Pieces/" + name, go =>
 			{
-				go.AddComponent<SpriteRenderer>();
+				go.AddComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("piece/" + name + "0");
 				go.AddComponent<AudioSource>();
 				Animation anim = go.AddComponent<Animation>();
 				anim.AddClip("bounce", 0.3f);

@@ -22,10 +22,11 @@ namespace Game.Tests
 			PlayerPrefs.Save();
 			Restart();
 			SceneDataManager.Instance.StageData.stageID = stageId;
+			GameManager.GameStartFlag = false;    // a static the last test's scene left set
 			Engine.LoadScene("Game");
 			Assert.True(Engine.RunUntil(() => SceneLoadManager.Instance.CurScene == SceneState.Game && GimmickManager.moveGimmicks != null
 				&& GimmickManager.moveGimmicks[0] != null, 15f));
-			if (started) Assert.True(Engine.RunUntil(() => GameManager.GameStartFlag, 15f));   // 開始の演出が終わるまで
+			if (started) Assert.True(Engine.RunUntil(() => GameManager.GameStartFlag && GameManager.CheckState(GameState.Playing), 15f));   // 開始の演出が終わるまで
 		}
 
 		[Fact]
@@ -100,26 +101,28 @@ namespace Game.Tests
 
 		static Piece PieceAt(int x, int y) { return PieceManager.PieceMap[x * 9 + y]; }
 
-		// A swap of (x, y-1) with (x, y) that lines up three of a sixth colour on row y, centred on x: the board is painted
+		// A swap of (x, y+dy) with (x, y) that lines up three of a sixth colour on row y, centred on x: the board is painted
 		// (x + 2y) % 5 around it, so nothing else lines up.
-		static void MatchRowAt(int x, int y)
+		static void MatchRowAt(int x, int y, int dy = -1)
 		{
 			for (int i = 0; i < 9; i++)
 				for (int j = 0; j < 9; j++)
 					if (PieceAt(i, j) != null && PieceAt(i, j).State == PieceManager.PieceState.normal) { PieceAt(i, j).ChangeState(0, (i + 2 * j) % 5, 0); PieceAt(i, j).ID = (i + 2 * j) % 5; }
-			foreach (Vector2 c in new Vector2[] { new Vector2(x - 1, y), new Vector2(x + 1, y), new Vector2(x, y - 1) })
+			foreach (Vector2 c in new Vector2[] { new Vector2(x - 1, y), new Vector2(x + 1, y), new Vector2(x, y + dy) })
 			{
 				PieceAt((int)c.x, (int)c.y).ChangeState(0, 5, 0);
 				PieceAt((int)c.x, (int)c.y).ID = 5;
 			}
-			Engine.Drag(60 + 120 * x, 480 + 120 * (y - 1), 60 + 120 * x, 480 + 120 * y);
+			Engine.Drag(60 + 120 * x, 480 + 120 * (y + dy), 60 + 120 * x, 480 + 120 * y);
 		}
 
 		static bool TurnOver()
 		{
 			Engine.Wait(0.5f);
-			return Engine.RunUntil(() => !GameManager.CheckState(GameState.DropAndSpawn) && !PieceManager.action.pieceDropRunning
+			bool over = Engine.RunUntil(() => !GameManager.CheckState(GameState.DropAndSpawn) && !PieceManager.action.pieceDropRunning
 				&& !PieceManager.action.owariCheck && (GameManager.CheckState(GameState.Playing) || GameManager.CheckState(GameState.Lose)), 15f);
+			Engine.Wait(0.3f);                 // the last counters shown
+			return over;
 		}
 
 		static int Count(GimmickManager.MoveGimmickState state) { return GimmickManager.countSameGimmicks(state); }
@@ -182,6 +185,129 @@ namespace Game.Tests
 			Assert.IsType<KeyHole>(GimmickManager.fixGimmicks[8 * 9]);
 			GridManager.GridObjDamage(4, 5, PieceManager.PieceType.aoyama);    // 鍵はマッチを受けない
 			Assert.IsType<Lock>(At(4, 6));
+		}
+
+		[Fact]
+		public void MudMagmaAndAHitOilSpreadAtTheEndOfTheTurn()
+		{
+			Enter(15);
+			MatchRowAt(4, 4);                  // (4,4) は油 (4,5, hp 2) の下
+			Assert.True(TurnOver());
+			Assert.True(Engine.RunUntil(() => Count(GimmickManager.MoveGimmickState.oil) == 2, 3f));
+			Assert.Equal(2, Count(GimmickManager.MoveGimmickState.muddyWater));
+			Assert.Equal(2, Count(GimmickManager.MoveGimmickState.magma));
+			GridManager.GridObjDamage(1, 0, PieceManager.PieceType.aoyama);    // 泥水は攻撃されると水になる
+			Assert.IsType<Water>(At(1, 1));
+		}
+
+		[Fact]
+		public void ADonutEaterReachingTheMarkCostsTwoMovesAndBothRespawn()
+		{
+			Enter(16);
+			GameManager game = GameManager.action;
+			int moves = game.MoveCount;
+			Turn();
+			Assert.IsType<DonutEater>(At(0, 2));
+			Turn();                            // (0,3) でマーク (0,4) の隣: 食べて 2 手減り、元の場所に戻る
+			Assert.True(Engine.RunUntil(() => At(0, 1) is DonutEater && At(0, 3) is MoveGimmickState, 3f));
+			Assert.Equal(moves - 2, game.MoveCount);
+			Turn();                            // マークもイーターを一体、離れたところに生む
+			Assert.Equal(2, Count(GimmickManager.MoveGimmickState.donutEater));
+		}
+
+		static void PieceTurn()
+		{
+			PieceManager.callBeginOfTurn();
+			GimmickManager.callBeginOfTurn();
+			GimmickManager.callEndOfTurn();
+			PieceManager.callEndOfTurn();
+			Engine.Wait(0.5f);
+		}
+
+		static Piece Of(PieceManager.PieceState state) { return System.Array.Find(PieceManager.PieceMap, p => p != null && p.State == state); }
+
+		static int Shown(PieceManager.PieceState state) { return Of(state).GetComponentInChildren<DynaNumRender>().Num; }
+
+		// A match on the cell below that piece.
+		static void HitBelow(PieceManager.PieceState state)
+		{
+			GridManager.GridObjDamage((int)Of(state).Position.x, (int)Of(state).Position.y - 1, PieceManager.PieceType.aoyama);
+		}
+
+		[Fact]
+		public void GimmickPiecesHeartBombBalloonEviBlockAndReport()
+		{
+			Enter(17);
+			GameManager game = GameManager.action;
+			// 報告書はターンごとに数が減る
+			int report = Shown(PieceManager.PieceState.dynaPiece);
+			PieceTurn();
+			Assert.Equal(report - 1, Shown(PieceManager.PieceState.dynaPiece));
+			// ハート爆弾: マッチでは割れず、パワーで点き、次のマッチで爆発して消える
+			HitBelow(PieceManager.PieceState.heartBomb);
+			Of(PieceManager.PieceState.heartBomb).PowerDamage();
+			HitBelow(PieceManager.PieceState.heartBomb);
+			Assert.True(Engine.RunUntil(() => Of(PieceManager.PieceState.heartBomb) == null, 3f));
+			// 重い風船: 攻撃されないターンで膨らんだ (hp 4) ので、4 回で割れる
+			for (int i = 0; i < 3; i++) HitBelow(PieceManager.PieceState.heavyBallon);
+			Engine.Wait(0.5f);
+			HitBelow(PieceManager.PieceState.heavyBallon);
+			Assert.True(Engine.RunUntil(() => Of(PieceManager.PieceState.heavyBallon) == null, 3f));
+			// エビブロック (エビ 3): マッチで消えてエビを足す
+			int evi = game.EviCount;
+			HitBelow(PieceManager.PieceState.eviBlock);
+			Assert.True(game.EviCount > evi);
+			Assert.True(Engine.RunUntil(() => Of(PieceManager.PieceState.eviBlock) == null, 3f));
+		}
+
+		[Fact]
+		public void AKeyFallingIntoTheKeyHoleFliesToItsTarget()
+		{
+			Enter(17);
+			GameManager.TargetScore keys = System.Array.Find(GameManager.action.TargetScores, t => t.targetID == 181);
+			MatchRowAt(3, 0, 1);               // (4,0) が消え、鍵 (4,1) が鍵穴に落ちる
+			Assert.True(TurnOver());
+			Assert.Equal(0, keys.disappearVal);
+			Assert.Null(Of(PieceManager.PieceState.key));
+			Assert.True(PieceManager.keyOver);
+		}
+
+		[Fact]
+		public void ADynamiteCountsDownEachTurnAndAtZeroLosesTheStage()
+		{
+			Enter(17);
+			Assert.InRange(Shown(PieceManager.PieceState.dyna), 3, 7);     // ステージの dynaCount 3 から +4 まで
+			while (true)
+			{
+				// ダイナマイトも報告書も、数が 0 になったターンで負け
+				int dyna = Shown(PieceManager.PieceState.dyna), report = Shown(PieceManager.PieceState.dynaPiece);
+				Assert.NotEqual(GameState.Lose, GameManager.curState);
+				PieceTurn();
+				if (dyna == 1 || report == 1) break;
+				Assert.Equal(dyna - 1, Shown(PieceManager.PieceState.dyna));
+			}
+			Assert.Equal(GameState.Lose, GameManager.curState);
+		}
+
+		[Fact]
+		public void AContinueResetsTheDynamiteAndSendsTheChasersBack()
+		{
+			Enter(18);
+			int count = Shown(PieceManager.PieceState.dyna);
+			PieceTurn();
+			PieceTurn();
+			Engine.Wait(1f);
+			Assert.Equal(count - 2, Shown(PieceManager.PieceState.dyna));
+			Assert.IsType<Trafficker>(At(2, 8));
+			Assert.IsType<DonutEater>(At(8, 3));
+			GameManager.action.Lost();
+			Assert.True(Engine.RunUntil(() => Active("ContinueWindow"), 10f));
+			Assert.True(Engine.Tap("ContinueButton"));
+			Assert.True(Engine.RunUntil(() => GameManager.CheckState(GameState.Playing), 10f));
+			Engine.Wait(1.5f);
+			Assert.Equal(count, Shown(PieceManager.PieceState.dyna));
+			Assert.IsType<Trafficker>(At(0, 8));
+			Assert.IsType<DonutEater>(At(8, 1));
 		}
 	}
 }
