@@ -131,7 +131,7 @@ namespace Boot
 			});
 			Engine.Prefab("Prefabs/Gimmicks/keyhole", go =>
 			{
-				go.AddComponent<SpriteRenderer>();
+				go.AddComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("gimmick/keyhole0");
 				go.AddComponent<KeyHole>().state = GimmickManager.FixGimmickState.capsuleHole;
 			});
 			// 泥水 (103)、マグマ (82)、油 (112): 水と同じく FeedIn/FeedOut
@@ -236,7 +236,7 @@ namespace Boot
 		/// <summary>A move gimmick's body: sprite, sound, animator, the component with its state and sprites.</summary>
 		static Animator Body<T>(GameObject go, GimmickManager.MoveGimmickState state, string sprites, int n) where T : MoveGimmick
 		{
-			go.AddComponent<SpriteRenderer>();
+			go.AddComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>(sprites + "0");
 			go.AddComponent<AudioSource>();
 			Animator animator = go.AddComponent<Animator>();
 			animator.AddState("Idle", 1f, true);   // 既定のステート (最初のステートが始めに流れる)

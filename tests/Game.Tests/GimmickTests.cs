@@ -213,6 +213,11 @@ namespace Game.Tests
 			Assert.Equal(moves - 2, game.MoveCount);
 			Turn();                            // マークもイーターを一体、離れたところに生む
 			Assert.Equal(2, Count(GimmickManager.MoveGimmickState.donutEater));
+			// 倒されたトラフィッカーは、次のターンの終わりにジャンキーが離れたところに生み直す
+			System.Array.Find(GimmickManager.moveGimmicks, g => g is Trafficker).PowerDamage();
+			Assert.True(Engine.RunUntil(() => Count(GimmickManager.MoveGimmickState.trafficker) == 0, 3f));
+			Turn();
+			Assert.Equal(1, Count(GimmickManager.MoveGimmickState.trafficker));
 		}
 
 		static void PieceTurn()
