@@ -76,8 +76,8 @@ namespace Boot
 			GameStart.SetField(pieces, "RainbowSprite", Sprites("piece/rainbow", 6));
 			GameStart.SetField(pieces, "eviSprite", Sprites("piece/evi", 6));
 			GameStart.SetField(pieces, "sleSprite", Sprites("piece/sle", 6));
-			GameStart.SetField(pieces, "Donuts", Resources.Load<GameObject>("Prefabs/Pieces/Donut"));
-			GameStart.SetField(pieces, "Clock", Resources.Load<GameObject>("Prefabs/Pieces/Clock"));
+			GameStart.SetField(pieces, "Donuts", Resources.Load<GameObject>("Prefabs/Pieces/DonutGet"));
+			GameStart.SetField(pieces, "Clock", Resources.Load<GameObject>("Prefabs/Pieces/ClockGet"));
 			GameStart.SetField(pieces, "Evi", Resources.Load<GameObject>("Prefabs/Pieces/Evi"));
 
 			// ピースのプール: シーンに置かれた UsualPiece (盤面の外)
@@ -91,15 +91,25 @@ namespace Boot
 				pieces.PieceBox.Add(p.GetComponent<UsualPiece>());
 			}
 
+			// 盤面: 縦長の画面では幅に合わせて縮める (PlayResolution)
+			Transform board = GameStart.Obj("Board", null).transform;
+			board.gameObject.AddComponent<GameScene.SizeResolution.PlayResolution>();
+			GameStart.SetField(managers.GetComponent<GridManager>(), "PieceParent", GameStart.Obj("PieceParent", board).transform);
+			GameStart.SetField(managers.GetComponent<GridManager>(), "moveGimmickParent", GameStart.Obj("moveGimmickParent", board).transform);
+			GameStart.SetField(managers.GetComponent<GridManager>(), "fixGimmickParent", GameStart.Obj("fixGimmickParent", board).transform);
+
 			// UI
 			Transform canvas = GameStart.Obj("Canvas", null).transform;
+			// 背景: 画面の幅に合わせて横に伸ばす (MultiResolution)
+			game.PuzzleBackGround = GameStart.Obj("PuzzleBackGround", canvas).AddComponent<Image>();
+			game.PuzzleBackGround.gameObject.AddComponent<GameScene.SizeResolution.MultiResolution>();
 			GameStart.Obj("ScoreGauge", canvas).AddComponent<Image>().gameObject.AddComponent<Game.Gauge>();
 			GameStart.SetField(game, "TargetWindow", BuildTargetWindow(canvas).gameObject);
 			GameStart.SetField(game, "clearTypeImgs", Sprites("game/clear_type", 2));
 			GameStart.SetField(game, "GameOverWindow", BuildGameOver(canvas).gameObject);
 			GameStart.SetField(game, "ClearWindow", BuildClear(canvas).gameObject);
 			BuildPause(canvas);
-			GameStart.Obj("PuzzleTutorial", canvas, false).AddComponent<PuzzleTutorial>();
+			BuildTutorial(canvas);
 			TutorialManager tutorial = GameStart.Obj("TutorialManager", canvas).AddComponent<TutorialManager>();
 			GameStart.SetField(tutorial, "slideImage", GameStart.AddButton("Slide", tutorial.transform, tutorial.OnTapSlide).gameObject.AddComponent<Image>());
 			tutorial.transform.Find("Slide").gameObject.SetActive(false);
@@ -189,7 +199,33 @@ namespace Boot
 			clear.KizunaStoryWin.gameObject.AddComponent<AudioPlayer>();
 			clear.KizunaStoryWin.win = Win("win", clear.KizunaStoryWin.transform);
 			GameStart.AddButton("GoStory", clear.KizunaStoryWin.win.transform, clear.KizunaStoryWin.GoStory);
+			clear.KizunaStoryWin.Icon = GameStart.Obj("Icon", clear.KizunaStoryWin.win.transform).AddComponent<Image>();
+			clear.KizunaStoryWin.StoryName = GameStart.Obj("StoryName", clear.KizunaStoryWin.win.transform).AddComponent<Text>();
+			GameStart.AddButton("Close", clear.KizunaStoryWin.win.transform, clear.KizunaStoryWin.SetWindow_InActive);
+			// 宴のデータがまだのとき: 先に読み込む確認
+			StoryDownloadWin download = GameStart.Obj("StoryDownloadWin", t, false).AddComponent<StoryDownloadWin>();
+			download.downloadWin = Win("downloadWin", download.transform);
+			GameStart.AddButton("DownloadOKButton", download.downloadWin.transform, download.DownloadOK);
+			GameStart.AddButton("DownloadCancelButton", download.downloadWin.transform, download.DownloadCancel);
+			GameStart.SetField(clear.KizunaStoryWin, "storyDownloadWin", download);
 			return clear;
+		}
+
+		// パズルのチュートリアル (isTutorial が 5 でないとき): ちびキャラの吹き出しとスライド
+		static void BuildTutorial(Transform canvas)
+		{
+			PuzzleTutorial tutorial = GameStart.Obj("PuzzleTutorial", canvas, false).AddComponent<PuzzleTutorial>();
+			tutorial.gameObject.AddComponent<CanvasGroup>();
+			tutorial.gameObject.AddComponent<AudioPlayer>();
+			tutorial.Curtain = GameStart.Obj("Curtain", tutorial.transform).AddComponent<Image>();
+			tutorial.win = Win("win", tutorial.transform);
+			tutorial.win.gameObject.AddComponent<CanvasGroup>();
+			tutorial.ChibiCharaTrans = GameStart.Obj("ChibiChara", tutorial.win.transform).transform;
+			tutorial.ChibiCharaTrans.gameObject.AddComponent<Image>();
+			GameStart.Obj("Serif", tutorial.ChibiCharaTrans).AddComponent<Text>();
+			tutorial.start_chibiNames = new string[] { "aoyama_fukidashi_tutorial", "aoyama_fukidashi_tutorial" };
+			tutorial.puzzleStart_serifs = new string[] { "ピースを入れ替えて、同じピースを3つ以上並べよう！", "目標を集めきったらクリアだよ！" };
+			tutorial.result_serifs = new string[] { "クリアおめでとう！スコアで星とクリスタルがもらえるよ", "一緒に戦うと絆が深まって、ストーリーが読めるようになるよ", "絆ストーリーはホームから読めるよ" };
 		}
 
 		static TargetWindow BuildTargetWindow(Transform canvas)
@@ -243,8 +279,38 @@ namespace Boot
 				piece.myCollider = collider;
 				piece.myRender = go.AddComponent<SpriteRenderer>();
 			});
+			// ギミックピース (マスターの class 1): 中身は path のプレハブ (時計, ドーナツ) が子 0 として入る
+			Engine.Prefab("Prefabs/Pieces/gimmick_piece", go =>
+			{
+				BoxCollider2D collider = go.AddComponent<BoxCollider2D>();
+				collider.size = Vector2.one;
+				go.AddComponent<Animation>();
+				GimmickPiece piece = go.AddComponent<GimmickPiece>();
+				piece.myCollider = collider;
+				piece.myRender = go.AddComponent<SpriteRenderer>();
+			});
+			Engine.Prefab("Prefabs/Pieces/Clock", go => GimmickPieceBody<Clock>(go, "piece/clock"));
+			Engine.Prefab("Prefabs/Pieces/Donut", go => GimmickPieceBody<Donut>(go, "piece/donut"));
+			// 時計・ドーナツ・エビを取ったときに出る絵 (GenerateMarco が数だけ出す)
+			foreach (string get in new string[] { "ClockGet", "DonutGet", "Evi" })
+			{
+				string name = get;
+				Engine.Prefab("Prefabs/Pieces/" + name, go => go.AddComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("piece/" + name));
+			}
 			Engine.Prefab("Prefabs/Gimmicks/cell", go => go.AddComponent<MoveGimmickState>().state = GimmickManager.MoveGimmickState.cell);
 			Engine.Prefab("Prefabs/Gimmicks/fixcell", go => go.AddComponent<FixCell>());
+		}
+
+		// 時計・ドーナツ: 1, 3, 5 の絵、戻りのアニメ
+		static void GimmickPieceBody<T>(GameObject go, string sprites) where T : GimmickPieceState
+		{
+			go.AddComponent<SpriteRenderer>();
+			go.AddComponent<ParticleSystem>();
+			go.AddComponent<AudioSource>();
+			Animation anim = go.AddComponent<Animation>();
+			foreach (string clip in new string[] { "MoveBack_Up", "MoveBack_Down", "MoveBack_Right", "MoveBack_Left" })
+				anim.AddClip(clip, 0.3f);
+			GameStart.SetField(go.AddComponent<T>(), "sprites", Sprites(sprites, 3));
 		}
 
 		static T State<T>(GameObject piece, string name) where T : UsualPieceState

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using GameScene.Manager;
 using GameScene.Object;
 using Newtonsoft.Json.Linq;
@@ -23,17 +24,27 @@ namespace Game.Tests
 
 		JObject ServerPlayer() { return Server.State.Player("uid0001"); }
 
-		void EnterStage(int stage)
+		// uid0003 (seed/puzzle.json) holds the designation skills' cards 3001-3006; `party` replaces its first party.
+		void EnterStage(int stage, string uid = "uid0001", params int[] party)
 		{
+			LoadStage(stage, uid, 5, party);
+			Assert.True(Engine.RunUntil(() => GameManager.GameStartFlag && GameManager.CheckState(GameState.Playing), 30f));
+		}
+
+		void LoadStage(int stage, string uid, int tutorial, params int[] party)
+		{
+			if (Server != null) Server.Stop();
 			StartServer();
-			PlayerPrefs.SetString("uid", "uid0001");
-			PlayerPrefs.SetInt("istutorial", 5);
+			if (party.Length > 0)
+				Server.State.Data["parties"][uid][0]["member"] = new JArray(Array.ConvertAll(party, c => new JObject { { "uuid", c }, { "isLeader", c == party[0] ? 1 : 0 } }));
+			PlayerPrefs.SetString("uid", uid);
+			PlayerPrefs.SetInt("istutorial", tutorial);
 			PlayerPrefs.Save();
 			Restart();
 			SceneDataManager.Instance.StageData.stageID = stage;
 			GameManager.GameStartFlag = false;    // a static the last test's scene left set
+			UnityEngine.Random.InitState(1);    // the boards and spawns as on a fresh start, not where the last test's draws left them
 			Engine.LoadScene("Game");
-			Assert.True(Engine.RunUntil(() => GameManager.GameStartFlag && GameManager.CheckState(GameState.Playing), 30f));
 		}
 
 		// Gives the piece at (x, y) that colour, as the shuffle does (its look and its piece id).
@@ -43,11 +54,11 @@ namespace Game.Tests
 			At(x, y).ID = colour;
 		}
 
-		static void Paint(Func<int, int, int> colour)
+		static void Paint(Func<int, int, int> colour, Piece skip = null)
 		{
 			for (int x = 0; x < 9; x++)
 				for (int y = 0; y < 9; y++)
-					Colour(x, y, colour(x, y));
+					if (At(x, y) != skip) Colour(x, y, colour(x, y));
 		}
 
 		static int Moves { get { return int.Parse(Engine.FindActive("GameManager/moveRender").GetComponent<Text>().text); } }
@@ -316,6 +327,208 @@ namespace Game.Tests
 			PowerTurn();
 			// the sweep goes up 0.04 s a cell while the column already drops into the arrow's cell: the top pieces fall behind it
 			Assert.True(Array.FindAll(column, Gone).Length >= 5);
+		}
+
+		// Two power pieces of a painted board swapped together fire their combination (job 4); true when the cells that
+		// `hit` names are all empty of their pieces at once (before the drop: a combination holds it, and removed pieces come back from the pool).
+		bool Combine(PieceManager.PieceState s1, PieceManager.PowerType p1, PieceManager.PieceState s2, PieceManager.PowerType p2, Func<int, int, bool> hit)
+		{
+			Paint((x, y) => (x + 2 * y) % 5);
+			At(4, 4).ChangeState(s1, (int)At(4, 4).Type, 0);
+			At(4, 4).powerType = p1;
+			At(5, 4).ChangeState(s2, (int)At(5, 4).Type, 0);
+			At(5, 4).powerType = p2;
+			Engine.Wait(1f);
+			Piece[] before = (Piece[])PieceManager.PieceMap.Clone();
+			Swap(4, 4, 5, 4);
+			bool fired = Engine.RunUntil(() => { for (int i = 0; i < 81; i++) if (hit(i / 9, i % 9) && !Gone(before[i])) return false; return true; }, 8f);
+			Assert.True(Engine.RunUntil(() => Array.TrueForAll(PieceManager.PieceMap, p => p != null) && GameManager.CheckState(GameState.Playing) && !PieceManager.action.pieceDropRunning, 20f), GameManager.curState + " drop " + PieceManager.action.pieceDropRunning + " stop " + PieceManager.StopDrop + " nulls " + string.Join(",", Array.FindAll(Enumerable.Range(0, 81).ToArray(), i => PieceManager.PieceMap[i] == null)) + " box " + PieceManager.action.PieceBox.Count);
+			WaitForTurn();
+			return fired;
+		}
+
+		[Fact]
+		public void TwoPowerPiecesSwappedTogetherFireTheirCombination()
+		{
+			EnterStage(4);    // targets the combinations cannot reach
+			// arrow + bomb: three columns and three rows about the cell where they met, (5, 4)
+			Assert.True(Combine(PieceManager.PieceState.arrowVertical, PieceManager.PowerType.arrowVertical, PieceManager.PieceState.bomb, PieceManager.PowerType.initiatingBomb,
+				(x, y) => x >= 4 && x <= 6 || y >= 3 && y <= 5));
+			// rainbow + arrow, rainbow + bomb: every piece of the other's colour ((5 + 2 * 4) % 5 = 3)
+			Assert.True(Combine(PieceManager.PieceState.rainbow, PieceManager.PowerType.rainbow, PieceManager.PieceState.arrowHorizontal, PieceManager.PowerType.arrowHorizontal,
+				(x, y) => (x + 2 * y) % 5 == 3));
+			Assert.True(Combine(PieceManager.PieceState.rainbow, PieceManager.PowerType.rainbow, PieceManager.PieceState.bomb, PieceManager.PowerType.initiatingBomb,
+				(x, y) => (x + 2 * y) % 5 == 3));
+			// rainbow + rainbow: the whole board
+			Assert.True(Combine(PieceManager.PieceState.rainbow, PieceManager.PowerType.rainbow, PieceManager.PieceState.rainbow, PieceManager.PowerType.rainbow, (x, y) => true));
+		}
+
+		[Fact]
+		public void AfterFiveIdleSecondsAPossibleMoveWigglesAndABoardWithNoMoveIsShuffled()
+		{
+			EnterStage(1);
+			PaintWithAMove();
+			Engine.Wait(6f);
+			Assert.NotEqual(Quaternion.identity, At(2, 1).transform.Find("normal").localRotation);
+			Engine.Touch(1000, 1700);    // a touch stops the hint
+			Assert.Equal(Quaternion.identity, At(2, 1).transform.Find("normal").localRotation);
+
+			Paint((x, y) => (x + 2 * y) % 5);    // no move left
+			Engine.Wait(6f);
+			Assert.Contains("Shuffle", Log);
+			Assert.True(Engine.RunUntil(() => GameManager.CheckState(GameState.Playing), 10f));
+			Assert.Contains(PieceManager.PieceMap, p => (int)p.Type != (p.Position.x + 2 * p.Position.y) % 5);
+		}
+
+		// Stage 5 (moves) holds a clock at (3, 0), stage 6 (time) a donut there: the line of PaintWithAMove ends beside it.
+		[Fact]
+		public void AClockOrADonutBesideALineAddsItsFiveMovesOrSeconds()
+		{
+			EnterStage(5);
+			Assert.IsType<GimmickPiece>(At(3, 0));
+			Piece clock = At(3, 0);
+			Paint((x, y) => (x + 2 * y) % 5, skip: clock);
+			Colour(1, 0, 0);
+			Colour(2, 1, 0);
+			Swap(2, 0, 2, 1);
+			WaitForTurn();
+			Assert.Equal(20 - 1 + 5, Moves);
+			Assert.True(Gone(clock));
+
+			EnterStage(6);
+			Piece donut = At(3, 0);
+			Paint((x, y) => (x + 2 * y) % 5, skip: donut);
+			Colour(1, 0, 0);
+			Colour(2, 1, 0);
+			int left = Moves; float t0 = Time.time;
+			Swap(2, 0, 2, 1);
+			WaitForTurn();
+			int ran = (int)(Time.time - t0);    // the timer runs on through the turn
+			Assert.InRange(Moves, left + 5 - ran - 1, left + 5 - ran + 1);
+			Assert.True(Gone(donut));
+		}
+
+		[Fact]
+		public void OnATallScreenTheBoardShrinksToItsWidthAndOnAWideOneTheBackgroundStretches()
+		{
+			try
+			{
+				Screen.SetResolution(1125, 2436, true);
+				EnterStage(1);
+				float tall = 1125f / (720f / 1280f * 2436f);
+				Assert.Equal(new Vector3(tall, tall, 1f), Engine.FindActive("Board").transform.localScale);
+				Assert.Equal(tall, Find<Image>("PuzzleBackGround").transform.localScale.x, 4);
+				Screen.SetResolution(1536, 2048, true);
+				EnterStage(1);
+				Assert.Equal(Vector3.one, Engine.FindActive("Board").transform.localScale);
+				Assert.Equal(1536f / 1152f, Find<Image>("PuzzleBackGround").transform.localScale.x, 4);
+			}
+			finally
+			{
+				Screen.SetResolution(1080, 1920, true);
+			}
+		}
+
+		// Taps the sub skill of that slot, picks cell (4, 4) with a held finger; true when the cells of `hit` are all
+		// empty of their pieces at once while (4, 5) keeps its own (before the drop and any cascade).
+		bool Designate(int slot, Func<int, int, bool> hit)
+		{
+			Piece[] before = (Piece[])PieceManager.PieceMap.Clone();
+			Assert.True(Engine.Tap("SkillIcon" + slot));
+			Assert.True(Engine.RunUntil(() => GameManager.CheckState(GameState.WaitingInputInSkill), 10f));
+			Swap(4, 4, 4, 4);
+			bool done = Engine.RunUntil(() =>
+			{
+				for (int i = 0; i < 81; i++) if (hit(i / 9, i % 9) && !Gone(before[i])) return false;
+				return !Gone(before[4 * 9 + 5]);
+			}, 10f);
+			Assert.True(Engine.RunUntil(() => GameManager.CheckState(GameState.Playing) && !PieceManager.action.pieceDropRunning, 15f));
+			WaitForTurn();
+			return done;
+		}
+
+		[Fact]
+		public void EachDesignationSkillWorksAroundThePickedCell()
+		{
+			EnterStage(4, "uid0003");
+			// Heart: the cell, its row two each way and the three cells under it, the corners beside it; not the cell above
+			Assert.True(Designate(1, (x, y) => y == 4 && Math.Abs(x - 4) <= 2 || x == 4 && y >= 2 && y <= 4 || Math.Abs(x - 4) == 1 && Math.Abs(y - 4) == 1));
+			// X: the two diagonals, two cells each way
+			Assert.True(Designate(2, (x, y) => Math.Abs(x - 4) == Math.Abs(y - 4) && Math.Abs(x - 4) <= 2));
+			// V: the cell and the two arms going up
+			Assert.True(Designate(3, (x, y) => y >= 4 && Math.Abs(x - 4) == y - 4 && y <= 6));
+
+			EnterStage(4, "uid0003", 3001, 3005, 3006, 3002);
+			// Row: the picked cell's whole row
+			Assert.True(Designate(1, (x, y) => y == 4));
+			// PowerForArrow: the picked piece becomes an arrow
+			Piece picked = At(4, 4);
+			Assert.True(Designate(2, (x, y) => false));
+			Assert.True(picked.powerType == PieceManager.PowerType.arrowHorizontal || picked.powerType == PieceManager.PowerType.arrowVertical);
+		}
+
+		static string Serif { get { return Find<Text>("PuzzleTutorial/win/ChibiChara/Serif").text; } }
+
+		// Stage 7 clears with the one move of PaintWithAMove (three of colour 1 in row 0).
+		[Fact]
+		public void BelowTutorialFiveTheStartTheResultAndTheBondWindowEachBringTheirTutorial()
+		{
+			LoadStage(7, "uid0001", 4);
+			Assert.True(Engine.RunUntil(() => Active("TutorialManager/Slide"), 20f));    // the start's slide
+			Assert.False(GameManager.GameStartFlag);
+			Engine.Wait(0.5f);
+			Assert.True(Engine.Tap("TutorialManager/Slide"));
+			Assert.True(Engine.RunUntil(() => Active("PuzzleTutorial/win"), 5f));
+			Assert.StartsWith("ピースを入れ替えて", Serif);
+			Engine.Wait(1.2f);
+			Engine.Touch(540, 300);
+			Assert.True(Engine.RunUntil(() => Serif.StartsWith("目標"), 2f));
+			Engine.Wait(1.2f);
+			Engine.Touch(540, 300);
+			Assert.True(Engine.RunUntil(() => GameManager.GameStartFlag && GameManager.CheckState(GameState.Playing), 10f));
+			Assert.False(Active("PuzzleTutorial"));
+
+			Swap(2, 0, 2, 1);
+			Assert.True(Engine.RunUntil(() => Active("PuzzleTutorial/win") && Serif.StartsWith("クリア"), 60f));    // on the result
+			Assert.False(Active("KizunaWindow"));
+			Engine.Wait(1.2f);
+			Engine.Touch(540, 300);
+			Assert.True(Engine.RunUntil(() => Active("KizunaWindow") && Active("PuzzleTutorial/win") && Serif.StartsWith("一緒に"), 10f));
+			Assert.False(Active("KizunaWindow/RetryButton"));    // no retry in the tutorial
+			Engine.Wait(1.2f);
+			Engine.Touch(540, 300);
+			Assert.True(Engine.RunUntil(() => Active("TutorialManager/Slide"), 5f));    // the bond slide
+			Engine.Wait(0.5f);
+			Assert.True(Engine.Tap("TutorialManager/Slide"));
+			Assert.True(Engine.RunUntil(() => !Active("PuzzleTutorial"), 5f));
+			Assert.True(Engine.Tap("OKButton"));
+			Assert.True(Engine.RunUntil(() => SceneLoadManager.Instance.CurScene == SceneState.Prologue, 30f));
+			Assert.Equal(8, SceneLoadManager.Instance.tutorialProgress);
+		}
+
+		// uid0003's leader (3001, Kirishima) is 10 exp short of bond level 11, where its card story opens.
+		[Fact]
+		public void TheBondStoryWindowOpensTheScenarioSelectOrFirstAsksToLoadTheStories()
+		{
+			LoadStage(7, "uid0003", 5);
+			Assert.True(Engine.RunUntil(() => GameManager.GameStartFlag && GameManager.CheckState(GameState.Playing), 30f));
+			Swap(2, 0, 2, 1);
+			Assert.True(Engine.RunUntil(() => Log.Contains("GameClearProcess: execute") && Find<Image>("TapToNextImg").color.a < 1f, 60f));
+			Engine.Wait(1.5f);
+			Engine.Touch(540, 300);
+			Assert.True(Engine.RunUntil(() => Active("KizunaStoryWin/win/GoStory"), 10f));
+			Assert.Equal("霧島の絆ストーリー", Find<Text>("KizunaStoryWin/win/StoryName").text);
+			Assert.True(Engine.Tap("GoStory"));
+			Assert.True(Engine.RunUntil(() => Active("StoryDownloadWin/downloadWin"), 2f));    // the stories not loaded yet
+			Assert.True(Engine.Tap("DownloadCancelButton"));
+			Engine.Wait(0.5f);
+
+			PlayerPrefs.SetInt("isutageloadend", 1);
+			SceneDataManager.Instance.PlayerData.isUtageLoadEnd = 1;    // as the story download leaves it
+			Assert.True(Engine.Tap("GoStory"));
+			Assert.True(Engine.RunUntil(() => SceneLoadManager.Instance.CurScene == SceneState.ScenarioSelect, 10f));
+			Assert.Equal(1, PlayerPrefs.GetInt("substoryCharacterID"));
+			Assert.True(SubstoryDataSender.characterIsSpecified);
 		}
 	}
 }
