@@ -32,6 +32,7 @@ namespace Game.Tests
 			Environment.SetEnvironmentVariable("GAME_SERVER_URL", serverUrl ?? (Server != null ? Server.Url : NoServer));
 			Engine.SetDataFolder(DataDir);
 			Engine.Reset();
+			UnityEngine.Random.InitState(1);    // the same boards and draws on each start, not where the last test's draws left them
 			Boot.GameStart.Setup();
 		}
 

@@ -43,7 +43,6 @@ namespace Game.Tests
 			Restart();
 			SceneDataManager.Instance.StageData.stageID = stage;
 			GameManager.GameStartFlag = false;    // a static the last test's scene left set
-			UnityEngine.Random.InitState(1);    // the boards and spawns as on a fresh start, not where the last test's draws left them
 			Engine.LoadScene("Game");
 		}
 
