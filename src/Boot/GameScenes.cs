@@ -292,6 +292,8 @@ namespace Boot
 					members.Add("{\"uuid\":" + data["party"][i]["id"].AsInt + ",\"isLeader\":" + (i == 0 ? 1 : 0) + "}");
 				sdm.CardData.Init(data["party"]);
 				sdm.StageData.party = new PartyInfo(JSON.Parse("{\"no\":1,\"member\":[" + string.Join(",", members) + "]}"));
+				// the map's party list holds the party that was sent (the pause's skill check reads it)
+				sdm.PartyData.PartyInfo[sdm.PartyData.SelectedParty] = sdm.StageData.party;
 				sdm.StageData.isClear = data["isClear"].AsInt;
 				sdm.StageData.ContinueCrystal = data["continueCrystal"].AsInt;
 				sdm.StageData.ContinueMove = data["continueMove"].AsInt;

@@ -23,6 +23,7 @@ namespace Boot
 					{
 						go.AddComponent<AudioSource>();
 						Component skill = go.AddComponent(type);
+						Fields(skill);
 						// 入力を待つスキル: 子の PieceGetter がタップを読む
 						if (skill is SubSkillNeedInput)
 							GameStart.Obj("PieceGetter", go.transform).AddComponent<PieceGetterInSkill>().skill = (SubSkillNeedInput)skill;
@@ -53,6 +54,11 @@ namespace Boot
 				ButtonManage button = icon.AddComponent<ButtonManage>();
 				button.i = i;
 				icon.AddComponent<Button>().onClick.AddListener(button.skillact);
+				// 発動できるときの光: 子の Light と Light(1) が回る
+				GameObject light = icon.transform.Find("light").gameObject;
+				GameStart.Obj("Light", light.transform).AddComponent<Image>();
+				GameStart.Obj("Light(1)", light.transform).AddComponent<Image>();
+				light.AddComponent<SkillIconLight>();
 			}
 
 			// カットイン
@@ -70,6 +76,26 @@ namespace Boot
 			// ポーズのスキル確認
 			PauseController pause = Object.FindObjectOfType<PauseController>();
 			pause.skillcheck = MapScenes.SkillWindow(pause.transform.parent);
+		}
+
+		/// <summary>The serialized fields each effect's prefab sets: which pieces or gimmicks the skill acts on.</summary>
+		static void Fields(Component skill)
+		{
+			switch (skill)
+			{
+				case StateChange s: s.From = PieceManager.PieceState.normal; s.To = PieceManager.PieceState.eviPiece; break;
+				case StateDelete s: s.state = PieceManager.PieceState.sle; s.powerfulHit = true; break;
+				case TypeChange s: s.From = PieceManager.PieceType.seki; s.To = PieceManager.PieceType.natsume; break;
+				case TypeDelete s: s.Type = PieceManager.PieceType.imaoji; break;
+				case MoveGimicDelete s: s.State = GimmickManager.MoveGimmickState.water; break;
+				case MoveGimmickAction s: s.State = GimmickManager.MoveGimmickState.cracker; break;
+				case MoveGimmickDamage s: s.State = GimmickManager.MoveGimmickState.weed; break;
+				case MoveGimmickDamageNum s: s.State = GimmickManager.MoveGimmickState.kujyo; break;
+				case MoveGimmickWaitNum s: s.State = GimmickManager.MoveGimmickState.trafficker; break;
+				case FixGimicDelete s: s.State = GimmickManager.FixGimmickState.wall; break;
+				case FixGimmickDamageNum s: s.State = GimmickManager.FixGimmickState.board; break;
+				case CreateMoveGimmick s: s.type = GimmickManager.CreateGimmickType.cloud_1; break;
+			}
 		}
 
 		static GameObject Mask(string name, Transform parent)

@@ -11,7 +11,7 @@ namespace GameScene.Skill{
 					MoveGimmick gmc = GimmickManager.moveGimmicks[i*Grid.Width+j];
 					Debug.Log(gmc.state);
 					if(gmc.state==GimmickManager.MoveGimmickState.cloud){
-						gmc.SkillDamage();
+						gmc.SkillDelete();
 					}
 				}
 			}
