@@ -84,7 +84,7 @@ namespace Boot
 			switch (skill)
 			{
 				case StateChange s: s.From = PieceManager.PieceState.normal; s.To = PieceManager.PieceState.eviPiece; break;
-				case StateDelete s: s.state = PieceManager.PieceState.sle; s.powerfulHit = true; break;
+				case StateDelete s: s.state = PieceManager.PieceState.clock; s.powerfulHit = true; break;
 				case TypeChange s: s.From = PieceManager.PieceType.seki; s.To = PieceManager.PieceType.natsume; break;
 				case TypeDelete s: s.Type = PieceManager.PieceType.imaoji; break;
 				case MoveGimicDelete s: s.State = GimmickManager.MoveGimmickState.water; break;

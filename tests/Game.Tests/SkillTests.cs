@@ -322,5 +322,16 @@ namespace Game.Tests
 			Assert.Equal(2, thunder.Length);
 			Assert.All(thunder, i => Assert.True(i % 9 >= 6));
 		}
+
+		[Fact]
+		public void StateDeleteHeartBombOnAndFixGimmickDamageNumWithNoTargetGiveTheBoardBack()
+		{
+			Enter(21, 2104, 2114, 2130, 2128);    // no clock piece, no heart bomb, no glass plate on the board
+			int score = Score;
+			Use(1);
+			Use(2);
+			Use(3);
+			Assert.Equal(score, Score);
+		}
 	}
 }
