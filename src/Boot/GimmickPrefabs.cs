@@ -24,7 +24,6 @@ namespace Boot
 			Engine.Prefab("Prefabs/Gimmicks/cube", go =>
 			{
 				Animator a = Body<Cube>(go, GimmickManager.MoveGimmickState.cube, "gimmick/cube", 2);
-				a.AddState("Idle", 0f);    // the default state: the cube stands until CubeFade
 				a.AddState("Fade", 0.3f, new AnimationEventData(0.3f, "DeleteCube"));
 				a.AddTransition("CubeFade", "Fade");
 			});
