@@ -12,21 +12,9 @@ namespace Boot
 		public static void Register()
 		{
 			// 雲 (73-75): 消えるまでの段階の絵を3枚
-			Engine.Prefab("Prefabs/Gimmicks/cloud", go =>
-			{
-				Animator a = Body<Cloud>(go, GimmickManager.MoveGimmickState.cloud, "gimmick/cloud", 3);
-				a.AddState("Appear", 0.3f, new AnimationEventData(0.1f, "ChangeSprite"));
-				a.AddState("Fade", 0.5f);
-				a.AddTransition("CloudAppear", "Appear");
-				a.AddTransition("CloudFade", "Fade");
-			});
+			CloudBody<Cloud>("cloud", GimmickManager.MoveGimmickState.cloud, 3);
 			// キューブ (79, 80): 消えるアニメの最後に DeleteCube
-			Engine.Prefab("Prefabs/Gimmicks/cube", go =>
-			{
-				Animator a = Body<Cube>(go, GimmickManager.MoveGimmickState.cube, "gimmick/cube", 2);
-				a.AddState("Fade", 0.3f, new AnimationEventData(0.3f, "DeleteCube"));
-				a.AddTransition("CubeFade", "Fade");
-			});
+			CubeBody<Cube>("cube", GimmickManager.MoveGimmickState.cube);
 			// 水 (81)
 			Engine.Prefab("Prefabs/Gimmicks/water", go =>
 			{
@@ -94,27 +82,10 @@ namespace Boot
 				glass.mySprites = new List<Sprite>(Sprites("gimmick/glass_plate", 2));
 			});
 			// わたあめ (152): 雲と同じ出方と消え方
-			Engine.Prefab("Prefabs/Gimmicks/wataame", go =>
-			{
-				Animator a = Body<Wataame>(go, GimmickManager.MoveGimmickState.wataame, "gimmick/wataame", 2);
-				a.AddState("Appear", 0.3f, new AnimationEventData(0.1f, "ChangeSprite"));
-				a.AddState("Fade", 0.5f);
-				a.AddTransition("CloudAppear", "Appear");
-				a.AddTransition("CloudFade", "Fade");
-			});
+			CloudBody<Wataame>("wataame", GimmickManager.MoveGimmickState.wataame, 2);
 			// 星キューブ (94, 95): キューブと同じ体で、ターゲットは隣の id も数える
-			Engine.Prefab("Prefabs/Gimmicks/stcube", go =>
-			{
-				Animator a = Body<Cube>(go, GimmickManager.MoveGimmickState.starCube, "gimmick/stcube", 2);
-				a.AddState("Fade", 0.3f, new AnimationEventData(0.3f, "DeleteCube"));
-				a.AddTransition("CubeFade", "Fade");
-			});
-			Engine.Prefab("Prefabs/Gimmicks/donut_cube", go =>
-			{
-				Animator a = Body<DonutCube>(go, GimmickManager.MoveGimmickState.donutCube, "gimmick/donut_cube", 2);
-				a.AddState("Fade", 0.3f, new AnimationEventData(0.3f, "DeleteCube"));
-				a.AddTransition("CubeFade", "Fade");
-			});
+			CubeBody<Cube>("stcube", GimmickManager.MoveGimmickState.starCube);
+			CubeBody<DonutCube>("donut_cube", GimmickManager.MoveGimmickState.donutCube);
 			// ひび (スキルでだけ消える)、エビ、鍵 (動かない)
 			Engine.Prefab("Prefabs/Gimmicks/crack", go => Body<Crack>(go, GimmickManager.MoveGimmickState.crack, "gimmick/crack", 3));
 			Engine.Prefab("Prefabs/Gimmicks/evi", go => Body<Evi>(go, GimmickManager.MoveGimmickState.eviCube, "gimmick/evi", 2));
@@ -218,6 +189,30 @@ namespace Boot
 				a.AddTransition("FeedIn", "FeedIn");
 				a.AddTransition("FeedOut", "FeedOut");
 				foreach (string f in particles) GameStart.SetField(go.GetComponent<T>(), f, Particle(go, f));
+			});
+		}
+
+		// 雲の出方と消え方 (雲, わたあめ)
+		static void CloudBody<T>(string name, GimmickManager.MoveGimmickState state, int sprites) where T : MoveGimmick
+		{
+			Engine.Prefab("Prefabs/Gimmicks/" + name, go =>
+			{
+				Animator a = Body<T>(go, state, "gimmick/" + name, sprites);
+				a.AddState("Appear", 0.3f, new AnimationEventData(0.1f, "ChangeSprite"));
+				a.AddState("Fade", 0.5f);
+				a.AddTransition("CloudAppear", "Appear");
+				a.AddTransition("CloudFade", "Fade");
+			});
+		}
+
+		// キューブ: 消えるアニメの最後に DeleteCube
+		static void CubeBody<T>(string name, GimmickManager.MoveGimmickState state) where T : MoveGimmick
+		{
+			Engine.Prefab("Prefabs/Gimmicks/" + name, go =>
+			{
+				Animator a = Body<T>(go, state, "gimmick/" + name, 2);
+				a.AddState("Fade", 0.3f, new AnimationEventData(0.3f, "DeleteCube"));
+				a.AddTransition("CubeFade", "Fade");
 			});
 		}
 
