@@ -19,7 +19,7 @@ namespace GameScene.Object
 			anim = GetComponent<Animation>();
 			nextPos = position;
 			audioSource = GetComponent<AudioSource>();
-			sp = GetComponent<SpriteRenderer>();
+			sp = spriteRenderer = GetComponent<SpriteRenderer>();
 			audioSource.clip = se[0];
 			IsAnimationFinish = false;
 
