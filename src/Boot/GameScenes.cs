@@ -64,6 +64,7 @@ namespace Boot
 			GameStart.SetField(skills, "IconNums", nums);
 			GameStart.SetField(skills, "Readys", readys);
 			GameStart.SetField(skills, "Lights", lights);
+			pieces.numberSkill = skillUI.gameObject;   // スキルの4つの位置 (菅野のターン延長の演出)
 			// the leader character above the board (the camera looks at the board's centre, cell 4,4): its tap fires the leader skill
 			BoxCollider2D leader = HomeScenes.BuildLive2d().transform.Find("Live2dModel").GetComponent<BoxCollider2D>();
 			leader.transform.localPosition = new Vector3(4f, 10.6f, 0f);

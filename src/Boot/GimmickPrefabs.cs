@@ -7,7 +7,7 @@ using GameScene.Object;
 namespace Boot
 {
 	/// <summary>The gimmicks' prefabs (the `path` of their piece-master rows): the component with its serialized state, sprites, and the animation events the code waits for.</summary>
-	public static class GimmickPrefabs
+	public static partial class GimmickPrefabs
 	{
 		public static void Register()
 		{
@@ -93,6 +93,7 @@ namespace Boot
 				glass.state = GimmickManager.FixGimmickState.board;
 				glass.mySprites = new List<Sprite>(Sprites("gimmick/glass_plate", 2));
 			});
+			RegisterBosses();
 		}
 
 		/// <summary>A move gimmick's body: sprite, sound, animator, the component with its state and sprites.</summary>
