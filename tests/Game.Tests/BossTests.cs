@@ -89,5 +89,151 @@ namespace Game.Tests
 			Assert.Equal(sleeping + 5, Count(p => p.State == PieceManager.PieceState.sle));
 			Kill<Arakida>();
 		}
+		/// <summary>Colours (x + 2y) % 5: no line, and no line either when one piece moves by one cell (a boss's step).</summary>
+		static void PaintStill()
+		{
+			for (int x = 0; x < 9; x++) for (int y = 0; y < 9; y++) Colour(x, y, (x + 2 * y) % 5);
+			Engine.Wait(0.5f);
+		}
+
+		static Vector2 Where(MoveGimmick boss) { return boss.Position; }
+
+		static float Steps(Vector2 a, Vector2 b) { return Mathf.Abs(a.x - b.x) + Mathf.Abs(a.y - b.y); }
+
+		[Fact]
+		public void AsagiriWalksUpToFourCellsAndAtHp15DestroysEveryRedPiece()
+		{
+			Enter(53);
+			PaintStill();
+			Asagiri boss = Boss<Asagiri>();
+			Assert.True(TurnUntil(() => { }, () => Where(boss) != new Vector2(4, 4)));
+			Assert.True(Steps(new Vector2(4, 4), Where(boss)) <= 4);
+			Assert.NotEqual(0, Count(p => p.Type == PieceManager.PieceType.aoyama));
+			GimmickManager.callBeginOfTurn();
+			Boss<Asagiri>().SkillDamage(Boss<Asagiri>().hp - 15);
+			GimmickManager.callEndOfTurn();
+			Assert.True(Engine.RunUntil(() => Count(p => p.Type == PieceManager.PieceType.aoyama) == 0, 5f));    // 落ちてくる前に
+			Engine.Wait(2f);
+			Kill<Asagiri>();
+		}
+
+		[Fact]
+		public void HattoriWalksTwoCellsAndPlantsAWeedEachTurn()
+		{
+			Enter(54);
+			PaintStill();
+			for (int turn = 0; turn < 2; turn++)
+			{
+				Vector2 from = Where(Boss<Hattori>());
+				int weeds = CountGimmicks(GimmickManager.MoveGimmickState.weed);
+				Assert.True(TurnUntil(() => { }, () => CountGimmicks(GimmickManager.MoveGimmickState.weed) == weeds + 1));
+				Assert.Equal(0f, Steps(from, Where(Boss<Hattori>())) % 2f);
+			}
+			Kill<Hattori>();
+		}
+
+		[Fact]
+		public void MakotoCallsTwoCloudsEverySecondTurnAndThreeFromHp6()
+		{
+			Enter(59);
+			PaintStill();
+			Turn();
+			Assert.Equal(0, CountGimmicks(GimmickManager.MoveGimmickState.cloud));
+			Assert.True(TurnUntil(() => { }, () => CountGimmicks(GimmickManager.MoveGimmickState.cloud) == 2));
+			Turn(() => Boss<Makoto>().SkillDamage(Boss<Makoto>().hp - 6));
+			int clouds = CountGimmicks(GimmickManager.MoveGimmickState.cloud);
+			Assert.True(TurnUntil(() => { }, () => CountGimmicks(GimmickManager.MoveGimmickState.cloud) == clouds + 3));
+			Kill<Makoto>();
+		}
+
+		static bool Around(Vector2 c, Func<MoveGimmick, bool> rule)
+		{
+			for (int x = (int)c.x - 1; x <= c.x + 1; x++) for (int y = (int)c.y - 1; y <= c.y + 1; y++)
+				if ((x != c.x || y != c.y) && !rule(GimmickManager.moveGimmicks[x * 9 + y])) return false;
+			return true;
+		}
+
+		/// <summary>A turn whose hits bring a skill: true once what it makes is seen (before any cascade of the refill).</summary>
+		static bool TurnUntil(Action hits, Func<bool> made)
+		{
+			GimmickManager.callBeginOfTurn();
+			hits();
+			GimmickManager.callEndOfTurn();
+			bool seen = Engine.RunUntil(made, 5f);
+			Engine.Wait(2.5f);
+			return seen;
+		}
+
+		[Fact]
+		public void KyosukeHitToAFiveWallsItselfInCubesAndAt7InSingleCubes()
+		{
+			Enter(62);
+			PaintStill();
+			Kyosuke boss = Boss<Kyosuke>();
+			Assert.True(TurnUntil(() => boss.SkillDamage(boss.hp - 10), () => Around(new Vector2(4, 4), g => g is Cube && g.hp == 2)));
+			Assert.True(TurnUntil(() => boss.SkillDamage(boss.hp - 7), () => Around(new Vector2(4, 4), g => g is Cube && g.hp == 1)));
+			Kill<Kyosuke>();
+		}
+
+		[Fact]
+		public void KirishimaMakesAYuiPieceEachTurnAndAtHp10PutsThemAllToSleep()
+		{
+			Enter(61);
+			PaintStill();
+			Turn();
+			Assert.Equal(1f, Steps(new Vector2(4, 4), Where(Boss<Kirishima>())));
+			Piece[] yui = Array.FindAll(PieceManager.PieceMap, p => p != null && p.Type == PieceManager.PieceType.yui);
+			Assert.Single(yui);
+			Turn(() => Boss<Kirishima>().SkillDamage(Boss<Kirishima>().hp - 10));
+			Assert.Equal(PieceManager.PieceState.sle, yui[0].State);
+			Assert.Equal(1, Count(p => p.Type == PieceManager.PieceType.yui && p.State == PieceManager.PieceState.normal));
+			Kill<Kirishima>();
+		}
+
+		[Fact]
+		public void SekiAndSuganoHitToAFivePutTheSkillsThreeTurnsBack()
+		{
+			foreach (int stage in new int[] { 64, 65 })
+			{
+				Enter(stage);
+				MoveGimmick boss = GimmickManager.moveGimmicks[4 * 9 + 4];
+				int rest = StageManager.SubSkill[1].restTurn;
+				boss.SkillDamage(boss.hp - 10);
+				Engine.Wait(1.5f);
+				Assert.Equal(rest + 3, StageManager.SubSkill[1].restTurn);
+			}
+			Kill<Sugano>();
+		}
+
+		[Fact]
+		public void ShindoHitWhileAPowerPieceStandsRevertsItAtTheEndOfTurn()
+		{
+			Enter(66);
+			PaintStill();
+			Piece bomb = At(0, 0);
+			bomb.ChangeState(PieceManager.PieceState.bomb, 0, 0);
+			bomb.powerType = PieceManager.PowerType.initiatingBomb;
+			Engine.Wait(1f);
+			Turn();
+			Assert.Equal(PieceManager.PowerType.initiatingBomb, bomb.powerType);
+			Turn(() => Boss<Shindo>().SkillDamage());
+			Assert.Equal(PieceManager.PowerType.none, bomb.powerType);
+			Assert.Equal(PieceManager.PieceState.normal, bomb.State);
+			Kill<Shindo>();
+		}
+
+		[Fact]
+		public void MiyaseWalksTwoCellsOntoPiecesAndAtAHpOfFivePutsFourPiecesToSleep()
+		{
+			Enter(60);
+			PaintStill();
+			Turn();
+			Assert.Equal(0f, Steps(new Vector2(4, 4), Where(Boss<Miyase>())) % 2f);
+			int sleeping = Count(p => p.State == PieceManager.PieceState.sle);
+			Boss<Miyase>().SkillDamage(Boss<Miyase>().hp - 15);
+			Engine.Wait(1.5f);
+			Assert.Equal(sleeping + 4, Count(p => p.State == PieceManager.PieceState.sle));
+			Kill<Miyase>();
+		}
 	}
 }
