@@ -45,7 +45,9 @@ namespace Boot
 				ba.AddTransition("BossShake", "Shake");
 				BossJump jump = child.AddComponent<BossJump>();
 				GameStart.SetField(jump, "mySprites", Sprites("gimmick/" + name + "_face", 3));
-				GameStart.SetField(jump, "bossNumber", GameStart.Obj("BossNumber", child.transform).AddComponent<DynaNumRender>());
+				DynaNumRender number = GameStart.Obj("BossNumber", child.transform).AddComponent<DynaNumRender>();
+				GameStart.SetField(number, "numSprites", Sprites("gimmick/boss_num", 10));   // HP の数字
+				GameStart.SetField(jump, "bossNumber", number);
 				GameStart.SetField(go.GetComponent<T>(), "bossChild", jump);
 			});
 		}
