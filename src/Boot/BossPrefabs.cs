@@ -27,6 +27,28 @@ namespace Boot
 			Boss<Sugano>("sugano", GimmickManager.MoveGimmickState.sugano);
 			Boss<Shindo>("shindo", GimmickManager.MoveGimmickState.shindo);
 			Boss<Watabe>("watabe", GimmickManager.MoveGimmickState.watabe);
+			// ボスが出す・狙うギミック: 本体はギミック・エミッター担当の登録 (同じ path) が先にあればそちら
+			Needed<MuddyWater>("muddy_water", GimmickManager.MoveGimmickState.muddyWater);
+			Needed<Magma>("magma", GimmickManager.MoveGimmickState.magma);
+			Needed<Oil>("oil", GimmickManager.MoveGimmickState.oil);
+			Needed<Wataame>("wataame", GimmickManager.MoveGimmickState.wataame);
+			Needed<DonutEater>("donut_eater", GimmickManager.MoveGimmickState.donutEater);
+			Needed<DonutMark>("donut_mark", GimmickManager.MoveGimmickState.donutMark);
+			Needed<Bell>("bell", GimmickManager.MoveGimmickState.bell);
+			Needed<Chimney>("chimney", GimmickManager.MoveGimmickState.chimney);
+			Needed<Sloth>("sloth", GimmickManager.MoveGimmickState.sloth);
+			Needed<Kingyo>("kingyo", GimmickManager.MoveGimmickState.kingyo);
+			Needed<ShatekiGun>("shateki_gun", GimmickManager.MoveGimmickState.shatekiGun);
+		}
+
+		static void Needed<T>(string name, GimmickManager.MoveGimmickState state) where T : MoveGimmick
+		{
+			if (Resources.Load("Prefabs/Gimmicks/" + name) != null) return;
+			Engine.Prefab("Prefabs/Gimmicks/" + name, go =>
+			{
+				Body<T>(go, state, "gimmick/" + name, 3);
+				go.AddComponent<Animation>();
+			});
 		}
 
 		static void Boss<T>(string name, GimmickManager.MoveGimmickState state) where T : MoveGimmick

@@ -235,5 +235,71 @@ namespace Game.Tests
 			Assert.Equal(sleeping + 4, Count(p => p.State == PieceManager.PieceState.sle));
 			Kill<Miyase>();
 		}
+		[Fact]
+		public void KaguraAndKanameHitToTheirHpsSpillMuddyWaterAndOil()
+		{
+			Enter(56);
+			PaintStill();
+			Kagura kagura = Boss<Kagura>();
+			kagura.SkillDamage(kagura.hp - 10);                  // 5 の倍数: 泥水 2 つ
+			Assert.True(Engine.RunUntil(() => CountGimmicks(GimmickManager.MoveGimmickState.muddyWater) == 2, 3f));
+			Kill<Kagura>();
+			Enter(57);
+			PaintStill();
+			Kaname kaname = Boss<Kaname>();
+			kaname.SkillDamage(kaname.hp - 10);                  // 10 と 5: 油 2 つ (15% でもう 1 つ)
+			Assert.True(Engine.RunUntil(() => CountGimmicks(GimmickManager.MoveGimmickState.oil) >= 2, 3f));
+			Kill<Kaname>();
+		}
+
+		[Fact]
+		public void WatabeBuildsAChimneyAt25ASlothAt18AndABellAt15()
+		{
+			Enter(67);
+			PaintStill();
+			Watabe boss = Boss<Watabe>();
+			boss.SkillDamage(boss.hp - 25);
+			Assert.True(Engine.RunUntil(() => CountGimmicks(GimmickManager.MoveGimmickState.chimney) == 1, 3f));
+			boss.SkillDamage(boss.hp - 18);
+			Assert.True(Engine.RunUntil(() => CountGimmicks(GimmickManager.MoveGimmickState.sloth) == 1, 3f));
+			boss.SkillDamage(boss.hp - 15);
+			Assert.True(Engine.RunUntil(() => CountGimmicks(GimmickManager.MoveGimmickState.bell) == 1, 3f));
+			Kill<Watabe>();
+		}
+
+		[Fact]
+		public void ArakidaFesRingsItselfInCottonCandyEveryFifthTurnAndAt15HitsTheGoldfishAndTakesTheGun()
+		{
+			Enter(52);
+			PaintStill();
+			ArakidaFes boss = Boss<ArakidaFes>();
+			Assert.IsType<ShatekiGun>(GimmickManager.moveGimmicks[7 * 9 + 1]);
+			for (int turn = 0; turn < 4; turn++) Turn();
+			Assert.Equal(0, CountGimmicks(GimmickManager.MoveGimmickState.wataame));
+			Assert.True(TurnUntil(() => { }, () => Around(new Vector2(4, 4), g => g is Wataame)));
+			Kingyo kingyo = (Kingyo)GimmickManager.moveGimmicks[1 * 9 + 1];
+			boss.SkillDamage(boss.hp - 15);
+			Assert.True(Engine.RunUntil(() => !(GimmickManager.moveGimmicks[7 * 9 + 1] is ShatekiGun), 3f));
+			Assert.True(kingyo == null || kingyo.hp < 1);
+			Kill<ArakidaFes>();
+		}
+
+		[Fact]
+		public void HiyamaHitInATurnPushesTheDonutEaterOneMoreStepAndTakesNoHitAfterItsTurn()
+		{
+			Enter(55);
+			PaintStill();
+			Hiyama boss = Boss<Hiyama>();
+			DonutEater eater = Boss<DonutEater>();
+			Turn();
+			float walked = Steps(new Vector2(1, 1), eater.Position);
+			Turn(() => boss.SkillDamage());
+			Assert.Equal(walked + 2, Steps(new Vector2(1, 1), eater.Position));
+			int hp = boss.hp;
+			boss.SkillDamage();                                  // ターンの後: 通らない
+			Assert.Equal(hp, boss.hp);
+			GimmickManager.callBeginOfTurn();
+			Kill<Hiyama>();
+		}
 	}
 }
