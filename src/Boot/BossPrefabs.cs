@@ -39,6 +39,42 @@ namespace Boot
 			Needed<Sloth>("sloth", GimmickManager.MoveGimmickState.sloth);
 			Needed<Kingyo>("kingyo", GimmickManager.MoveGimmickState.kingyo);
 			Needed<ShatekiGun>("shateki_gun", GimmickManager.MoveGimmickState.shatekiGun);
+			// 真紀のダイナマイト (56)、大谷のハート爆弾 (67): ギミックピースとその状態
+			if (Resources.Load("Prefabs/Pieces/gimmick_piece") == null)
+				Engine.Prefab("Prefabs/Pieces/gimmick_piece", go =>
+				{
+					go.AddComponent<BoxCollider2D>().size = Vector2.one;
+					go.AddComponent<Animation>();
+					go.AddComponent<GimmickPiece>();
+				});
+			NeededPiece<Dynamite>("dynamite", d => GameStart.SetField(d, "dynaRender", GameStart.Obj("DynaNum", d.transform).AddComponent<DynaNumRender>()));
+			NeededPiece<HeartBombState>("heart_bomb", h =>
+			{
+				Animator a = h.gameObject.AddComponent<Animator>();
+				a.AddState("Baku", 0.5f, new AnimationEventData(0.5f, "destroy"));
+				a.AddTransition("HeartBaku", "Baku");
+			});
+			// 新藤がすべての駒を変えるレポート駒 (50 + 色)
+			NeededPiece<DynamitePieceState>("report", r =>
+			{
+				GameStart.SetField(r, "sprites", Sprites("piece/report", 6));
+				GameStart.SetField(r, "dynaRender", GameStart.Obj("DynaNum", r.transform).AddComponent<DynaNumRender>());
+				foreach (string f in new string[] { "up", "down", "left", "right" }) GameStart.SetField(r, f, GameStart.Obj(f, r.transform, false));
+			});
+		}
+
+		static void NeededPiece<T>(string name, System.Action<T> more) where T : GimmickPieceState
+		{
+			if (Resources.Load("Prefabs/Pieces/" + name) != null) return;
+			Engine.Prefab("Prefabs/Pieces/" + name, go =>
+			{
+				go.AddComponent<SpriteRenderer>();
+				go.AddComponent<AudioSource>();
+				go.AddComponent<Animation>().AddClip("bounce", 0.3f);
+				T state = go.AddComponent<T>();
+				GameStart.SetField(state, "sprites", Sprites("piece/" + name, 2));
+				more(state);
+			});
 		}
 
 		static void Needed<T>(string name, GimmickManager.MoveGimmickState state) where T : MoveGimmick

@@ -219,6 +219,12 @@ namespace Game.Tests
 			Turn(() => Boss<Shindo>().SkillDamage());
 			Assert.Equal(PieceManager.PowerType.none, bomb.powerType);
 			Assert.Equal(PieceManager.PieceState.normal, bomb.State);
+			// HP 20 以下の 5 の倍数: 戻したあと、普通の駒をすべてレポート駒 (50 + 色) に
+			At(0, 0).ChangeState(PieceManager.PieceState.bomb, 0, 0);
+			At(0, 0).powerType = PieceManager.PowerType.initiatingBomb;
+			Engine.Wait(1f);
+			Assert.True(TurnUntil(() => Boss<Shindo>().SkillDamage(Boss<Shindo>().hp - 20),
+				() => Count(p => p.State == PieceManager.PieceState.dynaPiece) > 60));
 			Kill<Shindo>();
 		}
 
@@ -300,6 +306,39 @@ namespace Game.Tests
 			Assert.Equal(hp, boss.hp);
 			GimmickManager.callBeginOfTurn();
 			Kill<Hiyama>();
+		}
+		[Fact]
+		public void MakiStepsOneCellAndAtAHpOfFiveLaysTwoDynamites()
+		{
+			Enter(58);
+			PaintStill();
+			Turn();
+			Assert.Equal(1f, Steps(new Vector2(4, 4), Where(Boss<Maki>())));
+			Assert.True(TurnUntil(() => Boss<Maki>().SkillDamage(Boss<Maki>().hp - 10), () => Count(p => p.State == PieceManager.PieceState.dyna) == 2));
+			Kill<Maki>();
+		}
+
+		[Fact]
+		public void OtaniLaysAHeartBombEveryOtherTurnAndAtHp10ResetsAnArmedOne()
+		{
+			Enter(63);
+			PaintStill();
+			int[] bombs = new int[3];
+			for (int turn = 0; turn < 3; turn++)
+			{
+				Turn();
+				bombs[turn] = Count(p => p.State == PieceManager.PieceState.heartBomb);
+			}
+			Assert.Equal(new int[] { 1, 1, 2 }, bombs);
+			Piece armed = Array.Find(PieceManager.PieceMap, p => p != null && p.State == PieceManager.PieceState.heartBomb);
+			armed.SkillDamage();                                 // 一度打たれて hp 1
+			armed.ReturnHp();
+			Assert.Equal(1, PieceManager.HeartbBombHp);
+			Boss<Otani>().SkillDamage(Boss<Otani>().hp - 10);
+			Engine.Wait(1.5f);
+			armed.ReturnHp();
+			Assert.Equal(2, PieceManager.HeartbBombHp);
+			Kill<Otani>();
 		}
 	}
 }
