@@ -24,6 +24,7 @@ namespace Boot
 			Engine.Prefab("Prefabs/Gimmicks/cube", go =>
 			{
 				Animator a = Body<Cube>(go, GimmickManager.MoveGimmickState.cube, "gimmick/cube", 2);
+				a.AddState("Idle", 1f, true);   // 最初の状態 (Fade が最初だと出てすぐ DeleteCube)
 				a.AddState("Fade", 0.3f, new AnimationEventData(0.3f, "DeleteCube"));
 				a.AddTransition("CubeFade", "Fade");
 			});

@@ -170,8 +170,10 @@ namespace Game.Tests
 			Enter(62);
 			PaintStill();
 			Kyosuke boss = Boss<Kyosuke>();
-			Assert.True(TurnUntil(() => boss.SkillDamage(boss.hp - 10), () => Around(new Vector2(4, 4), g => g is Cube && g.hp == 2)));
-			Assert.True(TurnUntil(() => boss.SkillDamage(boss.hp - 7), () => Around(new Vector2(4, 4), g => g is Cube && g.hp == 1)));
+			Turn(() => boss.SkillDamage(boss.hp - 10));
+			Assert.True(Around(new Vector2(4, 4), g => g is Cube && g.hp == 2));
+			Turn(() => boss.SkillDamage(boss.hp - 7));
+			Assert.True(Around(new Vector2(4, 4), g => g is Cube && g.hp == 1));
 			Kill<Kyosuke>();
 		}
 
