@@ -47,13 +47,20 @@ namespace Game.Tests
 			return Array.FindAll(GimmickManager.moveGimmicks, g => g != null && g.state == state).Length;
 		}
 
-		/// <summary>A turn as the puzzle runs it: begin (the hits come in it), end, then the bosses' moves and skills.</summary>
+		/// <summary>A turn as the puzzle runs it: begin (the hits come in it), end, then the bosses' moves and skills, waited for as the puzzle waits.</summary>
 		static void Turn(Action hits = null)
 		{
 			GimmickManager.callBeginOfTurn();
 			if (hits != null) hits();
 			GimmickManager.callEndOfTurn();
-			Engine.Wait(2.5f);
+			Settle();
+		}
+
+		static void Settle()
+		{
+			Engine.Frames(2);
+			Engine.RunUntil(() => Array.TrueForAll(GimmickManager.moveGimmicks, g => g == null || !(g.IsAnimationFinish || g.IsAnimationFinish2)), 5f);
+			Engine.Wait(0.6f);
 		}
 
 		/// <summary>The last hits: the boss leaves a cell, 3000 points and its target counted (the stage's one target: cleared).</summary>
@@ -160,7 +167,7 @@ namespace Game.Tests
 			hits();
 			GimmickManager.callEndOfTurn();
 			bool seen = Engine.RunUntil(made, 5f);
-			Engine.Wait(2.5f);
+			Settle();
 			return seen;
 		}
 
