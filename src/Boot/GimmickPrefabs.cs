@@ -155,17 +155,9 @@ namespace Boot
 			RegisterBosses();
 		}
 
-		/// <summary>Gimmick pieces: the piece that carries them, and each state prefab (the `path` of its row) with its sprites and animations.</summary>
+		/// <summary>Gimmick pieces: each state prefab (the `path` of its row) with its sprites and animations; the piece that carries them is the Game scene's.</summary>
 		static void RegisterPieces()
 		{
-			Engine.Prefab("Prefabs/Pieces/gimmick_piece", go =>
-			{
-				go.AddComponent<BoxCollider2D>().size = Vector2.one;
-				go.AddComponent<Animation>();
-				go.AddComponent<GimmickPiece>();
-			});
-			// エビの演出 (エビブロックが壊れると出る)
-			Engine.Prefab("Prefabs/Pieces/Evi", go => go.AddComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("piece/evi_fly"));
 			PieceState<Key>("key", 1, null);
 			PieceState<Dynamite>("dynamite", 1, d => GameStart.SetField(d, "dynaRender", NumRender(d)));
 			PieceState<HeartBombState>("heart_bomb", 1, h =>
