@@ -123,6 +123,7 @@ namespace Boot
 			Engine.Prefab("Prefabs/Gimmicks/donut_mark", go => Body<DonutMark>(go, GimmickManager.MoveGimmickState.donutMark, "gimmick/donut_mark", 1));
 			RegisterPieces();
 			RegisterEmitters();
+			RegisterBosses();
 		}
 
 		/// <summary>Gimmick pieces: each state prefab (the `path` of its row) with its sprites and animations; the piece that carries them is the Game scene's.</summary>
