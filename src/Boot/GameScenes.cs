@@ -262,6 +262,16 @@ namespace Boot
 
 		static void RegisterPrefabs()
 		{
+			// パーティクル (PieceManager.particleList の名前; スキルのものは SkillPrefabs が上書きする): 子 0 の ParticleSystem が 1 秒で終わると ParticleDestory が消す
+			foreach (string name in (List<string>)typeof(PieceManager).GetField("particleList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(new PieceManager()))
+				Engine.Prefab("Prefabs/Particles/prefabs/" + name, go =>
+				{
+					ParticleSystem.MainModule main = GameStart.Obj("particle", go.transform).AddComponent<ParticleSystem>().main;
+					main.loop = false;
+					main.duration = 1f;
+					main.startLifetime = 1f;
+					go.AddComponent<ParticleDestory>();
+				});
 			Engine.Prefab("Prefabs/Pieces/Piece", go =>
 			{
 				BoxCollider2D collider = go.AddComponent<BoxCollider2D>();
