@@ -93,7 +93,7 @@ namespace Boot
 				case MoveGimmickDamageNum s: s.State = GimmickManager.MoveGimmickState.kujyo; break;
 				case MoveGimmickWaitNum s: s.State = GimmickManager.MoveGimmickState.trafficker; break;
 				case FixGimicDelete s: s.State = GimmickManager.FixGimmickState.wall; break;
-				case FixGimmickDamageNum s: s.State = GimmickManager.FixGimmickState.board; break;
+				case FixGimmickDamageNum s: s.State = GimmickManager.FixGimmickState.none; break;    // FixCell: the one fix gimmick with a SkillDamage
 				case CreateMoveGimmick s: s.type = GimmickManager.CreateGimmickType.cloud_1; break;
 			}
 		}

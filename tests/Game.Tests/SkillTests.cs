@@ -324,14 +324,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void StateDeleteHeartBombOnAndFixGimmickDamageNumWithNoTargetGiveTheBoardBack()
+		public void StateDeleteHeartBombOnAndFixGimmickDamageNumHitTheirTargets()
 		{
-			Enter(21, 2104, 2114, 2130, 2128);    // no clock piece, no heart bomb, no glass plate on the board
-			int score = Score;
-			Use(1);
-			Use(2);
-			Use(3);
-			Assert.Equal(score, Score);
+			Enter(28, 2104, 2114, 2130, 2128);    // a clock at (3,0), a heart bomb at (5,0), no fix gimmick
+			int moves = GameManager.action.MoveCount;
+			Assert.Equal(1, Count(PieceManager.PieceState.clock));
+			Use(1);    // StateDelete (clocks): the clock is taken and adds its 5 moves
+			Assert.Equal(0, Count(PieceManager.PieceState.clock));
+			Assert.Equal(moves + 5, GameManager.action.MoveCount);
+			Use(2);    // HeartBombOn: the heart bomb at hp 2 is lit, hp 1
+			PieceManager.PieceMap.First(p => p != null && p.State == PieceManager.PieceState.heartBomb).ReturnHp();
+			Assert.Equal(1, PieceManager.HeartbBombHp);
+			Use(3);    // FixGimmickDamageNum: each of the 81 fix cells takes the skill's damage
+			Assert.Equal(81, Log.Count(l => l == "fixcelldamage"));
 		}
+
 	}
 }
