@@ -149,6 +149,8 @@ namespace Boot
 					anim.AddClip(clip, 0.3f, new AnimationEventData(0.3f, "finishAnim"));
 			});
 			PieceState<EviBlock>("evi_block", 3, e => e.gameObject.AddComponent<ParticleSystem>());
+			// 射的の的 (156): CreateMato が作る
+			PieceState<Mato>("mato", 1, null);
 			PieceState<DynamitePieceState>("report", 6, r =>
 			{
 				GameStart.SetField(r, "dynaRender", NumRender(r));

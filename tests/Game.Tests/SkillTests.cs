@@ -339,5 +339,14 @@ namespace Game.Tests
 			Assert.Equal(81, Log.Count(l => l == "fixcelldamage"));
 		}
 
+		[Fact]
+		public void CreateMatoLeavesMatoPiecesThatAShotTakes()
+		{
+			Enter(21, 2104, 2136, 2103, 2101);    // CreateMato 2
+			Use(1);
+			Assert.Equal(2, Count(PieceManager.PieceState.mato));
+			PieceManager.PieceMap.First(p => p != null && p.State == PieceManager.PieceState.mato).GimmickDamage();    // a shateki gun's shot
+			Assert.True(Engine.RunUntil(() => Count(PieceManager.PieceState.mato) == 1, 2f));
+		}
 	}
 }
