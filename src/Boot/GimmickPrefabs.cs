@@ -25,23 +25,7 @@ namespace Boot
 				a.AddTransition("FeedOut", "FeedOut");
 			});
 			// 九条 (58): ボスの絵と HP の数字は子の BossJump
-			Engine.Prefab("Prefabs/Gimmicks/kujyo", go =>
-			{
-				Body<Kujyo>(go, GimmickManager.MoveGimmickState.kujyo, "gimmick/kujyo", 1);
-				go.AddComponent<Animation>();
-				GameObject child = GameStart.Obj("BossJump", go.transform);
-				child.AddComponent<SpriteRenderer>();
-				child.AddComponent<AudioSource>();
-				Animator ba = child.AddComponent<Animator>();
-				ba.AddState("Action", 0.5f);
-				ba.AddState("Shake", 0.3f);
-				ba.AddTransition("BossAction", "Action");
-				ba.AddTransition("BossShake", "Shake");
-				BossJump jump = child.AddComponent<BossJump>();
-				GameStart.SetField(jump, "mySprites", Sprites("gimmick/kujyo_face", 3));
-				GameStart.SetField(jump, "bossNumber", GameStart.Obj("BossNumber", child.transform).AddComponent<DynaNumRender>());
-				GameStart.SetField(go.GetComponent<Kujyo>(), "bossChild", jump);
-			});
+			Boss<Kujyo>("kujyo", GimmickManager.MoveGimmickState.kujyo);
 			// 草 (83-85): 1ターン攻撃されないと伸びる
 			Engine.Prefab("Prefabs/Gimmicks/weed", go =>
 			{
