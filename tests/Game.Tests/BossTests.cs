@@ -13,14 +13,7 @@ namespace Game.Tests
 	{
 		void Enter(int stageId)
 		{
-			if (Server == null) StartServer();
-			PlayerPrefs.SetString("uid", "uid0001");
-			PlayerPrefs.SetInt("istutorial", 5);
-			PlayerPrefs.Save();
-			Restart();
-			SceneDataManager.Instance.StageData.stageID = stageId;
-			GameManager.GameStartFlag = false;
-			Engine.LoadScene("Game");
+			LoadStage(stageId, "uid0001", 5);
 			Assert.True(Engine.RunUntil(() => GameManager.GameStartFlag && GameManager.CheckState(GameState.Playing), 30f));
 		}
 

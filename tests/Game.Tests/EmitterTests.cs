@@ -23,14 +23,7 @@ namespace Game.Tests
 
 		void Enter(int stage)
 		{
-			StartServer();
-			PlayerPrefs.SetString("uid", "uid0001");
-			PlayerPrefs.SetInt("istutorial", 5);
-			PlayerPrefs.Save();
-			Restart();
-			SceneDataManager.Instance.StageData.stageID = stage;
-			GameManager.GameStartFlag = false;
-			Engine.LoadScene("Game");
+			LoadStage(stage, "uid0001", 5);
 			Assert.True(Engine.RunUntil(() => GameManager.GameStartFlag && GameManager.CheckState(GameState.Playing), 30f));
 		}
 

@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using GameScene.Manager;
+using Newtonsoft.Json.Linq;
+using multi;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -42,6 +45,22 @@ namespace Game.Tests
 			Server = GameServer.Server.Start();
 			Server.Log = null;
 			Restart(Server.Url);
+		}
+
+		/// <summary>Enters puzzle stage `stage` as the map does (puzzleStartAPI, then Game) as player uid; `party` replaces its first party.</summary>
+		protected void LoadStage(int stage, string uid, int tutorial, params int[] party)
+		{
+			if (Server != null) Server.Stop();
+			StartServer();
+			if (party.Length > 0)
+				Server.State.Data["parties"][uid][0]["member"] = new JArray(Array.ConvertAll(party, c => new JObject { { "uuid", c }, { "isLeader", c == party[0] ? 1 : 0 } }));
+			PlayerPrefs.SetString("uid", uid);
+			PlayerPrefs.SetInt("istutorial", tutorial);
+			PlayerPrefs.Save();
+			Restart();
+			SceneDataManager.Instance.StageData.stageID = stage;
+			GameManager.GameStartFlag = false;    // a static the last test's scene left set
+			Engine.LoadScene("Game");
 		}
 
 		protected static T Find<T>(string name) where T : Component

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.StandIn;
 using GameScene.Manager;
@@ -16,14 +15,7 @@ namespace Game.Tests
 
 		void Enter(int stageId, bool started = true)
 		{
-			StartServer();
-			PlayerPrefs.SetString("uid", "uid0001");
-			PlayerPrefs.SetInt("istutorial", 5);
-			PlayerPrefs.Save();
-			Restart();
-			SceneDataManager.Instance.StageData.stageID = stageId;
-			GameManager.GameStartFlag = false;    // a static the last test's scene left set
-			Engine.LoadScene("Game");
+			LoadStage(stageId, "uid0001", 5);
 			Assert.True(Engine.RunUntil(() => SceneLoadManager.Instance.CurScene == SceneState.Game && GimmickManager.moveGimmicks != null
 				&& GimmickManager.moveGimmicks[0] != null, 15f));
 			if (started) Assert.True(Engine.RunUntil(() => GameManager.GameStartFlag && GameManager.CheckState(GameState.Playing), 15f));   // 開始の演出が終わるまで

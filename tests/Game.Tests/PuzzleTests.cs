@@ -31,21 +31,6 @@ namespace Game.Tests
 			Assert.True(Engine.RunUntil(() => GameManager.GameStartFlag && GameManager.CheckState(GameState.Playing), 30f));
 		}
 
-		void LoadStage(int stage, string uid, int tutorial, params int[] party)
-		{
-			if (Server != null) Server.Stop();
-			StartServer();
-			if (party.Length > 0)
-				Server.State.Data["parties"][uid][0]["member"] = new JArray(Array.ConvertAll(party, c => new JObject { { "uuid", c }, { "isLeader", c == party[0] ? 1 : 0 } }));
-			PlayerPrefs.SetString("uid", uid);
-			PlayerPrefs.SetInt("istutorial", tutorial);
-			PlayerPrefs.Save();
-			Restart();
-			SceneDataManager.Instance.StageData.stageID = stage;
-			GameManager.GameStartFlag = false;    // a static the last test's scene left set
-			Engine.LoadScene("Game");
-		}
-
 		// Gives the piece at (x, y) that colour, as the shuffle does (its look and its piece id).
 		static void Colour(int x, int y, int colour)
 		{

@@ -1,5 +1,4 @@
 using System.Linq;
-using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.StandIn;
@@ -17,16 +16,7 @@ namespace Game.Tests
 		/// <summary>The Game scene entered as from the map (puzzleStartAPI with these four cards, then Game), until Playing.</summary>
 		void Enter(int stage, params int[] cards)
 		{
-			if (Server != null) Server.Stop();
-			StartServer();
-			PlayerPrefs.SetString("uid", "uid0021");
-			PlayerPrefs.SetInt("istutorial", 5);
-			PlayerPrefs.Save();
-			Server.State.Data["parties"]["uid0021"][0]["member"] = new JArray(cards.Select((c, i) => new JObject { { "uuid", c }, { "isLeader", i == 0 ? 1 : 0 } }));
-			Restart();
-			SceneDataManager.Instance.StageData.stageID = stage;
-			GameManager.GameStartFlag = false;
-			Engine.LoadScene("Game");
+			LoadStage(stage, "uid0021", 5, cards);
 			Assert.True(Engine.RunUntil(() => GameManager.GameStartFlag && GameManager.CheckState(GameState.Playing), 30f));
 		}
 
