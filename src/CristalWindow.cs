@@ -27,6 +27,9 @@ public class CristalWindow : Window
 				cristalWindow.window.SetActive(false);
 			}
 			cristalWindow.window.SetActive(true);
+			//使い回すときも新しく開いたときと同じく、このショップの商品にする
+			PurchaseManager.purcheseMana = cristalWindow.window.GetComponentInChildren<PurchaseManager>(true);
+			PurchaseManager.purcheseMana.SetItemInfo(shop);
 		}
 
 		//購入の前に年齢確認

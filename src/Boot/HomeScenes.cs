@@ -137,8 +137,8 @@ namespace Boot
 			present.ReceivedWindow = Obj("ReceivedWindow", win, false);
 			present.DetailWindow_Title = Txt("DetailTitle", win);
 			present.DetailWindow_Text = Txt("DetailText", win);
-			present.DetailReceiveButton = Btn("DetailReceiveButton", win, present.PresentReceive).gameObject.AddComponent<ButtonAnimation>();
-			present.ReceiveButton = Btn("ReceiveAllButton", win, present.ALLPresentReceive).gameObject.AddComponent<ButtonAnimation>();
+			present.DetailReceiveButton = MapScenes.AnimButton("DetailReceiveButton", win, present.PresentReceive);
+			present.ReceiveButton = MapScenes.AnimButton("ReceiveAllButton", win, present.ALLPresentReceive);
 			Btn("PresentCloseButton", win, present.SetWindow_InActive);
 			// ホーム画面のプレゼントボタン (未受け取りの数のバッジつき)
 			present.NoticeButton = Obj("PresentBadge", canvas);
@@ -362,6 +362,11 @@ namespace Boot
 				GameStart.SetField(shop, kinds[i] + "Button", b);
 				GameStart.SetField(shop, triggerNames[i], b.gameObject.AddComponent<EventTrigger>());
 				GameStart.SetField(shop, animNames[i], b.gameObject.AddComponent<Animator>());
+				// ヘッダーの所持数 (ボタンの横)
+				Numbers count = Obj(kinds[i] + "Numbers", canvas).AddComponent<Numbers>();
+				count.heart = i == 0;
+				count.evi = i == 1;
+				count.crystal = i == 2;
 			}
 			GameStart.SetField(shop, "parent", Obj("ShopWindows", canvas).transform);
 			GameStart.SetField(shop, "curtain", Img("ShopCurtain", canvas, false).gameObject);
@@ -400,7 +405,7 @@ namespace Boot
 			T w = go.AddComponent<T>();
 			GameStart.SetField(w, "text", Txt("Text", go.transform));
 			GameStart.SetField(w, "decitionButton", Btn("DecitionButton", go.transform));
-			if (closable) Btn("CloseButton", go.transform, () => w.IsFinished());
+			if (closable) PersistentCall.Bind(Btn("CloseButton", go.transform), w, "IsFinished", null);
 			return w;
 		}
 
@@ -415,12 +420,18 @@ namespace Boot
 				anim.AddState("Close", 0.2f, false, new AnimationEventData(0.2f, "OnCloseAnimationEnd"));
 				anim.AddTransition(Window.CLOSE_WINDOW, "Close");
 				GameStart.SetField(w, "text", Txt("Text", go.transform));
+				Button close = Btn("ShopCloseButton", go.transform);
+				PersistentCall.Bind(close, w, "IsFinished", null);
+				GameStart.SetField(w, "decitionButton", close);	// init が拾う最初のボタン (空きのままだと最後の子に白紙が付く)
+				// 開くアニメーション: 最後の子 (PurchasePanel) の商品ごとに、最初の子の枠を順に出す
+				go.AddComponent<openShopAnim_Script>();
 				PurchaseManager manager = go.AddComponent<PurchaseManager>();
 				Transform panel = Obj("PurchasePanel", go.transform).transform;
 				manager.item = new PurchaseItem[items];
 				for (int i = 0; i < items; i++)
 				{
 					GameObject b = Obj("PurchaseButton(" + i + ")", panel);
+					Img("Frame", b.transform);
 					b.AddComponent<Button>();
 					b.AddComponent<EventTrigger>();
 					PurchaseItem item = b.AddComponent<PurchaseItem>();
@@ -430,7 +441,6 @@ namespace Boot
 					Obj("saleFrame", b.transform, false);
 					manager.item[i] = item;
 				}
-				Btn("ShopCloseButton", go.transform, () => w.IsFinished());
 			});
 		}
 	}

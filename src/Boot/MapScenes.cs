@@ -331,6 +331,28 @@ namespace Boot
 			w.MyRankImg = Sprites("Map/myrank_", 2);
 			w.RankBoxImg = Sprites("Map/rankbox_", 2);
 			GameStart.AddButton("RankingCloseButton", go.transform, w.RankingWindow_InActive);
+			manager.bonusWin = BuildBonusWindow(canvas);
+			GameStart.AddButton("BonusButton", go.transform, manager.bonusWin.BonusWindow_Active);
+			return w;
+		}
+
+		/// <summary>The ranking reward window: a box per rank range (Ranking digits, Cards icons), an icon with NumImg and Text.</summary>
+		static BounsWindow BuildBonusWindow(Transform canvas)
+		{
+			GameObject go = GameStart.Obj("BonusWindow", canvas, false);
+			BounsWindow w = go.AddComponent<BounsWindow>();
+			w.BoxParentTrans = GameStart.Obj("Boxes", go.transform).transform;
+			w.BonusBoxObj = GameStart.Obj("BonusBox", w.BoxParentTrans, false);
+			GameStart.Obj("Ranking", w.BonusBoxObj.transform);
+			GameStart.Obj("Cards", w.BonusBoxObj.transform);
+			w.IconObj = Img("Icon", go.transform, false).gameObject;
+			Img("NumImg", w.IconObj.transform);
+			Txt("Text", w.IconObj.transform);
+			w.ItemNumObj = Img("ItemNum", go.transform, false).gameObject;
+			w.ItemNumObj.AddComponent<LayoutElement>();
+			w.RankNumObj = Img("RankNum", go.transform, false).gameObject;
+			w.RankNumObj.AddComponent<LayoutElement>();
+			GameStart.AddButton("BonusCloseButton", go.transform, () => go.SetActive(false));
 			return w;
 		}
 

@@ -3,8 +3,8 @@ using UnityEngine;
 namespace Boot
 {
 	/// <summary>
-	/// An inspector binding with an object argument (a Button's persistent call such as InfoWindow.BarButton_ShowDetail(row)):
-	/// the argument is a serialized reference, so a cloned row calls with its own clone, as Unity's serialized listener does.
+	/// An inspector binding (a Button's persistent call such as InfoWindow.BarButton_ShowDetail(row), or a window's IsFinished()):
+	/// target and argument are serialized references, so a clone calls its own clone, as Unity's serialized listener does.
 	/// </summary>
 	public class PersistentCall : MonoBehaviour
 	{
@@ -14,10 +14,11 @@ namespace Boot
 
 		public void Invoke()
 		{
-			target.GetType().GetMethod(method).Invoke(target, new object[] { argument });
+			System.Reflection.MethodInfo m = target.GetType().GetMethod(method);
+			m.Invoke(target, m.GetParameters().Length == 0 ? null : new object[] { argument });
 		}
 
-		/// <summary>Binds button's click to target.method(argument).</summary>
+		/// <summary>Binds button's click to target.method(argument), or target.method() when it takes none.</summary>
 		public static void Bind(UnityEngine.UI.Button button, MonoBehaviour target, string method, Object argument)
 		{
 			PersistentCall call = button.gameObject.AddComponent<PersistentCall>();

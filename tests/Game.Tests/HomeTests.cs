@@ -218,11 +218,14 @@ namespace Game.Tests
 			Assert.Equal(5500, SceneDataManager.Instance.PlayerData.CurEvi);
 			Assert.False(Active("PresentBadge"));
 			Assert.Empty((JArray)Server.State.Data["presents"]["uid0001"]);
-			// 全部受け取ったあとのメッセージも開ける (一覧を取り直している)
+			// 全部受け取ったあとのメッセージも開けるが、もう受け取れない (何も送らない)
+			System.IO.StringWriter posts = new System.IO.StringWriter();
+			Server.Log = posts;
 			Tap("PresentWindow/win/PresentWin/Content/Element(Clone)/Button");
 			Tap("DetailReceiveButton");
 			Engine.Wait(1f);
 			Assert.DoesNotContain(Log, l => l.Contains("ArgumentOutOfRange"));
+			Assert.DoesNotContain("manageGetAPI", posts.ToString());
 		}
 
 		// 7. オプション
@@ -343,11 +346,53 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheHeaderCountsAreCappedAndFollowAnExchange()
+		{
+			OpenHome(5, p => { p["lastLogin"] = DateTime.Now.ToString("yyyy-MM-dd"); p["heart"] = 95; p["evi"] = 123456; p["crystal"] = 321; });
+			Assert.Equal("95", TextOf("heartNumbers/heart_num_text"));
+			Assert.Equal("99999", TextOf("ebiNumbers/evi_num_text"));
+			Assert.Equal("321", TextOf("cristalNumbers/crystal_num_text"));
+			Tap("heartShopButton");
+			Engine.Wait(1f);
+			Tap("PurchaseButton(1)");
+			Tap("PurchaseCheckWindow(Clone)/DecitionButton");
+			Engine.Wait(1f);
+			Assert.Equal("99", TextOf("heartNumbers/heart_num_text"));
+			Assert.True(Find<Image>("heartNumbers/heart_plus").enabled);
+			Assert.Equal("276", TextOf("cristalNumbers/crystal_num_text"));
+		}
+
+		[Fact]
+		public void ShopWindowsCloseByTheirButtonsAndTheCrystalShopReopenedShowsItsOwnItems()
+		{
+			OpenHomeSeen();
+			Tap("cristalShopButton");
+			Engine.Wait(2f);
+			Tap("AgeVerificationWindow(Clone)/DecitionButton");
+			Tap("CristalShopWindow(Clone)/ShopCloseButton");
+			Assert.False(Active("CristalShopWindow(Clone)"));
+			Tap("heartShopButton");
+			Engine.Wait(2f);
+			Tap("PurchaseButton(1)");
+			Tap("PurchaseCheckWindow(Clone)/CloseButton");
+			Assert.False(Active("PurchaseCheckWindow(Clone)"));
+			Tap("HeartShopWindow(Clone)/ShopCloseButton");
+			Engine.Wait(1f);
+			Assert.False(Active("HeartShopWindow(Clone)"));
+			// 使い回したクリスタルショップ: 15歳未満の上限 (5000) はクリスタルの値段で見る
+			Tap("cristalShopButton");
+			Engine.Wait(2f);
+			Tap("Under15Button");
+			Assert.True(Active("PurchaseButton(2)"));
+			Assert.False(Active("PurchaseButton(3)"));
+		}
+
+		[Fact]
 		public void TooFewCrystalsOpenTheShortageWindowWhichLeadsToTheCrystalShop()
 		{
 			OpenHome(5, p => { p["lastLogin"] = DateTime.Now.ToString("yyyy-MM-dd"); p["crystal"] = 10; });
 			Tap("ebiShopButton");
-			Engine.Wait(1f);
+			Engine.Wait(2f);	// 開くアニメーションのあいだはタップを受けない
 			Tap("PurchaseButton(1)");
 			Tap("PurchaseCheckWindow(Clone)/DecitionButton");
 			Engine.Wait(1f);
@@ -431,31 +476,17 @@ namespace Game.Tests
 
 		// 11. ショップの開くアニメーション、おさらい、ランキング報酬、小物
 		[Fact]
-		public void TheRankingRewardWindowShowsACardRewardWithItsOwnIcon()
+		public void TheEventMapsRankingRewardWindowListsTheBonusRows()
 		{
 			OpenHomeSeen();
-			GameObject go = new GameObject("BounsWindow");
-			BounsWindow win = go.AddComponent<BounsWindow>();
-			win.BoxParentTrans = go.transform;
-			win.BonusBoxObj = new GameObject("Box");
-			new GameObject("Ranking").transform.SetParent(win.BonusBoxObj.transform);
-			new GameObject("Cards").transform.SetParent(win.BonusBoxObj.transform);
-			win.IconObj = new GameObject("Icon");
-			new GameObject("NumImg").AddComponent<Image>().transform.SetParent(win.IconObj.transform);
-			new GameObject("Text").AddComponent<Text>().transform.SetParent(win.IconObj.transform);
-			win.IconObj.AddComponent<Image>();
-			win.ItemNumObj = new GameObject("ItemNum");
-			win.ItemNumObj.AddComponent<Image>();
-			win.ItemNumObj.AddComponent<LayoutElement>();
-			win.RankNumObj = new GameObject("RankNum");
-			win.RankNumObj.AddComponent<Image>();
-			win.RankNumObj.AddComponent<LayoutElement>();
-			RankingInfo info = new RankingInfo();
-			info.Init(SimpleJSON.JSON.Parse("{\"top\":[],\"my\":[],\"bonus\":[{\"rankFrom\":1,\"rankTo\":3,\"bonusName\":\"SR\",\"bounsDesc\":\"\",\"bonusId\":7,\"bonusType\":1,\"bonusCount\":1}]}"));
-			win.LoadBounsInfo(info);
-			win.BonusWindow_Active();
-			Engine.Frames(2);
-			Assert.Contains(go.GetComponentsInChildren<Image>(true), i => i.sprite != null && i.sprite.name == "7");
+			Tap("EventBanner");
+			Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectsOfType<StageButton>().Length == 3, 15f));
+			Tap("RankingButton");
+			Tap("BonusButton");
+			Assert.Equal(3, UnityEngine.Object.FindObjectsOfType<Transform>().Count(t => t.name == "BonusBox(Clone)"));
+			Image[] icons = UnityEngine.Object.FindObjectsOfType<Image>().Where(i => i.name == "Icon(Clone)").ToArray();
+			Assert.Equal(new[] { "1", "2", "eviIcon", "crystalIcon" }, icons.Select(i => i.sprite.name));
+			Assert.Equal(new[] { "クリスタル", "青山", "エビ", "クリスタル" }, icons.Select(i => i.transform.Find("Text").GetComponent<Text>().text));
 		}
 
 		[Fact]
@@ -490,20 +521,13 @@ namespace Game.Tests
 		public void TheShopOpenAnimationEndsWithTheEventSystemBack()
 		{
 			OpenHomeSeen();
-			GameObject shop = new GameObject("ShopAnim");
-			Transform main = new GameObject("Main").transform;
-			main.SetParent(shop.transform);
-			for (int i = 0; i < 2; i++)
-			{
-				Image item = new GameObject("Item" + i).AddComponent<Image>();
-				item.transform.SetParent(main);
-				new GameObject("Frame").AddComponent<Image>().transform.SetParent(item.transform);
-			}
-			openShopAnim_Script anim = shop.AddComponent<openShopAnim_Script>();
-			Engine.Frames(2);
+			Tap("heartShopButton");
+			Assert.True(Engine.RunUntil(() => Active("HeartShopWindow(Clone)"), 5f));
+			Engine.Frame();
 			Assert.False(Active("EventSystem"));
-			Assert.True(Engine.RunUntil(() => anim == null, 10f));
-			Assert.True(Active("EventSystem"));
+			Assert.True(Engine.RunUntil(() => Active("EventSystem"), 5f));
+			Assert.True(Find<openShopAnim_Script>("HeartShopWindow(Clone)") == null);
+			Assert.Equal(0.3f, Find<Transform>("PurchaseButton(1)/Frame").localScale.x, 3);
 		}
 	}
 }

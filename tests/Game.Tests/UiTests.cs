@@ -11,32 +11,6 @@ namespace Game.Tests
 	public class UiTests : GameTest
 	{
 		[Fact]
-		public void NumbersShowTheCurrencyCappedAndFollowItsChanges()
-		{
-			PlayerDataManager player = SceneDataManager.Instance.PlayerData;
-			player.CurHeart = 120;
-			player.CurEvi = 123456;
-			Numbers heart = null, evi = null;
-			Engine.Build(() =>
-			{
-				heart = new GameObject("HeartCounter").AddComponent<Numbers>();
-				heart.heart = true;
-				evi = new GameObject("EviCounter").AddComponent<Numbers>();
-				evi.evi = true;
-			});
-			Engine.Frames(2);
-			Assert.Equal("99", Find<Text>("HeartCounter/heart_num_text").text);
-			Assert.True(Find<Image>("HeartCounter/heart_plus").enabled);
-			Assert.Equal("99999", Find<Text>("EviCounter/evi_num_text").text);
-			player.CurHeart = 7;
-			player.CurEvi = 320;
-			Engine.Frames(2);
-			Assert.Equal("7", Find<Text>("HeartCounter/heart_num_text").text);
-			Assert.False(Find<Image>("HeartCounter/heart_plus").enabled);
-			Assert.Equal("320", Find<Text>("EviCounter/evi_num_text").text);
-		}
-
-		[Fact]
 		public void NumberRenderLaysOutOneDigitSpriteADigit()
 		{
 			NumberRender render = null;

@@ -34,6 +34,7 @@ public class MapSceneManager : MonoBehaviour
     public StageWindow stageWin;
     public BlockWindow blockWin;
     public RankingWindow rankWin;
+    public BounsWindow bonusWin;
     public EventButtonCtrl eventButtons;
 
     [System.NonSerialized]
@@ -144,6 +145,7 @@ public class MapSceneManager : MonoBehaviour
         info.Init(data);
 
         rankWin.LoadRankingInfo(info);
+        bonusWin.LoadBounsInfo(info);
     }
 
 
