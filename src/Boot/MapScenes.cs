@@ -150,6 +150,8 @@ namespace Boot
 				b.ButtonSprite = Sprites("Map/stage_", 2);
 				b.ButtonImage = p.AddComponent<Image>();
 				b.StageNumberText = Txt("StageNumberText", p.transform);
+				// 番号は表示だけ (タッチは下のボタンへ)
+				b.StageNumberText.raycastTarget = false;
 				b.Stars = new GameObject[3];
 				for (int i = 0; i < 3; i++) b.Stars[i] = GameStart.Obj("Star" + (i + 1), p.transform, false);
 				b.IsBonus = GameStart.Obj("IsBonus", p.transform, false);

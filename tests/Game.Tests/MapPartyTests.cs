@@ -85,7 +85,7 @@ namespace Game.Tests
 		{
 			Play();
 			LoadMap();
-			Click(Stage(3));
+			Engine.Touch(780, 960);  // stage 3, at (240, 0) from the map's centre
 			Assert.Equal("3", Text("StageWindow/StageNumText"));
 			Assert.Equal("23", Text("StageWindow/GameTypeText"));
 			Assert.Equal("3200", Text("StageWindow/HighScoreText"));
