@@ -53,13 +53,15 @@ namespace Boot
 		{
 			GameObject go = GameStart.Obj(name, parent);
 			go.AddComponent<Animator>();
-			go.AddComponent<CanvasGroup>();
+			// 閉じた窓はタッチを通す (カルーセルは CharacterViewCtrl.Open が開く)
+			go.AddComponent<CanvasGroup>().blocksRaycasts = false;
 			return go.AddComponent<T>();
 		}
 
 		static void BuildScenarioSelect()
 		{
 			Transform root = GameStart.Obj("ScenarioSelect", null).transform;
+			root.gameObject.AddComponent<Canvas>();
 			// WindowCtrl.OnEnable registers with WindowsManager: it comes first
 			GameStart.Obj("WindowsManager", root).AddComponent<WindowsManager>();
 			GameStart.Obj("SelectedObjectManager", root).AddComponent<SelectedObjectManager>();
@@ -73,6 +75,10 @@ namespace Boot
 			RectTransform viewPort = GameStart.Obj("Viewport", view.transform).AddComponent<RectTransform>();
 			viewPort.sizeDelta = new Vector2(Screen.width, 600f);
 			RectTransform content = GameStart.Obj("Content", viewPort).AddComponent<RectTransform>();
+			// 横にだけ動くスクロール: 巡回とスナップは CharacterScrollCtrl
+			ScrollRect scrollRect = viewPort.gameObject.AddComponent<ScrollRect>();
+			scrollRect.content = content;
+			scrollRect.vertical = false;
 			foreach (MonoBehaviour owner in new MonoBehaviour[] { view, scroll })
 			{
 				GameStart.SetField(owner, "mViewPort", viewPort);
@@ -96,6 +102,7 @@ namespace Boot
 			tutorialCtrl.phase3Win = GameStart.Obj("phase3Win", tutorial.transform);
 			GameStart.AddButton("TutorialCharaButton", tutorialCtrl.phase3Win.transform, tutorialCtrl.Button1);
 			view.TutorialWinObj = tutorial;
+			GameStart.AddButton("CharacterBack", view.transform, view.OnTapBack);
 
 			// 1: scenario list
 			ScenarioWindowCtrl scenario = Window<ScenarioWindowCtrl>("ScenarioWindow", root);
@@ -163,7 +170,7 @@ namespace Boot
 			audio.audi.loop = true;
 			audio.BGM = Resources.Load<AudioClip>("Audio/bgm/substory");
 			GameObject cover = GameStart.Obj("UtageStarter", root);
-			cover.AddComponent<CanvasGroup>();
+			cover.AddComponent<CanvasGroup>().blocksRaycasts = false;
 			cover.AddComponent<UtageStarterCtrl>();
 			// the header's shop (a short evi opens its shortage window)
 			GameObject header = GameStart.Obj("PurchaseController", root);

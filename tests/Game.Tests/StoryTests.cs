@@ -101,6 +101,22 @@ namespace Game.Tests
 			Assert.Equal(new[] { 201 }, ScenarioButtons().Select(b => b.MScenarioInfo.Id).ToArray());
 		}
 
+		// Jobs 1, 5: a drag turns the carousel, a touch opens the character at the centre; back to the carousel, then Home.
+		[Fact]
+		public void ADragTurnsTheCarouselATouchOpensTheCentreCharacterAndBackGoesHome()
+		{
+			Enter();
+			Engine.Drag(540, 960, 900, 960);
+			Engine.Wait(1f);
+			Engine.Touch(540, 960);
+			Assert.True(Engine.RunUntil(() => ScenarioButtons().Length > 0, 10f));
+			Assert.Equal(2, SelectedObjectManager.Instance.MCharacter.GetComponent<Character>().Id);
+			Engine.Tap("ScenarioBack");
+			Engine.Wait(1f);
+			Engine.Tap("CharacterBack");
+			Assert.True(Engine.RunUntil(() => SceneLoadManager.Instance.CurScene == SceneState.Home, 5f));
+		}
+
 		// Job 2: the scenario list, its tabs and its sort orders.
 		[Fact]
 		public void TheScenarioListSortsByRecommendNewAndOldAndSwitchesTabs()
