@@ -37,12 +37,6 @@ namespace Boot
 					last.frame = new GameObject[] { GameStart.Obj("frame0", go.transform), GameStart.Obj("frame1", go.transform) };
 				});
 			}
-			Engine.Prefab("Prefabs/GachaDialogueSet", go =>
-			{
-				go.AddComponent<CanvasGroup>();
-				go.AddComponent<Dialogue.mDialogueBGMList>();
-				go.AddComponent<Dialogue.mDialogueManager>();
-			});
 			Engine.RegisterScene("Gacha3", BuildDraw);
 			Engine.RegisterScene("GachaResult", BuildResult);
 		}
@@ -238,7 +232,7 @@ namespace Boot
 
 			Gacha2Tutorial tutorial = GameStart.Obj("Gacha2Tutorial", canvas).AddComponent<Gacha2Tutorial>();
 			tutorial.dialogueFileName = "gacha_tutorial";
-			tutorial.dialogueSet = Resources.Load<GameObject>("Prefabs/GachaDialogueSet");
+			tutorial.dialogueSet = Resources.Load<GameObject>("Prefabs/DialogueSet");
 			tutorial.BlackCurtain = GameStart.Obj("BlackCurtain", tutorial.transform, false);
 			tutorial.FukidashiObject = GameStart.Obj("FukidashiObject", tutorial.transform, false);
 			tutorial.TextObject = GameStart.Obj("TextObject", tutorial.transform, false);

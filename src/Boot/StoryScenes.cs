@@ -275,7 +275,7 @@ namespace Boot
 			});
 		}
 
-		// the mini dialogue player: its templates (inactive) and the layers they go under
+		// the mini dialogue player (the stories', the puzzle's and the gacha tutorial's): its templates (inactive) and the layers they go under
 		static void RegisterDialogueSet()
 		{
 			Engine.Prefab("Prefabs/DialogueSet", go =>

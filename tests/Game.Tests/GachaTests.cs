@@ -213,6 +213,9 @@ namespace Game.Tests
 		public void TheTutorialDrawUsesGachaTwoAndTheResultTutorialEndsAtHome()
 		{
 			OpenGachaOnHome(2);
+			StoryTests.CacheBundle("gacha_tutorial", "gacha_tutorial.asset", "{\"param\":[" +
+				"{\"order\":1,\"type\":\"吹き出し\",\"templateName\":\"normal\",\"text\":\"引いてみよう\",\"talker\":\"関\",\"animation\":\"\",\"position\":\"左\",\"wait\":0}," +
+				"{\"order\":-1,\"type\":\"\",\"templateName\":\"\",\"text\":\"\",\"talker\":\"\",\"animation\":\"\",\"position\":\"\",\"wait\":0}]}");
 			Assert.True(Engine.Tap("Tab1"));
 			Engine.Wait(1f);
 			Assert.True(Engine.Tap(Centre() + "/SingleButton"));
@@ -223,7 +226,9 @@ namespace Game.Tests
 			Assert.Equal(2, Gacha2DataManager.Id);
 			Assert.Equal(95, (int)ServerPlayer["crystal"]);
 			Assert.True(Engine.Tap("SkipButton"));
-			Assert.True(Engine.RunUntil(() => Active("Gacha2Tutorial/FukidashiObject"), 15f));
+			Assert.True(Engine.RunUntil(() => Active("Balloon(Clone)/Serif"), 15f));
+			Assert.Equal("引いてみよう", Find<Text>("Balloon(Clone)/Serif").text);
+			Assert.True(Engine.RunUntil(() => { Engine.Touch(10f, 10f); return Active("Gacha2Tutorial/FukidashiObject"); }, 15f));
 			Engine.Touch(10f, 10f);
 			Assert.True(Engine.RunUntil(() => Current == SceneState.Home, 5f));
 		}

@@ -67,7 +67,7 @@ namespace Game.Tests
 		static string Text(string path) { return Find<Text>(path).text; }
 
 		/// <summary>A bundle in the download cache: a zip of named assets, as the stand-in reads it.</summary>
-		static void CacheBundle(string name, string entry, string content)
+		internal static void CacheBundle(string name, string entry, string content)
 		{
 			string dir = Application.temporaryCachePath + "/cache/";
 			Directory.CreateDirectory(dir);
