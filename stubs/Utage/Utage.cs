@@ -199,9 +199,31 @@ namespace Utage
 			string id = row.GetCell("Command");
 			Func<StringGridRow, AdvSettingDataManager, AdvCommand> f;
 			if (string.IsNullOrEmpty(id) || id == "Text") return new AdvCommandText(row);
+			if (id == "Character" || id == "CharacterOff") return new AdvCommandCharacter(row);
 			if (CustomCommands.TryGetValue(id, out f)) return f(row, dataManager);
 			Debug.LogWarning("[utage] unknown command " + id);
 			return null;
+		}
+
+		// キャラクター: the Character sheet (CharacterName, FileName, FileType) names each character's graphic file
+		public static readonly Dictionary<string, Func<GameObject, AdvGraphicObject>> GraphicObjectCreators = new Dictionary<string, Func<GameObject, AdvGraphicObject>>();
+		readonly Dictionary<string, AdvGraphicObject> characters = new Dictionary<string, AdvGraphicObject>();
+		internal void DrawCharacter(string label, float fadeTime) {
+			if (characters.ContainsKey(label)) return;
+			TextAsset sheet = Resources.Load<TextAsset>(ScenarioFolder + "Character");
+			StringGridRow setting = sheet == null ? null : StringGridRow.ParseTsv(sheet.text).Find(r => r.GetCell("CharacterName") == label);
+			Func<GameObject, AdvGraphicObject> create;
+			if (setting == null || !GraphicObjectCreators.TryGetValue(setting.GetCell("FileType"), out create)) { Debug.LogWarning("[utage] no graphic for character " + label); return; }
+			GameObject go = new GameObject(label);
+			go.transform.SetParent(transform, false);
+			characters[label] = create(go);
+			characters[label].Draw(this, label, new GraphicInfoList(new GraphicInfo(new AssetFile(setting.GetCell("FileName")))), fadeTime);
+		}
+		internal void CharacterOff(string label, float fadeTime) {
+			foreach (string l in characters.Keys.Where(k => label.Length == 0 || k == label).ToList()) {
+				characters[l].FadeOut(fadeTime);
+				characters.Remove(l);
+			}
 		}
 
 		IEnumerator Play(List<StringGridRow> rows, int fromRow) {
@@ -241,8 +263,24 @@ namespace Utage
 		}
 	}
 
-	public class AdvGraphicObject : MonoBehaviour { }
-	public class AdvGraphicObjectLive2D : AdvGraphicObject { }
+	// a drawn graphic (a character of the Character sheet); a file type's object comes from AdvEngine.GraphicObjectCreators
+	public class AdvGraphicObject : MonoBehaviour
+	{
+		public virtual void Draw(AdvEngine engine, string label, GraphicInfoList graphic, float fadeTime) { }
+		public virtual void FadeOut(float fadeTime) { Destroy(gameObject, fadeTime); }
+	}
+
+	// Character (Arg1 name, Arg6 fade time): draws the character; CharacterOff (Arg1 name or none for all) lets it go
+	public class AdvCommandCharacter : AdvCommand
+	{
+		public AdvCommandCharacter(StringGridRow row) : base(row) { }
+		public override void DoCommand(AdvEngine engine) {
+			string label = RowData.GetCell("Arg1");
+			float fade = ParseCellOptional(AdvColumnName.Arg6, 0.2f);
+			if (RowData.GetCell("Command") == "CharacterOff") engine.CharacterOff(label, fade);
+			else engine.DrawCharacter(label, fade);
+		}
+	}
 
 	// a file loaded by Utage: the bytes of Resources TextAsset <FileName without extension>
 	public class AssetFile

@@ -368,22 +368,31 @@ namespace Game.Tests
 			Assert.Equal(0f, model.getPartsOpacity("PARTS_HAND_A"));
 		}
 
-		// Job 11: Live2DFadeManager draws a model through its own camera and plate, fades it in, and removes the set after the fade out.
+		// Job 11: a story's Live2D character (霧島 in the Character sheet) is loaded by Live2DObject and drawn through
+		// Live2DFadeManager's camera and plate, faded in; CharacterOff fades it out and removes the set.
 		[Fact]
-		public void Live2DFadeManagerFadesAModelInAndRemovesItsSetAfterTheFadeOut()
+		public void ALive2DCharacterInTheNovelIsDrawnThroughItsFadeSetAndLetGo()
 		{
-			Engine.LoadScene("Novel");
-			Utage.AdvGraphicObjectLive2D model = new GameObject("kirishima").AddComponent<Utage.AdvGraphicObjectLive2D>();
-			Live2DFadeManager.Instance.OnDrawModel(model, 0.3f);
-			MeshRenderer plate = Object.FindObjectOfType<MeshRenderer>();
-			Assert.Equal(30f, model.transform.position.x);
+			Enter();
+			OpenScenario(1, 101);
+			Engine.Wait(1f);
+			StoryButtons()[0].GetComponent<Button>().onClick.Invoke();
+			Engine.Tap("button_OK");
+			Assert.True(Engine.RunUntil(() => Find<Utage.AdvEngine>("AdvEngine") != null && Find<Utage.AdvEngine>("AdvEngine").Page.IsWaitingInput, 15f));
 			Engine.Wait(0.5f);
+			Utage.Live2DObject model = Object.FindObjectOfType<Utage.AdvGraphicObjectLive2D>().Live2DObject;
+			MeshRenderer plate = Object.FindObjectOfType<MeshRenderer>();
+			Assert.Equal(512f, model.Live2DModel.getCanvasWidth());
+			Assert.True(model.Live2DModel.DrawCount > 0);
 			Assert.Equal(1f, plate.material.GetColor("_Color").a);
 			Assert.Same(plate.material.mainTexture, Object.FindObjectsOfType<Camera>().First(c => c.targetTexture != null).targetTexture);
-			Live2DFadeManager.Instance.OnFadeOut(model, 0.5f);
-			Engine.Wait(0.7f);
+			Engine.Touch(10, 10);
+			Engine.Frames(5);
+			Engine.Touch(10, 10);
+			Engine.Wait(1f);
+			Assert.Equal("霧島は事務所を出ていった。", Find<Utage.AdvEngine>("AdvEngine").Page.Text);
 			Assert.True(plate == null);
-			Assert.DoesNotContain(Object.FindObjectsOfType<Camera>(), c => c.targetTexture != null);
+			Assert.True(model == null);
 		}
 
 		// Job 12: the cache delete removes the scenario bundles only, or the whole download cache.
