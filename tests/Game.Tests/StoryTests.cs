@@ -265,6 +265,19 @@ namespace Game.Tests
 			Assert.Equal("", PlayerPrefs.GetString("preTitleName"));
 		}
 
+		// Job 10: each story the seed lists has its sheet, which the Novel plays to its end.
+		[Fact]
+		public void EachSeedStoryPlaysToItsEndInTheNovel()
+		{
+			Enter();
+			foreach (JToken story in Server.State.Data["storyStories"])
+			{
+				SceneDataManager.Instance.NovelData.StartFile = (string)story["startFile"];
+				Engine.LoadScene("Novel");
+				Assert.True(Engine.RunUntil(() => { Engine.Touch(10, 10); return Log.Contains("[utage] end of " + story["startFile"]); }, 20f));
+			}
+		}
+
 		// Job 10: a title left in the middle resumes at its page when it is opened again.
 		[Fact]
 		public void AnInterruptedTitleResumesWhereItWasLeft()
