@@ -52,10 +52,24 @@ namespace Boot
 		static T Window<T>(string name, Transform parent) where T : WindowCtrl
 		{
 			GameObject go = GameStart.Obj(name, parent);
-			go.AddComponent<Animator>();
-			// 閉じた窓はタッチを通す (カルーセルは CharacterViewCtrl.Open が開く)
+			// 閉じて始まり (最初の状態)、開く・閉じるクリップ: 閉じた窓はタッチを通す (カルーセルは CharacterViewCtrl.Open が開く)
+			Animator animator = go.AddComponent<Animator>();
+			animator.AddState("Closed", 0f);
+			animator.AddState("Open", 0.3f, new AnimationEventData(0f, "Opened"));
+			animator.AddState("Close", 0.3f, new AnimationEventData(0.3f, "Closed"));
+			animator.AddTransition("isOpen", "Open");
+			animator.AddTransition("isVisualize", "Open");
+			animator.AddTransition("isClose", "Close");
+			go.AddComponent<WindowClip>();
 			go.AddComponent<CanvasGroup>().blocksRaycasts = false;
 			return go.AddComponent<T>();
+		}
+
+		// what the windows' clips set: an open window takes touches, a closed one lets them through
+		class WindowClip : MonoBehaviour
+		{
+			void Opened () { GetComponent<CanvasGroup>().blocksRaycasts = true; }
+			void Closed () { GetComponent<CanvasGroup>().blocksRaycasts = false; }
 		}
 
 		static void BuildScenarioSelect()
