@@ -52,14 +52,30 @@ namespace Boot
 		static T Window<T>(string name, Transform parent) where T : WindowCtrl
 		{
 			GameObject go = GameStart.Obj(name, parent);
-			go.AddComponent<Animator>();
-			go.AddComponent<CanvasGroup>();
+			// 閉じて始まり (最初の状態)、開く・閉じるクリップ: 閉じた窓はタッチを通す (カルーセルは CharacterViewCtrl.Open が開く)
+			Animator animator = go.AddComponent<Animator>();
+			animator.AddState("Closed", 0f);
+			animator.AddState("Open", 0.3f, new AnimationEventData(0f, "Opened"));
+			animator.AddState("Close", 0.3f, new AnimationEventData(0.3f, "Closed"));
+			animator.AddTransition("isOpen", "Open");
+			animator.AddTransition("isVisualize", "Open");
+			animator.AddTransition("isClose", "Close");
+			go.AddComponent<WindowClip>();
+			go.AddComponent<CanvasGroup>().blocksRaycasts = false;
 			return go.AddComponent<T>();
+		}
+
+		// what the windows' clips set: an open window takes touches, a closed one lets them through
+		class WindowClip : MonoBehaviour
+		{
+			void Opened () { GetComponent<CanvasGroup>().blocksRaycasts = true; }
+			void Closed () { GetComponent<CanvasGroup>().blocksRaycasts = false; }
 		}
 
 		static void BuildScenarioSelect()
 		{
 			Transform root = GameStart.Obj("ScenarioSelect", null).transform;
+			root.gameObject.AddComponent<Canvas>();
 			// WindowCtrl.OnEnable registers with WindowsManager: it comes first
 			GameStart.Obj("WindowsManager", root).AddComponent<WindowsManager>();
 			GameStart.Obj("SelectedObjectManager", root).AddComponent<SelectedObjectManager>();
@@ -73,6 +89,10 @@ namespace Boot
 			RectTransform viewPort = GameStart.Obj("Viewport", view.transform).AddComponent<RectTransform>();
 			viewPort.sizeDelta = new Vector2(Screen.width, 600f);
 			RectTransform content = GameStart.Obj("Content", viewPort).AddComponent<RectTransform>();
+			// 横にだけ動くスクロール: 巡回とスナップは CharacterScrollCtrl
+			ScrollRect scrollRect = viewPort.gameObject.AddComponent<ScrollRect>();
+			scrollRect.content = content;
+			scrollRect.vertical = false;
 			foreach (MonoBehaviour owner in new MonoBehaviour[] { view, scroll })
 			{
 				GameStart.SetField(owner, "mViewPort", viewPort);
@@ -96,6 +116,7 @@ namespace Boot
 			tutorialCtrl.phase3Win = GameStart.Obj("phase3Win", tutorial.transform);
 			GameStart.AddButton("TutorialCharaButton", tutorialCtrl.phase3Win.transform, tutorialCtrl.Button1);
 			view.TutorialWinObj = tutorial;
+			GameStart.AddButton("CharacterBack", view.transform, view.OnTapBack);
 
 			// 1: scenario list
 			ScenarioWindowCtrl scenario = Window<ScenarioWindowCtrl>("ScenarioWindow", root);
@@ -163,7 +184,7 @@ namespace Boot
 			audio.audi.loop = true;
 			audio.BGM = Resources.Load<AudioClip>("Audio/bgm/substory");
 			GameObject cover = GameStart.Obj("UtageStarter", root);
-			cover.AddComponent<CanvasGroup>();
+			cover.AddComponent<CanvasGroup>().blocksRaycasts = false;
 			cover.AddComponent<UtageStarterCtrl>();
 			// the header's shop (a short evi opens its shortage window)
 			GameObject header = GameStart.Obj("PurchaseController", root);
@@ -268,7 +289,7 @@ namespace Boot
 			});
 		}
 
-		// the mini dialogue player: its templates (inactive) and the layers they go under
+		// the mini dialogue player (the stories', the puzzle's and the gacha tutorial's): its templates (inactive) and the layers they go under
 		static void RegisterDialogueSet()
 		{
 			Engine.Prefab("Prefabs/DialogueSet", go =>

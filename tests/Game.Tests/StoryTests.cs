@@ -67,7 +67,7 @@ namespace Game.Tests
 		static string Text(string path) { return Find<Text>(path).text; }
 
 		/// <summary>A bundle in the download cache: a zip of named assets, as the stand-in reads it.</summary>
-		static void CacheBundle(string name, string entry, string content)
+		internal static void CacheBundle(string name, string entry, string content)
 		{
 			string dir = Application.temporaryCachePath + "/cache/";
 			Directory.CreateDirectory(dir);
@@ -99,6 +99,22 @@ namespace Game.Tests
 			Assert.Equal(2, SelectedObjectManager.Instance.MCharacter.GetComponent<Character>().Id);
 			Assert.Equal(2, PlayerPrefs.GetInt("substoryCharacterID"));
 			Assert.Equal(new[] { 201 }, ScenarioButtons().Select(b => b.MScenarioInfo.Id).ToArray());
+		}
+
+		// Jobs 1, 5: a drag turns the carousel, a touch opens the character at the centre; back to the carousel, then Home.
+		[Fact]
+		public void ADragTurnsTheCarouselATouchOpensTheCentreCharacterAndBackGoesHome()
+		{
+			Enter();
+			Engine.Drag(540, 960, 900, 960);
+			Engine.Wait(1f);
+			Engine.Touch(540, 960);
+			Assert.True(Engine.RunUntil(() => ScenarioButtons().Length > 0, 10f));
+			Assert.Equal(2, SelectedObjectManager.Instance.MCharacter.GetComponent<Character>().Id);
+			Engine.Tap("ScenarioBack");
+			Engine.Wait(1f);
+			Engine.Tap("CharacterBack");
+			Assert.True(Engine.RunUntil(() => SceneLoadManager.Instance.CurScene == SceneState.Home, 5f));
 		}
 
 		// Job 2: the scenario list, its tabs and its sort orders.
@@ -249,6 +265,19 @@ namespace Game.Tests
 			Assert.Equal("", PlayerPrefs.GetString("preTitleName"));
 		}
 
+		// Job 10: each story the seed lists has its sheet, which the Novel plays to its end.
+		[Fact]
+		public void EachSeedStoryPlaysToItsEndInTheNovel()
+		{
+			Enter();
+			foreach (JToken story in Server.State.Data["storyStories"])
+			{
+				SceneDataManager.Instance.NovelData.StartFile = (string)story["startFile"];
+				Engine.LoadScene("Novel");
+				Assert.True(Engine.RunUntil(() => { Engine.Touch(10, 10); return Log.Contains("[utage] end of " + story["startFile"]); }, 20f));
+			}
+		}
+
 		// Job 10: a title left in the middle resumes at its page when it is opened again.
 		[Fact]
 		public void AnInterruptedTitleResumesWhereItWasLeft()
@@ -352,22 +381,31 @@ namespace Game.Tests
 			Assert.Equal(0f, model.getPartsOpacity("PARTS_HAND_A"));
 		}
 
-		// Job 11: Live2DFadeManager draws a model through its own camera and plate, fades it in, and removes the set after the fade out.
+		// Job 11: a story's Live2D character (霧島 in the Character sheet) is loaded by Live2DObject and drawn through
+		// Live2DFadeManager's camera and plate, faded in; CharacterOff fades it out and removes the set.
 		[Fact]
-		public void Live2DFadeManagerFadesAModelInAndRemovesItsSetAfterTheFadeOut()
+		public void ALive2DCharacterInTheNovelIsDrawnThroughItsFadeSetAndLetGo()
 		{
-			Engine.LoadScene("Novel");
-			Utage.AdvGraphicObjectLive2D model = new GameObject("kirishima").AddComponent<Utage.AdvGraphicObjectLive2D>();
-			Live2DFadeManager.Instance.OnDrawModel(model, 0.3f);
-			MeshRenderer plate = Object.FindObjectOfType<MeshRenderer>();
-			Assert.Equal(30f, model.transform.position.x);
+			Enter();
+			OpenScenario(1, 101);
+			Engine.Wait(1f);
+			StoryButtons()[0].GetComponent<Button>().onClick.Invoke();
+			Engine.Tap("button_OK");
+			Assert.True(Engine.RunUntil(() => Find<Utage.AdvEngine>("AdvEngine") != null && Find<Utage.AdvEngine>("AdvEngine").Page.IsWaitingInput, 15f));
 			Engine.Wait(0.5f);
+			Utage.Live2DObject model = Object.FindObjectOfType<Utage.AdvGraphicObjectLive2D>().Live2DObject;
+			MeshRenderer plate = Object.FindObjectOfType<MeshRenderer>();
+			Assert.Equal(512f, model.Live2DModel.getCanvasWidth());
+			Assert.True(model.Live2DModel.DrawCount > 0);
 			Assert.Equal(1f, plate.material.GetColor("_Color").a);
 			Assert.Same(plate.material.mainTexture, Object.FindObjectsOfType<Camera>().First(c => c.targetTexture != null).targetTexture);
-			Live2DFadeManager.Instance.OnFadeOut(model, 0.5f);
-			Engine.Wait(0.7f);
+			Engine.Touch(10, 10);
+			Engine.Frames(5);
+			Engine.Touch(10, 10);
+			Engine.Wait(1f);
+			Assert.Equal("霧島は事務所を出ていった。", Find<Utage.AdvEngine>("AdvEngine").Page.Text);
 			Assert.True(plate == null);
-			Assert.DoesNotContain(Object.FindObjectsOfType<Camera>(), c => c.targetTexture != null);
+			Assert.True(model == null);
 		}
 
 		// Job 12: the cache delete removes the scenario bundles only, or the whole download cache.
