@@ -6,6 +6,8 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
+using GameScene.Manager;
+using GameScene.Object;
 using multi;
 using PartySelectScene;
 using Xunit;
@@ -36,13 +38,25 @@ namespace Game.Tests
 						z.CreateEntry(c + suffix + ".png");
 		}
 
-		void Clear(int stage, int star)
+		/// <summary>Stage `no` entered as `scene Game N` does and won by one line (a move left: a low score), its targets (or score) done.</summary>
+		void Win(int no, int movesLeft = 20)
 		{
-			((JObject)Progress["stages"])[stage.ToString()] = new JObject { { "star", star }, { "hiScore", 1000 * stage } };
+			SceneDataManager.Instance.StageData.stageID = no;
+			GameManager.GameStartFlag = false;
+			Engine.LoadScene("Game");
+			Assert.True(Engine.RunUntil(() => GameManager.GameStartFlag && GameManager.CheckState(GameState.Playing), 30f));
+			if (GameManager.action.TargetScores == null)    // a score stage
+				typeof(GameManager).GetField("ScoreClearValue", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(GameManager.action, 0);
+			else foreach (GameManager.TargetScore t in GameManager.action.TargetScores) t.disappearVal = 0;
+			GameManager.action.MoveCount = movesLeft - GameManager.action.MoveCount;
+			foreach (int i in new[] { 0, 9, 19 }) { PieceManager.PieceMap[i].ChangeState(0, 1, 0); PieceManager.PieceMap[i].ID = 1; }
+			Engine.Drag(300, 480, 300, 600);    // (0, 0), (1, 0) and (2, 1) of one colour: (2, 1) to (2, 0) makes the line
+			Assert.True(Engine.RunUntil(() => Progress["stages"][no.ToString()] != null, 60f));
 		}
 
 		void LoadMap()
 		{
+			Log.Remove("MapSceneManager: Map LoadFinish");    // a map loaded before
 			Engine.LoadScene("Map");
 			Assert.True(Engine.RunUntil(() => Log.Contains("MapSceneManager: Map LoadFinish"), 15f));
 			Assert.True(Engine.RunUntil(() => !Active("DontAllowTouch") && Active("StageWindow"), 15f));
@@ -205,13 +219,15 @@ namespace Game.Tests
 			Assert.Contains(Log, l => l.Contains("> main1_3a"));
 		}
 
+		// Stages 4 and 5 won by play: the map's 12 stars open block 1, then the last block (crystals) plays the ending roll.
 		[Fact]
-		public void StarsReleaseTheBlockOnTheServerAndOpenTheNextStage()
+		public void StarsWonInPlayReleaseTheBlockAndTheLastBlockPlaysTheEndingRoll()
 		{
 			Play();
-			Clear(4, 3);
-			Clear(5, 3);
+			Win(4);
+			Win(5);
 			LoadMap();
+			Assert.Equal(3, Stage(5).Stars.Count(s => s.activeSelf));
 			Click(MapCreator.mapCreator.GetBlockObj(1));
 			Engine.Wait(0.5f);
 			Assert.Equal("12", Text("allStarNum"));
@@ -219,15 +235,22 @@ namespace Game.Tests
 			Assert.True(Engine.RunUntil(() => Stage(6).GetComponent<ButtonAnimation>().enabled, 10f));
 			Assert.Contains(1, Progress["blocks"].Select(b => (int)b));
 			Assert.True(Engine.RunUntil(() => Log.Any(l => l.Contains("> main1_10c")), 10f));
-			Assert.Equal(100, (int)Player["crystal"]);
+			Assert.Equal(106, (int)Player["crystal"]);    // 3 a first clear; the stars are kept
+			Win(6);
+			Win(7);
+			LoadMap();
+			Click(MapCreator.mapCreator.GetBlockObj(2));
+			Engine.Wait(0.5f);
+			Engine.Tap("StarButton");
+			Assert.True(Engine.RunUntil(() => Active("Endroll"), 15f));
 		}
 
 		[Fact]
 		public void TooFewStarsLeaveOnlyCrystalsWhichAreSpent()
 		{
 			Play();
-			Clear(4, 1);
-			Clear(5, 1);
+			Win(4, 1);
+			Win(5, 1);
 			LoadMap();
 			Click(MapCreator.mapCreator.GetBlockObj(1));
 			Engine.Wait(0.5f);
@@ -236,21 +259,8 @@ namespace Game.Tests
 			Engine.Wait(0.5f);
 			Engine.Tap("CrystalButton");
 			Assert.True(Engine.RunUntil(() => Stage(6).GetComponent<ButtonAnimation>().enabled, 10f));
-			Assert.Equal(90, (int)Player["crystal"]);
-			Assert.Equal(90, SceneDataManager.Instance.PlayerData.CurCrystal);
-		}
-
-		[Fact]
-		public void TheLastBlockPlaysTheEndingRoll()
-		{
-			Play();
-			for (int i = 4; i <= 7; i++) Clear(i, 3);
-			((JArray)Progress["blocks"]).Add(1);
-			LoadMap();
-			Click(MapCreator.mapCreator.GetBlockObj(2));
-			Engine.Wait(0.5f);
-			Engine.Tap("StarButton");
-			Assert.True(Engine.RunUntil(() => Active("Endroll"), 15f));
+			Assert.Equal(96, (int)Player["crystal"]);
+			Assert.Equal(96, SceneDataManager.Instance.PlayerData.CurCrystal);
 		}
 
 		[Fact]
@@ -296,7 +306,9 @@ namespace Game.Tests
 
 			Restart();
 			SceneDataManager.Instance.PlayerData.isTutorial = 5;
-			LoadMap();
+			Log.Clear();
+			Engine.LoadScene("Map");
+			Assert.True(Engine.RunUntil(() => Log.Contains("MapSceneManager: Map LoadFinish"), 15f));
 			Engine.Tap("HomeButton");
 			Assert.True(Engine.RunUntil(() => SceneLoadManager.Instance.CurScene == SceneState.Home, 5f));
 		}

@@ -212,7 +212,7 @@ namespace Game.Tests
 			Assert.True(score > 3000 + 19 * 500);
 			Assert.Equal(score.ToString(), Find<Text>("TotalScore").text);
 			Assert.True(Active("Star3") && Active("HighScore") && Active("Reward(Clone)"));
-			Assert.Equal(score, (int)Server.State.Data["puzzleClears"]["uid0001"]["1"]["score"]);
+			Assert.Equal(score, (int)Server.State.Data["mapProgress"]["uid0001"]["1"]["stages"]["1"]["hiScore"]);
 			Assert.True(Active("PerfectObj"));
 			Engine.Wait(1.5f);
 			Engine.Touch(500, 500);    // a tap anywhere goes on to the bond window

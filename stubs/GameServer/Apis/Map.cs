@@ -42,7 +42,7 @@ namespace GameServer.Apis
 			return map;
 		}
 
-		static JObject Progress(Request r, int mapId)
+		public static JObject Progress(Request r, int mapId)
 		{
 			JObject mine = PerUid(r, "mapProgress")[r.Uid] as JObject;
 			if (mine == null) PerUid(r, "mapProgress")[r.Uid] = mine = new JObject();

@@ -1,6 +1,7 @@
 // Stand-in game server: the puzzle APIs (start, continue, game over, result), from seed/puzzle.json
-// ("cards" and "parties": per uid the player's cards and parties, "puzzleStages": per stage id the heart cost, continue cost,
-// star scores, exp, first-clear crystals, evi and drops; "puzzleClears": per uid the stages cleared with star and hi-score).
+// ("cards" and "parties": per uid the player's cards and parties, "puzzleStages": per stage id the continue cost,
+// star scores, exp, first-clear crystals, evi and drops, over the map's stage row (mapAPI's heart cost...)); a clear is kept
+// in the map's progress (Map.Progress: star and hiScore), where mapAPI reads it.
 using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -11,7 +12,8 @@ namespace GameServer.Apis
 	{
 		static JObject Stage(Request r)
 		{
-			JObject stage = r.State.Data["puzzleStages"]?[r.ParamInt("stageId").ToString()] as JObject ?? Map.PuzzleStage(r);
+			JObject stage = Map.PuzzleStage(r), row = r.State.Data["puzzleStages"]?[r.ParamInt("stageId").ToString()] as JObject;
+			if (stage == null) stage = row; else if (row != null) stage.Merge(row, new JsonMergeSettings { MergeArrayHandling = MergeArrayHandling.Replace });
 			if (stage == null) throw new ApiException(999, "no such stage: " + r.ParamInt("stageId"));
 			return stage;
 		}
@@ -44,8 +46,7 @@ namespace GameServer.Apis
 
 		static JObject Clears(Request r)
 		{
-			JObject all = (JObject)(r.State.Data["puzzleClears"] ?? (r.State.Data["puzzleClears"] = new JObject()));
-			return (JObject)(all[r.Uid] ?? (all[r.Uid] = new JObject()));
+			return (JObject)Map.Progress(r, r.ParamInt("mapId", 1))["stages"];
 		}
 
 		[Api("puzzleStartAPI")]
@@ -96,9 +97,9 @@ namespace GameServer.Apis
 			JObject clears = Clears(r);
 			JObject before = clears[id] as JObject;
 			int oldStar = before == null ? 0 : (int)before["star"];
-			int hiScore = before == null ? 0 : (int)before["score"];
+			int hiScore = before == null ? 0 : (int)before["hiScore"];
 			int crystal = before == null ? ((int?)stage["firstCrystal"] ?? 0) : 0;
-			clears[id] = new JObject { { "star", Math.Max(star, oldStar) }, { "score", Math.Max(score, hiScore) } };
+			clears[id] = new JObject { { "star", Math.Max(star, oldStar) }, { "hiScore", Math.Max(score, hiScore) } };
 			r.Player["star"] = ((int?)r.Player["star"] ?? 0) + Math.Max(0, star - oldStar);
 			r.Player["crystal"] = (int)r.Player["crystal"] + crystal;
 			int evi = r.ParamInt("evi") + ((int?)stage["evi"] ?? 0);
