@@ -81,7 +81,7 @@ namespace Game.Tests
 		public void TheCarouselPlacesTheCharactersWithStoriesInSortOrder()
 		{
 			Enter();
-			Assert.Equal(new[] { 1, 3, 2 }, Characters().Select(c => c.Id).ToArray());
+			Assert.Equal(new[] { 1, 7, 3 }, Characters().Select(c => c.Id).ToArray());
 			Assert.Equal(new[] { "kirishima", "watabe", "seki" }, Characters().Select(c => c.SystemName).ToArray());
 			Assert.True(Characters()[2].isNew);
 			Assert.True(Characters()[0].transform.localScale.x > Characters()[1].transform.localScale.x);
@@ -93,11 +93,11 @@ namespace Game.Tests
 		public void ACharacterNamedOnEntryIsOpened()
 		{
 			SubstoryDataSender.characterIsSpecified = true;
-			SubstoryDataSender.characterId = 2;
+			SubstoryDataSender.characterId = 3;
 			Enter();
 			Assert.True(Engine.RunUntil(() => ScenarioButtons().Length > 0, 10f));
-			Assert.Equal(2, SelectedObjectManager.Instance.MCharacter.GetComponent<Character>().Id);
-			Assert.Equal(2, PlayerPrefs.GetInt("substoryCharacterID"));
+			Assert.Equal(3, SelectedObjectManager.Instance.MCharacter.GetComponent<Character>().Id);
+			Assert.Equal(3, PlayerPrefs.GetInt("substoryCharacterID"));
 			Assert.Equal(new[] { 201 }, ScenarioButtons().Select(b => b.MScenarioInfo.Id).ToArray());
 		}
 
@@ -138,7 +138,8 @@ namespace Game.Tests
 			Assert.Equal("kirishima_profiles", Find<Image>("ProfileWindow/profileImage").sprite.name);
 		}
 
-		// Job 4: the story list fills the missing number with a vacant slot and keeps the happy end locked below its intimacy.
+		// Job 4: the story list fills the missing number with a vacant slot and keeps the happy end locked below its intimacy,
+		// also after the summary is closed.
 		[Fact]
 		public void TheStoryListHasVacantSlotsAndLocksTheHappyEndBelowItsIntimacy()
 		{
@@ -150,6 +151,10 @@ namespace Game.Tests
 			Assert.False(stories[2].mStoryInfo.IsActive);
 			Assert.Equal("300", stories[1].transform.Find("costText").GetComponent<Text>().text);
 			Assert.Equal("霧島の事件簿", Text("StoryWindow/mScenarioTitleText"));
+			Assert.False(stories[4].GetComponent<Button>().interactable);
+			Assert.False(stories[1].GetComponent<Button>().interactable);    // the story before it unread
+			Engine.Tap("SummaryButton");
+			Engine.Tap("SummaryBack");
 			Assert.False(stories[4].GetComponent<Button>().interactable);
 		}
 

@@ -81,14 +81,19 @@ namespace GameServer.Apis
 			JObject progress = Progress(r);
 			JObject costFiles = r.State.Data["storyCostFiles"] as JObject ?? new JObject();
 			JArray list = new JArray();
-			foreach (JObject s in Table(r, "storyStories").Where(s => (int)s["scenarioId"] == scenarioId).OrderBy(s => (int)s["no"]))
+			JObject[] stories = Table(r, "storyStories").Cast<JObject>().Where(s => (int)s["scenarioId"] == scenarioId).OrderBy(s => (int)s["no"]).ToArray();
+			int intimacy = Intimacy(progress, (int?)Table(r, "storyScenarios").FirstOrDefault(c => (int)c["id"] == scenarioId)?["characterId"] ?? 0);
+			foreach (JObject s in stories)
 			{
 				int id = (int)s["id"];
 				bool read = IsRead(progress, id);
+				// 未読で開いているものだけ isNew 1 (前の通常話をすべて読み、親密度が足りる); ほかはゲームが鍵を掛ける
+				bool open = stories.TakeWhile(e => e != s).All(e => (int)e["type"] >= 2 && (int)e["type"] <= 3 || IsRead(progress, (int)e["id"]))
+					&& intimacy >= ((int?)s["intimacy"] ?? 0);
 				string costType = ((int?)s["cost_type"] ?? 1).ToString();
 				JObject o = new JObject {
 					{ "id", id }, { "no", s["no"] }, { "type", s["type"] }, { "cost", s["cost"] }, { "cost_type", s["cost_type"] ?? 1 },
-					{ "isRead", read ? 1 : 0 }, { "isNew", read ? 0 : 1 }, { "isStill", s["isStill"] }, { "intimacy", s["intimacy"] },
+					{ "isRead", read ? 1 : 0 }, { "isNew", !read && open ? 1 : 0 }, { "isStill", s["isStill"] }, { "intimacy", s["intimacy"] },
 					{ "cost_file_name", (string)costFiles[costType]?["file"] ?? "cost_evi" },
 					{ "cost_file_name_jp", (string)costFiles[costType]?["jp"] ?? "エビ" },
 					{ "startFile", s["startFile"] }, { "show_flag", s["show_flag"] },
