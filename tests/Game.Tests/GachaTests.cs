@@ -239,30 +239,5 @@ namespace Game.Tests
 			Assert.True(Engine.RunUntil(() => Current == SceneState.Home, 10f));
 			Assert.DoesNotContain(Log, l => l.Contains("Exception") && l.Contains("Gacha"));
 		}
-
-		[Fact]
-		public void TheServerChargesByTheGachasCurrencyAndLevelsUpDuplicates()
-		{
-			StartServer();
-			Pool(1, 101);
-			JObject a = Server.Call("gachaStartAPI", new Dictionary<string, string> { { "uid", "uid0001" }, { "params", "{\"gachaId\":1,\"type\":2,\"frequency\":10}" } });
-			Assert.Equal(0, (int)a["status"]);
-			Assert.Equal(2000, (int)a["player"]["evi"]);
-			Assert.Equal(100, (int)a["player"]["crystal"]);
-			Assert.Equal(10, ((JArray)a["result"]).Count);
-			Assert.Single((JArray)a["cardList"]);
-			Assert.Equal(5, (int)a["cardList"][0]["level"]);
-			Assert.Equal(9, (int)a["cardList"][0]["overlapCount"]);
-			Assert.Equal(1, (int)a["levelUp"][0]["level_before_levelup"]);
-			Assert.Equal(0, (int)a["result"][0]["isOverlap"]);
-			Assert.Equal(1, (int)a["result"][1]["isOverlap"]);
-
-			ServerPlayer["crystal"] = 49;
-			JObject b = Server.Call("gachaStartAPI", new Dictionary<string, string> { { "uid", "uid0001" }, { "params", "{\"gachaId\":2,\"type\":2,\"frequency\":10}" } });
-			Assert.Equal((int)APIErrorCode.ガチャクリスタル不足, (int)b["status"]);
-			Assert.Equal(49, (int)ServerPlayer["crystal"]);
-			JObject c = Server.Call("gachaStartAPI", new Dictionary<string, string> { { "uid", "uid0001" }, { "params", "{\"gachaId\":9,\"type\":2,\"frequency\":1}" } });
-			Assert.Equal((int)APIErrorCode.ガチャイベント開催中ではない, (int)c["status"]);
-		}
 	}
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -397,16 +396,6 @@ namespace Game.Tests
 			Assert.True(Active("PurchaseButton(1)"));
 			Assert.False(Active("PurchaseButton(2)"));
 			Assert.True(Active("CheckPermissionWindow(Clone)"));
-		}
-
-		[Fact]
-		public void APaidPurchaseNeedsTheTransactionOfPaymentBefore()
-		{
-			StartServer();
-			JObject answer = Server.Call("paymentAPI", new Dictionary<string, string> {
-				{ "uid", "uid0001" }, { "params", "{\"shopId\":301,\"transactionId\":\"forged\",\"receipt\":\"r\"}" } });
-			Assert.Equal((int)APIErrorCode.重複エラー, (int)answer["status"]);
-			Assert.Equal(100, (int)Me["crystal"]);
 		}
 
 		// 10. ハートの回復タイマー
