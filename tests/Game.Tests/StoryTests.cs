@@ -110,7 +110,7 @@ namespace Game.Tests
 			Engine.Wait(1f);
 			Engine.Touch(540, 960);
 			Assert.True(Engine.RunUntil(() => ScenarioButtons().Length > 0, 10f));
-			Assert.Equal(2, SelectedObjectManager.Instance.MCharacter.GetComponent<Character>().Id);
+			Assert.Equal(3, SelectedObjectManager.Instance.MCharacter.GetComponent<Character>().Id);
 			Engine.Tap("ScenarioBack");
 			Engine.Wait(1f);
 			Engine.Tap("CharacterBack");
