@@ -67,7 +67,10 @@ namespace Boot
 			Transform root = sdm.transform;
 			sdm.GameData = ScriptableObject.CreateInstance<GameDataManager>();
 			sdm.GameData.Path = NetworkManager.ServerURL + "assets/";
-			sdm.GameData.BundleFile.Add(new BundleFileRef { version = 1, fileName = "common_bundle", filePath = "common_bundle" });
+			// the download list: every bundle the server has (its index, one name a line); none when it does not answer
+			WWW list = new WWW(sdm.GameData.Path);
+			if (System.Threading.SpinWait.SpinUntil(() => list.isDone, 2000) && list.error == null)
+				foreach (string name in list.text.Split('\n')) sdm.GameData.BundleFile.Add(new BundleFileRef { version = 1, fileName = name, filePath = name });
 			sdm.AudioMaster = new AudioMixer("AudioMaster", "BGM", "SE", "Voice");
 			sdm.BGMMix = sdm.AudioMaster.FindMatchingGroups("BGM")[0];
 			sdm.SEMix = sdm.AudioMaster.FindMatchingGroups("SE")[0];

@@ -28,11 +28,10 @@ namespace Game.Tests
 			BundleFileManager manager = StartFirstLaunch();
 			Assert.Equal("BundleFileManager(Clone)", manager.name);
 			Assert.True(Engine.RunUntil(() => manager.isFinished, 15f));
-			Assert.Equal(1, manager.coutDownLoadFile);
-			Assert.True(File.Exists(Application.temporaryCachePath + "/cache/common_bundle"));
-			Assert.Equal("common_bundle.1", File.ReadAllText(Application.temporaryCachePath + "/cachever/common_bundle.1"));
-			Assert.Contains("hello from the stand-in server", AssetBundleFile.GetTextAsset("common_bundle").text);
-			Assert.NotNull(AssetBundleFile.GetSprite("common_bundle"));
+			Assert.Equal(SceneDataManager.Instance.GameData.BundleFile.Count, manager.coutDownLoadFile);
+			Assert.True(File.Exists(Application.temporaryCachePath + "/cache/kirishima_iconl"));
+			Assert.Equal("kirishima_iconl.1", File.ReadAllText(Application.temporaryCachePath + "/cachever/kirishima_iconl.1"));
+			Assert.Equal("kirishima_iconl", AssetBundleFile.GetSprite("kirishima_iconl").name);
 			Assert.Null(AssetBundleFile.GetSprite("no_such_bundle"));
 			AssetBundleFile.AllUnload();
 		}
@@ -41,13 +40,13 @@ namespace Game.Tests
 		public void AFailedDownloadIsCountedOnceAndQueuedForTheRetry()
 		{
 			StartServer();
-			SceneDataManager.Instance.GameData.BundleFile[0].filePath = "missing_bundle";
+			BundleFileRef missing = SceneDataManager.Instance.GameData.BundleFile[0];
+			missing.filePath = "missing_bundle";
 			BundleFileManager manager = StartFirstLaunch();
 			Assert.True(Engine.RunUntil(() => manager.isFinished, 15f));
-			Assert.Equal(0, manager.coutDownLoadFile);
+			Assert.Equal(SceneDataManager.Instance.GameData.BundleFile.Count - 1, manager.coutDownLoadFile);
 			Assert.Equal(0, manager.curFileNum);
-			Assert.False(File.Exists(Application.temporaryCachePath + "/cache/common_bundle"));
-			Assert.Null(AssetBundleFile.GetTextAsset("common_bundle"));
+			Assert.False(File.Exists(Application.temporaryCachePath + "/cache/" + missing.fileName));
 		}
 
 		const string Cards = @"[

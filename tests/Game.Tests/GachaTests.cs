@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
-using System.IO.Compression;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -18,43 +16,19 @@ namespace Game.Tests
 
 		JObject ServerPlayer { get { return Server.State.Player("uid0001"); } }
 
-		/// <summary>The seed's player on Home, with the gacha bundles already downloaded, and the select window open.</summary>
+		/// <summary>The seed's player on Home, its bundles downloaded, and the select window open.</summary>
 		void OpenGachaOnHome(int isTutorial = 5)
 		{
-			StartServer();
+			FirstLaunch();
 			ServerPlayer["lastLogin"] = System.DateTime.Now.ToString("yyyy-MM-dd");
 			PlayerPrefs.SetString("uid", "uid0001");
 			PlayerPrefs.SetInt("istutorial", isTutorial);
 			PlayerPrefs.Save();
 			Restart();
-			WriteBundles();
 			Engine.LoadScene("Home");
 			Engine.Wait(1f);
 			Assert.True(Engine.Tap("GachaButton"));
 			Engine.Wait(1f);
-		}
-
-		/// <summary>Every bundle the gacha loads from the cache (a 1x1 image, or a clip for the voices), as the download leaves them.</summary>
-		void WriteBundles()
-		{
-			string dir = Application.temporaryCachePath + "/cache/";
-			Directory.CreateDirectory(dir);
-			List<string> names = new List<string> { "gachadama1", "gachadama2", "seki_fukidashi_tutorial", "tap_to_next_tutorial" };
-			foreach (string k in new[] { "aoyama", "imaoji", "natsume", "seki", "watabe", "yui" }) names.Add("kikyu_" + k);
-			foreach (JObject g in Server.State.Data["gacha"]) { names.Add((string)g["fileName"]); if (g["detail"] != null) names.Add((string)g["detail"]); }
-			foreach (JObject c in Server.State.Data["gachaCards"])
-			{
-				foreach (string s in new[] { "_cutin", "_name", "_iconl", "_iconl_name", "_icons", "_card" }) names.Add(c["systemName"] + s);
-				if (c["linesFile"] != null) { names.Add(c["linesFile"] + "_lines"); Bundle(dir, (string)c["waveFile"], ".mp3"); }
-			}
-			foreach (string n in names) Bundle(dir, n, ".png");
-		}
-
-		static void Bundle(string dir, string name, string ext)
-		{
-			byte[] png = System.Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8BQDwAEhQGAhKmMIQAAAABJRU5ErkJggg==");
-			using (ZipArchive z = ZipFile.Open(dir + name, ZipArchiveMode.Create))
-			using (Stream s = z.CreateEntry(name + ext).Open()) s.Write(png, 0, png.Length);
 		}
 
 		/// <summary>The carousel panel in the middle of the window (the selected gacha).</summary>

@@ -6,6 +6,7 @@ using Newtonsoft.Json.Linq;
 using multi;
 using UnityEngine;
 using UnityEngine.StandIn;
+using Object = UnityEngine.Object;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -45,6 +46,14 @@ namespace Game.Tests
 			Server = GameServer.Server.Start();
 			Server.Log = null;
 			Restart(Server.Url);
+		}
+
+		/// <summary>A first launch (no uid) against the in-process server: Splash, then DLSplash downloads its bundles into the cache.</summary>
+		protected void FirstLaunch()
+		{
+			StartServer();
+			Engine.LoadScene("Splash");
+			Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<LoadAsset.BundleFileManager>() != null && Object.FindObjectOfType<LoadAsset.BundleFileManager>().isFinished, 60f));
 		}
 
 		/// <summary>Enters puzzle stage `stage` as the map does (puzzleStartAPI, then Game) as player uid; `party` replaces its first party.</summary>
