@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
-using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.StandIn;
@@ -13,10 +10,10 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Issue 9, job 11: the Live2D character of Home and of the puzzle (Live2dController) with its model bundles in the cache.</summary>
+	/// <summary>Issue 9, job 11: the Live2D character of Home and of the puzzle (Live2dController) with its model bundles downloaded from the server.</summary>
 	public class Live2dTests : GameTest
 	{
-		// each motion sets PARAM_MOTION to its own value for one second; the idle sets 0
+		// the served model (stubs/GameServer/assets/bundles.json): each motion sets PARAM_MOTION to its own value for one second; the idle sets 0
 		static readonly Dictionary<string, int> MotionValue = new Dictionary<string, int>
 		{
 			{ "home_wave", 1 }, { "home_nod", 2 }, { "home_morning", 3 }, { "home_noon", 4 }, { "home_afternoon", 5 }, { "home_night", 6 },
@@ -28,70 +25,15 @@ namespace Game.Tests
 			{ "home_noon", "お昼だよ" }, { "home_afternoon", "おやつにしよう" }, { "home_night", "おやすみ" },
 		};
 
-		static string Mtn(int value)
-		{
-			return "# live2d motion\n$fps=30\nPARAM_MOTION=" + string.Join(",", Enumerable.Repeat(value.ToString(), 30)) + "\n";
-		}
-
-		static string Motion(string file, bool voice, bool script)
-		{
-			return "{\"file\":\"" + file + "\"" + (voice ? ",\"sound\":\"1\"" : "") + (script ? ",\"script\":\"" + Script[file] + "\"" : "") + "}";
-		}
-
-		/// <summary>The model of the card "kirishima" as the download leaves it: one bundle (a zip of named assets) a name, in the cache.</summary>
-		void CacheModel()
-		{
-			Dictionary<string, Dictionary<string, string>> bundles = new Dictionary<string, Dictionary<string, string>>();
-			Action<string, string, string> add = (bundle, entry, content) =>
-			{
-				if (!bundles.ContainsKey(bundle)) bundles[bundle] = new Dictionary<string, string>();
-				bundles[bundle][entry] = content;
-			};
-			string home = "\"every\":[" + Motion("home_wave", true, true) + "," + Motion("home_nod", true, true) + "]";
-			foreach (string hour in new[] { "morning", "noon", "afternoon", "night" })
-				home += ",\"" + hour + "\":[" + Motion("home_" + hour, true, true) + "]";
-			string game = "\"chainDouble\":[" + Motion("chain_a", false, false) + "," + Motion("chain_b", false, false) + "],\"clear\":[" + Motion("clear", true, false) + "],\"chargeSkill\":[" + Motion("charge", false, false) + "]";
-			add("kirishima", "kirishima.json", "{\"modelName\":\"kirishima\",\"textures\":\"kirishima\",\"idle\":\"idle\",\"charaName\":\"kirishima\",\"skill\":\"skill\"," +
-				"\"pose\":\"pose\",\"idleMotion\":1,\"kanjiName\":\"霧島\",\"motions\":{\"home\":{" + home + "},\"game\":{" + game + "}}}");
-			// the moc prefab: a GameObject with Live2dMocFile, whose moc (the canvas size here) is another asset of the bundle
-			add("moc_kirishima_prefab", "moc_kirishima_prefab.prefab", "{\"Live2d.Live2dMocFile\":{\"mocFile\":\"kirishima.moc.bytes\"}}");
-			add("moc_kirishima_prefab", "kirishima.moc.bytes", "512 1024");
-			add("tex_kirishima", "tex_kirishima.png", "");
-			add("kirishima_layout", "kirishima_layout.json", "{\"frames\":[" +
-				"{\"filename\":\"texture_00\",\"frame\":{\"x\":0,\"y\":0,\"w\":256,\"h\":512},\"spriteSourceSize\":{\"x\":0,\"y\":0,\"w\":256,\"h\":512},\"sourceSize\":{\"w\":256,\"h\":512}}," +
-				"{\"filename\":\"texture_01\",\"frame\":{\"x\":256,\"y\":128,\"w\":256,\"h\":256},\"spriteSourceSize\":{\"x\":0,\"y\":0,\"w\":256,\"h\":256},\"sourceSize\":{\"w\":256,\"h\":256}}]," +
-				"\"meta\":{\"size\":{\"w\":512,\"h\":512}}}");
-			add("kirishima_idle", "kirishima_idle.bytes", Mtn(0));
-			add("kirishima_pose", "kirishima_pose.json", "{\"fade_in\":0,\"parts_visible\":[{\"group\":[{\"id\":\"PARTS_ARM_A\",\"link\":[\"PARTS_HAND_A\"]},{\"id\":\"PARTS_ARM_B\"}]}]}");
-			foreach (KeyValuePair<string, int> m in MotionValue)
-			{
-				add("kirishima_" + m.Key, "kirishima_" + m.Key + ".bytes", Mtn(m.Value));
-				// the voice of a motion is the bundle <charaName>_<file>: here the same name as the motion's
-				add("kirishima_" + m.Key, "kirishima_" + m.Key + ".mp3", "");
-			}
-			add("kirishima_skill", "kirishima_skill.mp3", "");
-
-			string dir = Application.temporaryCachePath + "/cache/";
-			Directory.CreateDirectory(dir);
-			foreach (KeyValuePair<string, Dictionary<string, string>> b in bundles)
-			{
-				using (ZipArchive zip = ZipFile.Open(dir + b.Key, ZipArchiveMode.Create))
-					foreach (KeyValuePair<string, string> e in b.Value)
-						using (StreamWriter w = new StreamWriter(zip.CreateEntry(e.Key).Open(), new UTF8Encoding(false)))
-							w.Write(e.Value);
-			}
-		}
-
-		/// <summary>The seed's player (home character kirishima) opens Home, the day's popups already seen, its model in the cache.</summary>
+		/// <summary>The seed's player (home character kirishima) opens Home, the day's popups already seen, its model downloaded.</summary>
 		Live2dController OpenHome()
 		{
-			StartServer();
+			FirstLaunch();
 			Server.State.Player("uid0001")["lastLogin"] = DateTime.Now.ToString("yyyy-MM-dd");
 			PlayerPrefs.SetString("uid", "uid0001");
 			PlayerPrefs.SetInt("istutorial", 5);
 			PlayerPrefs.Save();
 			Restart();
-			CacheModel();
 			Engine.LoadScene("Home");
 			Assert.True(Engine.RunUntil(() => Live2dController.Instance != null && Live2dController.Instance.IsFinish, 10f), "the model never finished loading");
 			return Live2dController.Instance;

@@ -1,5 +1,3 @@
-using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -15,25 +13,17 @@ namespace Game.Tests
 	/// <summary>Issue 6: the Map and PartySelect scenes against the stand-in server, as the seed's player.</summary>
 	public class MapPartyTests : GameTest
 	{
-		static readonly string[] Chars = { "kirishima", "aoyama", "seki", "imaoji", "natsume", "yui", "watabe" };
-
 		JObject Player { get { return Server.State.Player("uid0001"); } }
 		JObject Progress { get { return (JObject)Server.State.Data["mapProgress"]["uid0001"]["1"]; } }
 
-		/// <summary>The seed's player (uid saved, tutorial at the given step) with the card art in the cache.</summary>
+		/// <summary>The seed's player (uid saved, tutorial at the given step) after a first launch that downloaded the bundles.</summary>
 		void Play(int tutorial = 5)
 		{
-			StartServer();
+			FirstLaunch();
 			PlayerPrefs.SetString("uid", "uid0001");
 			PlayerPrefs.SetInt("istutorial", tutorial);
 			PlayerPrefs.Save();
 			Restart();
-			string cache = Path.Combine(Application.temporaryCachePath, "cache");
-			Directory.CreateDirectory(cache);
-			foreach (string c in Chars)
-				foreach (string suffix in new[] { "_iconl", "_iconl_name", "_icons", "_card" })
-					using (ZipArchive z = ZipFile.Open(Path.Combine(cache, c + suffix), ZipArchiveMode.Create))
-						z.CreateEntry(c + suffix + ".png");
 		}
 
 		void Clear(int stage, int star)

@@ -1,5 +1,4 @@
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Text;
 using Newtonsoft.Json.Linq;
@@ -23,10 +22,10 @@ namespace Game.Tests
 			typeof(ScenarioButton).GetField("mIsRunning", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
 		}
 
-		/// <summary>The seed's player (tutorial done) enters the sub-story select scene.</summary>
+		/// <summary>The seed's player (tutorial done), after a first launch that downloaded the bundles, enters the sub-story select scene.</summary>
 		void Enter(int isTutorial = 5)
 		{
-			StartServer();
+			FirstLaunch();
 			PlayerPrefs.SetString("uid", "uid0001");
 			PlayerPrefs.SetString("first", "太郎");
 			PlayerPrefs.SetInt("istutorial", isTutorial);
@@ -65,16 +64,6 @@ namespace Game.Tests
 		}
 
 		static string Text(string path) { return Find<Text>(path).text; }
-
-		/// <summary>A bundle in the download cache: a zip of named assets, as the stand-in reads it.</summary>
-		static void CacheBundle(string name, string entry, string content)
-		{
-			string dir = Application.temporaryCachePath + "/cache/";
-			Directory.CreateDirectory(dir);
-			using (ZipArchive zip = ZipFile.Open(dir + name, ZipArchiveMode.Create))
-			using (StreamWriter w = new StreamWriter(zip.CreateEntry(entry).Open(), new UTF8Encoding(false)))
-				w.Write(content);
-		}
 
 		// Job 1: the carousel places the characters with a story in sort order and centres the one last chosen.
 		[Fact]
@@ -129,7 +118,6 @@ namespace Game.Tests
 		public void TheChosenCharacterOpensItsProfile()
 		{
 			Enter();
-			CacheBundle("kirishima_profiles", "kirishima_profiles.png", "");
 			Characters()[0].GetComponent<Button>().onClick.Invoke();
 			Assert.True(Engine.RunUntil(() => ScenarioButtons().Length > 0, 10f));
 			Engine.Wait(0.5f);
@@ -159,7 +147,6 @@ namespace Game.Tests
 		{
 			Enter();
 			((JArray)Server.State.Data["storyPlayers"]["uid0001"]["read"]).Add(1001);
-			CacheBundle("still_101_1", "still_101_1.jpg", "");
 			OpenScenario(1, 101);
 			Engine.Wait(1f);
 			Engine.Tap("SummaryButton");
@@ -297,13 +284,6 @@ namespace Game.Tests
 		public void TheUtageDialogueScenePlaysItsDialoguesThenOpensScenarioSelect()
 		{
 			Enter();
-			string sheet = "{\"param\":[" +
-				"{\"order\":1,\"type\":\"背景\",\"templateName\":\"bg_office\",\"text\":\"\",\"talker\":\"\",\"animation\":\"\",\"position\":\"\",\"wait\":0}," +
-				"{\"order\":1,\"type\":\"キャラクター\",\"templateName\":\"normal\",\"text\":\"kirishima\",\"talker\":\"\",\"animation\":\"\",\"position\":\"左\",\"wait\":0}," +
-				"{\"order\":1,\"type\":\"吹き出し\",\"templateName\":\"normal\",\"text\":\"＊名前＊くん、事件だ。\",\"talker\":\"霧島\",\"animation\":\"\",\"position\":\"左\",\"wait\":0}," +
-				"{\"order\":2,\"type\":\"情報\",\"templateName\":\"info\",\"text\":\"探偵事務所にて\",\"talker\":\"\",\"animation\":\"\",\"position\":\"\",\"wait\":0}," +
-				"{\"order\":-1,\"type\":\"\",\"templateName\":\"\",\"text\":\"\",\"talker\":\"\",\"animation\":\"\",\"position\":\"\",\"wait\":0}]}";
-			for (int i = 1; i <= 5; i++) CacheBundle("utage_dialogue" + i, "utage_dialogue" + i + ".asset", sheet);
 			Engine.LoadScene("UtageDialogue");
 			Assert.True(Engine.RunUntil(() => Engine.FindActive("Balloon(Clone)/Serif") != null, 10f));
 			Assert.Equal("太郎くん、事件だ。", Text("Balloon(Clone)/Serif"));
@@ -321,10 +301,6 @@ namespace Game.Tests
 		[Fact]
 		public void TheTutorialEndsOnHomeWithTheTutorialStepSaved()
 		{
-			StartServer();
-			CacheBundle("tutorial4", "tutorial4.asset", "{\"param\":[" +
-				"{\"order\":1,\"type\":\"吹き出し\",\"templateName\":\"normal\",\"text\":\"ようこそ\",\"talker\":\"ユイ\",\"animation\":\"\",\"position\":\"左\",\"wait\":0}," +
-				"{\"order\":-1,\"type\":\"\",\"templateName\":\"\",\"text\":\"\",\"talker\":\"\",\"animation\":\"\",\"position\":\"\",\"wait\":0}]}");
 			Enter(isTutorial: 4);
 			Assert.Equal("ここではキャラクターたちのサブストーリーが読めるよ！", Text("TutorialWin/ChibiChara/Serif"));
 			Assert.True(Engine.RunUntil(() => { Engine.Touch(10, 10); return Active("TutorialCharaButton"); }, 20f));
@@ -375,8 +351,6 @@ namespace Game.Tests
 		public void CacheDeleteRemovesTheScenarioDataOrAllOfIt()
 		{
 			Enter();
-			CacheBundle("story01", "story01.png", "");
-			CacheBundle("kirishima_select", "kirishima_select.png", "");
 			string dir = Application.temporaryCachePath + "/cache/";
 			Engine.Tap("CacheDeleteButton");
 			Engine.Tap("ScenarioDataButton");
