@@ -75,7 +75,7 @@ namespace Boot
 			GameStart.SetField(pieces, "ArrowSprites", Sprites("piece/arrow", 6));
 			GameStart.SetField(pieces, "BoomSprites", Sprites("piece/bomb", 6));
 			GameStart.SetField(pieces, "RainbowSprite", Sprites("piece/rainbow", 6));
-			GameStart.SetField(pieces, "eviSprite", Sprites("piece/evi", 6));
+			GameStart.SetField(pieces, "eviSprite", Sprites("piece/evi", 18));    // EviPieceState: type × 3 + (1, 3, 5 evi)
 			GameStart.SetField(pieces, "sleSprite", Sprites("piece/sle", 6));
 			GameStart.SetField(pieces, "Donuts", Resources.Load<GameObject>("Prefabs/Pieces/DonutGet"));
 			GameStart.SetField(pieces, "Clock", Resources.Load<GameObject>("Prefabs/Pieces/ClockGet"));
@@ -119,9 +119,9 @@ namespace Boot
 			SkillPrefabs.Build(skills);
 		}
 
-		static WindowAnimation Win(string name, Transform parent)
+		static WindowAnimation Win(string name, Transform parent, bool active = true)
 		{
-			return GameStart.Obj(name, parent).AddComponent<WindowAnimation>();
+			return GameStart.Obj(name, parent, active).AddComponent<WindowAnimation>();
 		}
 
 		static PauseController BuildPause(Transform canvas)
@@ -193,7 +193,7 @@ namespace Boot
 			}
 			clear.OKButton = GameStart.AddButton("OKButton", clear.KizunaWindow.transform, clear.GoMapScene).gameObject.AddComponent<ButtonAnimation>();
 			clear.RetryButton = GameStart.AddButton("RetryButton", clear.KizunaWindow.transform, clear.Retry).gameObject.AddComponent<ButtonAnimation>();
-			clear.RetryWindow = Win("RetryWindow", t);
+			clear.RetryWindow = Win("RetryWindow", t, false);    // Retry() opens it
 			GameStart.AddButton("RetryOK", clear.RetryWindow.transform, clear.RetryConfirm);
 			GameStart.AddButton("RetryCancel", clear.RetryWindow.transform, clear.RetryCancel);
 			clear.KizunaStoryWin = GameStart.Obj("KizunaStoryWin", t, false).AddComponent<KizunaStoryOpenWin>();
@@ -243,6 +243,8 @@ namespace Boot
 			tw.targetBGImg = new GameObject[3];
 			tw.targetNumBGImg = new GameObject[4];
 			tw.targetNumParent = new Transform[4];
+			// プレイ中のターゲット (puzzleTargetObj): TargetWindow はスタートのポップアップで 3 秒後に閉じるので、その外に置く
+			t = GameStart.Obj("puzzleTargetObj", canvas).transform;
 			for (int n = 0; n < 4; n++)
 			{
 				// n+1 個のターゲットのアイコンと数 (4番目はスコア)
@@ -363,6 +365,9 @@ namespace Boot
 				SceneDataManager sdm = SceneDataManager.Instance;
 				if (!sdm.checkError.APIErrorCheck(data, SceneState.Map, string.Empty, "puzzleStartAPI")) return;
 				sdm.PlayerData.CurHeart = data["player"]["heart"].AsInt;
+				sdm.PlayerData.CurCrystal = data["player"]["crystal"].AsInt;    // the map has it from the player's data (the continue window shows it)
+				// the map's stage row: its type (1 moves, 2 time), as the stage file has it
+				sdm.StageData.StageType = JSON.Parse(Resources.Load<TextAsset>("stage/" + sdm.StageData.stageID).text)["moveCount"].AsInt > 0 ? 1 : 2;
 				// the map has the cards and the party from partyListAPI; here they come with the answer
 				List<string> members = new List<string>();
 				for (int i = 0; i < data["party"].Count; i++)

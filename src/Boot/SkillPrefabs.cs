@@ -29,7 +29,7 @@ namespace Boot
 							GameStart.Obj("PieceGetter", go.transform).AddComponent<PieceGetterInSkill>().skill = (SubSkillNeedInput)skill;
 					});
 				else if (typeof(LeaderSkill).IsAssignableFrom(t))
-					Engine.Prefab("Prefabs/leaderSkill/" + t.Name, go => go.AddComponent(type));
+					Engine.Prefab("Prefabs/leaderSkill/" + t.Name, go => Fields(go.AddComponent(type)));
 			}
 			// 入力待ちスキルの選択中ピースの光
 			Engine.Prefab("Prefabs/Particles/prefabs/skill_stanby_par", go => go.AddComponent<ParticleSystem>());
@@ -78,7 +78,7 @@ namespace Boot
 			pause.skillcheck = MapScenes.SkillWindow(pause.transform.parent);
 		}
 
-		/// <summary>The serialized fields each effect's prefab sets: which pieces or gimmicks the skill acts on.</summary>
+		/// <summary>The serialized fields each effect's prefab sets: which pieces or gimmicks the skill acts on, the leaders' affiliation, state or colour.</summary>
 		static void Fields(Component skill)
 		{
 			switch (skill)
@@ -95,6 +95,14 @@ namespace Boot
 				case FixGimicDelete s: s.State = GimmickManager.FixGimmickState.wall; break;
 				case FixGimmickDamageNum s: s.State = GimmickManager.FixGimmickState.none; break;    // FixCell: the one fix gimmick with a SkillDamage
 				case CreateMoveGimmick s: s.type = GimmickManager.CreateGimmickType.cloud_1; break;
+				case DesignationCreateMoveGimmick s: s.Type = GimmickManager.CreateGimmickType.cloud_1; break;
+				case StateSkillDelete s: s.state = PieceManager.PieceState.dount; break;
+				case StateSkillWait s: s.state = PieceManager.PieceState.dyna; break;
+				// リーダースキル: 所属 (StageManager.Aff は 1 から) の Attribute*、最初のパワーピース、出現率を変える色
+				case PowerPieceUpStart s: s.state = PieceManager.PieceState.rainbow; break;
+				case DropUp s: GameStart.SetField(s, "type", PieceManager.PieceType.seki); break;
+				case DropDown s: s.type = PieceManager.PieceType.natsume; break;
+				case LeaderSkill s when s.GetType().Name.StartsWith("Attribute"): s.GetType().GetField("Attribute").SetValue(s, StageManager.Aff.MATORI); break;
 			}
 		}
 

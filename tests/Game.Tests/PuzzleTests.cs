@@ -68,7 +68,7 @@ namespace Game.Tests
 					if (y < 7) Assert.False(At(x, y).Type == At(x, y + 1).Type && At(x, y).Type == At(x, y + 2).Type);
 				}
 			Assert.Equal(20, Moves);
-			Assert.Equal("15", GameObject.Find("Canvas").transform.Find("TargetWindow/targetNum2/num").GetComponent<Text>().text);
+			Assert.Equal("15", GameObject.Find("Canvas").transform.Find("puzzleTargetObj/targetNum2/num").GetComponent<Text>().text);
 		}
 		// Colour (x + 2y) % 5 leaves no line of three. Row 0 reads A A B after painting; cell (2,1) holds A: swapping (2,0) with (2,1) makes A A A.
 		static void PaintWithAMove()
@@ -80,14 +80,16 @@ namespace Game.Tests
 
 		static string TargetLeft(int i)
 		{
-			return GameObject.Find("Canvas").transform.Find("TargetWindow/targetNum2").GetChild(i).GetComponent<Text>().text;
+			return GameObject.Find("Canvas").transform.Find("puzzleTargetObj/targetNum2").GetChild(i).GetComponent<Text>().text;
 		}
 
 		[Fact]
 		public void ADragThatMakesNoLineBouncesBackAndOneThatDoesSwapsRemovesAndCountsAMove()
 		{
 			EnterStage(1);
-			PaintWithAMove();
+			Paint((x, y) => (x + 2 * y) % 5 + 1);    // PaintWithAMove in colours 1-5: the line is of colour 1, the first target
+			Colour(1, 0, 1);
+			Colour(2, 1, 1);
 			Piece left = At(3, 0), right = At(4, 0);
 			Swap(3, 0, 4, 0);
 			Engine.Wait(1f);
@@ -99,7 +101,7 @@ namespace Game.Tests
 			WaitForTurn();
 			Assert.Equal(19, Moves);
 			Assert.True(GameManager.action.PuzzleScore >= 60);
-			Assert.Equal("12", TargetLeft(0));    // three of colour 0 taken off the first target
+			Assert.Equal("12", TargetLeft(0));    // three of colour 1 taken off the first target
 			Assert.Equal("15", TargetLeft(1));
 			for (int x = 0; x < 9; x++)
 				for (int y = 0; y < 9; y++)
@@ -217,7 +219,8 @@ namespace Game.Tests
 			Engine.Wait(1.5f);
 			Engine.Touch(500, 500);    // a tap anywhere goes on to the bond window
 			Assert.True(Engine.RunUntil(() => Active("KizunaWindow"), 10f));
-			Assert.Equal("+" + (GameManager.action.EviCount + 200), Find<Text>("EviPlusNum").text);    // bonus evi and the dropped 200
+			Assert.Equal("+219", Find<Text>("EviPlusNum").text);    // the 19 bonus evi pieces and the dropped 200
+			Assert.Equal(5000 + 219 + 100, (int)ServerPlayer()["evi"]);    // and the stage's 100
 			Assert.Equal((int)ServerPlayer()["evi"], SceneDataManager.Instance.PlayerData.CurEvi);
 			Assert.True(Engine.Tap("OKButton"));
 			Assert.True(Engine.RunUntil(() => SceneLoadManager.Instance.CurScene == SceneState.Map, 30f));

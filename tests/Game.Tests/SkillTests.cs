@@ -106,7 +106,7 @@ namespace Game.Tests
 			Enter(22, 2108, 2101, 2102, 2103);
 			Assert.InRange(int.Parse(Find<Text>("GameManager/moveRender").text), 68, 70);    // TimeUp 10 on a 60 s stage
 			Enter(21, 2106, 2101, 2102, 2103);
-			Assert.Equal("8", GameObject.Find("Canvas").transform.Find("TargetWindow/targetNum2/num").GetComponent<Text>().text);    // TargetDown 50: 15 to 8
+			Assert.Equal("8", GameObject.Find("Canvas").transform.Find("puzzleTargetObj/targetNum2/num").GetComponent<Text>().text);    // TargetDown 50: 15 to 8
 			Enter(21, 2107, 2101, 2102, 2103);
 			Assert.Equal(1.5f, GameManager.action.eviRate);    // EviBonusUp 50
 			Enter(21, 2109, 2101, 2102, 2103);

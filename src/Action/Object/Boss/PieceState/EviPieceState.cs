@@ -94,6 +94,7 @@ namespace GameScene
                 //---effectを作る
                 
                 PieceManager.action.GenerateMarco(this.transform.position, this.transform.rotation, 2, eviCount);
+                GameManager.action.EviCount = eviCount;
             }
 
           
