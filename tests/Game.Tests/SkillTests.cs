@@ -353,5 +353,27 @@ namespace Game.Tests
 			PieceManager.PieceMap.First(p => p != null && p.State == PieceManager.PieceState.mato).GimmickDamage();    // a shateki gun's shot
 			Assert.True(Engine.RunUntil(() => Count(PieceManager.PieceState.mato) == 1, 2f));
 		}
+
+		[Fact]
+		public void AttributeLeadersCountTheMembersOfTheirAffiliation()
+		{
+			Enter(21, 2152, 2101, 2103, 2105);    // four of affiliation 1: AttributeTurnUp 100
+			Assert.Equal(24, GameManager.action.MoveCount);
+			Enter(21, 2147, 2101, 2103, 2105);    // AttributeRecastDown 2: RandomDelete's recast 3
+			Assert.Equal("1", Num(1));
+			Enter(21, 2145, 2101, 2103, 2105);    // AttributeRainbow 25 × 4 %
+			Assert.True(Engine.RunUntil(() => Count(PieceManager.PieceState.rainbow) == 1, 5f));
+		}
+
+		[Fact]
+		public void DesignationCreateMoveGimmickPutsACloudOnThePickedCellAndPlayGoesOn()
+		{
+			Enter(21, 2104, 2142, 2103, 2101);
+			Assert.True(Engine.Tap("SkillIcon1"));
+			Assert.True(Engine.RunUntil(() => GameManager.CheckState(GameState.WaitingInputInSkill), 10f));
+			Engine.Drag(60 + 120 * 4, 480 + 120 * 4, 60 + 120 * 4, 480 + 120 * 4);
+			Assert.True(Engine.RunUntil(() => GameManager.CheckState(GameState.Playing) && !PieceManager.action.pieceDropRunning, 15f));
+			Assert.Equal(GimmickManager.MoveGimmickState.cloud, Gimmick(4, 4).state);
+		}
 	}
 }
