@@ -51,15 +51,10 @@ namespace Boot
 			return s;
 		}
 
-		/// <summary>The dialogue player that the windows instantiate.</summary>
+		/// <summary>The dialogue player that the windows instantiate (the one dialogue set, StoryScenes').</summary>
 		public static GameObject DialogueSet()
 		{
-			return Engine.Prefab("Map/DialogueSet", go =>
-			{
-				go.AddComponent<CanvasGroup>();
-				go.AddComponent<Dialogue.mDialogueBGMList>();
-				go.AddComponent<Dialogue.mDialogueManager>();
-			});
+			return Resources.Load<GameObject>("Prefabs/DialogueSet");
 		}
 
 		/// <summary>The party skill overview: a leader skill and four sub skills, each with Name, Explanation, LevelImage, Image.</summary>
