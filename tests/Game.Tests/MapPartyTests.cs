@@ -224,7 +224,8 @@ namespace Game.Tests
 			Engine.Tap("StarButton");
 			Assert.True(Engine.RunUntil(() => Stage(6).GetComponent<ButtonAnimation>().enabled, 10f));
 			Assert.Contains(1, Progress["blocks"].Select(b => (int)b));
-			Assert.True(Engine.RunUntil(() => Log.Any(l => l.Contains("> main1_10c")), 10f));
+			Assert.True(Engine.RunUntil(() => Active("Balloon(Clone)/Serif"), 10f));    // main1_10c, the block's talk
+			Assert.Equal("この区画の事件は片付いたな", Text("Balloon(Clone)/Serif"));
 			Assert.Equal(106, (int)Player["crystal"]);    // 3 a first clear; the stars are kept
 			Win(6);
 			Win(7);
@@ -232,7 +233,7 @@ namespace Game.Tests
 			Click(MapCreator.mapCreator.GetBlockObj(2));
 			Engine.Wait(0.5f);
 			Engine.Tap("StarButton");
-			Assert.True(Engine.RunUntil(() => Active("Endroll"), 15f));
+			Assert.True(Engine.RunUntil(() => { Engine.Touch(10f, 10f); return Active("Endroll"); }, 15f));
 		}
 
 		[Fact]
