@@ -49,10 +49,11 @@ namespace Boot
 			PlayerDataManager player = SceneDataManager.Instance.PlayerData;
 			GameObject cam = Obj("Main Camera", null);
 			cam.tag = "MainCamera";
-			cam.AddComponent<Camera>();
+			cam.AddComponent<Camera>().orthographicSize = Screen.height / 2f;
 			Obj("EventSystem", null).AddComponent<EventSystem>();
 
 			Transform canvas = Obj("HomeCanvas", null).transform;
+			canvas.gameObject.AddComponent<Canvas>();
 			HomeSceneManager home = Obj("HomeSceneManager", null).AddComponent<HomeSceneManager>();
 			home.gameObject.AddComponent<AudioSource>();
 			GameStart.SetField(home, "bg", Img("bg", canvas));
@@ -339,11 +340,18 @@ namespace Boot
 			osarai.OsaraiScrollObject = root;
 			osarai.Curtain = Obj("OsaraiCurtain", root.transform, false);
 			osarai.ScrollRect = Obj("OsaraiScrollView", root.transform).AddComponent<ScrollRect>();
+			// 5 pages side by side in a view one screen wide
+			osarai.ScrollRect.GetComponent<RectTransform>().sizeDelta = new Vector2(Screen.width, Screen.height);
+			RectTransform pages = Img("OsaraiPages", osarai.ScrollRect.transform).rectTransform;
+			pages.sizeDelta = new Vector2(5 * Screen.width, Screen.height);
+			pages.pivot = new Vector2(0f, 0.5f);
+			pages.anchoredPosition = new Vector2(-Screen.width / 2f, 0f);
+			osarai.ScrollRect.content = pages;
 			osarai.LeftYajirushi = Obj("OsaraiLeft", root.transform);
 			osarai.RightYajirushi = Obj("OsaraiRight", root.transform);
 			osarai.OsaraiSprites = new Sprite[5];
 			osarai.OsaraiImages = new Image[5];
-			for (int i = 0; i < 5; i++) osarai.OsaraiImages[i] = Img("Osarai" + (i + 1), osarai.ScrollRect.transform);
+			for (int i = 0; i < 5; i++) osarai.OsaraiImages[i] = Img("Osarai" + (i + 1), pages);
 			osarai.TapToNextImage = Img("TapToNext", root.transform, false);
 			osarai.TapToNextObject = osarai.TapToNextImage.gameObject;
 			return root;

@@ -353,9 +353,38 @@ namespace UnityEngine.UI
 		public ScrollbarVisibility verticalScrollbarVisibility { get; set; }
 		public ScrollRectEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 		public Vector2 velocity { get; set; }
-		public Vector2 normalizedPosition { get { return m_Normalized; } set { if (m_Normalized == value) return; m_Normalized = value; m_OnValueChanged.Invoke(value); } }
-		public float horizontalNormalizedPosition { get { return m_Normalized.x; } set { normalizedPosition = new Vector2(value, m_Normalized.y); } }
-		public float verticalNormalizedPosition { get { return m_Normalized.y; } set { normalizedPosition = new Vector2(m_Normalized.x, value); } }
+		// with a content, the position is where the content's bounds stand in the view's (the viewport's, or this rect's) as Unity
+		// measures it, and onValueChanged fires at LateUpdate when the content has moved; without one, a value kept
+		public Vector2 normalizedPosition { get { return new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition); } set { SetNormalized(0, value.x); SetNormalized(1, value.y); } }
+		public float horizontalNormalizedPosition { get { return GetNormalized(0); } set { SetNormalized(0, value); } }
+		public float verticalNormalizedPosition { get { return GetNormalized(1); } set { SetNormalized(1, value); } }
+		Vector2 m_PrevPosition;
+		void Bounds(out Rect view, out Rect content) {
+			RectTransform v = m_Viewport != null ? m_Viewport : (RectTransform)transform;
+			view = v.rect;
+			Vector3 a = v.InverseTransformPoint(m_Content.TransformPoint(m_Content.rect.min)), b = v.InverseTransformPoint(m_Content.TransformPoint(m_Content.rect.max));
+			content = Rect.MinMaxRect(a.x, a.y, b.x, b.y);
+		}
+		float GetNormalized(int axis) {
+			if (m_Content == null) return m_Normalized[axis];
+			Rect view, content; Bounds(out view, out content);
+			float hidden = content.size[axis] - view.size[axis];
+			if (hidden <= 0f) return view.min[axis] > content.min[axis] ? 1f : 0f;
+			return (view.min[axis] - content.min[axis]) / hidden;
+		}
+		void SetNormalized(int axis, float value) {
+			if (m_Content == null) { if (m_Normalized[axis] == value) return; m_Normalized[axis] = value; m_OnValueChanged.Invoke(m_Normalized); return; }
+			Rect view, content; Bounds(out view, out content);
+			Vector2 p = m_Content.anchoredPosition;
+			p[axis] += view.min[axis] - value * (content.size[axis] - view.size[axis]) - content.min[axis];
+			m_Content.anchoredPosition = p;
+		}
+		void OnEnable() { if (m_Content != null) m_PrevPosition = m_Content.anchoredPosition; }
+		void LateUpdate() {
+			if (m_Content == null || m_Content.anchoredPosition == m_PrevPosition) return;
+			m_PrevPosition = m_Content.anchoredPosition;
+			m_OnValueChanged.Invoke(normalizedPosition);
+		}
 		public void StopMovement() { velocity = Vector2.zero; }
 		public virtual void OnBeginDrag(PointerEventData eventData) { }
 		// the content follows the finger on the allowed axes (no elasticity or inertia here)

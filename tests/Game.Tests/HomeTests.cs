@@ -101,8 +101,7 @@ namespace Game.Tests
 			for (int page = 1; page <= 4; page++)
 			{
 				// 一枚ぶん左へスワイプして離すと次のページに吸い付く
-				pages.horizontalNormalizedPosition += 0.15f;
-				Engine.Touch(10, 10);
+				Engine.Drag(900, 960, 200, 960);
 				Engine.Wait(1f);
 				Assert.Equal(page * 0.25f, pages.horizontalNormalizedPosition, 3);
 			}
