@@ -1,5 +1,6 @@
-// Stand-in for Unity's Animator and legacy Animation (no Unity runs here): no curves are played; states are names with a length
-// and animation events, given by the host as data (Animator.AddState/AddTransition, Animation.AddClip), run on simulated time.
+// Stand-in for Unity's Animator and legacy Animation (no Unity runs here): states are names with a length and animation events,
+// given by the host as data (Animator.AddState/AddTransition, Animation.AddClip), run on simulated time; of curves, only those
+// a clip was given by AnimationClip.SetCurve on a Transform's localPosition / localScale are played.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -25,7 +26,23 @@ namespace UnityEngine
 		public float length;
 		public bool loop;
 		public List<AnimationEventData> events = new List<AnimationEventData>();
+		public List<CurveData> curves = new List<CurveData>();
+		// sets the curves' properties to their values at time t
+		public void Sample(GameObject go, float t) {
+			foreach (CurveData c in curves) {
+				Transform tr = c.path == "" ? go.transform : go.transform.Find(c.path);
+				string p = c.property.Replace("m_L", "l");
+				int axis = "xyz".IndexOf(p[p.Length - 1]);
+				if ((object)tr == null || axis < 0 || p.Length < 2 || p[p.Length - 2] != '.') continue;
+				bool pos = p.StartsWith("localPosition");
+				Vector3 v = pos ? tr.localPosition : tr.localScale;
+				v[axis] = c.curve.Evaluate(t);
+				if (pos) tr.localPosition = v; else if (p.StartsWith("localScale")) tr.localScale = v;
+			}
+		}
 	}
+	[Serializable]
+	internal class CurveData { public string path; public string property; public AnimationCurve curve; }
 
 	[Serializable]
 	internal class AnimTransitionData { public string parameter; public string toState; }
@@ -43,7 +60,9 @@ namespace UnityEngine
 		List<AnimationEventData> Sorted() { List<AnimationEventData> l = new List<AnimationEventData>(State.events); l.Sort((a, b) => a.time.CompareTo(b.time)); return l; }
 		public void Tick(float dt, GameObject go) {
 			if (!Playing || State == null) return;
+			bool ended = !State.loop && Elapsed >= State.length;
 			Elapsed += dt;
+			if (!ended) State.Sample(go, State.loop && State.length > 0 ? Elapsed % State.length : Math.Min(Elapsed, State.length));
 			for (int guard = 0; guard < 1000; guard++) {
 				List<AnimationEventData> ev = Sorted();
 				float limit = State.loop && State.length > 0 ? Math.Min(Elapsed, State.length) : Elapsed;
@@ -102,10 +121,17 @@ namespace UnityEngine
 		public bool isLooping { get { return m_Loop; } }
 		public AnimationEvent[] events { get { return m_Events.ToArray(); } set { m_Events.Clear(); if (value != null) m_Events.AddRange(value); } }
 		public void AddEvent(AnimationEvent e) { m_Events.Add(e); }
-		public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve) { }
-		public void ClearCurves() { }
+		readonly List<CurveData> m_Curves = new List<CurveData>();
+		// a Transform's curve is kept (the clip lasts to its last key); the others are not played here
+		public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve) {
+			m_Curves.RemoveAll(c => c.path == relativePath && c.property == propertyName);
+			if (curve == null || !typeof(Transform).IsAssignableFrom(type)) return;
+			CurveData d = new CurveData(); d.path = relativePath ?? ""; d.property = propertyName; d.curve = curve; m_Curves.Add(d);
+			if (curve.length > 0) m_Length = Math.Max(m_Length, curve[curve.length - 1].time);
+		}
+		public void ClearCurves() { m_Curves.Clear(); }
 		internal AnimStateData ToState() {
-			AnimStateData s = new AnimStateData(); s.name = name; s.length = m_Length; s.loop = m_Loop;
+			AnimStateData s = new AnimStateData(); s.name = name; s.length = m_Length; s.loop = m_Loop; s.curves.AddRange(m_Curves);
 			foreach (AnimationEvent e in m_Events) {
 				object arg = e.objectReferenceParameter != null ? (object)e.objectReferenceParameter : e.stringParameter != null ? (object)e.stringParameter : null;
 				s.events.Add(new AnimationEventData(e.time, e.functionName, arg));

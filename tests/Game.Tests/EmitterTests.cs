@@ -107,6 +107,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheThunderDriftsAndThePieceItSwappedWithSwapsFromItsNewCell()
+		{
+			Enter(43);
+			Turn();
+			int tx = At(5, 4) is Thunder ? 5 : 7, o = 12 - tx, c = (int)PieceAt(6, 4).Type;
+			// a drag on (6,4) puts that piece between two of its colour, a line
+			PieceAt(o, 3).ChangeState(0, c, 0);
+			PieceAt(o, 4).ChangeState(0, (c + 1) % 5, 0);
+			PieceAt(o, 5).ChangeState(0, c, 0);
+			WaitForTurn();
+			int score = GameManager.action.PuzzleScore;
+			Swap(6, 4, o, 4);
+			Assert.True(Engine.RunUntil(() => GameManager.action.PuzzleScore > score, 3f));
+		}
+
+		[Fact]
 		public void BalloonsSwellEachTurnNotHitTheHeavyOneFliesOffAtSixAndABurstOneBombsTwoCellsAround()
 		{
 			Enter(44);
