@@ -238,9 +238,9 @@ namespace Boot
 			Btn("BackUpPopClose", win[7], backup.BackUpFailed, opt.ClosePopWindow);
 
 			// 音量
-			volume.BGMVol = Obj("BGMVol", win[3]).AddComponent<Slider>();
-			volume.SEVol = Obj("SEVol", win[3]).AddComponent<Slider>();
-			volume.VoiceVol = Obj("VoiceVol", win[3]).AddComponent<Slider>();
+			volume.BGMVol = Vol("BGMVol", win[3], 300f);
+			volume.SEVol = Vol("SEVol", win[3], 200f);
+			volume.VoiceVol = Vol("VoiceVol", win[3], 100f);
 			volume.BGMVol.onValueChanged.AddListener(v => volume.OnChange());
 			volume.SEVol.onValueChanged.AddListener(v => volume.OnChange());
 			volume.VoiceVol.onValueChanged.AddListener(v => volume.OnChange());
@@ -281,6 +281,15 @@ namespace Boot
 			Btn("TitleNo", win[9], opt.ClosePopWindow);
 			Btn("KiyakuClose", win[11], opt.ClosePopWindow);
 			return opt;
+		}
+
+		/// <summary>A volume slider: a bar 600 wide at height y over the screen's centre (screen x 240 to 840), its image what a press hits.</summary>
+		static Slider Vol(string name, Transform parent, float y)
+		{
+			RectTransform bar = Img(name, parent).rectTransform;
+			bar.sizeDelta = new Vector2(600f, 60f);
+			bar.anchoredPosition = new Vector2(0f, y);
+			return bar.gameObject.AddComponent<Slider>();
 		}
 
 		static HomeTutorial BuildTutorial(Transform canvas, HomeSceneManager home)

@@ -270,7 +270,7 @@ namespace UnityEngine.UI
 		public void SetAllTogglesOff() { foreach (Toggle t in m_Toggles.ToArray()) if (t != null) t.isOn = false; }
 	}
 
-	public class Slider : Selectable
+	public class Slider : Selectable, IDragHandler
 	{
 		public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
 		[Serializable] public class SliderEvent : UnityEvent<float> { }
@@ -292,6 +292,18 @@ namespace UnityEngine.UI
 		public float normalizedValue { get { return Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, value); } set { this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value); } }
 		public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 		public void SetValueWithoutNotify(float v) { Set(v, false); }
+		// a press or a drag sets the value from the pointer's place along the slider (Unity measures its fill or handle area; here its own rect)
+		public override void OnPointerDown(PointerEventData eventData) { base.OnPointerDown(eventData); UpdateDrag(eventData); }
+		public virtual void OnDrag(PointerEventData eventData) { UpdateDrag(eventData); }
+		void UpdateDrag(PointerEventData e) {
+			Canvas c = GetComponentInParent<Canvas>();
+			if (!IsActive() || !IsInteractable() || e.button != PointerEventData.InputButton.Left || (object)c == null) return;
+			Vector3 local = transform.InverseTransformPoint(c.rootCanvas.transform.TransformPoint(new Vector3(e.position.x - Screen.width / 2f, e.position.y - Screen.height / 2f, 0f)));
+			int axis = m_Direction == Direction.LeftToRight || m_Direction == Direction.RightToLeft ? 0 : 1;
+			Rect r = ((RectTransform)transform).rect;
+			float t = Mathf.Clamp01((local[axis] - r.min[axis]) / r.size[axis]);
+			normalizedValue = m_Direction == Direction.RightToLeft || m_Direction == Direction.TopToBottom ? 1f - t : t;
+		}
 		protected virtual void Set(float input, bool sendCallback) {
 			float lo = Math.Min(m_MinValue, m_MaxValue), hi = Math.Max(m_MinValue, m_MaxValue);
 			float v = Mathf.Clamp(input, lo, hi);

@@ -284,13 +284,13 @@ namespace Game.Tests
 		{
 			OpenHomeSeen();
 			OpenOption("OptVolume");
-			Find<Slider>("BGMVol").value = 0.9f;
+			Engine.Drag(540, 1260, 780, 1260);	// 音量バー (画面の x 240〜840) を 0.9 の所まで
 			Tap("VolumeOK");
 			Engine.Wait(1f);
 			Assert.Equal(0.9f, PlayerPrefs.GetFloat("bgm"), 3);
 			Tap("OptVolume");	// OK のあとはオプション一覧に戻っている
 			Engine.Wait(1f);
-			Find<Slider>("BGMVol").value = 0.1f;
+			Engine.Drag(540, 1260, 300, 1260);
 			Assert.Equal(Db(0.1f), MixerBGM(), 2);
 			Tap("VolumeCancel");
 			Assert.Equal(0.9f, SceneDataManager.Instance.PlayerData.BGMVolume, 3);
