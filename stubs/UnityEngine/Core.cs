@@ -220,7 +220,8 @@ namespace UnityEngine
 		public static void StopActivityIndicator() { }
 	}
 
-	// Kept in memory; Save() writes PlayerPrefs.json under Application.persistentDataPath, read at start and at Engine.Reset().
+	// Kept in memory; Save() writes PlayerPrefs.json under Application.persistentDataPath (so does the player at its end: the `quit`
+	// command, the end of input or Application.Quit), read at start and at Engine.Reset().
 	public static class PlayerPrefs
 	{
 		static Dictionary<string, object> s_Values;

@@ -324,7 +324,7 @@ namespace UnityEngine.StandIn
 				string rest = cmd.Substring(a[0].Length).Trim();
 				try {
 					switch (a[0].ToLowerInvariant()) {
-						case "quit": return;
+						case "quit": PlayerPrefs.Save(); return;
 						case "tap": if (rest.Length == 0) goto default; Engine.Tap(rest); break;
 						case "touch": if (a.Length < 3) goto default; Engine.Touch(F(a[1]), F(a[2]), a.Length > 3 ? F(a[3]) : 0f); break;
 						case "drag": if (a.Length < 5) goto default; Engine.Drag(F(a[1]), F(a[2]), F(a[3]), F(a[4])); break;
@@ -342,6 +342,7 @@ namespace UnityEngine.StandIn
 				catch (FormatException) { output.WriteLine(Usage); }
 				output.Flush();
 			}
+			PlayerPrefs.Save();    // as Unity writes them when the application quits
 		}
 		static float F(string s) { return float.Parse(s, System.Globalization.CultureInfo.InvariantCulture); }
 	}
