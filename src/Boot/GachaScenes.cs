@@ -76,7 +76,7 @@ namespace Boot
 			for (int i = 0; i < 3; i++)
 			{
 				GameObject panel = GameStart.Obj("Panel" + i, carousel.transform);
-				GameStart.Obj("Banner", panel.transform).AddComponent<Image>();
+				GameStart.Obj("Banner", panel.transform).AddComponent<Image>().rectTransform.sizeDelta = new Vector2(600f, 400f);	// a swipe starts on it, beside the buttons
 				foreach (string name in new string[] { "SingleButton", "10Ren" })
 				{
 					Button b = GameStart.AddButton(name, panel.transform);

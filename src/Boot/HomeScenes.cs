@@ -59,7 +59,7 @@ namespace Boot
 			GameStart.SetField(home, "bg", Img("bg", canvas));
 			GameStart.SetField(home, "backImg", new Sprite[] { Spr("Home/bg_day"), Spr("Home/bg_evening"), Spr("Home/bg_night") });
 			home.HomeBGM = home.GetComponent<AudioSource>();
-			BuildLive2d();
+			BuildLive2d().transform.localScale = Vector3.one * (Screen.height / 10f);	// as large on the screen as under a default camera
 
 			// ホーム画面のボタン
 			Btn("MapButton", canvas, home.__GoMapScene);
@@ -154,6 +154,7 @@ namespace Boot
 			banner.gameObject.AddComponent<AudioPlayer>();
 			banner.gameObject.AddComponent<AudioPlayer>();
 			banner.objWidth = 600f;
+			banner.GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, -600f);	// below the centre (screen y 360)
 			for (int i = 0; i < 3; i++) banner.BannerImg[i] = Img("Banner" + i, banner.transform);
 			EventTrigger trigger = banner.gameObject.AddComponent<EventTrigger>();
 			Trigger(trigger, EventTriggerType.PointerDown, e => banner.OnSwipe());
