@@ -49,16 +49,17 @@ namespace Boot
 			PlayerDataManager player = SceneDataManager.Instance.PlayerData;
 			GameObject cam = Obj("Main Camera", null);
 			cam.tag = "MainCamera";
-			cam.AddComponent<Camera>();
+			cam.AddComponent<Camera>().orthographicSize = Screen.height / 2f;
 			Obj("EventSystem", null).AddComponent<EventSystem>();
 
 			Transform canvas = Obj("HomeCanvas", null).transform;
+			canvas.gameObject.AddComponent<Canvas>();
 			HomeSceneManager home = Obj("HomeSceneManager", null).AddComponent<HomeSceneManager>();
 			home.gameObject.AddComponent<AudioSource>();
 			GameStart.SetField(home, "bg", Img("bg", canvas));
 			GameStart.SetField(home, "backImg", new Sprite[] { Spr("Home/bg_day"), Spr("Home/bg_evening"), Spr("Home/bg_night") });
 			home.HomeBGM = home.GetComponent<AudioSource>();
-			BuildLive2d();
+			BuildLive2d().transform.localScale = Vector3.one * (Screen.height / 10f);	// as large on the screen as under a default camera
 
 			// ホーム画面のボタン
 			Btn("MapButton", canvas, home.__GoMapScene);
@@ -153,6 +154,7 @@ namespace Boot
 			banner.gameObject.AddComponent<AudioPlayer>();
 			banner.gameObject.AddComponent<AudioPlayer>();
 			banner.objWidth = 600f;
+			banner.GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, -600f);	// below the centre (screen y 360)
 			for (int i = 0; i < 3; i++) banner.BannerImg[i] = Img("Banner" + i, banner.transform);
 			EventTrigger trigger = banner.gameObject.AddComponent<EventTrigger>();
 			Trigger(trigger, EventTriggerType.PointerDown, e => banner.OnSwipe());
@@ -237,9 +239,9 @@ namespace Boot
 			Btn("BackUpPopClose", win[7], backup.BackUpFailed, opt.ClosePopWindow);
 
 			// 音量
-			volume.BGMVol = Obj("BGMVol", win[3]).AddComponent<Slider>();
-			volume.SEVol = Obj("SEVol", win[3]).AddComponent<Slider>();
-			volume.VoiceVol = Obj("VoiceVol", win[3]).AddComponent<Slider>();
+			volume.BGMVol = Vol("BGMVol", win[3], 300f);
+			volume.SEVol = Vol("SEVol", win[3], 200f);
+			volume.VoiceVol = Vol("VoiceVol", win[3], 100f);
 			volume.BGMVol.onValueChanged.AddListener(v => volume.OnChange());
 			volume.SEVol.onValueChanged.AddListener(v => volume.OnChange());
 			volume.VoiceVol.onValueChanged.AddListener(v => volume.OnChange());
@@ -280,6 +282,15 @@ namespace Boot
 			Btn("TitleNo", win[9], opt.ClosePopWindow);
 			Btn("KiyakuClose", win[11], opt.ClosePopWindow);
 			return opt;
+		}
+
+		/// <summary>A volume slider: a bar 600 wide at height y over the screen's centre (screen x 240 to 840), its image what a press hits.</summary>
+		static Slider Vol(string name, Transform parent, float y)
+		{
+			RectTransform bar = Img(name, parent).rectTransform;
+			bar.sizeDelta = new Vector2(600f, 60f);
+			bar.anchoredPosition = new Vector2(0f, y);
+			return bar.gameObject.AddComponent<Slider>();
 		}
 
 		static HomeTutorial BuildTutorial(Transform canvas, HomeSceneManager home)
@@ -339,11 +350,18 @@ namespace Boot
 			osarai.OsaraiScrollObject = root;
 			osarai.Curtain = Obj("OsaraiCurtain", root.transform, false);
 			osarai.ScrollRect = Obj("OsaraiScrollView", root.transform).AddComponent<ScrollRect>();
+			// 5 pages side by side in a view one screen wide
+			osarai.ScrollRect.GetComponent<RectTransform>().sizeDelta = new Vector2(Screen.width, Screen.height);
+			RectTransform pages = Img("OsaraiPages", osarai.ScrollRect.transform).rectTransform;
+			pages.sizeDelta = new Vector2(5 * Screen.width, Screen.height);
+			pages.pivot = new Vector2(0f, 0.5f);
+			pages.anchoredPosition = new Vector2(-Screen.width / 2f, 0f);
+			osarai.ScrollRect.content = pages;
 			osarai.LeftYajirushi = Obj("OsaraiLeft", root.transform);
 			osarai.RightYajirushi = Obj("OsaraiRight", root.transform);
 			osarai.OsaraiSprites = new Sprite[5];
 			osarai.OsaraiImages = new Image[5];
-			for (int i = 0; i < 5; i++) osarai.OsaraiImages[i] = Img("Osarai" + (i + 1), osarai.ScrollRect.transform);
+			for (int i = 0; i < 5; i++) osarai.OsaraiImages[i] = Img("Osarai" + (i + 1), pages);
 			osarai.TapToNextImage = Img("TapToNext", root.transform, false);
 			osarai.TapToNextObject = osarai.TapToNextImage.gameObject;
 			return root;

@@ -270,7 +270,7 @@ namespace UnityEngine.UI
 		public void SetAllTogglesOff() { foreach (Toggle t in m_Toggles.ToArray()) if (t != null) t.isOn = false; }
 	}
 
-	public class Slider : Selectable
+	public class Slider : Selectable, IDragHandler
 	{
 		public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
 		[Serializable] public class SliderEvent : UnityEvent<float> { }
@@ -292,6 +292,18 @@ namespace UnityEngine.UI
 		public float normalizedValue { get { return Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, value); } set { this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value); } }
 		public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 		public void SetValueWithoutNotify(float v) { Set(v, false); }
+		// a press or a drag sets the value from the pointer's place along the slider (Unity measures its fill or handle area; here its own rect)
+		public override void OnPointerDown(PointerEventData eventData) { base.OnPointerDown(eventData); UpdateDrag(eventData); }
+		public virtual void OnDrag(PointerEventData eventData) { UpdateDrag(eventData); }
+		void UpdateDrag(PointerEventData e) {
+			Canvas c = GetComponentInParent<Canvas>();
+			if (!IsActive() || !IsInteractable() || e.button != PointerEventData.InputButton.Left || (object)c == null) return;
+			Vector3 local = transform.InverseTransformPoint(c.rootCanvas.transform.TransformPoint(new Vector3(e.position.x - Screen.width / 2f, e.position.y - Screen.height / 2f, 0f)));
+			int axis = m_Direction == Direction.LeftToRight || m_Direction == Direction.RightToLeft ? 0 : 1;
+			Rect r = ((RectTransform)transform).rect;
+			float t = Mathf.Clamp01((local[axis] - r.min[axis]) / r.size[axis]);
+			normalizedValue = m_Direction == Direction.RightToLeft || m_Direction == Direction.TopToBottom ? 1f - t : t;
+		}
 		protected virtual void Set(float input, bool sendCallback) {
 			float lo = Math.Min(m_MinValue, m_MaxValue), hi = Math.Max(m_MinValue, m_MaxValue);
 			float v = Mathf.Clamp(input, lo, hi);
@@ -353,9 +365,38 @@ namespace UnityEngine.UI
 		public ScrollbarVisibility verticalScrollbarVisibility { get; set; }
 		public ScrollRectEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 		public Vector2 velocity { get; set; }
-		public Vector2 normalizedPosition { get { return m_Normalized; } set { if (m_Normalized == value) return; m_Normalized = value; m_OnValueChanged.Invoke(value); } }
-		public float horizontalNormalizedPosition { get { return m_Normalized.x; } set { normalizedPosition = new Vector2(value, m_Normalized.y); } }
-		public float verticalNormalizedPosition { get { return m_Normalized.y; } set { normalizedPosition = new Vector2(m_Normalized.x, value); } }
+		// with a content, the position is where the content's bounds stand in the view's (the viewport's, or this rect's) as Unity
+		// measures it, and onValueChanged fires at LateUpdate when the content has moved; without one, a value kept
+		public Vector2 normalizedPosition { get { return new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition); } set { SetNormalized(0, value.x); SetNormalized(1, value.y); } }
+		public float horizontalNormalizedPosition { get { return GetNormalized(0); } set { SetNormalized(0, value); } }
+		public float verticalNormalizedPosition { get { return GetNormalized(1); } set { SetNormalized(1, value); } }
+		Vector2 m_PrevPosition;
+		void Bounds(out Rect view, out Rect content) {
+			RectTransform v = m_Viewport != null ? m_Viewport : (RectTransform)transform;
+			view = v.rect;
+			Vector3 a = v.InverseTransformPoint(m_Content.TransformPoint(m_Content.rect.min)), b = v.InverseTransformPoint(m_Content.TransformPoint(m_Content.rect.max));
+			content = Rect.MinMaxRect(a.x, a.y, b.x, b.y);
+		}
+		float GetNormalized(int axis) {
+			if (m_Content == null) return m_Normalized[axis];
+			Rect view, content; Bounds(out view, out content);
+			float hidden = content.size[axis] - view.size[axis];
+			if (hidden <= 0f) return view.min[axis] > content.min[axis] ? 1f : 0f;
+			return (view.min[axis] - content.min[axis]) / hidden;
+		}
+		void SetNormalized(int axis, float value) {
+			if (m_Content == null) { if (m_Normalized[axis] == value) return; m_Normalized[axis] = value; m_OnValueChanged.Invoke(m_Normalized); return; }
+			Rect view, content; Bounds(out view, out content);
+			Vector2 p = m_Content.anchoredPosition;
+			p[axis] += view.min[axis] - value * (content.size[axis] - view.size[axis]) - content.min[axis];
+			m_Content.anchoredPosition = p;
+		}
+		void OnEnable() { if (m_Content != null) m_PrevPosition = m_Content.anchoredPosition; }
+		void LateUpdate() {
+			if (m_Content == null || m_Content.anchoredPosition == m_PrevPosition) return;
+			m_PrevPosition = m_Content.anchoredPosition;
+			m_OnValueChanged.Invoke(normalizedPosition);
+		}
 		public void StopMovement() { velocity = Vector2.zero; }
 		public virtual void OnBeginDrag(PointerEventData eventData) { }
 		// the content follows the finger on the allowed axes (no elasticity or inertia here)
