@@ -56,13 +56,19 @@ namespace Game.Tests
 			Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<LoadAsset.BundleFileManager>() != null && Object.FindObjectOfType<LoadAsset.BundleFileManager>().isFinished, 60f));
 		}
 
-		/// <summary>Enters puzzle stage `stage` as the map does (puzzleStartAPI, then Game) as player uid; `party` replaces its first party.</summary>
+		/// <summary>Enters puzzle stage `stage` as the map does (puzzleStartAPI, then Game) as player uid; `party`, posted with partyAPI, replaces its first party.</summary>
 		protected void LoadStage(int stage, string uid, int tutorial, params int[] party)
 		{
 			if (Server != null) Server.Stop();
 			StartServer();
-			if (party.Length > 0)
-				Server.State.Data["parties"][uid][0]["member"] = new JArray(Array.ConvertAll(party, c => new JObject { { "uuid", c }, { "isLeader", c == party[0] ? 1 : 0 } }));
+			if (party.Length > 0)    // posted as the party select posts it
+			{
+				JArray parties = (JArray)Server.State.Data["parties"][uid].DeepClone();
+				parties[0]["member"] = new JArray(Array.ConvertAll(party, c => new JObject { { "uuid", c }, { "isLeader", c == party[0] ? 1 : 0 } }));
+				string form = "uid=" + uid + "&params=" + Uri.EscapeDataString(new JObject { { "party", parties } }.ToString());
+				using (System.Net.Http.HttpClient http = new System.Net.Http.HttpClient())
+					Assert.Contains("\"status\":0", http.PostAsync(Server.Url + "partyAPI", new System.Net.Http.StringContent(form, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")).Result.Content.ReadAsStringAsync().Result.Replace(" ", ""));
+			}
 			PlayerPrefs.SetString("uid", uid);
 			PlayerPrefs.SetInt("istutorial", tutorial);
 			PlayerPrefs.Save();
