@@ -205,8 +205,9 @@ namespace Game.Tests
 			LoadMap();
 			Click(Stage(3));
 			Engine.Tap("DialogueButton");
-			Assert.True(Engine.RunUntil(() => Log.Any(l => l.Contains("> main1_3b")), 10f));
-			Assert.Contains(Log, l => l.Contains("> main1_3a"));
+			Assert.True(Engine.RunUntil(() => Active("Balloon(Clone)/Serif"), 10f));
+			Assert.Equal("事件3の現場だ。手がかりを探そう", Text("Balloon(Clone)/Serif"));    // main1_3a, then a tap: main1_3b
+			Assert.True(Engine.RunUntil(() => { Engine.Touch(10f, 10f); return Active("Balloon(Clone)/Serif") && Text("Balloon(Clone)/Serif") == "事件3は解決だ"; }, 10f));
 		}
 
 		// Stages 4 and 5 won by play: the map's 12 stars open block 1, then the last block (crystals) plays the ending roll.
