@@ -37,6 +37,8 @@ namespace Game.Tests
 
 		void Tap(string name) { Assert.True(Engine.Tap(name), "no active " + name); }
 
+		void Type(string field, string text) { Tap(field); Assert.True(Engine.Type(text)); }
+
 		string TextOf(string name) { return Find<Text>(name).text; }
 
 		// 1. ホームの読み込みと起動時のポップアップ
@@ -240,11 +242,11 @@ namespace Game.Tests
 		{
 			OpenHomeSeen();
 			OpenOption("OptName");
-			Find<InputField>("NickName").text = "";
+			Type("NickName", "");
 			Tap("NameOK");
 			Assert.True(Active("NameWarning"));
 			Assert.False(Active("PopName"));
-			Find<InputField>("NickName").text = "じろう";
+			Type("NickName", "じろう");
 			Tap("NameOK");
 			Engine.Wait(1f);
 			Assert.True(Active("PopName"));
@@ -259,16 +261,17 @@ namespace Game.Tests
 		{
 			OpenHomeSeen();
 			OpenOption("OptBackUp");
-			Find<InputField>("IDinput").text = "abc";
-			Find<InputField>("Pswdinput").text = "secret1";
+			Type("IDinput", "abc");
+			Type("Pswdinput", "secret1");
 			Tap("BackUpOK");
 			Assert.True(Active("BackUpWarning"));
 			Assert.Null(Me["transferId"]);
-			Find<InputField>("IDinput").text = "abcdef";
+			Type("IDinput", "abcdef");
 			Tap("BackUpOK");
 			Engine.Wait(1f);
 			Assert.True(Active("BackUpSuccess"));
 			Assert.Equal("abcdef", (string)Me["transferId"]);
+			Assert.Equal("secret1", (string)Me["transferPassword"]);
 			Assert.False(Active("OptBackUp"));
 		}
 
@@ -418,7 +421,7 @@ namespace Game.Tests
 		{
 			OpenHomeSeen();
 			Tap("cristalShopButton");
-			Engine.Wait(1f);
+			Engine.Wait(2f);	// the shop's open animation keeps the EventSystem off until then
 			Tap("AgeVerificationWindow(Clone)/DecitionButton");
 			Engine.Wait(0.5f);
 			Tap("CristalShopWindow(Clone)/PurchasePanel/PurchaseButton(0)");
@@ -433,7 +436,7 @@ namespace Game.Tests
 		{
 			OpenHome(5, p => { p["lastLogin"] = DateTime.Now.ToString("yyyy-MM-dd"); p["monthPayment"] = new JObject { { DateTime.Now.ToString("yyyy-MM"), 4000 } }; });
 			Tap("cristalShopButton");
-			Engine.Wait(1f);
+			Engine.Wait(2f);
 			Tap("Under15Button");
 			Engine.Wait(0.5f);
 			Assert.True(Active("PurchaseButton(0)"));
@@ -513,9 +516,12 @@ namespace Game.Tests
 			Assert.True(Engine.RunUntil(() => Active("HeartShopWindow(Clone)"), 5f));
 			Engine.Frame();
 			Assert.False(Active("EventSystem"));
+			Assert.False(Engine.Tap("PurchaseButton(1)"));	// Unity delivers nothing while the EventSystem is off
 			Assert.True(Engine.RunUntil(() => Active("EventSystem"), 5f));
 			Assert.True(Find<openShopAnim_Script>("HeartShopWindow(Clone)") == null);
 			Assert.Equal(0.3f, Find<Transform>("PurchaseButton(1)/Frame").localScale.x, 3);
+			Tap("PurchaseButton(1)");
+			Assert.True(Active("PurchaseCheckWindow(Clone)"));
 		}
 	}
 }

@@ -16,7 +16,8 @@ namespace UnityEngine.StandIn
 	//   Build(builder): Awake/OnEnable deferred while builder runs, then unset serialized fields filled, then woken.
 	//   Frames:  Frame(), Frames(n), Wait(seconds), RunUntil(condition, maxSeconds). One frame = 1/60 s * Time.timeScale.
 	//   Input:   Tap(nameOrPath), Touch(x, y[, seconds held]), Drag(x1, y1, x2, y2) (a press reaches the topmost UI object under it as the
-	//            EventSystem sends it: pointer down/up, click, begin drag/drag/end drag; else a 2D collider's pointer down/up), Key(name).
+	//            EventSystem sends it: pointer down/up, click, begin drag/drag/end drag; else a 2D collider's pointer down/up; nothing while
+	//            the scene's EventSystem is off), Key(name), Type(text) (the focused InputField's text, then its end edit).
 	//   Show():  the active tree as text.
 	//   Reset(): destroys scene and DontDestroyOnLoad objects, stops tweens/coroutines/invokes, time to 0, reloads PlayerPrefs.
 	//   Out / Logged: where Debug.Log goes and an event raised per line.  QuitRequested: Application.Quit was called.
@@ -114,6 +115,7 @@ namespace UnityEngine.StandIn
 		public static bool Tap(string nameOrPath) {
 			GameObject target = FindActive(nameOrPath);
 			if ((object)target == null) { EngineCore.Log("[engine] tap: no active object '" + nameOrPath + "'"); return false; }
+			if (EventSystemOff()) { EngineCore.Log("[engine] tap: the EventSystem is off: nothing delivered"); return false; }
 			PointerEventData ev = new PointerEventData(EventSystem.current);
 			Vector3 sp = ScreenPositionOf(target);
 			ev.position = sp; ev.pressPosition = sp; ev.button = PointerEventData.InputButton.Left; ev.pointerId = -1;
@@ -132,6 +134,17 @@ namespace UnityEngine.StandIn
 			return true;
 		}
 		static bool IsAlive(GameObject g) { return !g.m_Destroyed && g.activeInHierarchy; }
+		// The scene has an EventSystem and none is on (as while a shop's open animation runs): Unity delivers no pointer event then.
+		static bool EventSystemOff() {
+			bool any = false;
+			foreach (GameObject g in EngineCore.LiveSceneObjectsInOrder()) {
+				EventSystem es = g.GetComponent<EventSystem>();
+				if ((object)es == null) continue;
+				if (es.isActiveAndEnabled) return false;
+				any = true;
+			}
+			return any;
+		}
 		static Vector3 ScreenPositionOf(GameObject g) {
 			Camera cam = Camera.main;
 			Vector3 p = g.transform.position;
@@ -183,6 +196,16 @@ namespace UnityEngine.StandIn
 			if (ui != null) ui.Up(x2, y2); else PointerUp(pressed, x2, y2);
 			EngineCore.Frame();
 			Input.ClearEdges();
+		}
+		// Typing into the InputField that a tap focused: sets its text (onValueChanged), then closes the keyboard (onEndEdit).
+		public static bool Type(string text) {
+			EventSystem es = EventSystem.current;
+			UnityEngine.UI.InputField field = es == null || (object)es.currentSelectedGameObject == null ? null : es.currentSelectedGameObject.GetComponent<UnityEngine.UI.InputField>();
+			if ((object)field == null || !field.isFocused || field.readOnly) { EngineCore.Log("[engine] type: no focused input field"); return false; }
+			field.text = text;
+			field.DeactivateInputField();
+			EngineCore.Frame();
+			return true;
 		}
 		public static void Key(string name) {
 			KeyCode k;
@@ -238,7 +261,7 @@ namespace UnityEngine.StandIn
 			public static UIPointer Down(float x, float y) {
 				Vector2 p = new Vector2(x, y);
 				RaycastResult hit = Hit(p);
-				if (!hit.isValid) return null;
+				if (!hit.isValid || EventSystemOff()) return null;
 				UIPointer u = new UIPointer();
 				PointerEventData ev = u.ev;
 				GameObject go = hit.gameObject;
@@ -294,7 +317,7 @@ namespace UnityEngine.StandIn
 			Camera cam = Camera.main;
 			if ((object)cam == null) return null;
 			Collider2D hit = Physics2D.OverlapPoint(cam.ScreenToWorldPoint(new Vector3(x, y, 0f)));
-			if ((object)hit == null || !IsAlive(hit.gameObject)) return null;
+			if ((object)hit == null || !IsAlive(hit.gameObject) || EventSystemOff()) return null;
 			PointerEventData ev = PressEvent(hit.gameObject, x, y);
 			return ExecuteEvents.ExecuteHierarchy(hit.gameObject, ev, ExecuteEvents.pointerDownHandler);
 		}
@@ -312,7 +335,7 @@ namespace UnityEngine.StandIn
 
 	public static class Player
 	{
-		const string Usage = "commands: tap NAME|PATH, touch X Y [SECONDS], drag X1 Y1 X2 Y2, key NAME, wait SECONDS, frames N, show, scene NAME, quit";
+		const string Usage = "commands: tap NAME|PATH, touch X Y [SECONDS], drag X1 Y1 X2 Y2, key NAME, type TEXT, wait SECONDS, frames N, show, scene NAME, quit";
 		public static void Run(TextReader input, TextWriter output) {
 			string line;
 			while (!Engine.QuitRequested && (line = input.ReadLine()) != null) {
@@ -329,6 +352,7 @@ namespace UnityEngine.StandIn
 						case "touch": if (a.Length < 3) goto default; Engine.Touch(F(a[1]), F(a[2]), a.Length > 3 ? F(a[3]) : 0f); break;
 						case "drag": if (a.Length < 5) goto default; Engine.Drag(F(a[1]), F(a[2]), F(a[3]), F(a[4])); break;
 						case "key": if (rest.Length == 0) goto default; Engine.Key(rest); break;
+						case "type": Engine.Type(rest); break;
 						case "wait": if (a.Length < 2) goto default; Engine.Wait(F(a[1])); break;
 						case "frames": if (a.Length < 2) goto default; Engine.Frames(int.Parse(a[1])); break;
 						case "show": output.Write(Engine.Show()); break;
