@@ -60,7 +60,7 @@ namespace Boot
 				readys[i] = GameStart.Obj("ready", icons[i].transform, false);
 				if (i > 0) lights[i - 1] = GameStart.Obj("light", icons[i].transform, false);
 			}
-			GameStart.SetField(skills, "IconImg", icons);
+			GameStart.SetField(skills, "IconImg", new Image[] { icons[1], icons[2], icons[3] });    // サブスキル 1-3 (IconImg[i - 1])
 			GameStart.SetField(skills, "IconNums", nums);
 			GameStart.SetField(skills, "Readys", readys);
 			GameStart.SetField(skills, "Lights", lights);
@@ -154,7 +154,7 @@ namespace Boot
 			over.crystal_num = GameStart.Obj("crystal_num", over.ContinueWindow.transform).AddComponent<Text>();
 			GameStart.AddButton("ContinueButton", over.ContinueWindow.transform, over.Continue);
 			GameStart.AddButton("NoButton", over.ContinueWindow.transform, over.NoButton);
-			over.RetryWindow = Win("RetryWindow", t);
+			over.RetryWindow = Win("RetryWindow", t, false);    // NoButton() opens it
 			GameStart.AddButton("RetryButton", over.RetryWindow.transform, over.Retry);
 			GameStart.AddButton("QuitButton", over.RetryWindow.transform, over.QuitGame);
 			over.GameOverWindow = GameStart.Obj("GameOverImage", t, false);

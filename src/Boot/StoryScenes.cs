@@ -65,6 +65,16 @@ namespace Boot
 			return go.AddComponent<T>();
 		}
 
+		// the story list's layout: each story button a row of its own from the top, in sibling order (story n at y 1560 - 220 (n - 1) on the screen)
+		class StoryList : MonoBehaviour
+		{
+			void LateUpdate () {
+				int row = 0;
+				foreach (Transform child in transform)
+					if (child.GetComponent<StoryButton>() != null) child.localPosition = new Vector3(0f, 600f - 220f * row++, 0f);
+			}
+		}
+
 		// what the windows' clips set: an open window takes touches, a closed one lets them through
 		class WindowClip : MonoBehaviour
 		{
@@ -131,13 +141,23 @@ namespace Boot
 			// 2: story list
 			StoryWindowCtrl story = Window<StoryWindowCtrl>("StoryWindow", root);
 			GameStart.SetField(story, "storyInfosData_", stories);
-			GameStart.SetField(story, "mContentsParent", GameStart.Obj("StoryPanel", story.transform));
+			GameObject panel = GameStart.Obj("StoryPanel", story.transform);
+			panel.AddComponent<StoryList>();
+			GameStart.SetField(story, "mContentsParent", panel);
 			GameStart.SetField(story, "mPrefab", Resources.Load<GameObject>("Prefabs/storyButton"));
 			GameStart.SetField(story, "mVacant", Resources.Load<GameObject>("Prefabs/storyVacant"));
-			SummaryButton summary = GameStart.Obj("SummaryButton", story.transform).AddComponent<SummaryButton>();
+			// タイトルと新着の印は表示だけ (タッチはリストのボタンへ)
+			Text title = GameStart.Obj("mScenarioTitleText", story.transform).AddComponent<Text>();
+			title.raycastTarget = false;
+			GameStart.SetField(story, "mScenarioTitleText", title);
+			// あらすじとギャラリーのボタンはリストの中 (setInteractive が戻す)
+			SummaryButton summary = GameStart.Obj("SummaryButton", panel.transform).AddComponent<SummaryButton>();
 			summary.gameObject.AddComponent<Button>().onClick.AddListener(summary.OnTap);
-			StillGalleryButton gallery = GameStart.Obj("StillGalleryButton", story.transform).AddComponent<StillGalleryButton>();
+			StillGalleryButton gallery = GameStart.Obj("StillGalleryButton", panel.transform).AddComponent<StillGalleryButton>();
 			gallery.gameObject.AddComponent<Button>().onClick.AddListener(gallery.OnTap);
+			Image badge = GameStart.Obj("mStillGalleryButtonIsNewImage", gallery.transform).AddComponent<Image>();
+			badge.raycastTarget = false;
+			GameStart.SetField(story, "mStillGalleryButtonIsNewImage", badge);
 			GameStart.AddButton("StoryBack", story.transform, story.OnTapBack);
 
 			// 3: story purchase confirm
@@ -280,7 +300,7 @@ namespace Boot
 		{
 			Engine.Prefab(path, go =>
 			{
-				go.AddComponent<Image>();
+				go.AddComponent<Image>().rectTransform.sizeDelta = new Vector2(900f, 200f);
 				StoryButton sb = go.AddComponent<StoryButton>();
 				Button button = go.AddComponent<Button>();
 				if (tappable) button.onClick.AddListener(sb.OnTap);

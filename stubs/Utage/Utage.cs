@@ -228,6 +228,14 @@ namespace Utage
 
 		IEnumerator Play(List<StringGridRow> rows, int fromRow) {
 			IsPlaying = true;
+			// a load resumes with the characters on screen at that row, as Utage's load restores them
+			List<string> shown = new List<string>();
+			for (int i = 0; i < fromRow; i++) {
+				string id = rows[i].GetCell("Command"), label = rows[i].GetCell("Arg1");
+				if (id == "Character" && !shown.Contains(label)) shown.Add(label);
+				else if (id == "CharacterOff") shown.RemoveAll(l => label.Length == 0 || l == label);
+			}
+			foreach (string label in shown) DrawCharacter(label, 0f);
 			for (int i = fromRow; i < rows.Count; i++) {
 				StringGridRow row = rows[i];
 				AdvCommand cmd = CreateCommand(row);

@@ -149,6 +149,7 @@ namespace Game.Tests
 			PaintWithAMove();
 			Swap(2, 0, 2, 1);
 			Assert.True(Engine.RunUntil(() => Active("ContinueWindow"), 20f));
+			Assert.False(Engine.Tap("GameOverProcess/RetryWindow/RetryButton"));    // closed until No
 			Assert.True(Engine.Tap("NoButton"));
 			Engine.Wait(0.5f);
 			Assert.True(Engine.Tap("QuitButton"));

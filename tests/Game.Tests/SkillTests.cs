@@ -80,7 +80,9 @@ namespace Game.Tests
 		[Fact]
 		public void ATappedSubSkillRunsOnceThenTheGameGoesOnPlaying()
 		{
+			FirstLaunch();    // the members' icons
 			Enter(21, 2101, 2102, 2103, 2104);
+			Assert.Equal(new[] { "aoyama_icons", "seki_icons", "imaoji_icons" }, new[] { 1, 2, 3 }.Select(i => Find<Image>("SkillIcon" + i).sprite.name).ToArray());
 			Use(3);
 			Assert.Equal(25, GameManager.action.MoveCount);    // TurnRecover 5 on a 20-move stage
 			Assert.Equal(-1, StageManager.SubSkill[3].restTurn);

@@ -160,6 +160,33 @@ namespace Game.Tests
 			Engine.Tap("SummaryButton");
 			Engine.Tap("SummaryBack");
 			Assert.False(stories[4].GetComponent<Button>().interactable);
+			Engine.Tap("StillGalleryButton");
+			Engine.Tap("GalleryBack");
+			Assert.True(Find<Button>("SummaryButton").interactable && Find<Button>("StillGalleryButton").interactable);    // they open again
+		}
+
+		// Job 4: a touch opens each story of the list at its place (README): the first, the second once the first is read, then the normal end.
+		[Fact]
+		public void ATouchOpensEachStoryOfTheList()
+		{
+			Enter();
+			OpenScenario(1, 101);
+			for (int row = 0; row < 2; row++)
+			{
+				Engine.Wait(1f);
+				Engine.Touch(540, 1560 - 220 * row);
+				Engine.Tap("button_OK");
+				Assert.True(Engine.RunUntil(() => Engine.FindActive("Novel") != null, 15f));
+				Assert.True(Engine.RunUntil(() => { Engine.Touch(10, 10); return ScenarioButtons().Length > 0; }, 30f));
+				typeof(ScenarioButton).GetField("mIsRunning", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+				Engine.Wait(1f);
+				ScenarioButtons().First(b => b.MScenarioInfo.Id == 101).GetComponent<Button>().onClick.Invoke();
+				Assert.True(Engine.RunUntil(() => StoryButtons().Length > 0, 10f));
+			}
+			Assert.Equal(new[] { 1001, 1002 }, ((JArray)Server.State.Data["storyPlayers"]["uid0001"]["read"]).Select(t => (int)t).ToArray());
+			Engine.Wait(1f);
+			Engine.Touch(540, 900);
+			Assert.Equal("500", Text("MiniStoryWindow/text_costValue"));
 		}
 
 		// Job 5: the summary shows the scenario's text; the gallery shows the read still, which opens full screen and saves.
@@ -293,6 +320,7 @@ namespace Game.Tests
 				typeof(ScenarioButton).GetField("mIsRunning", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
 			}
 			Assert.Equal("……今の揺れ、気づいたか？", Find<Utage.AdvEngine>("AdvEngine").Page.Text);
+			Assert.True(Active("AdvEngine/霧島"));    // the character shown before that page
 		}
 
 		// Job 6: a story already read shows no cost and reading it again spends nothing.
