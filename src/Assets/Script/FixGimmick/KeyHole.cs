@@ -18,6 +18,7 @@ namespace GameScene.Object
 		{
 			position = pos;
             sp = GetComponent<SpriteRenderer>();
+            spriteRenderer = sp;
             if (sp)
                 sp.sharedMaterial = myMaterial;
             transform.localPosition = new Vector3(position.x, position.y,-4f);

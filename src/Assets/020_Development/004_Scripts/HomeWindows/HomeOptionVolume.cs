@@ -58,6 +58,7 @@ public class HomeOptionVolume : MonoBehaviour
     // オプション画面で音量を調整する時
     public void OptWinVolumeOnDisplay()
     {
+        isInit = false;
         // BGMのgameDataを取得
         BGMVol.value = SingletonMonoBehaviour<SceneDataManager>.Instance.PlayerData.BGMVolume;
 

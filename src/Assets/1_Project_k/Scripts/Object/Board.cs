@@ -39,6 +39,7 @@ namespace GameScene.Object
             type = data["type"].AsInt;
             IDs = data["id"].AsInt;
             sp = GetComponent<SpriteRenderer>();
+            spriteRenderer = sp;
             sp.sprite = mySprites[type];
             sp.sharedMaterial = myMaterial;
             audioSource = GetComponent<AudioSource>();

@@ -103,7 +103,7 @@ public class Gacha2BigImagePanel : MonoBehaviour {
 			yield return www;
 			var bundle = www.assetBundle;
 			if (bundle != null) {
-				bigImage.sprite = bundle.LoadAsset (string.Format ("{0}.png", cardl)) as Sprite;
+				bigImage.sprite = bundle.LoadAsset (string.Format ("{0}.png", cardl), typeof(Sprite)) as Sprite;
 				bundle.Unload (false);
 			} else {
 				Debug.LogError("Gacha2BigImangePanel: ");

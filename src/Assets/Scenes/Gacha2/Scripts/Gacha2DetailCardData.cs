@@ -78,7 +78,7 @@ namespace Gacha {
 			using (var www = new WWW ("file://" + Application.temporaryCachePath +"/cache/" + iconName)) {
 				yield return www; var bundle = www.assetBundle;
 				if (bundle != null) {
-					skill.Image.sprite = bundle.LoadAsset (string.Format ("{0}.png", iconName)) as Sprite;
+					skill.Image.sprite = bundle.LoadAsset (string.Format ("{0}.png", iconName), typeof(Sprite)) as Sprite;
 					bundle.Unload (false);
 				} else {
 					Debug.LogError("Gacha2DetailCardData: ");

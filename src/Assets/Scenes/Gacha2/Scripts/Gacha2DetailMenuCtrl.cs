@@ -61,7 +61,7 @@ public class Gacha2DetailMenuCtrl : SingletonMonoBehaviour<Gacha2DetailMenuCtrl>
 		using (var www = new WWW ("file://" + Application.temporaryCachePath + "/cache/" + card.SystemName + "_card")) {
 			yield return www; var bundle = www.assetBundle;
 			if (bundle != null) {
-				image.sprite = bundle.LoadAsset (string.Format ("{0}.png", card.SystemName + "_card")) as Sprite;
+				image.sprite = bundle.LoadAsset (string.Format ("{0}.png", card.SystemName + "_card"), typeof(Sprite)) as Sprite;
 				bundle.Unload (false);
 			}
 			else {

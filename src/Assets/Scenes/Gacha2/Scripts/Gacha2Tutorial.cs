@@ -37,7 +37,7 @@ public class Gacha2Tutorial : MonoBehaviour {
 			yield return www;
 			var bundle = www.assetBundle;
 			if (bundle != null) {
-				BundleSprite [num] = bundle.LoadAsset (string.Format ("{0}.png", file)) as Sprite;
+				BundleSprite [num] = bundle.LoadAsset (string.Format ("{0}.png", file), typeof(Sprite)) as Sprite;
 				bundle.Unload (false);
 			} else {
 				Debug.LogError("Gacha2Tutorial: ");

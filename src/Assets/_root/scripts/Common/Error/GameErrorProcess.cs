@@ -101,6 +101,8 @@ namespace multi
                 case (int)APIErrorCode.ガチャエビ不足: text = "エビが不足しています。"; break;
                 //ガチャクリスタル不足
                 case (int)APIErrorCode.クリスタル不足:
+                case (int)APIErrorCode.ハート回復クリスタル不足:
+                case (int)APIErrorCode.コンティニュークリスタル不足:
                 case (int)APIErrorCode.ガチャクリスタル不足: text = "クリスタルが不足しています。"; break;
                 //アイテム不足
                 case (int)APIErrorCode.アイテム不足:

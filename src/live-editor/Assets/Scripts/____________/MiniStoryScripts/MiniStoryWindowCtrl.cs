@@ -148,6 +148,7 @@ namespace SubStorySelectScene {
             if (storyInfo.IsRead == 1)
             {
                 sb_CostValue.Append("0");
+                Evi_need_num = 0;
             }else
             {
                 sb_CostValue.Append(storyInfo.Cost.ToString());
