@@ -168,6 +168,11 @@ namespace Game.Tests
 			Assert.Equal("助手 今大路", Find<Text>("characterName").text);
 			Assert.Equal("10", Find<Text>("stockNum").text);
 			Assert.Equal("リーダースキルなし", Find<Text>("leaderSkill/Name").text);
+			Assert.Equal("imaoji_r_card", Find<Image>("characterImage").sprite.name);
+			Assert.Equal("skill_icon_2", Find<Image>("subSkill/Image").sprite.name);
+			Assert.True(Engine.Tap("BigImageButton"));
+			Engine.Wait(1f);
+			Assert.Equal("imaoji_r_card", Find<Image>("bigImage").sprite.name);
 
 			Assert.True(Engine.Tap("Gacha2PartyButton/SingleButton"));
 			Engine.Wait(0.5f);
@@ -200,6 +205,8 @@ namespace Game.Tests
 			Assert.True(Engine.RunUntil(() => Active("Balloon(Clone)/Serif"), 15f));
 			Assert.Contains("ガチャで新しい仲間が来たよ", Find<Text>("Balloon(Clone)/Serif").text);
 			Assert.True(Engine.RunUntil(() => { Engine.Touch(10f, 10f); return Active("Gacha2Tutorial/FukidashiObject"); }, 15f));
+			Assert.Equal("seki_fukidashi_tutorial", Find<Image>("FukidashiImage").sprite.name);
+			Assert.Equal("tap_to_next_tutorial", Find<Image>("TapToNextImage").sprite.name);
 			Engine.Touch(10f, 10f);
 			Assert.True(Engine.RunUntil(() => Current == SceneState.Home, 5f));
 		}

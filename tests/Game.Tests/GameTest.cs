@@ -65,9 +65,7 @@ namespace Game.Tests
 			{
 				JArray parties = (JArray)Server.State.Data["parties"][uid].DeepClone();
 				parties[0]["member"] = new JArray(Array.ConvertAll(party, c => new JObject { { "uuid", c }, { "isLeader", c == party[0] ? 1 : 0 } }));
-				string form = "uid=" + uid + "&params=" + Uri.EscapeDataString(new JObject { { "party", parties } }.ToString());
-				using (System.Net.Http.HttpClient http = new System.Net.Http.HttpClient())
-					Assert.Contains("\"status\":0", http.PostAsync(Server.Url + "partyAPI", new System.Net.Http.StringContent(form, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")).Result.Content.ReadAsStringAsync().Result.Replace(" ", ""));
+				Post("partyAPI", uid, new JObject { { "party", parties } });
 			}
 			PlayerPrefs.SetString("uid", uid);
 			PlayerPrefs.SetInt("istutorial", tutorial);
@@ -76,6 +74,14 @@ namespace Game.Tests
 			SceneDataManager.Instance.StageData.stageID = stage;
 			GameManager.GameStartFlag = false;    // a static the last test's scene left set
 			Engine.LoadScene("Game");
+		}
+
+		/// <summary>Posts an API to the server as the game posts it (uid, params JSON); it must answer status 0.</summary>
+		protected void Post(string api, string uid, JObject param)
+		{
+			string form = "uid=" + uid + "&params=" + Uri.EscapeDataString(param.ToString());
+			using (System.Net.Http.HttpClient http = new System.Net.Http.HttpClient())
+				Assert.Contains("\"status\":0", http.PostAsync(Server.Url + api, new System.Net.Http.StringContent(form, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")).Result.Content.ReadAsStringAsync().Result.Replace(" ", ""));
 		}
 
 		protected static T Find<T>(string name) where T : Component

@@ -97,15 +97,21 @@ namespace Game.Tests
 		// (x + 2y) % 5 around it, so nothing else lines up.
 		static void MatchRowAt(int x, int y, int dy = -1)
 		{
+			MatchAt(new Vector2(x, y + dy), new Vector2(x, y), new Vector2(x - 1, y), new Vector2(x + 1, y));
+		}
+
+		// The board painted without a line, then the piece at `from` and the two cells of `line` in one colour, and `from` dragged onto `to`.
+		static void MatchAt(Vector2 from, Vector2 to, params Vector2[] line)
+		{
 			for (int i = 0; i < 9; i++)
 				for (int j = 0; j < 9; j++)
 					if (PieceAt(i, j) != null && PieceAt(i, j).State == PieceManager.PieceState.normal) { PieceAt(i, j).ChangeState(0, (i + 2 * j) % 5, 0); PieceAt(i, j).ID = (i + 2 * j) % 5; }
-			foreach (Vector2 c in new Vector2[] { new Vector2(x - 1, y), new Vector2(x + 1, y), new Vector2(x, y + dy) })
+			foreach (Vector2 c in new Vector2[] { line[0], line[1], from })
 			{
 				PieceAt((int)c.x, (int)c.y).ChangeState(0, 5, 0);
 				PieceAt((int)c.x, (int)c.y).ID = 5;
 			}
-			Engine.Drag(60 + 120 * x, 480 + 120 * (y + dy), 60 + 120 * x, 480 + 120 * y);
+			Engine.Drag(60 + 120 * from.x, 480 + 120 * from.y, 60 + 120 * to.x, 480 + 120 * to.y);
 		}
 
 		static bool TurnOver()
@@ -128,6 +134,19 @@ namespace Game.Tests
 			Assert.Equal(GimmickManager.MoveGimmickState.cell, At(3, 4).state);
 			Assert.Equal(3, At(5, 4).hp);      // 攻撃されなかった草は伸びる
 			Assert.Equal(2, At(1, 1).hp);
+		}
+
+		[Fact]
+		public void ASwapOntoTheBoardOrTheKeyHoleMakesItsLineAndTakesAMove()
+		{
+			foreach (int x in new[] { 0, 8 })     // 板 (0,0)、鍵穴 (8,0): 隣のピースを入れて縦の列を作る
+			{
+				Enter(14);
+				int moves = GameManager.action.MoveCount;
+				MatchAt(new Vector2(x == 0 ? 1 : 7, 0), new Vector2(x, 0), new Vector2(x, 1), new Vector2(x, 2));
+				Assert.True(TurnOver());
+				Assert.Equal(moves - 1, GameManager.action.MoveCount);
+			}
 		}
 
 		[Fact]

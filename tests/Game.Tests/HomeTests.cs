@@ -293,10 +293,17 @@ namespace Game.Tests
 			Tap("OptVolume");	// OK のあとはオプション一覧に戻っている
 			Engine.Wait(1f);
 			Engine.Drag(540, 1260, 300, 1260);
+			Engine.Drag(540, 1160, 200, 1160);	// SE を 0 に
 			Assert.Equal(Db(0.1f), MixerBGM(), 2);
 			Tap("VolumeCancel");
 			Assert.Equal(0.9f, SceneDataManager.Instance.PlayerData.BGMVolume, 3);
 			Assert.Equal(Db(0.9f), MixerBGM(), 2);
+			Engine.Wait(1f);
+			Tap("OptVolume");	// 開き直して OK: キャンセル前の値のまま
+			Engine.Wait(1f);
+			Tap("VolumeOK");
+			Assert.Equal(0.9f, PlayerPrefs.GetFloat("bgm"), 3);
+			Assert.Equal(0.4f, PlayerPrefs.GetFloat("se"), 3);
 		}
 
 		[Fact]

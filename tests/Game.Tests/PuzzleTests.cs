@@ -158,14 +158,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ATimeStageThatRunsOutShowsTheContinueWindow()
+		public void ATimeStageThatRunsOutShowsTheContinueWindowAndTooFewCrystalsSaySo()
 		{
 			EnterStage(2);
+			for (int i = 0; i < 2; i++) Post("gachaStartAPI", "uid0001", new JObject { { "gachaId", 2 }, { "frequency", 10 } });   // 100 crystals spent on the gacha
 			Assert.Equal(60, Moves);
 			Engine.Wait(30f);
 			Assert.InRange(Moves, 29, 31);
 			Assert.True(Engine.RunUntil(() => Active("ContinueWindow"), 40f));
 			Assert.Equal(0, Moves);
+			Assert.True(Engine.Tap("ContinueButton"));
+			Assert.True(Engine.RunUntil(() => Active("errorText"), 5f));
+			Assert.Equal("クリスタルが不足しています。", Engine.FindActive("errorText").GetComponent<Text>().text);
 		}
 
 		[Fact]

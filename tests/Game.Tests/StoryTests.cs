@@ -295,11 +295,12 @@ namespace Game.Tests
 			Assert.Equal("……今の揺れ、気づいたか？", Find<Utage.AdvEngine>("AdvEngine").Page.Text);
 		}
 
-		// Job 6: a story already read shows no cost and reading it again spends nothing.
+		// Job 6: a story already read shows no cost and reading it again spends nothing, even with less evi than its price.
 		[Fact]
 		public void ReadingAStoryAgainCostsNothing()
 		{
 			Enter();
+			for (int i = 0; i < 7; i++) Post("gachaStartAPI", "uid0001", new JObject { { "gachaId", 1 }, { "frequency", i == 0 ? 10 : 1 } });   // 4800 evi spent on the gacha: 200 left
 			SceneDataManager.Instance.PlayerData.Init(SimpleJSON.JSON.Parse(Server.State.Player("uid0001").ToString()));
 			((JArray)Server.State.Data["storyPlayers"]["uid0001"]["read"]).Add(1002);
 			OpenScenario(1, 101);
@@ -308,8 +309,8 @@ namespace Game.Tests
 			Assert.Equal("0", Text("MiniStoryWindow/text_costValue"));
 			Engine.Tap("button_OK");
 			Assert.True(Engine.RunUntil(() => Engine.FindActive("Novel") != null, 15f));
-			Assert.Equal(5000, (int)Server.State.Player("uid0001")["evi"]);
-			Assert.Equal(5000, SceneDataManager.Instance.PlayerData.CurEvi);
+			Assert.Equal(200, (int)Server.State.Player("uid0001")["evi"]);
+			Assert.Equal(200, SceneDataManager.Instance.PlayerData.CurEvi);
 		}
 
 		// Job 9: the mini dialogue player plays a sheet (background, character, balloon with the player's name, info) on taps.
