@@ -18,6 +18,7 @@ namespace Game.Tests
 		{
 			LoadStage(stage, "uid0021", 5, cards);
 			Assert.True(Engine.RunUntil(() => GameManager.GameStartFlag && GameManager.CheckState(GameState.Playing), 30f));
+			Assert.DoesNotContain(Enumerable.Range(0, 81), i => Gimmick(i / 9, i % 9).state != GimmickManager.MoveGimmickState.cell && PieceManager.PieceMap[i] != null);    // no piece under a move gimmick
 		}
 
 		static string Num(int slot) { return Find<Text>("SkillIcon" + slot + "/num").text; }
