@@ -473,7 +473,7 @@ namespace Game.Tests
 			Tap("BonusButton");
 			Assert.Equal(3, UnityEngine.Object.FindObjectsOfType<Transform>().Count(t => t.name == "BonusBox(Clone)"));
 			Image[] icons = UnityEngine.Object.FindObjectsOfType<Image>().Where(i => i.name == "Icon(Clone)").ToArray();
-			Assert.Equal(new[] { "1", "2", "eviIcon", "crystalIcon" }, icons.Select(i => i.sprite.name));
+			Assert.Equal(new[] { "crystalIcon", "2", "eviIcon", "crystalIcon" }, icons.Select(i => i.sprite.name));
 			Assert.Equal(new[] { "クリスタル", "青山", "エビ", "クリスタル" }, icons.Select(i => i.transform.Find("Text").GetComponent<Text>().text));
 		}
 
