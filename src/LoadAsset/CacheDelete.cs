@@ -42,7 +42,7 @@ namespace LoadAsset
 		static bool IsScenarioFile(string name)
 		{
 			name = name.ToLower();
-			return name.StartsWith("utage") || name.StartsWith("story") || name.StartsWith("scenario") || name.Contains("_still") || name.StartsWith("cover_title");
+			return name.StartsWith("utage") || name.StartsWith("story") || name.StartsWith("scenario") || name.StartsWith("still") || name.StartsWith("cover_title");
 		}
 
 		IEnumerator DeleteFiles(bool scenarioOnly)

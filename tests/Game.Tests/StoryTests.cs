@@ -409,3 +409,5 @@ namespace Game.Tests
 		}
 	}
 }
+			Assert.True(File.Exists(dir + "still_101_1"));
+			Assert.False(File.Exists(dir + "still_101_1"));
