@@ -34,7 +34,7 @@ namespace Game.Tests
 			SceneDataManager.Instance.StageData.stageID = no;
 			GameManager.GameStartFlag = false;
 			Engine.LoadScene("Game");
-			Assert.True(Engine.RunUntil(() => GameManager.GameStartFlag && GameManager.CheckState(GameState.Playing), 30f));
+			Assert.True(Engine.RunUntil(() => { Engine.Touch(10f, 10f); return GameManager.GameStartFlag && GameManager.CheckState(GameState.Playing); }, 30f));    // a tap ends the stage's talk
 			if (GameManager.action.TargetScores == null)    // a score stage
 				typeof(GameManager).GetField("ScoreClearValue", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(GameManager.action, 0);
 			else foreach (GameManager.TargetScore t in GameManager.action.TargetScores) t.disappearVal = 0;
@@ -284,6 +284,9 @@ namespace Game.Tests
 		{
 			Play(0);
 			Engine.LoadScene("Map");
+			Assert.True(Engine.RunUntil(() => Active("Balloon(Clone)/Serif"), 15f));    // tutorial3's last page waits for a tap
+			Engine.Wait(0.5f);
+			Engine.Touch(540, 900);
 			Assert.True(Engine.RunUntil(() => Active("ChibiWin"), 15f));
 			Engine.Wait(1f);
 			Engine.Touch(540, 900);

@@ -322,12 +322,27 @@ namespace Game.Tests
 			Assert.True(Engine.RunUntil(() => Engine.FindActive("Balloon(Clone)/Serif") != null, 10f));
 			Assert.Equal("太郎くん、事件だ。", Text("Balloon(Clone)/Serif"));
 			Assert.Equal("霧島", Text("Balloon(Clone)/Back/Name"));
+			Assert.Equal("bgm_substory", Find<AudioSource>("BGMObj(Clone)").clip.name);
 			Engine.Wait(0.5f);
 			Engine.Touch(10, 10);
 			Engine.Wait(0.5f);
 			Assert.Equal("探偵事務所にて", Text("Info(Clone)/Text"));
-			for (int i = 0; i < 5; i++) { Engine.Touch(10, 10); Engine.Wait(4f); Engine.Touch(10, 10); Engine.Wait(1f); }
-			Assert.True(Engine.RunUntil(() => ScenarioButtons().Length > 0, 30f));
+			Assert.Equal("se_door", Find<AudioSource>("DialogueSet(Clone)/SE").clip.name);
+			Engine.Touch(10, 10);
+			Engine.Wait(0.5f);
+			Assert.Equal("voice_kirishima_01", Find<AudioSource>("DialogueSet(Clone)/Voice").clip.name);
+			Engine.Touch(10, 10);
+			Engine.Wait(2.5f);
+			Assert.Equal(new[] { "kirishima_main", "kirishima_cutin", "kirishima_about" }, new[] { "Chara", "BGChara", "realText" }.Select(n => Find<Image>("CutIn(Clone)/" + n).sprite.name));
+			Engine.Touch(10, 10);
+			Engine.Wait(3.5f);
+			Engine.Touch(10, 10);    // the poem, a tap a line
+			Engine.Wait(0.5f);
+			Assert.Equal("雨の夜、", Text("Poem(Clone)"));
+			for (int i = 0; i < 3; i++) { Engine.Touch(10, 10); Engine.Wait(0.5f); }
+			Engine.Wait(10f);    // the last page waits for a tap
+			Assert.Equal("さあ、行こう。", Text("Balloon(Clone)/Serif"));
+			Assert.True(Engine.RunUntil(() => { Engine.Touch(10, 10); return ScenarioButtons().Length > 0; }, 60f));
 			Assert.Equal(1, PlayerPrefs.GetInt("isutageloadend"));
 		}
 
@@ -395,12 +410,14 @@ namespace Game.Tests
 		{
 			Enter();
 			string dir = Application.temporaryCachePath + "/cache/";
+			Assert.True(File.Exists(dir + "still_101_1"));
 			Engine.Tap("CacheDeleteButton");
 			Engine.Tap("ScenarioDataButton");
 			Engine.Wait(0.5f);
 			Engine.Tap("CacheDeleteConfirm/window/OK");
 			Assert.True(Engine.RunUntil(() => Active("finishWindow"), 5f));
 			Assert.False(File.Exists(dir + "story01"));
+			Assert.False(File.Exists(dir + "still_101_1"));
 			Assert.True(File.Exists(dir + "kirishima_select"));
 			Engine.Tap("GameDataButton");
 			Engine.Wait(0.5f);
@@ -409,5 +426,3 @@ namespace Game.Tests
 		}
 	}
 }
-			Assert.True(File.Exists(dir + "still_101_1"));
-			Assert.False(File.Exists(dir + "still_101_1"));
