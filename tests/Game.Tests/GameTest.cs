@@ -22,6 +22,7 @@ namespace Game.Tests
 		protected readonly string DataDir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 		protected readonly List<string> Log = new List<string>();
 		protected GameServer.Server Server;
+		private bool downloaded;
 
 		protected GameTest()
 		{
@@ -54,6 +55,7 @@ namespace Game.Tests
 			StartServer();
 			Engine.LoadScene("Splash");
 			Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<LoadAsset.BundleFileManager>() != null && Object.FindObjectOfType<LoadAsset.BundleFileManager>().isFinished, 60f));
+			downloaded = true;
 		}
 
 		/// <summary>Enters puzzle stage `stage` as the map does (puzzleStartAPI, then Game) as player uid; `party`, posted with partyAPI, replaces its first party.</summary>
@@ -95,6 +97,8 @@ namespace Game.Tests
 			if (Server != null) Server.Stop();
 			Engine.Reset();
 			try { Directory.Delete(DataDir, true); } catch (IOException) { }
+			// once the bundles are downloaded, a name the code loads and the server does not serve fails the test that reaches it
+			if (downloaded) Assert.DoesNotContain(Log, l => l.Contains("Fail to Load") || l.Contains("File to Load"));
 		}
 	}
 }

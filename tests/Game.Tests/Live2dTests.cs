@@ -141,13 +141,13 @@ namespace Game.Tests
 			WaitForIdle(c);
 		}
 	
-		// the puzzle (Game scene, entered as GameScenes does: puzzleStartAPI, then Game): the leader's model with the game motions;
-		// a tap on the character while playing fires the leader skill
+		// the puzzle (Game scene, entered as GameScenes does: puzzleStartAPI, then Game): the leader's model (seki's, not the home
+		// character's) with the game motions; a tap on the character while playing fires the leader skill
 		[Fact]
 		public void InThePuzzleTheLeadersModelLoadsTheGameMotionsAndATapFiresTheLeaderSkill()
 		{
-			OpenHome();
-			Engine.LoadScene("Game");
+			FirstLaunch();
+			LoadStage(1, "uid0001", 5, 3, 1, 2, 4);
 			Assert.True(Engine.RunUntil(() => GameScene.Manager.GameManager.CheckState(GameScene.Manager.GameState.Playing) && Live2dController.Instance != null && Live2dController.Instance.IsFinish, 20f), "the puzzle never started with its model");
 			Live2dController c = Live2dController.Instance;
 			Dictionary<string, TextAsset> motions = Field<Dictionary<string, TextAsset>>(c, "mtnFiles");

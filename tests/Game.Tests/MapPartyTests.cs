@@ -195,7 +195,10 @@ namespace Game.Tests
 			Click(Stage(4));
 			Engine.Tap("Target3/Target0");
 			Engine.Wait(0.5f);
-			Assert.Single(Log, l => l.EndsWith("Fail to Load: tutorial_target_1"));
+			Assert.Equal("tutorial_target_1", Find<Image>("TutorialSlide").sprite.name);    // the served slide
+			Engine.Tap("TutorialSlide");
+			Engine.Wait(0.5f);
+			Assert.False(Active("TutorialSlide"));    // one tap ends the one tutorial
 		}
 
 		[Fact]
