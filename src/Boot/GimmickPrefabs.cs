@@ -135,7 +135,7 @@ namespace Boot
 			PieceState<EviBlock>("evi_block", 3, e => e.gameObject.AddComponent<ParticleSystem>());
 			// 射的の的 (156): CreateMato が作る
 			PieceState<Mato>("mato", 1, null);
-			PieceState<DynamitePieceState>("dynamite_piece", 6, r =>
+			PieceState<DynamitePieceState>("dynamite_piece", 19, r =>
 			{
 				GameStart.SetField(r, "dynaRender", NumRender(r));
 				foreach (string f in new string[] { "hiramekiParticle", "bombParticle" }) GameStart.SetField(r, f, Particle(r.gameObject, f));

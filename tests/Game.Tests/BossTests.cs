@@ -224,14 +224,15 @@ namespace Game.Tests
 			// HP 20 以下の 5 の倍数: 戻したあと、普通の駒をすべてレポート駒 (50 + 色) に
 			At(0, 0).ChangeState(PieceManager.PieceState.bomb, 0, 0);
 			At(0, 0).powerType = PieceManager.PowerType.initiatingBomb;
-			Colour(3, 3, 3);    // (4,2) swapped down makes (2..4, 3) a line
+			Colour(3, 3, 0);    // (4,2) swapped with (4,3) makes (3..6, 3) a line of four
 			Engine.Wait(1f);
 			Assert.True(TurnUntil(() => Boss<Shindo>().SkillDamage(Boss<Shindo>().hp - 20),
 				() => Count(p => p.State == PieceManager.PieceState.dynaPiece) > 60));
-			// レポート駒も入れ替えられて揃えば消える
+			// レポート駒も入れ替えられて揃えば消え、4つ揃いは矢印の駒になる
 			int reports = Count(p => p.State == PieceManager.PieceState.dynaPiece);
 			Engine.Drag(540, 720, 540, 840);
 			Assert.True(Engine.RunUntil(() => Count(p => p.State == PieceManager.PieceState.dynaPiece) < reports, 5f));
+			Assert.Equal(1, Count(p => p.powerType == PieceManager.PowerType.arrowHorizontal));
 			Engine.Wait(3f);
 			Kill<Shindo>();
 		}
