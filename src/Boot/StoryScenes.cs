@@ -84,6 +84,7 @@ namespace Boot
 
 		static void BuildScenarioSelect()
 		{
+			GameStart.Obj("EventSystem", null).AddComponent<UnityEngine.EventSystems.EventSystem>();
 			Transform root = GameStart.Obj("ScenarioSelect", null).transform;
 			root.gameObject.AddComponent<Canvas>();
 			// WindowCtrl.OnEnable registers with WindowsManager: it comes first

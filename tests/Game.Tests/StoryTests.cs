@@ -229,6 +229,34 @@ namespace Game.Tests
 			Assert.Equal(5000, (int)Server.State.Player("uid0001")["evi"]);
 		}
 
+		// Job 6: the shortage window leads to the evi shop, which opens, buys through paymentAPI and closes; the story can then be bought.
+		[Fact]
+		public void TheShortageWindowOpensTheEviShopWhereEviIsBoughtForTheStory()
+		{
+			Enter();
+			OpenScenario(1, 102);
+			for (int evi = 5000 + 2875; evi <= 5000 + 2 * 2875; evi += 2875)
+			{
+				Engine.Wait(1f);
+				Engine.Touch(540, 1560);    // 9999 evi
+				Engine.Tap("button_OK");
+				Engine.Wait(0.5f);
+				Engine.Tap("ShortageWindow(Clone)/DecitionButton");
+				Engine.Wait(3f);    // the shop's open animation keeps the EventSystem off until then
+				Engine.Tap("EvidenceShopWindow(Clone)/PurchasePanel/PurchaseButton(1)");    // 2875 evi for 25 crystals
+				Engine.Tap("PurchaseCheckWindow(Clone)/DecitionButton");
+				Assert.True(Engine.RunUntil(() => (int)Server.State.Player("uid0001")["evi"] == evi, 5f));
+				Engine.Wait(1f);
+				Engine.Tap("PurchaseCompleteWindow(Clone)/DecitionButton");    // the purchase closes the shop
+				Assert.True(Engine.RunUntil(() => !Active("EvidenceShopWindow(Clone)") && !Active("PurchaseCompleteWindow(Clone)"), 5f));
+			}
+			Engine.Wait(1f);
+			Engine.Touch(540, 1560);
+			Engine.Tap("button_OK");
+			Assert.True(Engine.RunUntil(() => Engine.FindActive("Novel") != null, 15f));
+			Assert.Equal(751, (int)Server.State.Player("uid0001")["evi"]);
+		}
+
 		// Job 6: an event story shows the event points owned, its cost labels stay put when the confirm opens again,
 		// and it is paid with event points.
 		[Fact]
