@@ -222,12 +222,12 @@ namespace Game.Tests
 			Turn();                            // (0,3) でマーク (0,4) の隣: 食べて 2 手減り、元の場所に戻る
 			Assert.True(Engine.RunUntil(() => At(0, 1) is DonutEater && At(0, 3) is MoveGimmickState, 3f));
 			Assert.Equal(moves - 2, game.MoveCount);
-			Turn();                            // マークもイーターを一体、離れたところに生む
-			Assert.Equal(2, Count(GimmickManager.MoveGimmickState.donutEater));
 			// 倒されたトラフィッカーは、次のターンの終わりにジャンキーが離れたところに生み直す
+			// (イーターが元の場所 (0,1) にいるターンに: 空いた (0,1) に生むと、食べて戻るイーターがその上に生まれる)
 			System.Array.Find(GimmickManager.moveGimmicks, g => g is Trafficker).PowerDamage();
 			Assert.True(Engine.RunUntil(() => Count(GimmickManager.MoveGimmickState.trafficker) == 0, 3f));
-			Turn();
+			Turn();                            // マークもイーターを一体、離れたところに生む
+			Assert.Equal(2, Count(GimmickManager.MoveGimmickState.donutEater));
 			Assert.Equal(1, Count(GimmickManager.MoveGimmickState.trafficker));
 		}
 
