@@ -34,6 +34,13 @@ namespace Game.Tests
 			SceneDataManager.Instance.StageData.stageID = no;
 			GameManager.GameStartFlag = false;
 			Engine.LoadScene("Game");
+			WinByOneLine(movesLeft);
+			Assert.True(Engine.RunUntil(() => Progress["stages"][no.ToString()] != null, 60f));
+		}
+
+		/// <summary>The stage the Game scene loads, won by one line as Win says.</summary>
+		void WinByOneLine(int movesLeft)
+		{
 			Assert.True(Engine.RunUntil(() => { Engine.Touch(10f, 10f); return GameManager.GameStartFlag && GameManager.CheckState(GameState.Playing); }, 30f));    // a tap ends the stage's talk
 			if (GameManager.action.TargetScores == null)    // a score stage
 				typeof(GameManager).GetField("ScoreClearValue", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(GameManager.action, 0);
@@ -41,7 +48,6 @@ namespace Game.Tests
 			GameManager.action.MoveCount = movesLeft - GameManager.action.MoveCount;
 			foreach (int i in new[] { 0, 9, 19 }) { PieceManager.PieceMap[i].ChangeState(0, 1, 0); PieceManager.PieceMap[i].ID = 1; }
 			Engine.Drag(300, 480, 300, 600);    // (0, 0), (1, 0) and (2, 1) of one colour: (2, 1) to (2, 0) makes the line
-			Assert.True(Engine.RunUntil(() => Progress["stages"][no.ToString()] != null, 60f));
 		}
 
 		void LoadMap()
@@ -280,6 +286,35 @@ namespace Game.Tests
 			Assert.Equal("たろう", Assert.Single(names).text);
 			Engine.Tap("RetNormalMapButton");
 			Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<StageButton>().Length == 7, 10f));
+		}
+
+		// Issue 25: the event map (map 2) from Home's banner; stage 101's talks (main11_1a, main11_1b) tapped through.
+		[Fact]
+		public void AnEventStageFromHomesBannerIsPlayedToItsClearAndTheEventMapShowsItsStars()
+		{
+			Play();
+			Engine.LoadScene("Home");
+			Engine.Wait(3f);    // the day's events and popups
+			Engine.Tap("Banner0");
+			Assert.True(Engine.RunUntil(() => Log.Contains("MapSceneManager: Map LoadFinish") && Active("RankingButton"), 15f));
+			Click(Stage(1));
+			Engine.Tap("GoPuzzleButton");
+			Engine.Wait(0.5f);
+			Engine.Tap("WarningOKButton");
+			Assert.True(Engine.RunUntil(() => Active("Balloon(Clone)/Serif"), 30f));
+			Assert.Equal("イベントの事件1の現場だ。手がかりを探そう", Text("Balloon(Clone)/Serif"));
+			WinByOneLine(20);
+			Assert.True(Engine.RunUntil(() => Log.Contains("GameClearProcess: execute") && Find<Image>("TapToNextImg").color.a < 1f, 60f));    // the result shown
+			Assert.Equal(3, (int)Server.State.Data["mapProgress"]["uid0001"]["2"]["stages"]["101"]["star"]);
+			Engine.Wait(1.5f);
+			Engine.Touch(500, 500);
+			Assert.True(Engine.RunUntil(() => Active("KizunaWindow"), 10f));
+			Engine.Tap("OKButton");
+			Assert.True(Engine.RunUntil(() => Active("Balloon(Clone)/Serif") && Text("Balloon(Clone)/Serif") == "イベントの事件1は解決だ", 15f));
+			Log.Remove("MapSceneManager: Map LoadFinish");
+			Assert.True(Engine.RunUntil(() => { Engine.Touch(10f, 10f); return Log.Contains("MapSceneManager: Map LoadFinish"); }, 30f));
+			Assert.True(Active("RankingButton"));    // back on the event map
+			Assert.Equal(3, Stage(1).Stars.Count(s => s.activeSelf));
 		}
 
 		[Fact]
