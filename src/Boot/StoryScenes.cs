@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using Dialogue;
 using LoadAsset;
@@ -84,7 +85,7 @@ namespace Boot
 
 		static void BuildScenarioSelect()
 		{
-			GameStart.Obj("EventSystem", null).AddComponent<UnityEngine.EventSystems.EventSystem>();
+			GameStart.Obj("EventSystem", null).AddComponent<EventSystem>();
 			Transform root = GameStart.Obj("ScenarioSelect", null).transform;
 			root.gameObject.AddComponent<Canvas>();
 			// WindowCtrl.OnEnable registers with WindowsManager: it comes first

@@ -288,7 +288,7 @@ namespace Game.Tests
 			Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<StageButton>().Length == 7, 10f));
 		}
 
-		// Issue 25: the event map (map 2) from Home's banner; stage 101's talks (main11_1a, main11_1b) tapped through.
+		// The event map (map 2) from Home's banner: stage 101 played to its clear, its talks (main11_1a, main11_1b) tapped through.
 		[Fact]
 		public void AnEventStageFromHomesBannerIsPlayedToItsClearAndTheEventMapShowsItsStars()
 		{
