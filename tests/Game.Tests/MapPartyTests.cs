@@ -97,7 +97,7 @@ namespace Game.Tests
 			LoadMap();
 			Engine.Touch(780, 960);  // stage 3, at (240, 0) from the map's centre
 			Assert.Equal("3", Text("StageWindow/StageNumText"));
-			Assert.Equal("23", Text("StageWindow/GameTypeText"));
+			Assert.Equal("20", Text("StageWindow/GameTypeText"));
 			Assert.Equal("3200", Text("StageWindow/HighScoreText"));
 			Assert.Equal("1", Text("StageWindow/ConstHeartText"));
 			Assert.True(Active("Stars/star1"));
@@ -199,7 +199,7 @@ namespace Game.Tests
 			LoadMap();
 			Click(Stage(2));
 			Click(Stage(4));
-			Engine.Tap("Target3/Target0");
+			Engine.Tap("Target2/Target1");
 			Engine.Wait(0.5f);
 			Assert.Equal("tutorial_target_1", Find<Image>("TutorialSlide").sprite.name);    // the served slide
 			Engine.Tap("TutorialSlide");
