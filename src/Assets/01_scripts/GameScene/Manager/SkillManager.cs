@@ -297,6 +297,10 @@ namespace GameScene.Manager
         {
             for (int i = 1; i < 4; ++i)
             {
+                if (StageManager.SubSkill[i].restTurn < 1)
+                {
+                    continue;
+                }
                 if (StageManager.SubSkill[i].restTurn <= num)
                 {
                     StageManager.SubSkill[i].restTurn = 1;
@@ -311,6 +315,10 @@ namespace GameScene.Manager
 
         public void ChangeLeaderRecastTurn(int num)
         {
+            if (StageManager.SubSkill[0].restTurn < 1)
+            {
+                return;
+            }
             if (StageManager.SubSkill[0].restTurn <= num)
             {
                 StageManager.SubSkill[0].restTurn = 1;
@@ -466,7 +474,7 @@ namespace GameScene.Manager
                 {
                     for (int j = 0; j < width; ++j)
                     {
-                        if ((int)PieceManager.PieceMap[i * width + j].Type == randomColor)
+                        if (PieceManager.PieceMap[i * width + j] != null && (int)PieceManager.PieceMap[i * width + j].Type == randomColor)
                         {
                             deletepiece(PieceManager.PieceMap[i * width + j]);
                         }
@@ -546,7 +554,10 @@ namespace GameScene.Manager
                     deletepiece(PieceManager.PieceMap[x * width + y]);
                 }
             }
-            skillendchecker[0] = true;
+            if (skillstate != SkillState.Random)
+            {
+                skillendchecker[0] = true;
+            }
         }
 
         public void RandomShoot(int num)
@@ -1518,12 +1529,12 @@ namespace GameScene.Manager
                 if (pieces[i] == null)
                 {
                     i--;
-                    break;
+                    continue;
                 }
                 if (pieces[i].powerType != PieceManager.PowerType.none)
                 {
                     i--;
-                    break;
+                    continue;
                 }
                 pieces[i].powerType = PieceManager.PowerType.initiatingBomb;
                 pieces[i].ChangeState(PieceManager.PieceState.bomb, pieces[i].Type, 0);
