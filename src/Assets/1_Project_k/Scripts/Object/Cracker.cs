@@ -40,6 +40,7 @@ namespace GameScene.Object
         public override void Init(Vector3 pos, JSONNode data, bool createdBlast = false)
         {
             IsAnimationFinish = false;
+            m_Status = Status.NO_FIRE;
             position = pos;
             hp = data["hp"].AsInt;
             GetComponent<SpriteRenderer>().sprite = mySprites[1];
@@ -91,9 +92,14 @@ namespace GameScene.Object
 
         private void DamageProcess()
         {
+            if (m_Status == Status.FIRE)
+            {
+                return;
+            }
             hp -= 1;
             if (hp <= 0)
             {
+                m_Status = Status.FIRE;
                 IsAnimationFinish = true;
                 rmUpThreePieces();
             }
