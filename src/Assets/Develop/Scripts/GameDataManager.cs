@@ -20,7 +20,11 @@ public class GameDataManager : ScriptableObject
     public string Path{ get; set; }
 
     /// <summary>The cache path</summary>
-    public string CachePath = Application.temporaryCachePath + "/cache/";
+    public string CachePath;
+
+    void OnEnable(){
+        if (string.IsNullOrEmpty(CachePath)) CachePath = Application.temporaryCachePath + "/cache/";
+    }
 
     /// <summary>The d url path</summary>
     public string DLURLPath;
