@@ -41,7 +41,7 @@ namespace Gacha
                     Camera.main.GetComponent<Gacha2Manager>().CristalEffect2ExpansionRatio,
                     Camera.main.GetComponent<Gacha2Manager>().CristalEffect2ExpansionTime));
 
-            for (int i = 0; i < ExpansionTime + EffectExpansionTime; ++i)
+            for (int i = 0; i < EffectExpansionTime; ++i)
             {
                 transform.localScale += DefaultSize / ExpansionTime;
                 yield return new WaitForSeconds(0.02f);
