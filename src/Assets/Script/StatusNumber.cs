@@ -24,9 +24,9 @@ public class Numbers : MonoBehaviour
     private Image heart_plus;
 
     public static PlayerDataManager playerData;
-    private static int heart_num;
-    private static int crystal_num;
-    private static int evi_num;
+    private int heart_num;
+    private int crystal_num;
+    private int evi_num;
 
 
     void Start()
