@@ -332,6 +332,9 @@ namespace GameScene.Manager{
 
 			if (SceneDataManager.Instance.PlayerData.isTutorial == 0) {
 				yield return StartCoroutine (getStageData (100001));
+				if(stage == null){
+					stage = (TextAsset)Resources.Load("stage/"+ 100001, typeof(TextAsset));
+				}
 			} else {
 				yield return StartCoroutine(getStageData(stageData.stageID));
 
