@@ -447,7 +447,8 @@ public class CardListViewManager : MonoBehaviour
             if(!cardIconL.ContainsKey(Cardlist[i].SystemName + "_iconl") )
             {
                 yield return StartCoroutine(sorticonLoad(Cardlist[i].SystemName + "_iconl"));
-                cardObj.GetComponent<Image>().sprite = cardIconL[Cardlist[i].SystemName + "_iconl"];
+                if(cardIconL.ContainsKey(Cardlist[i].SystemName + "_iconl"))
+                    cardObj.GetComponent<Image>().sprite = cardIconL[Cardlist[i].SystemName + "_iconl"];
             }
             else
             {
@@ -491,7 +492,8 @@ public class CardListViewManager : MonoBehaviour
                 Image nameImage = namei.GetComponent<Image>();
                 if (nameImage)
                 {
-                    nameImage.sprite = cardName[Cardlist[i].SystemName + "_iconl_name"];
+                    if(cardName.ContainsKey(Cardlist[i].SystemName + "_iconl_name"))
+                        nameImage.sprite = cardName[Cardlist[i].SystemName + "_iconl_name"];
                     nameImage.SetNativeSize();
                 }
                 else
