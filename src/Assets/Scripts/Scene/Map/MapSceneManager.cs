@@ -183,6 +183,7 @@ public class MapSceneManager : MonoBehaviour
         JSONNode data = mapID == 1 ? normalMapData : eventMapData;
         while(data == null) {
             yield return null;
+            data = mapID == 1 ? normalMapData : eventMapData;
         }
         mapCreator.CreateMap(data, mapID);
         bool pos = iconAnim.setPreClearStage(stageData, mapCreator);
