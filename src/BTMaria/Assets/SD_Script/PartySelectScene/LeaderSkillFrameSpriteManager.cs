@@ -7,7 +7,11 @@ namespace PartySelectScene
     {
         public void ToNormalSprite()
         {
-            transform.FindChild("LeaderSkill").gameObject.SetActive(true);
+            var LeaderSkill = transform.FindChild("LeaderSkill");
+            LeaderSkill.gameObject.SetActive(true);
+            LeaderSkill.FindChild("Explanation").gameObject.SetActive(true);
+            LeaderSkill.FindChild("LevelImage").gameObject.SetActive(true);
+            LeaderSkill.FindChild("Image").gameObject.SetActive(true);
         }
 
         public void ToNoneSprite()
