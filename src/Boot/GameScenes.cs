@@ -35,7 +35,9 @@ namespace Boot
 			}
 			GameObject cam = GameStart.Obj("Main Camera", null);
 			cam.tag = "MainCamera";
-			cam.AddComponent<Camera>().orthographicSize = 8f;
+			Camera view = cam.AddComponent<Camera>();
+			view.orthographic = true;
+			view.orthographicSize = 8f;
 			cam.transform.position = new Vector3(4f, 4f, -10f);
 
 			GameObject managers = GameStart.Obj("GameManager", null);
