@@ -37,7 +37,8 @@ namespace Boot
 		/// <summary>An EventTrigger entry (an inspector binding).</summary>
 		public static void Trigger(GameObject go, EventTriggerType type, UnityAction action)
 		{
-			EventTrigger t = go.GetComponent<EventTrigger>() ?? go.AddComponent<EventTrigger>();
+			EventTrigger t = go.GetComponent<EventTrigger>();
+			if (t == null) t = go.AddComponent<EventTrigger>();
 			EventTrigger.Entry e = new EventTrigger.Entry();
 			e.eventID = type;
 			e.callback.AddListener(x => action());
