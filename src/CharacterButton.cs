@@ -11,10 +11,11 @@ namespace SubStorySelectScene
     public class CharacterButton : MonoBehaviour
     {
         private Character character;
-        private Vector3 selectedPosition = new Vector3 (-340f * Screen.width/ Screen.height / 1.78f, -360, 0);
+        private Vector3 selectedPosition;
 
         void Start()
         {
+            selectedPosition = new Vector3 (-340f * Screen.width/ Screen.height / 1.78f, -360, 0);
             gameObject.GetComponent<Button>().onClick.AddListener(OnTap);
             character = gameObject.GetComponent<Character>();
             WindowsManager.Instance.CtrlDic[4].Open(0);
