@@ -154,9 +154,9 @@ namespace LoadAsset
 
         /// <summary>Alls the unload.</summary>
         public static void AllUnload() {
-            foreach (var kvp in dictAssetBundleRefs)
+            foreach (var key in new List<string>(dictAssetBundleRefs.Keys))
             {
-                Unload(kvp.Key,false);
+                Unload(key,false);
             }
         }
 
