@@ -74,8 +74,6 @@ namespace LoadAsset
                     if ((www.progress == 0f)&&((Time.realtimeSinceStartup - startTime) > LIMIT_TIME))
                     {
                         Debug.Log("timeOutをする");
-                        SingletonMonoBehaviour<BundleFileManager>.Instance.curFileNum--;
-                        BundleFileManager.TimeOutBundleFile.Add(this);
                         loadResult = true;
                         System.GC.Collect();
                         Resources.UnloadUnusedAssets();
@@ -185,8 +183,6 @@ namespace LoadAsset
                     if (www.progress == 0f && ((Time.realtimeSinceStartup - startTime) > LIMIT_TIME))
                     {
                         Debug.Log("timeOutをする");
-                        SingletonMonoBehaviour<BundleFileManager>.Instance.curFileNum--;
-                        BundleFileManager.TimeOutBundleFile.Add(this);
                         loadResult = true;
                         break;
                     }
