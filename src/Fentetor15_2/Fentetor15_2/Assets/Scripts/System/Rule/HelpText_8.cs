@@ -54,6 +54,10 @@ public class HelpText_8 : MonoBehaviour
     void Update()
     {
         HT8ScrollPos = HT8Scroll.verticalNormalizedPosition;
+        if (HT8ScrollPos < 0.749f)
+        {
+            Open = false;
+        }
         while (HT8ScrollPos >= 0.749f)//一番上
         {
             if (State != 0)//N周目同じ処理を行わないためStateを使う

@@ -54,6 +54,10 @@ public class HelpText_9 : MonoBehaviour
     void Update()
     {
         HT9ScrollPos = HT9Scroll.verticalNormalizedPosition;
+        if (HT9ScrollPos < 0.915f)
+        {
+            Open = false;
+        }
         while (HT9ScrollPos >= 0.915f)//一番上
         {
             if (State != 0)//N周目同じ処理を行わないためStateを使う
