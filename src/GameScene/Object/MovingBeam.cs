@@ -57,17 +57,17 @@ namespace GameScene.Object
 			IsAnimationFinish = true;
 			 if (gim)
 			 {
-				if (nextPos.y != gim.Position.y)
+				if (Position.y == gim.Position.y)
 				{
-					if (nextPos.x > gim.Position.x)
+					if (Position.x > gim.Position.x)
 					{	nextPos = Position + Vector2.right;	}
-					else if (nextPos.x < gim.Position.x)
+					else if (Position.x < gim.Position.x)
 					{	nextPos = Position + Vector2.left;	}
 
 				}
-				else if (nextPos.y > gim.Position.y)
+				else if (Position.y > gim.Position.y)
 				{	nextPos = Position + Vector2.up;	}
-				else if (nextPos.y < gim.Position.y)
+				else if (Position.y < gim.Position.y)
 				{	nextPos = Position + Vector2.down;	}
 			 }
 			 else
