@@ -53,9 +53,9 @@ namespace SubStorySelectScene
 
             for (int i = 0; i < charactersNum; i++)
             {
-                int id = characterNode[i].AsInt;
-                string name = characterNode[i];
-                int type = characterNode[i].AsInt;
+                int id = characterNode[i]["id"].AsInt;
+                string name = characterNode[i]["systemName"];
+                int type = characterNode[i]["storyStatus"].AsInt;
 
                 charactersData_.Characters.Add( new CharacterData(id, name, type));
             }
@@ -76,7 +76,7 @@ namespace SubStorySelectScene
             tempCharacterId_ = characterId;
             param["characterId"]   = tempCharacterId_;
 
-            scenariosData_.Scenarios_.Add(tempCharacterId_, new ScenarioData());
+            scenariosData_.Scenarios_[tempCharacterId_] = new ScenarioData();
 
             postParam.AddField("uid", SceneDataManager.Instance.PlayerData.Uid);
             postParam.AddField("params", param.ToJson());
