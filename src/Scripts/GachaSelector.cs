@@ -98,10 +98,10 @@ public class GachaSelecter : MonoBehaviour {
 			Gacha [gachaNum - 1 - i] = new GachaData (type, int.Parse((string)price1), int.Parse((string)price10), tab,id);
 
 			if (!isBundleLoaded) {
-				if (bannerCache == null) {
+				if (bannerCache == null || bannerCache.Length < gachaNum) {
 					bannerCache = new Sprite[gachaNum];
 				}
-				if (detailCache == null) {
+				if (detailCache == null || detailCache.Length < gachaNum) {
 					detailCache = new Sprite[gachaNum];
 				}
 
