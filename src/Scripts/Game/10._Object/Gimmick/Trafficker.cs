@@ -128,7 +128,7 @@ namespace GameScene.Object
 
             hp -= 1;
             Debug.Log("Trafficker hp" + hp.ToString());
-            if (hp <= 0)
+            if (hp == 0)
             {
                 StartCoroutine(WaitDie());
                 animator.SetTrigger("exit");
