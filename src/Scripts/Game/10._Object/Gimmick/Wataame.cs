@@ -84,6 +84,7 @@ namespace GameScene.Object
 
         public void getDamage()
         {
+            if (hp <= 0) return;
             hp -= 1;
             PieceManager.action.InstantiateParticleTest(new Vector2(position.x, position.y), 15, -5.0f);
             if (hp <= 0)
