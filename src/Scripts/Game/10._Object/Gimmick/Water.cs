@@ -22,6 +22,7 @@ namespace GameScene.Object
         private int waitRound;                                              // スキルで待機しているラウンド
         private bool wait;
         private bool end;
+        private bool deleting;
 
         static private int water_count = 0;
 
@@ -54,6 +55,7 @@ namespace GameScene.Object
             position = pos;
 
             hp = (int)data["hp"].AsInt;
+            deleting = false;
 
             spriteRenderer = GetComponent<SpriteRenderer>();
 
@@ -112,6 +114,8 @@ namespace GameScene.Object
             hp -= 1;
             if (hp <= 0)
             {
+                if (deleting) { return; }
+                deleting = true;
                 IsAnimationFinish = true;
                 water_anima.SetTrigger("FeedOut");
                 StartCoroutine("Delete");
