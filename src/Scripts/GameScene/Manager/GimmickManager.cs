@@ -871,13 +871,16 @@ namespace GameScene.Manager {
             if (i < GameScene.Object.Grid.height - 1 && moveGimmicks[j * GameScene.Object.Grid.width + (i + 1)].state == state && array[i + 1, j] == -1) {
                 array[i + 1, j] = number;
                 check_oil(state, i + 1, j, number);
-            }else if(i > 0 && moveGimmicks[j * GameScene.Object.Grid.width + (i - 1)].state == state && array[i - 1, j] == -1) {
+            }
+            if(i > 0 && moveGimmicks[j * GameScene.Object.Grid.width + (i - 1)].state == state && array[i - 1, j] == -1) {
                 array[i - 1, j] = number;
                 check_oil(state, i - 1, j, number);
-            } else if(j < GameScene.Object.Grid.width - 1 && moveGimmicks[(j + 1) * GameScene.Object.Grid.width + ( i )].state == state && array[i, j + 1] == -1) {
+            }
+            if(j < GameScene.Object.Grid.width - 1 && moveGimmicks[(j + 1) * GameScene.Object.Grid.width + ( i )].state == state && array[i, j + 1] == -1) {
                 array[i, j + 1] = number;
                 check_oil(state, i, j + 1, number);
-            } else if (j > 0 && moveGimmicks[(j - 1) * GameScene.Object.Grid.width + (i)].state == state && array[i, j - 1] == -1) {
+            }
+            if (j > 0 && moveGimmicks[(j - 1) * GameScene.Object.Grid.width + (i)].state == state && array[i, j - 1] == -1) {
                 array[i, j - 1] = number;
                 check_oil(state, i, j - 1, number);
             }
