@@ -40,6 +40,8 @@ namespace GameScene.Object
                 left.SetActive(true);
                 right.SetActive(true);
 
+                left.transform.DOKill();
+                right.transform.DOKill();
                 left.transform.DOLocalMoveY(0.3f, 0.8f).SetEase(Ease.InOutCubic).SetLoops(-1, LoopType.Restart);
                 right.transform.DOLocalMoveY(-0.3f, 0.8f).SetEase(Ease.InOutCubic).SetLoops(-1, LoopType.Restart);
             }

@@ -40,6 +40,8 @@ namespace GameScene.Object
 				up.SetActive(true);
 				down.SetActive(true);
 
+				up.transform.DOKill();
+				down.transform.DOKill();
 				up.transform.DOLocalMoveX(-0.3f, 0.8f).SetEase(Ease.InOutCubic).SetLoops(-1, LoopType.Restart);
 				down.transform.DOLocalMoveX(0.3f, 0.8f).SetEase(Ease.InOutCubic).SetLoops(-1, LoopType.Restart);
 			}
