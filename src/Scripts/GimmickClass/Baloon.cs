@@ -144,6 +144,7 @@ namespace GameScene.Object
             audioSource.Play();
             if (hp >= MAX_HP)
             {
+                hp = MAX_HP;
                 IsAnimationFinish = false;
             }
             else if (hp <= 3)
