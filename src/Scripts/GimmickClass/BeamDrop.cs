@@ -75,11 +75,11 @@ namespace GameScene.Object
             if (gim)
             {
                 // statePartnerの下か上の大砲のマスならstatePartnerと同じY座標
-                if (beamPos.y != gim.Position.y)
+                if (Position.y == gim.Position.y)
                 {
                     // X座標で決定
                     // 大砲から見ると小さい場合はbeamPosをright方向に設定
-                    if (beamPos.x > gim.Position.x)
+                    if (Position.x > gim.Position.x)
                     {
                         beamPos = (Position + Vector2.right);
                     }
@@ -92,7 +92,7 @@ namespace GameScene.Object
                 else
                 {
                     // Y座標が一緒且つ小さい位置にあるなら上
-                    if (beamPos.y > gim.Position.y)
+                    if (Position.y > gim.Position.y)
                     {
                         beamPos = (Position + Vector2.up);
                     }
