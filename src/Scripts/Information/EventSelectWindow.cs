@@ -18,7 +18,7 @@ public class EventInfo
     public EventInfo(JSONNode data)
     {
         ID = data["id"].AsInt;
-        FileName = data["fileName"].ToString();
+        FileName = data["fileName"].Value;
         Type = data["type"].AsInt;
         TransitionId = data["transitionId"].AsInt;
     }
