@@ -121,7 +121,7 @@ namespace SubStorySelectScene
             storyButtons.Clear();
             GameObject vacantContent = Instantiate(mVacant);
             vacantContent.transform.position = new Vector3(100000.0f, 100000.0f, 0.0f);
-            StartCoroutine(readBtn("story01", vacantContent));
+            yield return StartCoroutine(readBtn("story01", vacantContent));
             Image vacantImage = vacantContent.GetComponent<Image>();
             Debug.Log("Ending exists:" + EndingExists());
             for (int i = 1; i <= storyInfosData_.Infos.Count; i++)
