@@ -30,11 +30,8 @@ namespace SubStorySelectScene
             get
             {
                 var Times = DeliveryTime.Split('/', ':', ' ');
-                int resultIntDeliveryTime = 0;
-                for (int i = 0; i < Times.Length; ++i)
-                {
-                    resultIntDeliveryTime += int.Parse(Times[i]) * (int)Mathf.Pow(100.0F, Times.Length - i);
-                }
+                var deliveryDate = new DateTime(int.Parse(Times[0]), int.Parse(Times[1]), int.Parse(Times[2]), int.Parse(Times[3]), int.Parse(Times[4]), 0);
+                int resultIntDeliveryTime = (int)(deliveryDate.Ticks / TimeSpan.TicksPerMinute);
                 return resultIntDeliveryTime;
             }
         }
