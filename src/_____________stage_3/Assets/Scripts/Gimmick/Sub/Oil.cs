@@ -152,7 +152,7 @@ namespace GameScene
 				{
 					wait = false;
 
-					spriteRenderer.sprite = this.mySprites[this.hp - 1];
+					spriteRenderer.sprite = this.mySprites[this.hp == 1 ? 1 : 0];
 				}
 				Debug.Log("oil Wait" + waitRound);
 			}
