@@ -68,23 +68,23 @@ namespace GameScene
 					 * y軸が違うものはx軸の発射に強制的に変更
 					 */
 					if (beamPos.y != gim.Position.y) {
-						if (beamPos.x > gim.Position.x) {
+						if (Position.x > gim.Position.x) {
 							beamPos = Position + Vector2.right;
-						} else if (beamPos.x < gim.Position.x) {
+						} else if (Position.x < gim.Position.x) {
 							beamPos = Position + Vector2.left;
 						}
 					} else {
-						if (beamPos.y > gim.Position.y) {
-							beamPos = Position + Vector2.up;
-						} else if (beamPos.y < gim.Position.y) {
-							beamPos = Position + Vector2.down;
+						if (Position.x > gim.Position.x) {
+							beamPos = Position + Vector2.right;
+						} else if (Position.x < gim.Position.x) {
+							beamPos = Position + Vector2.left;
 						}
 					}
 				} else {
 					/***
 					 * ピース発射処理.(スキル発動時)
 					 */  
-					int rand = UnityEngine.Random.Range(0, 5);
+					int rand = UnityEngine.Random.Range(0, 4);
 					if (rand == 0) {
 						beamPos = Position + Vector2.up;
 					} else if (rand == 1) {
