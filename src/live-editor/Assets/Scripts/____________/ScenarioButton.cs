@@ -53,6 +53,7 @@ namespace SubStorySelectScene {
             Timer timer = new Timer();
             timer.Elapsed += new ElapsedEventHandler(OnElapsedTimersTimer);
             timer.Interval = 500;
+            timer.AutoReset = false;
             timer.Start();
 
 			StoryWindowCtrl storyWindowCtrl = WindowsManager.Instance.CtrlDic [ 2 ] as StoryWindowCtrl;
@@ -68,6 +69,7 @@ namespace SubStorySelectScene {
 
         private static void OnElapsedTimersTimer(System.Object sender, ElapsedEventArgs e) {
             mIsRunning = false;
+            ((Timer)sender).Dispose();
         }
     }
 
