@@ -333,9 +333,9 @@ namespace Dialogue
 					{
 						yield return null;   
 
-						if( isSkipped ){ yield break; }
+						if( isSkipped ){ yield return StartCoroutine(skipDialogueProcess()); yield break; }
 
-						if( Input.GetMouseButton(0) ){ break; }
+						if( Input.GetMouseButtonDown(0) ){ break; }
 					}
 				}
 				
@@ -1065,7 +1065,7 @@ namespace Dialogue
 
 			for (int i = 0; i < sprites.Count; i++)
 			{
-				StartCoroutine( setResource( sprites[i], SpriteType.charaSprite ) );
+				yield return StartCoroutine( setResource( sprites[i], SpriteType.charaSprite ) );
 			}
 
 			for (int i = 0; i < audios.Count; i++)
