@@ -135,6 +135,8 @@ namespace Game.Tests
 			Assert.Equal(GimmickManager.MoveGimmickState.cell, At(6, 2).state);
 			MoveGimmick balloon = At(2, 2);
 			Assert.Equal(6, balloon.hp);
+			Turn();
+			Assert.Equal(6, balloon.hp);    // six at most
 			for (int i = 0; i < 6; i++) GridManager.GridObjDamage(2, 1, PieceManager.PieceType.aoyama);
 			Engine.Wait(1.5f);
 			Assert.Equal(GimmickManager.MoveGimmickState.cell, At(2, 2).state);

@@ -93,6 +93,17 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ARecastHealLeavesAReadySkillReadyAndASpentOneSpent()
+		{
+			Enter(21, 2102, 2113, 2104, 2101);
+			Use(1);    // HealOthersRecast 2: RandomDelete's 3 to 1; TurnRecover stays ready, the spent heal stays spent
+			Assert.Equal(new[] { -1, 0, 1 }, new[] { 1, 2, 3 }.Select(i => StageManager.SubSkill[i].restTurn).ToArray());
+			Enter(21, 2104, 2156, 2101, 2102);
+			Use(1);    // HealLeaderRecast 2: the leader's TurnRecover stays ready
+			Assert.Equal(0, StageManager.SubSkill[0].restTurn);
+		}
+
+		[Fact]
 		public void LeaderPassivesChangeScoreRateMovesAndTime()
 		{
 			Enter(21, 2102, 2101, 2103, 2104);
