@@ -5,7 +5,7 @@ using GameScene.Object;
 
 namespace Boot
 {
-	/// <summary>The emitters' prefabs (job 7): bell, kingyo, chimney, sloth, cracker, thunder, balloons, cannons, order switch, footmark.</summary>
+	/// <summary>The emitters' prefabs: bell, kingyo, chimney, sloth, cracker, thunder, balloons, cannons, order switch, footmark.</summary>
 	public static partial class GimmickPrefabs
 	{
 		static void RegisterEmitters()

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Issue 4 job 7, the emitters, on the stages 41-47 entered as the map does (puzzleStartAPI, then Game) and played with drags.</summary>
+	/// <summary>The emitters, on the stages 41-47 entered as the map does (puzzleStartAPI, then Game) and played with drags.</summary>
 	public class EmitterTests : GameTest
 	{
 		static MoveGimmick At(int x, int y) { return GimmickManager.moveGimmicks[x * 9 + y]; }

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The gacha jobs 1-6: list and select window, confirm, the draw, the reveal and skip, the result, the tutorial.</summary>
+	/// <summary>The gacha jobs: list and select window, confirm, the draw, the reveal and skip, the result, the tutorial.</summary>
 	public class GachaTests : GameTest
 	{
 		static SceneState Current { get { return SceneLoadManager.Instance.CurScene; } }

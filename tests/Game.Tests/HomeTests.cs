@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Issue 7: the Home scene's jobs (load and popups, tutorial, navigation, banners, notices, presents, options, shop, heart timer).</summary>
+	/// <summary>The Home scene's jobs (load and popups, tutorial, navigation, banners, notices, presents, options, shop, heart timer).</summary>
 	public class HomeTests : GameTest
 	{
 		JObject Me { get { return Server.State.Player("uid0001"); } }

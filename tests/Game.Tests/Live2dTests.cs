@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Issue 9, job 11: the Live2D character of Home and of the puzzle (Live2dController) with its model bundles downloaded from the server.</summary>
+	/// <summary>The Live2D character of Home and of the puzzle (Live2dController) with its model bundles downloaded from the server.</summary>
 	public class Live2dTests : GameTest
 	{
 		// the served model (stubs/GameServer/assets/bundles.json): each motion sets PARAM_MOTION to its own value for one second; the idle sets 0

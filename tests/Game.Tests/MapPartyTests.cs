@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Issue 6: the Map and PartySelect scenes against the stand-in server, as the seed's player.</summary>
+	/// <summary>The Map and PartySelect scenes against the stand-in server, as the seed's player.</summary>
 	public class MapPartyTests : GameTest
 	{
 		JObject Player { get { return Server.State.Player("uid0001"); } }

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Issue 3: the puzzle scene entered as from the map (puzzleStartAPI, then Game), played with drags and taps.</summary>
+	/// <summary>The puzzle scene entered as from the map (puzzleStartAPI, then Game), played with drags and taps.</summary>
 	public class PuzzleTests : GameTest
 	{
 		// The Game scene's camera shows cell (x, y) at screen (60 + 120x, 480 + 120y).
@@ -321,7 +321,7 @@ namespace Game.Tests
 			Assert.True(Array.FindAll(column, Gone).Length >= 5);
 		}
 
-		// Two power pieces of a painted board swapped together fire their combination (job 4); true when the cells that
+		// Two power pieces of a painted board swapped together fire their combination; true when the cells that
 		// `hit` names are all empty of their pieces at once (before the drop: a combination holds it, and removed pieces come back from the pool).
 		bool Combine(PieceManager.PieceState s1, PieceManager.PowerType p1, PieceManager.PieceState s2, PieceManager.PowerType p2, Func<int, int, bool> hit)
 		{

@@ -9,7 +9,7 @@ using GameScene.Object;
 
 namespace Game.Tests
 {
-	/// <summary>Issue 5: the card skills in the Game scene. seed/skill.json's player uid0021 holds cards 2101-2113, each
+	/// <summary>The card skills in the Game scene. seed/skill.json's player uid0021 holds cards 2101-2113, each
 	/// with a sub skill (and some a leader skill) named by its effect.</summary>
 	public class SkillTests : GameTest
 	{

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Sub stories (issue 9): carousel, scenario and story lists, purchase, the Utage cover and Novel, the mini dialogue player, cache delete.</summary>
+	/// <summary>Sub stories: carousel, scenario and story lists, purchase, the Utage cover and Novel, the mini dialogue player, cache delete.</summary>
 	public class StoryTests : GameTest
 	{
 		public StoryTests()
