@@ -81,7 +81,7 @@ public class GachaSelectWindow : MonoBehaviour {
 	public void ConfirmWinDisplay( GachaData data ){
 		gachaData = data;
         if( data.gachaType == 1 ){
-            confirmwin.OnDisplay (data.gachaType, data.frequency, (int)player.CurEvi, data.price);
+            confirmwin.OnDisplay (data.gachaType, data.frequency, player.CurEvi, data.price);
 		}else if( data.gachaType == 2 ){
             confirmwin.OnDisplay (data.gachaType, data.frequency, player.CurCrystal, data.price);
 		}

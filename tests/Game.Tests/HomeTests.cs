@@ -433,7 +433,7 @@ namespace Game.Tests
 			Engine.Wait(0.5f);
 			Tap("CristalShopWindow(Clone)/PurchasePanel/PurchaseButton(0)");
 			Engine.Wait(2f);
-			Assert.Equal("txuid0001-1", (string)((JObject)Server.State.Data["transactions"]).Properties().First().Name);
+			Assert.Equal("txuid0001-1", ((JObject)Server.State.Data["transactions"]).Properties().First().Name);
 			Assert.Equal(100, SceneDataManager.Instance.PlayerData.CurCrystal);
 			Assert.Equal(100, (int)Me["crystal"]);
 		}

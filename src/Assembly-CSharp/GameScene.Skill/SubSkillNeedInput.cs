@@ -20,11 +20,11 @@ namespace GameScene.Skill
             }
             else if (n <= max)
             {
-                ((PieceGetterInSkill)((Component)this.transform.FindChild("PieceGetter")).GetComponent(typeof(PieceGetterInSkill))).Operate(n, hit);
+                ((PieceGetterInSkill)this.transform.FindChild("PieceGetter").GetComponent(typeof(PieceGetterInSkill))).Operate(n, hit);
             }
             else
             {
-                ((PieceGetterInSkill)((Component)this.transform.FindChild("PieceGetter")).GetComponent(typeof(PieceGetterInSkill))).Operate(max, hit);
+                ((PieceGetterInSkill)this.transform.FindChild("PieceGetter").GetComponent(typeof(PieceGetterInSkill))).Operate(max, hit);
             }
         }
     }

@@ -47,7 +47,7 @@ namespace GameScene
                 {
                     a = 2;
                 }
-                sprites[0] = (Sprite)PieceManager.GetSprite(PieceManager.PieceState.eviPiece, (type * 3) + a);//使用しているスプライト
+                sprites[0] = PieceManager.GetSprite(PieceManager.PieceState.eviPiece, (type * 3) + a);//使用しているスプライト
                 CurType = (PieceManager.PieceType)type;
                 render.sprite = sprites[0];
                 render.sharedMaterial = myMaterial;

@@ -101,10 +101,10 @@ namespace GameScene.Object
                 {
                     if (!GimmickManager.isGimmick(_x + x, _y + y) && GimmickManager.isPiece(_x + x, _y + y))
                     {
-                        if (PieceManager.PieceMap[(_x + x) * (int)Grid.Width + _y + y].State ==
+                        if (PieceManager.PieceMap[(_x + x) * Grid.Width + _y + y].State ==
                             PieceManager.PieceState.normal)
                         {
-                            PieceManager.PieceMap[(_x + x) * (int)Grid.Width + _y + y].ChangeState(PieceManager.PieceState.sle, 0);
+                            PieceManager.PieceMap[(_x + x) * Grid.Width + _y + y].ChangeState(PieceManager.PieceState.sle, 0);
                         }
                     }
                 }

@@ -88,7 +88,7 @@ namespace GameScene.Object
                         if (x == 0 && y == 0) continue;
                         if (_x + x >= 0 && _x + x < Grid.Width && _y + y >= 0 && _y + y < Grid.Height)
                         {
-                            Piece t = PieceManager.PieceMap[(_x + x) * (int)Grid.Width + _y + y];
+                            Piece t = PieceManager.PieceMap[(_x + x) * Grid.Width + _y + y];
                             if (t != null)
                             {
                                 if (t.State == PieceManager.PieceState.normal || t.State == PieceManager.PieceState.dynaPiece || t.State == PieceManager.PieceState.eviPiece)

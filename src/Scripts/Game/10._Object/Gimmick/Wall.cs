@@ -10,7 +10,7 @@ namespace GameScene.Object {
 			spriteRenderer = GetComponent<SpriteRenderer>();
 
 			position = pos;
-			type = (int)data["type"].AsInt;
+			type = data["type"].AsInt;
             spriteRenderer.sprite = mySprites[type-1];
 
             if (spriteRenderer)

@@ -22,8 +22,8 @@ namespace GameScene.Object
         {
             boss = true;
             position = pos;
-            hp = (int)data["hp"].AsInt;
-            IDs = (int)data["id"].AsInt;
+            hp = data["hp"].AsInt;
+            IDs = data["id"].AsInt;
             bossChild.SetHp(hp);
 
             spriteRenderer = bossChild.GetComponent<SpriteRenderer>();

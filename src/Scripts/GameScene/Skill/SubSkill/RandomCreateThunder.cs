@@ -45,7 +45,7 @@ namespace GameScene.Skill {
 		}
 
 		public override void AfterEachAnimation(int i) {
-			GimmickManager.RegenerationGimmick(new Vector2((int)(xs[i] / Grid.height), xs[i] % Grid.height), GimmickManager.CreateGimmickType.thunder, false);
+			GimmickManager.RegenerationGimmick(new Vector2(xs[i] / Grid.height, xs[i] % Grid.height), GimmickManager.CreateGimmickType.thunder, false);
 			SkillAnimationmanager.GetComponent<ScreenMaskManager>().MoveGimmickUp(xs[i]);
 		}
 		bool check(int[] array, int num, int i) {

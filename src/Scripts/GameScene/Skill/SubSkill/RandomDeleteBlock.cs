@@ -36,35 +36,35 @@ namespace GameScene.Skill {
 				for(int i = 0; i < maxNum; i++) {
 					if(pieceLis[i] - Grid.height >= 0) {
 						if(pieceLis[i] % Grid.height != 0 && aroundFlags[pieceLis[i] - Grid.height - 1] > 2) {
-							aroundFlags[pieceLis[i] - Grid.height - 1] = (int)2;
+							aroundFlags[pieceLis[i] - Grid.height - 1] = 2;
 						}
 						
 						if(pieceLis[i] % Grid.height != Grid.height - 1 && aroundFlags[pieceLis[i] - Grid.height + 1] > 2) {
-							aroundFlags[pieceLis[i] - Grid.height + 1] = (int)2;
+							aroundFlags[pieceLis[i] - Grid.height + 1] = 2;
 						}
 						if(aroundFlags[pieceLis[i] - Grid.height] > 1) {
-							aroundFlags[pieceLis[i] - Grid.height] = (int)1;
+							aroundFlags[pieceLis[i] - Grid.height] = 1;
 						}	
 					}
 					if(pieceLis[i] < (Grid.width - 1) * Grid.height) {
 						if(pieceLis[i] % Grid.height != 0 && aroundFlags[pieceLis[i] + Grid.height - 1] > 2) {
-							aroundFlags[pieceLis[i] + Grid.height - 1] = (int)2;
+							aroundFlags[pieceLis[i] + Grid.height - 1] = 2;
 						}
 						if(pieceLis[i] % Grid.height != Grid.height - 1 && aroundFlags[pieceLis[i] + Grid.height + 1] > 2) {
-							aroundFlags[pieceLis[i] + Grid.height + 1] = (int)2;
+							aroundFlags[pieceLis[i] + Grid.height + 1] = 2;
 						}
 						if(aroundFlags[pieceLis[i] + Grid.height] > 1) {
-							aroundFlags[pieceLis[i] + Grid.height] = (int)1;
+							aroundFlags[pieceLis[i] + Grid.height] = 1;
 						}
 						
 					}
 					if(pieceLis[i] % Grid.height != 0 && aroundFlags[pieceLis[i] - 1] > 1) {
-						aroundFlags[pieceLis[i] - 1] = (int)1;
+						aroundFlags[pieceLis[i] - 1] = 1;
 					}
 					if(pieceLis[i] % Grid.height != Grid.height - 1 && aroundFlags[pieceLis[i] + 1] > 1) {
-						aroundFlags[pieceLis[i] + 1] = (int)1;
+						aroundFlags[pieceLis[i] + 1] = 1;
 					}
-					aroundFlags[pieceLis[i]] = (int)0;
+					aroundFlags[pieceLis[i]] = 0;
 				}
 				
 			} else {
@@ -76,36 +76,36 @@ namespace GameScene.Skill {
 					if(!check(k, pN, j)) continue;
 					if(pieceLis[pN] - Grid.height >= 0) {
 						if(pieceLis[pN] % Grid.height != 0 && aroundFlags[pieceLis[pN] - Grid.height - 1] > 2) {
-							aroundFlags[pieceLis[pN] - Grid.height - 1] = (int)2;
+							aroundFlags[pieceLis[pN] - Grid.height - 1] = 2;
 						}
 						if(pieceLis[pN] % Grid.height != Grid.height - 1 && aroundFlags[pieceLis[pN] - Grid.height + 1] > 2) {
-							aroundFlags[pieceLis[pN] - Grid.height + 1] = (int)2;
+							aroundFlags[pieceLis[pN] - Grid.height + 1] = 2;
 						}
 						
 						if(aroundFlags[pieceLis[pN] - Grid.height] > 1) {
-							aroundFlags[pieceLis[pN] - Grid.height] = (int)1;
+							aroundFlags[pieceLis[pN] - Grid.height] = 1;
 						}
 					}
 					if(pieceLis[pN] < (Grid.width - 1) * Grid.height) {
 						if(pieceLis[pN] % Grid.height != 0 && aroundFlags[pieceLis[pN] + Grid.height - 1] > 2) {
-							aroundFlags[pieceLis[pN] + Grid.height - 1] = (int)2;
+							aroundFlags[pieceLis[pN] + Grid.height - 1] = 2;
 						}
 						if(pieceLis[pN] % Grid.height != Grid.height - 1 && aroundFlags[pieceLis[pN] + Grid.height + 1] > 2) {
-							aroundFlags[pieceLis[pN] + Grid.height + 1] = (int)2;
+							aroundFlags[pieceLis[pN] + Grid.height + 1] = 2;
 						}
 						if(aroundFlags[pieceLis[pN] + Grid.height] > 1) {
-							aroundFlags[pieceLis[pN] + Grid.height] = (int)1;
+							aroundFlags[pieceLis[pN] + Grid.height] = 1;
 						}
 						
 					}
 					if(pieceLis[pN] % Grid.height != 0 && aroundFlags[pieceLis[pN] - 1] > 1) {
-						aroundFlags[pieceLis[pN] - 1] = (int)1;
+						aroundFlags[pieceLis[pN] - 1] = 1;
 					}
 					if(pieceLis[pN] % Grid.height != Grid.height - 1 && aroundFlags[pieceLis[pN] + 1] > 1) {
-						aroundFlags[pieceLis[pN] + 1] = (int)1;
+						aroundFlags[pieceLis[pN] + 1] = 1;
 					}
 
-					aroundFlags[pieceLis[pN]] = (int)0;
+					aroundFlags[pieceLis[pN]] = 0;
 
 
 					k[j] = pN;

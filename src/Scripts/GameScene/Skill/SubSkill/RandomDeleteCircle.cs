@@ -35,50 +35,50 @@ namespace GameScene.Skill {
 				for(int i = 0; i < maxNum; i++) {
 					if(pieceLis[i] - Grid.height >= 0) {
 						if(pieceLis[i] % Grid.height != 0 && aroundFlags[pieceLis[i] - Grid.height - 1] > 2) {
-							aroundFlags[pieceLis[i] - Grid.height - 1] = (int)2;
+							aroundFlags[pieceLis[i] - Grid.height - 1] = 2;
 						}
 						if(pieceLis[i] % Grid.height != Grid.height - 1 && aroundFlags[pieceLis[i] - Grid.height + 1] > 2) {
-							aroundFlags[pieceLis[i] - Grid.height + 1] = (int)2;
+							aroundFlags[pieceLis[i] - Grid.height + 1] = 2;
 						}
 						if(aroundFlags[pieceLis[i] - Grid.height] > 1) {
-							aroundFlags[pieceLis[i] - Grid.height] = (int)1;
+							aroundFlags[pieceLis[i] - Grid.height] = 1;
 						}
 						if(pieceLis[i] - 2 * Grid.height >= 0 && aroundFlags[pieceLis[i] - 2 * Grid.height] > 2) {
-							aroundFlags[pieceLis[i] - 2 * Grid.height] = (int)2;
+							aroundFlags[pieceLis[i] - 2 * Grid.height] = 2;
 						}
 
 					}
 					if(pieceLis[i] < (Grid.width - 1) * Grid.height) {
 						if(pieceLis[i] % Grid.height != 0 && aroundFlags[pieceLis[i] + Grid.height - 1] > 2) {
-							aroundFlags[pieceLis[i] + Grid.height - 1] = (int)2;
+							aroundFlags[pieceLis[i] + Grid.height - 1] = 2;
 						}
 						if(pieceLis[i] % Grid.height != Grid.height - 1 && aroundFlags[pieceLis[i] + Grid.height + 1] > 2) {
-							aroundFlags[pieceLis[i] + Grid.height + 1] = (int)2;
+							aroundFlags[pieceLis[i] + Grid.height + 1] = 2;
 						}
 						if(aroundFlags[pieceLis[i] + Grid.height] > 1) {
-							aroundFlags[pieceLis[i] + Grid.height] = (int)1;
+							aroundFlags[pieceLis[i] + Grid.height] = 1;
 						}
 						if(pieceLis[i] < (Grid.width - 2) * Grid.height && aroundFlags[pieceLis[i] + 2 * Grid.height] > 2) {
-							aroundFlags[pieceLis[i] + 2 * Grid.height] = (int)2;
+							aroundFlags[pieceLis[i] + 2 * Grid.height] = 2;
 						}
 					}
 					if(pieceLis[i] % Grid.height != 0) {
 						if(aroundFlags[pieceLis[i] - 1] > 1) {
-							aroundFlags[pieceLis[i] - 1] = (int)1;
+							aroundFlags[pieceLis[i] - 1] = 1;
 						}
 						if(pieceLis[i] % Grid.height != 1 && aroundFlags[pieceLis[i] - 2] > 2) {
-							aroundFlags[pieceLis[i] - 2] = (int)2;
+							aroundFlags[pieceLis[i] - 2] = 2;
 						}
 					}
 					if(pieceLis[i] % Grid.height != Grid.height - 1) {
 						if(aroundFlags[pieceLis[i] + 1] > 1) {
-							aroundFlags[pieceLis[i] + 1] = (int)1;
+							aroundFlags[pieceLis[i] + 1] = 1;
 						}
 						if(pieceLis[i] % Grid.height != Grid.height - 2 && aroundFlags[pieceLis[i] + 2] > 2) {
-							aroundFlags[pieceLis[i] + 2] = (int)2;
+							aroundFlags[pieceLis[i] + 2] = 2;
 						}
 					}
-					aroundFlags[pieceLis[i]] = (int)0;
+					aroundFlags[pieceLis[i]] = 0;
 				}
 				
 			} else {
@@ -91,52 +91,52 @@ namespace GameScene.Skill {
 
 					if(pieceLis[di] - Grid.height >= 0) {
 						if(pieceLis[di] % Grid.height != 0 && aroundFlags[pieceLis[di] - Grid.height - 1] > 2) {
-							aroundFlags[pieceLis[di] - Grid.height - 1] = (int)2;
+							aroundFlags[pieceLis[di] - Grid.height - 1] = 2;
 						}
 						if(pieceLis[di] % Grid.height != Grid.height - 1 && aroundFlags[pieceLis[di] - Grid.height + 1] > 2) {
-							aroundFlags[pieceLis[di] - Grid.height + 1] = (int)2;
+							aroundFlags[pieceLis[di] - Grid.height + 1] = 2;
 						}
 
 						if(aroundFlags[pieceLis[di] - Grid.height] > 1) {
-							aroundFlags[pieceLis[di] - Grid.height] = (int)1;
+							aroundFlags[pieceLis[di] - Grid.height] = 1;
 						}
 						if(pieceLis[di] - 2 * Grid.height >= 0 && aroundFlags[pieceLis[di] - 2 * Grid.height] > 2) {
-							aroundFlags[pieceLis[di] - 2 * Grid.height] = (int)2;
+							aroundFlags[pieceLis[di] - 2 * Grid.height] = 2;
 						}
 					}
 					if(pieceLis[di] < (Grid.width - 1) * Grid.height) {
 						if(pieceLis[di] % Grid.height != 0 && aroundFlags[pieceLis[di] + Grid.height - 1] > 2) {
-							aroundFlags[pieceLis[di] + Grid.height - 1] = (int)2;
+							aroundFlags[pieceLis[di] + Grid.height - 1] = 2;
 						}
 						if(pieceLis[di] % Grid.height != Grid.height - 1 && aroundFlags[pieceLis[di] + Grid.height + 1] > 2) {
-							aroundFlags[pieceLis[di] + Grid.height + 1] = (int)2;
+							aroundFlags[pieceLis[di] + Grid.height + 1] = 2;
 						}
 						if(aroundFlags[pieceLis[di] + Grid.height] > 1) {
-							aroundFlags[pieceLis[di] + Grid.height] = (int)1;
+							aroundFlags[pieceLis[di] + Grid.height] = 1;
 						}
 						if(pieceLis[di] < (Grid.width - 2) * Grid.height && aroundFlags[pieceLis[di] + 2 * Grid.height] > 2) {
-							aroundFlags[pieceLis[di] + 2 * Grid.height] = (int)2;
+							aroundFlags[pieceLis[di] + 2 * Grid.height] = 2;
 						}
 
 					}
 					if(pieceLis[di] % Grid.height != 0) {
 						if(aroundFlags[pieceLis[di] - 1] > 1) {
-							aroundFlags[pieceLis[di] - 1] = (int)1;
+							aroundFlags[pieceLis[di] - 1] = 1;
 						}
 						if(pieceLis[di] % Grid.height != 1 && aroundFlags[pieceLis[di] - 2] > 2) {
-							aroundFlags[pieceLis[di] - 2] = (int)2;
+							aroundFlags[pieceLis[di] - 2] = 2;
 						}
 					}
 					if(pieceLis[di] % Grid.height != Grid.height - 1) {
 						if(aroundFlags[pieceLis[di] + 1] > 1) {
-							aroundFlags[pieceLis[di] + 1] = (int)1;
+							aroundFlags[pieceLis[di] + 1] = 1;
 						}
 						if(pieceLis[di] % Grid.height != Grid.height - 2 && aroundFlags[pieceLis[di] + 2] > 2) {
-							aroundFlags[pieceLis[di] + 2] = (int)2;
+							aroundFlags[pieceLis[di] + 2] = 2;
 						}
 					}
 
-					aroundFlags[pieceLis[di]] = (int)0;
+					aroundFlags[pieceLis[di]] = 0;
 
 
 					k[j] = di;
