@@ -16,7 +16,7 @@ namespace GameScene.Object
         {
             position = pos;
             hp = data["hp"].AsInt;
-            this.m_TurnCount = 6;
+            this.m_TurnCount = MAX_TURN;
         }
 
 		public override void Move()

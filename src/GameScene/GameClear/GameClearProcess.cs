@@ -365,7 +365,7 @@ public class GameClearProcess : MonoBehaviour {
 
 	private IEnumerator kizunaWindowAnim() {
 		if(iconLevel != null) {
-			for(int i = 0; i < 4; i++) {
+			for(int i = 0; i < cardNum; i++) {
 				iconLevel[i].text = nowLevel[i].ToString();
 			}
 		}
@@ -515,7 +515,7 @@ public class GameClearProcess : MonoBehaviour {
 	}
 
 	private void setKizunaWindow(SimpleJSON.JSONNode party, SimpleJSON.JSONNode data) {
-		for(int i = 0; i < 4; i++) {
+		for(int i = 0; i < cardNum; i++) {
 			iconLevel[i] = Icons[i].transform.FindChild("HeartNum/Num").GetComponent<Text>();
 			expGauge[i] = Icons[i].transform.FindChild("KizunaGauge").GetComponent<Image>();
 			levelUpImg[i] = Icons[i].transform.FindChild("levelUp").gameObject;
@@ -581,11 +581,11 @@ public class GameClearProcess : MonoBehaviour {
 		if(isTapped)return;
 		isTapped = true;
 		StageDataManager _stage = SingletonMonoBehaviour<SceneDataManager>.Instance.StageData;
-		int[] _clear = new int[4];
+		int[] _clear = new int[cardNum];
 		if(_stage.party == null) {
 			_stage.party = SingletonMonoBehaviour<SceneDataManager>.Instance.PartyData.PartyInfo[0];
 		}
-		for(int i = 0; i < 4; i++) {
+		for(int i = 0; i < cardNum; i++) {
 			_clear[i] = _stage.party.member[i].uuid;
 		}
 		WWWForm _form = new WWWForm();

@@ -9,7 +9,7 @@ namespace GameScene.Object
 		private const int MAX_HP = 3;
 		private const int MAX_LIMIT_COUNT = 3;
 		public Material myMaterial;
-	    private int limitCount = 3;
+	    private int limitCount = MAX_LIMIT_COUNT;
 		private bool isDamage;
 
         SpriteRenderer sp;

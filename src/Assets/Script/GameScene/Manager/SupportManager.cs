@@ -300,7 +300,7 @@ namespace GameScene.Manager
 				{
 					if (this.myPieceMap[result[2 + num] / 9, result[2 + num] % 9] > -1)
 					{
-						if ((this.myPieceMap[result[1] / 9, result[1] % 9] == this.myPieceMap[result[2 + num] / 9, result[2 + num] % 9]) || (Mathf.Abs(this.myPieceMap[result[1] / 9, result[1] % 9] - this.myPieceMap[result[2 + num] / 9, result[2 + num] % 9]) == 50))
+						if ((this.myPieceMap[result[1] / 9, result[1] % 9] == this.myPieceMap[result[2 + num] / 9, result[2 + num] % 9]) || (Mathf.Abs(this.myPieceMap[result[1] / 9, result[1] % 9] - this.myPieceMap[result[2 + num] / 9, result[2 + num] % 9]) == offsetNum))
 						{
 							if (num == 0 && this.myWallMap[result[2 + num] / 9, result[2 + num] % 9] == 4)
 							{
@@ -318,7 +318,7 @@ namespace GameScene.Manager
 							{
 								continue;
 							}
-							if (this.myPieceMap[result[2 + num] / 9, result[2 + num] % 9] >= 50)
+							if (this.myPieceMap[result[2 + num] / 9, result[2 + num] % 9] >= offsetNum)
 							{
 								continue;
 							}
@@ -614,17 +614,17 @@ namespace GameScene.Manager
 			int num3 = this.myPieceMap[firstId / 9, firstId % 9];
 			int num4 = this.myPieceMap[num / 9, num % 9];
 			int num5 = this.myPieceMap[lastId / 9, lastId % 9];
-			if (num3 == num4 || Mathf.Abs(num3 - num4) == 50)
+			if (num3 == num4 || Mathf.Abs(num3 - num4) == offsetNum)
 			{
 				num2 = 2;
 			}
-			else if (num3 == num5 || Mathf.Abs(num3 - num5) == 50)
+			else if (num3 == num5 || Mathf.Abs(num3 - num5) == offsetNum)
 			{
 				num2 = 1;
 			}
 			else
 			{
-				if (num4 != num5 && Mathf.Abs(num4 - num5) != 50)
+				if (num4 != num5 && Mathf.Abs(num4 - num5) != offsetNum)
 				{
 					return array2;
 				}
@@ -734,7 +734,7 @@ namespace GameScene.Manager
 				}
 				break;
 			}
-			if (this.myPieceMap[array[0] / 9, array[0] % 9] >= 50)
+			if (this.myPieceMap[array[0] / 9, array[0] % 9] >= offsetNum)
 			{
 				return array2;
 			}

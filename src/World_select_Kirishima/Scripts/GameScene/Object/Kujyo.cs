@@ -173,7 +173,7 @@ namespace GameScene.Object
 			yield return new WaitForSeconds(wait);
             bossChild.ChildTrigger(position, "kujo");
 			yield return new WaitForSeconds(0.9f);
-			decreaseTurn(5);
+			decreaseTurn(DECREASE_AMOUNT);
 			yield return new WaitForSeconds(0.15f);
 			IsAnimationFinish2 = false;
 		}
