@@ -240,7 +240,7 @@ namespace GameScene.Manager {
 		public static void InstanceMoveGimmick(int x, int y, SimpleJSON.JSONNode gim, Transform parent) {
 				int s = gim["id"].AsInt == 0 ? 72 : gim["id"].AsInt;
 				var data = DataManager.GetPieceData(s);
-				GameObject go = (GameObject)(GameObject)Instantiate(Resources.Load(data["path"]));
+				GameObject go = (GameObject)Instantiate(Resources.Load(data["path"]));
 				go.transform.SetParent(parent.transform, false);
 				go.transform.localPosition = new Vector3(x, y);
 				GameScene.Object.MoveGimmick gimmick = go.GetComponent<GameScene.Object.MoveGimmick>();

@@ -1564,7 +1564,7 @@ namespace GameScene.Manager
                 yield return new WaitForSeconds(0.01f);
             }
 
-            RandomShoot((int)count);
+            RandomShoot(count);
         }
 
         private void SkillSwap()

@@ -53,8 +53,8 @@ namespace GameScene.Object
         public override void Init(Vector3 pos, SimpleJSON.JSONNode data, bool createdBlast = false)
         {
             position = pos;
-            hp = (int)data["hp"].AsInt;
-            target = (int)data["target"].AsInt;
+            hp = data["hp"].AsInt;
+            target = data["target"].AsInt;
 
             anim = GetComponent<Animation>();
             animator = GetComponent<Animator>();

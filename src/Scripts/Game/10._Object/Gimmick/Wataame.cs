@@ -32,9 +32,9 @@ namespace GameScene.Object
         {
             position = pos;
             m_CreateBlast = createdBlast;
-            type = (int)data["type"].AsInt;
-            hp = (int)data["hp"].AsInt;
-            target = (int)data["target"].AsInt;
+            type = data["type"].AsInt;
+            hp = data["hp"].AsInt;
+            target = data["target"].AsInt;
 
             animator = GetComponent<Animator>();
             spriteRenderer = GetComponent<SpriteRenderer>();

@@ -54,7 +54,7 @@ namespace GameScene.Object
 
             position = pos;
 
-            hp = (int)data["hp"].AsInt;
+            hp = data["hp"].AsInt;
             deleting = false;
 
             spriteRenderer = GetComponent<SpriteRenderer>();
