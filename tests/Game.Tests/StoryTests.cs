@@ -65,7 +65,7 @@ namespace Game.Tests
 
 		static string Text(string path) { return Find<Text>(path).text; }
 
-		// Job 1: the carousel places the characters with a story in sort order and centres the one last chosen.
+		// The carousel places the characters with a story in sort order and centres the one last chosen.
 		[Fact]
 		public void TheCarouselPlacesTheCharactersWithStoriesInSortOrder()
 		{
@@ -77,7 +77,7 @@ namespace Game.Tests
 			Assert.True(Find<AudioSource>("SubStoryAudioManager").isPlaying);
 		}
 
-		// Job 1: a character named on entry (back from a story) is centred and its scenarios opened.
+		// A character named on entry (back from a story) is centred and its scenarios opened.
 		[Fact]
 		public void ACharacterNamedOnEntryIsOpened()
 		{
@@ -106,7 +106,7 @@ namespace Game.Tests
 			Assert.True(Engine.RunUntil(() => SceneLoadManager.Instance.CurScene == SceneState.Home, 5f));
 		}
 
-		// Job 2: the scenario list, its tabs and its sort orders.
+		// The scenario list, its tabs and its sort orders.
 		[Fact]
 		public void TheScenarioListSortsByRecommendNewAndOldAndSwitchesTabs()
 		{
@@ -129,7 +129,7 @@ namespace Game.Tests
 			Assert.Same(Characters()[0].transform.parent, Characters()[1].transform.parent);
 		}
 
-		// Job 3: a tap on the chosen character shows its profile picture.
+		// A tap on the chosen character shows its profile picture.
 		[Fact]
 		public void TheChosenCharacterOpensItsProfile()
 		{
@@ -142,7 +142,7 @@ namespace Game.Tests
 			Assert.Equal("kirishima_profiles", Find<Image>("ProfileWindow/profileImage").sprite.name);
 		}
 
-		// Job 4: the story list fills the missing number with a vacant slot and keeps the happy end locked below its intimacy,
+		// The story list fills the missing number with a vacant slot and keeps the happy end locked below its intimacy,
 		// also after the summary is closed.
 		[Fact]
 		public void TheStoryListHasVacantSlotsAndLocksTheHappyEndBelowItsIntimacy()
@@ -165,7 +165,7 @@ namespace Game.Tests
 			Assert.True(Find<Button>("SummaryButton").interactable && Find<Button>("StillGalleryButton").interactable);    // they open again
 		}
 
-		// Job 4: a touch opens each story of the list at its place (README): the first, the second once the first is read, then the normal end.
+		// A touch opens each story of the list at its place (README): the first, the second once the first is read, then the normal end.
 		[Fact]
 		public void ATouchOpensEachStoryOfTheList()
 		{
@@ -189,7 +189,7 @@ namespace Game.Tests
 			Assert.Equal("500", Text("MiniStoryWindow/text_costValue"));
 		}
 
-		// Job 5: the summary shows the scenario's text; the gallery shows the read still, which opens full screen and saves.
+		// The summary shows the scenario's text; the gallery shows the read still, which opens full screen and saves.
 		[Fact]
 		public void TheSummaryAndTheGalleryShowTheScenarioAndSaveAStill()
 		{
@@ -210,7 +210,7 @@ namespace Game.Tests
 			Assert.True(Engine.RunUntil(() => File.Exists(Application.persistentDataPath + "/images/screenshot.png"), 5f));
 		}
 
-		// Job 6: the confirm shows cost and what the player owns; short evi opens the shortage window and spends nothing.
+		// The confirm shows cost and what the player owns; short evi opens the shortage window and spends nothing.
 		[Fact]
 		public void ShortEviOpensTheShortageWindow()
 		{
@@ -229,7 +229,7 @@ namespace Game.Tests
 			Assert.Equal(5000, (int)Server.State.Player("uid0001")["evi"]);
 		}
 
-		// Job 6: the shortage window leads to the evi shop, which opens, buys through paymentAPI and closes; the story can then be bought.
+		// The shortage window leads to the evi shop, which opens, buys through paymentAPI and closes; the story can then be bought.
 		[Fact]
 		public void TheShortageWindowOpensTheEviShopWhereEviIsBoughtForTheStory()
 		{
@@ -257,7 +257,7 @@ namespace Game.Tests
 			Assert.Equal(751, (int)Server.State.Player("uid0001")["evi"]);
 		}
 
-		// Job 6: an event story shows the event points owned, its cost labels stay put when the confirm opens again,
+		// An event story shows the event points owned, its cost labels stay put when the confirm opens again,
 		// and it is paid with event points.
 		[Fact]
 		public void AnEventStoryIsPaidWithEventPointsAndItsLabelsDoNotDrift()
@@ -312,7 +312,7 @@ namespace Game.Tests
 			Assert.Equal("", PlayerPrefs.GetString("preTitleName"));
 		}
 
-		// Job 10: each story the seed lists has its sheet, which the Novel plays to its end.
+		// Each story the seed lists has its sheet, which the Novel plays to its end.
 		[Fact]
 		public void EachSeedStoryPlaysToItsEndInTheNovel()
 		{
@@ -325,7 +325,7 @@ namespace Game.Tests
 			}
 		}
 
-		// Job 10: a title left in the middle resumes at its page when it is opened again.
+		// A title left in the middle resumes at its page when it is opened again.
 		[Fact]
 		public void AnInterruptedTitleResumesWhereItWasLeft()
 		{
@@ -351,7 +351,7 @@ namespace Game.Tests
 			Assert.True(Active("AdvEngine/霧島"));    // the character shown before that page
 		}
 
-		// Job 6: a story already read shows no cost and reading it again spends nothing, even with less evi than its price.
+		// A story already read shows no cost and reading it again spends nothing, even with less evi than its price.
 		[Fact]
 		public void ReadingAStoryAgainCostsNothing()
 		{
@@ -369,7 +369,7 @@ namespace Game.Tests
 			Assert.Equal(200, SceneDataManager.Instance.PlayerData.CurEvi);
 		}
 
-		// Job 9: the mini dialogue player plays a sheet (background, character, balloon with the player's name, info) on taps.
+		// The mini dialogue player plays a sheet (background, character, balloon with the player's name, info) on taps.
 		// Jobs 9 and 8: the UtageDialogue scene plays its five intro dialogues, then opens the sub-story select.
 		[Fact]
 		public void TheUtageDialogueScenePlaysItsDialoguesThenOpensScenarioSelect()
@@ -403,7 +403,7 @@ namespace Game.Tests
 			Assert.Equal(1, PlayerPrefs.GetInt("isutageloadend"));
 		}
 
-		// Job 8: the sub-story tutorial plays its dialogue, has the player tap the character, then ends on Home.
+		// The sub-story tutorial plays its dialogue, has the player tap the character, then ends on Home.
 		[Fact]
 		public void TheTutorialEndsOnHomeWithTheTutorialStepSaved()
 		{
@@ -416,7 +416,7 @@ namespace Game.Tests
 			Assert.Equal(2, PlayerPrefs.GetInt("istutorial"));
 		}
 
-		// Job 11: a Live2D pose shows one part of each group with its linked parts, and switches to the part made visible.
+		// A Live2D pose shows one part of each group with its linked parts, and switches to the part made visible.
 		[Fact]
 		public void ALive2DPoseShowsOnePartOfEachGroupWithItsLinks()
 		{
@@ -434,7 +434,7 @@ namespace Game.Tests
 			Assert.Equal(0f, model.getPartsOpacity("PARTS_HAND_A"));
 		}
 
-		// Job 11: a story's Live2D character (霧島 in the Character sheet) is loaded by Live2DObject and drawn through
+		// A story's Live2D character (霧島 in the Character sheet) is loaded by Live2DObject and drawn through
 		// Live2DFadeManager's camera and plate, faded in; CharacterOff fades it out and removes the set.
 		[Fact]
 		public void ALive2DCharacterInTheNovelIsDrawnThroughItsFadeSetAndLetGo()
@@ -461,7 +461,7 @@ namespace Game.Tests
 			Assert.True(model == null);
 		}
 
-		// Job 12: the cache delete removes the scenario bundles only, or the whole download cache.
+		// The cache delete removes the scenario bundles only, or the whole download cache.
 		[Fact]
 		public void CacheDeleteRemovesTheScenarioDataOrAllOfIt()
 		{
