@@ -194,10 +194,12 @@ namespace Game.Tests
 		[Fact]
 		public void StateAndTypeSkillsTurnPiecesIntoEviWakeTheSleepersAndRecolour()
 		{
-			Enter(25, 2104, 2106, 2117, 2115);    // StateChange 3 (normal -> evi), WakeUp 3, TypeChange 3 (seki -> natsume)
+			Enter(25, 2101, 2106, 2117, 2115);    // RandomDelete 3 - RecastDown 2; StateChange 3 (normal -> evi), WakeUp 3, TypeChange 3 (seki -> natsume)
 			int evi = Count(PieceManager.PieceState.eviPiece);
 			Use(1);
 			Assert.Equal(evi + 3, Count(PieceManager.PieceState.eviPiece));
+			SkillManager.skillMana.SetSubSkillTurn();    // the next turn counts the recasts down
+			Assert.Equal("0", Num(0));
 			Assert.Equal(5, Count(PieceManager.PieceState.sle));
 			Use(2);
 			Assert.True(Engine.RunUntil(() => Count(PieceManager.PieceState.sle) == 2, 2f));

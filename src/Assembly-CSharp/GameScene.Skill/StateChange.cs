@@ -74,6 +74,7 @@ namespace GameScene.Skill
             SkillAnimationmanager.GetComponent<ParticleManager>().AllParticleDelete();
             GameManager.SetState(GameState.Playing);
             SkillAnimationmanager.GetComponent<ScreenMaskManager>().disappear();
+            SkillManager.skillMana.isSkillLaunch = false;
         }
     }
 }
